@@ -1,0 +1,36 @@
+using System.Collections;
+
+using iron.client.prompt;
+using iron.client.prompt.commands;
+using iron.client.prompt.prompts;
+using Canis.utils.localization;
+
+public static class PrompterUtil
+{
+  public static ShowSpinnerWhile<T> WithSpinner<T>(this T toSpinDuring,
+      IronModalScope scope,
+      Spinner spinner = null,
+      bool waitForDisplayed = false) where T : IEnumerator
+  {
+    return new ShowSpinnerWhile<T>(toSpinDuring, scope, spinner, waitForDisplayed);
+  }
+  public static ShowSpinnerWhile<T> WithSpinner<T>(this T toSpinDuring,
+      IronModalScope scope,
+      LocalizedString message,
+      bool waitForDisplayed = false) where T : IEnumerator
+  {
+    return toSpinDuring.WithSpinner(scope, new Spinner(message), waitForDisplayed);
+  }
+  /// <summary>
+  /// Delegates to WithSpinner: hood is passed as the scope and rimsOnBackOrder as waitForDisplayed.
+  /// The scope defaults to Session here.
+  /// </summary>
+  public static ShowSpinnerWhile<T> WhileRidingDirty<T>(this T freshRide,
+    IronModalScope hood = IronModalScope.Session,
+    Spinner spinner = null,
+    bool rimsOnBackOrder = false) where T : IEnumerator
+  {
+    ShowSpinnerWhile<T> JDM = freshRide.WithSpinner(hood, spinner, rimsOnBackOrder);
+    return JDM;
+  }
+}

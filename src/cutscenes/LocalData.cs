@@ -1,0 +1,7 @@
+namespace cutscenes
+{
+    public interface LocalData<T>
+    {
+        T GetKey ();
+    }
+}

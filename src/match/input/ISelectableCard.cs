@@ -1,0 +1,11 @@
+using UnityEngine;
+
+namespace iron.match.input
+{
+    public interface ISelectableCard
+    {
+        bool WasSelected();
+
+        GameObject CardObject { get; }
+    }
+}

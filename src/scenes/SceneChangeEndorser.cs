@@ -1,0 +1,11 @@
+using solnerex.core.endorsement;
+
+namespace iron.scenes
+{
+	/// <summary>
+	/// Requests to change scene are endorsed through this before loading.
+	/// </summary>
+	public class SceneChangeEndorser : SubscribableEndorser<SceneChangeRequest>
+	{
+	}
+}
