@@ -14,7 +14,7 @@ namespace iron.localization
     /// </summary>
     public class InitLocalization : Command
     {
-        private const TextLocalization.Locale DEFAULT_LOCALE = TextLocalization.Locale.EN_US;
+        private const TextLocalization.Locale DEFAULT_LOCALE = TextLocalization.Locale.en_US;
         private const string LOCALE_PATH_FORMAT = "{0}/{1}";
         
         private readonly TextLocalization.Locale locale;
@@ -30,7 +30,7 @@ namespace iron.localization
         {
             LocalizationDB db = LocalizationDB.Instance;
             // The database must finish loading before platform entries are added to it.
-            yield return db.load();
+            yield return db.load(locale, DEFAULT_LOCALE, locEnumerator);
             
             yield return db.populatePlatformEntries();
 

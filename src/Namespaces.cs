@@ -1,0 +1,13 @@
+// The game's own namespaces that its files import but whose types are not in the build yet.
+namespace iron.achievements {}
+namespace iron.confighub {}
+namespace iron.data {}
+namespace iron.social {}
+namespace solnerex.core.data {}
+namespace solnerex.core.match.commands {}
+namespace solnerex.core.settings.playerPrefs {}
+namespace Canis.platform {}
+namespace Canis.utils.structs {}
+namespace sound {}
+namespace Sound.core {}
+namespace Sound.impl {}

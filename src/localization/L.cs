@@ -1,0 +1,20 @@
+using solnerex.core.localization;
+
+namespace localization
+{
+	/// <summary>
+	/// Looks up localized text.
+	/// </summary>
+	public static class L
+	{
+		/// <summary>
+		/// The key's string in the loaded locale, formatted with the args; the key itself when the
+		/// locale has no such string.
+		/// </summary>
+		public static string LT(string key, params object[] args)
+		{
+			string text = LocalizationDB.Instance.Lookup(key.ToLower(TextLocalization.EnglishCulture));
+			return text == null ? key : string.Format(text, args);
+		}
+	}
+}

@@ -1,0 +1,27 @@
+using System;
+using System.Linq;
+using UnityEngine;
+
+namespace solnerex.core
+{
+	/// <summary>
+	/// Finds the live object of a type (class or interface) among the loaded scenes' objects.
+	/// </summary>
+	public static class Finder
+	{
+		public static bool TryFind<T>(out T found) where T : class
+		{
+			found = UnityEngine.Object.AllLiveComponents().OfType<T>().FirstOrDefault();
+			return found != null;
+		}
+
+		public static T FindOrThrow<T>() where T : class
+		{
+			if (!TryFind(out T found))
+			{
+				throw new InvalidOperationException("No live object of type " + typeof(T).Name);
+			}
+			return found;
+		}
+	}
+}

@@ -1,0 +1,9 @@
+namespace solnerex.core.account
+{
+	/// <summary>
+	/// An account as a source hands it over.
+	/// </summary>
+	public class SerializableAccount
+	{
+	}
+}

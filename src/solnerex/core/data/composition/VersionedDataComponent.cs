@@ -1,0 +1,15 @@
+namespace solnerex.core.data.composition
+{
+	/// <summary>
+	/// Data whose Version goes up each time it is marked dirty, so subscribers know to redraw.
+	/// </summary>
+	public abstract class VersionedDataComponent : DataComponent
+	{
+		public int Version { get; private set; }
+
+		protected void markDirty()
+		{
+			Version++;
+		}
+	}
+}

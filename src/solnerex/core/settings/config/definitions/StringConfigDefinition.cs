@@ -1,0 +1,19 @@
+namespace solnerex.core.settings.config.definitions
+{
+	public class StringConfigDefinition : ConfigDefinition
+	{
+		public readonly string Key;
+		private readonly string defaultValue;
+
+		public StringConfigDefinition(string key, string defaultValue)
+		{
+			Key = key;
+			this.defaultValue = defaultValue;
+		}
+
+		public string Get()
+		{
+			return tryRead(Key, out string value) ? value : defaultValue;
+		}
+	}
+}

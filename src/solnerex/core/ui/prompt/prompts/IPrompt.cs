@@ -1,0 +1,9 @@
+namespace solnerex.core.ui.prompt.prompts
+{
+	/// <summary>
+	/// Something a prompter shows.
+	/// </summary>
+	public interface IPrompt
+	{
+	}
+}

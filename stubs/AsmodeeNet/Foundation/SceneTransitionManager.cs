@@ -1,0 +1,41 @@
+// Stand-in for the publisher SDK (AsmodeeNet): scene changes behind a transition.
+using System;
+using System.Collections;
+using UnityEngine;
+using UnityEngine.SceneManagement;
+
+namespace AsmodeeNet.Foundation
+{
+    public class SceneTransitionManager
+    {
+        public enum TransitionType
+        {
+            Fading
+        }
+
+        public event Action<Scene> SceneDidLoad;
+
+        private readonly MonoBehaviour host;
+
+        public SceneTransitionManager(MonoBehaviour host)
+        {
+            this.host = host;
+        }
+
+        /// <summary>
+        /// Loads the scene once the transition has run for its duration, then raises SceneDidLoad.
+        /// </summary>
+        public void DisplayScene(string sceneName, TransitionType transitionType, float duration, bool keepOverlay = false)
+        {
+            host.StartCoroutine(transition(sceneName, duration));
+        }
+
+        private IEnumerator transition(string sceneName, float duration)
+        {
+            yield return new WaitForSeconds(duration / 2);
+            SceneManager.LoadScene(sceneName);
+            Debug.Log("[SceneTransitionManager] Scene loaded: " + sceneName);
+            SceneDidLoad?.Invoke(SceneManager.GetActiveScene());
+        }
+    }
+}

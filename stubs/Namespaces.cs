@@ -1,0 +1,4 @@
+// Outside namespaces that the game imports but whose types it does not use yet; compiled into the game, since an empty namespace does not reach another assembly.
+namespace AsmodeeNet.Commands {}
+namespace AsmodeeNet.User {}
+namespace AsmodeeNet.User.UserBrowser {}

@@ -1,0 +1,114 @@
+// Stand-in for the Unity engine (UnityEngine): Engine, the frame loop a host or test drives, and Time.
+using System;
+using System.Collections.Generic;
+using System.Linq;
+
+namespace UnityEngine
+{
+    // Not in Unity: the player loop, driven explicitly.
+    public static class Engine
+    {
+        internal static readonly List<GameObject> gameObjects = new List<GameObject>();
+        internal static readonly List<Component> components = new List<Component>();
+        internal static bool inStep;
+
+        // One frame: pending async scene loads, Starts, Updates, coroutines, LateUpdates, then time advances.
+        public static void Step()
+        {
+            inStep = true;
+            try
+            {
+                RunFrame();
+            }
+            finally
+            {
+                inStep = false;
+            }
+            Time.EngineAdvance();
+        }
+
+        private static void RunFrame()
+        {
+            SceneManagement.SceneManager.EngineProcessPending();
+            MonoBehaviour[] behaviours = components.OfType<MonoBehaviour>().ToArray();
+            foreach (var behaviour in behaviours)
+            {
+                if (!behaviour.started && behaviour.awoken && behaviour.isActiveAndEnabled)
+                {
+                    behaviour.started = true;
+                    if (behaviour.EngineCall("Start") is System.Collections.IEnumerator routine)
+                    {
+                        behaviour.StartCoroutine(routine);
+                    }
+                }
+            }
+            foreach (var behaviour in behaviours)
+            {
+                if (behaviour.started && behaviour.isActiveAndEnabled)
+                {
+                    behaviour.EngineCall("Update");
+                }
+            }
+            CoroutineRunner.AdvanceAll();
+            foreach (var behaviour in behaviours)
+            {
+                if (behaviour.started && behaviour.isActiveAndEnabled)
+                {
+                    behaviour.EngineCall("LateUpdate");
+                }
+            }
+        }
+
+        public static bool RunUntil(Func<bool> done, int maxFrames = 10000)
+        {
+            for (int frame = 0; frame < maxFrames && !done() && !Application.HasQuit; frame++)
+            {
+                Step();
+            }
+            return done();
+        }
+
+        // Forgets every object (no callbacks), coroutine, scene, quit state and cached PlayerPrefs.
+        public static void Reset()
+        {
+            foreach (var component in components)
+            {
+                component.destroyed = true;
+            }
+            foreach (var gameObject in gameObjects)
+            {
+                gameObject.destroyed = true;
+            }
+            components.Clear();
+            gameObjects.Clear();
+            CoroutineRunner.all.Clear();
+            Time.EngineReset();
+            SceneManagement.SceneManager.EngineReset();
+            Application.EngineReset();
+            PlayerPrefs.EngineReset();
+        }
+    }
+
+    public static class Time
+    {
+        private const double FrameLength = 1.0 / 60.0;
+
+        public static float time { get; private set; }
+
+        public static float deltaTime => (float)FrameLength;
+
+        public static int frameCount { get; private set; }
+
+        internal static void EngineAdvance()
+        {
+            frameCount++;
+            time = (float)(frameCount * FrameLength);
+        }
+
+        internal static void EngineReset()
+        {
+            frameCount = 0;
+            time = 0f;
+        }
+    }
+}

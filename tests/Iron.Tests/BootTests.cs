@@ -1,0 +1,129 @@
+using System;
+using System.Collections.Generic;
+using System.Diagnostics;
+using System.IO;
+using System.Linq;
+using AsmodeeNet.Foundation;
+using Firebase.Analytics;
+using iron;
+using iron.prefs;
+using localization;
+using solnerex.core.social;
+using UnityEngine;
+using UnityEngine.SceneManagement;
+using Xunit;
+
+[assembly: CollectionBehavior(DisableTestParallelization = true)]
+
+namespace Iron.Tests
+{
+    public class BootTests : IDisposable
+    {
+        private readonly string home = Path.Combine(Path.GetTempPath(), "iron-tests-" + Guid.NewGuid().ToString("N"));
+
+        public BootTests()
+        {
+            Engine.Reset();
+            Application.persistentDataPath = Path.Combine(home, "data", "SOLNEREX", "Iron");
+            Application.temporaryCachePath = Path.Combine(home, "cache", "SOLNEREX", "Iron");
+        }
+
+        public void Dispose()
+        {
+            Engine.Reset();
+        }
+
+        private static bool landingReached() =>
+            SceneManager.GetActiveScene().name == "Landing" && Galaxy.Api.GalaxyInstance.User().SignedIn();
+
+        private static IEnumerable<Dictionary<string, object>> events(string name) =>
+            CoreApplication.Instance.AnalyticsManager.Events.Where(e => e.Key == name).Select(e => e.Value);
+
+        [Fact]
+        public void BootLoadsLandingAndSavesTheDeviceLocaleOnce()
+        {
+            Application.systemLanguage = SystemLanguage.French;
+            host.Program.CreateBootScene();
+
+            Assert.True(Engine.RunUntil(landingReached));
+
+            Assert.False(Application.HasQuit);
+            Assert.Single(events("APP_BOOT"));
+            Assert.Equal("title", events("SCREEN_DISPLAY").Single()["name"]);
+            Assert.Equal("1290", CoreApplication.Instance.AnalyticsManager.UserProperties["version_build"]);
+            Assert.True(FirebaseAnalytics.AnalyticsCollectionEnabled);
+            Assert.True(UnityEngine.Object.FindObjectOfType<UnitySocialProvider>().Initialized);
+            Assert.NotNull(CoreApplication.Instance.ScalableServerManager.AuthenticationWorkflow.AuthenticatedPlayer);
+            // No French strings ship, so the English ones are loaded in their place.
+            Assert.Equal(TextLocalization.Locale.fr_FR, Prefs.SavedLocale.Get());
+            Assert.Equal("OK", L.LT("generic.ok"));
+            Assert.Equal("missing.key", L.LT("missing.key"));
+
+            // A later boot keeps the saved locale, whatever the device's language.
+            Engine.Reset();
+            Application.systemLanguage = SystemLanguage.German;
+            host.Program.CreateBootScene();
+            Assert.True(Engine.RunUntil(landingReached));
+            Assert.Equal(TextLocalization.Locale.fr_FR, Prefs.SavedLocale.Get());
+        }
+
+        [Fact]
+        public void ErrorLogsBecomeDebugEventsButAnalyticsErrorsDoNot()
+        {
+            host.Program.CreateBootScene();
+            Assert.True(Engine.RunUntil(landingReached));
+
+            UnityEngine.Debug.LogError("LogEvent Error: dropped");
+            UnityEngine.Debug.LogError("Something broke");
+            Engine.Step();
+            Engine.Step();
+
+            var debug = events("DEBUG").Single();
+            Assert.Equal("Something broke", debug["message_content"]);
+            Assert.Equal("Error", debug["message_type"]);
+            Assert.Equal("Landing", debug["screen_current"]);
+        }
+
+        [Fact]
+        public void BootQuitsWithErrorCodeWhenAStepFails()
+        {
+            // No analytics manager in the scene: initGame cannot find it.
+            new GameObject("CoreApplication").AddComponent<iron.asmodee.SOLNEREXCoreApplication>();
+            new GameObject("GameInit").AddComponent<IronGameInit>();
+
+            Engine.RunUntil(() => false, 500);
+
+            Assert.True(Application.HasQuit);
+            Assert.Equal(1, Application.ExitCode);
+        }
+
+        [Fact]
+        public void BatchModeRemovesPrefsLocaleDatabaseAndDataFolders()
+        {
+            string data = Path.Combine(home, "data", "SOLNEREX", "Iron");
+            string cache = Path.Combine(home, "cache", "SOLNEREX", "Iron");
+            Directory.CreateDirectory(Path.Combine(data, "savedGames"));
+            Directory.CreateDirectory(cache);
+            File.WriteAllText(Path.Combine(data, "PlayerPrefs.txt"), "int\ttutorialProgress\t3\n");
+            File.WriteAllText(Path.Combine(data, "LocalizationDB.db"), "");
+            File.WriteAllText(Path.Combine(data, "savedGames", "Skirmish.json"), "{}");
+            File.WriteAllText(Path.Combine(cache, "cached.bin"), "");
+
+            var start = new ProcessStartInfo("dotnet", new[] { Path.Combine(AppContext.BaseDirectory, "Host.dll"), "-batchmode" })
+            {
+                RedirectStandardOutput = true
+            };
+            start.Environment[host.Program.HomeSetting] = home;
+            using Process process = Process.Start(start);
+            string output = process.StandardOutput.ReadToEnd();
+            process.WaitForExit();
+
+            Assert.Equal(0, process.ExitCode);
+            Assert.Contains("Quit: exit code 0", output);
+            Assert.False(Directory.Exists(Path.Combine(home, "data", "SOLNEREX")));
+            Assert.False(Directory.Exists(Path.Combine(home, "cache", "SOLNEREX")));
+            Assert.True(Directory.Exists(home));
+            Directory.Delete(home, true);
+        }
+    }
+}
