@@ -20,15 +20,11 @@ namespace UnityEngine
 
         public static string temporaryCachePath { get; set; } = Path.Combine(Path.GetTempPath(), "iron", "cache");
 
-        public static string dataPath { get; set; } = System.AppContext.BaseDirectory;
+        public static string dataPath { get; } = System.AppContext.BaseDirectory;
 
         public static bool isEditor => false;
 
         public static bool isMobilePlatform => false;
-
-        public static bool isBatchMode => false;
-
-        public static string version { get; set; } = "1.0";
 
         public static SystemLanguage systemLanguage
         {

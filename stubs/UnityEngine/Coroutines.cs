@@ -1,15 +1,11 @@
-// Stand-in for the Unity engine (UnityEngine): coroutines, yield instructions and AsyncOperation.
+// Stand-in for the Unity engine (UnityEngine): coroutines and WaitForSeconds.
 using System;
 using System.Collections;
 using System.Collections.Generic;
 
 namespace UnityEngine
 {
-    public class YieldInstruction
-    {
-    }
-
-    public sealed class Coroutine : YieldInstruction
+    public sealed class Coroutine
     {
         internal MonoBehaviour owner;
         internal readonly Stack<IEnumerator> stack = new Stack<IEnumerator>();
@@ -24,7 +20,7 @@ namespace UnityEngine
         }
     }
 
-    public sealed class WaitForSeconds : YieldInstruction
+    public sealed class WaitForSeconds
     {
         internal readonly float seconds;
 
@@ -32,44 +28,6 @@ namespace UnityEngine
         {
             this.seconds = seconds;
         }
-    }
-
-    public abstract class CustomYieldInstruction
-    {
-        public abstract bool keepWaiting { get; }
-    }
-
-    public sealed class WaitUntil : CustomYieldInstruction
-    {
-        private readonly Func<bool> predicate;
-
-        public WaitUntil(Func<bool> predicate)
-        {
-            this.predicate = predicate;
-        }
-
-        public override bool keepWaiting => !predicate();
-    }
-
-    public sealed class WaitWhile : CustomYieldInstruction
-    {
-        private readonly Func<bool> predicate;
-
-        public WaitWhile(Func<bool> predicate)
-        {
-            this.predicate = predicate;
-        }
-
-        public override bool keepWaiting => predicate();
-    }
-
-    public class AsyncOperation : YieldInstruction
-    {
-        public bool isDone { get; internal set; }
-
-        public float progress { get; internal set; }
-
-        public bool allowSceneActivation { get; set; } = true;
     }
 
     // Runs every coroutine at most one step per frame. A nested IEnumerator is pushed on the
@@ -117,18 +75,7 @@ namespace UnityEngine
                     Stop(coroutine);
                     continue;
                 }
-                bool waiting;
-                try
-                {
-                    waiting = IsWaiting(coroutine);
-                }
-                catch (Exception e)
-                {
-                    Debug.LogException(e);
-                    Stop(coroutine);
-                    continue;
-                }
-                if (!waiting)
+                if (!IsWaiting(coroutine))
                 {
                     Run(coroutine);
                 }
@@ -147,12 +94,8 @@ namespace UnityEngine
             {
                 case WaitForSeconds _:
                     return Time.time < coroutine.resumeTime;
-                case CustomYieldInstruction custom:
-                    return custom.keepWaiting;
                 case Coroutine other:
                     return !other.finished;
-                case AsyncOperation operation:
-                    return !operation.isDone;
                 default:
                     return false;
             }

@@ -12,7 +12,7 @@ namespace UnityEngine
         internal static readonly List<Component> components = new List<Component>();
         internal static bool inStep;
 
-        // One frame: pending async scene loads, Starts, Updates, coroutines, LateUpdates, then time advances.
+        // One frame: Starts, Updates, coroutines, LateUpdates, then time advances.
         public static void Step()
         {
             inStep = true;
@@ -29,7 +29,6 @@ namespace UnityEngine
 
         private static void RunFrame()
         {
-            SceneManagement.SceneManager.EngineProcessPending();
             MonoBehaviour[] behaviours = components.OfType<MonoBehaviour>().ToArray();
             foreach (var behaviour in behaviours)
             {
@@ -94,8 +93,6 @@ namespace UnityEngine
         private const double FrameLength = 1.0 / 60.0;
 
         public static float time { get; private set; }
-
-        public static float deltaTime => (float)FrameLength;
 
         public static int frameCount { get; private set; }
 

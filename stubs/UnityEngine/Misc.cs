@@ -1,4 +1,4 @@
-// Stand-in for the Unity engine (UnityEngine): small enums, constants, Screen, SerializeField and Vector3.
+// Stand-in for the Unity engine (UnityEngine): small enums, constants, Screen and SerializeField.
 using System;
 
 namespace UnityEngine
@@ -6,7 +6,6 @@ namespace UnityEngine
     public enum LogType
     {
         Error,
-        Assert,
         Warning,
         Log,
         Exception
@@ -15,37 +14,16 @@ namespace UnityEngine
     public enum StackTraceLogType
     {
         None,
-        ScriptOnly,
-        Full
+        ScriptOnly
     }
 
     public enum SystemLanguage
     {
-        Arabic,
-        Chinese,
-        ChineseSimplified,
-        ChineseTraditional,
-        Czech,
-        Danish,
-        Dutch,
         English,
-        Finnish,
         French,
         German,
-        Greek,
-        Hungarian,
         Italian,
-        Japanese,
-        Korean,
-        Norwegian,
-        Polish,
-        Portuguese,
-        Russian,
-        Spanish,
-        Swedish,
-        Turkish,
-        Ukrainian,
-        Unknown
+        Spanish
     }
 
     public static class SleepTimeout
@@ -62,21 +40,5 @@ namespace UnityEngine
     [AttributeUsage(AttributeTargets.Field)]
     public class SerializeField : Attribute
     {
-    }
-
-    public struct Vector3
-    {
-        public float x;
-        public float y;
-        public float z;
-
-        public Vector3(float x, float y, float z)
-        {
-            this.x = x;
-            this.y = y;
-            this.z = z;
-        }
-
-        public static Vector3 zero => new Vector3(0f, 0f, 0f);
     }
 }

@@ -1,4 +1,4 @@
-// Stand-in for the Unity engine (UnityEngine): MonoBehaviour (reflective lifecycle calls and coroutine control).
+// Stand-in for the Unity engine (UnityEngine): MonoBehaviour (reflective lifecycle calls and StartCoroutine).
 using System;
 using System.Collections;
 using System.Collections.Generic;
@@ -6,13 +6,15 @@ using System.Reflection;
 
 namespace UnityEngine
 {
-    public class MonoBehaviour : Behaviour
+    public class MonoBehaviour : Component
     {
         private static readonly Dictionary<(Type, string), MethodInfo> methodCache = new Dictionary<(Type, string), MethodInfo>();
 
         internal bool awoken;
         internal bool started;
         internal bool enableNotified;
+
+        public bool isActiveAndEnabled => !destroyed && !dying && gameObject is not null && gameObject.activeInHierarchy;
 
         public Coroutine StartCoroutine(IEnumerator routine)
         {
@@ -27,19 +29,6 @@ namespace UnityEngine
                 return null;
             }
             return CoroutineRunner.Start(this, routine);
-        }
-
-        public void StopCoroutine(Coroutine routine)
-        {
-            if (routine is not null)
-            {
-                CoroutineRunner.Stop(routine);
-            }
-        }
-
-        public void StopAllCoroutines()
-        {
-            CoroutineRunner.StopAll(this);
         }
 
         // Calls a parameterless lifecycle method (any visibility, declared here or in a base class);
@@ -77,47 +66,23 @@ namespace UnityEngine
             return found;
         }
 
-        // The GameObject became active (or the component was added to an active one).
+        // The component was added to an active GameObject: Awake, then OnEnable unless Awake destroyed it.
         internal void EngineActivate()
         {
-            if (destroyed || dying || !gameObject.activeInHierarchy)
-            {
-                return;
-            }
-            if (!awoken)
-            {
-                awoken = true;
-                EngineCall("Awake");
-            }
-            if (enabledField && !enableNotified && !destroyed && !dying && gameObject.activeInHierarchy)
+            awoken = true;
+            EngineCall("Awake");
+            if (!destroyed && !dying && gameObject.activeInHierarchy)
             {
                 enableNotified = true;
                 EngineCall("OnEnable");
             }
         }
 
-        // The GameObject became inactive (or is being destroyed).
+        // The GameObject is being destroyed.
         internal void EngineDeactivate()
         {
-            if (gameObject.activeInHierarchy && !dying)
-            {
-                return;
-            }
             CoroutineRunner.StopAll(this);
             if (enableNotified)
-            {
-                enableNotified = false;
-                EngineCall("OnDisable");
-            }
-        }
-
-        internal override void EngineEnabledChanged()
-        {
-            if (enabledField)
-            {
-                EngineActivate();
-            }
-            else if (enableNotified)
             {
                 enableNotified = false;
                 EngineCall("OnDisable");

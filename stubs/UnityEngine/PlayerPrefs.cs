@@ -67,11 +67,6 @@ namespace UnityEngine
             return Values.ContainsKey(key);
         }
 
-        public static void DeleteKey(string key)
-        {
-            Values.Remove(key);
-        }
-
         public static void DeleteAll()
         {
             Values.Clear();

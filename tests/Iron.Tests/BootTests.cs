@@ -51,7 +51,8 @@ namespace Iron.Tests
             Assert.Single(events("APP_BOOT"));
             Assert.Equal("title", events("SCREEN_DISPLAY").Single()["name"]);
             Assert.Equal("1290", CoreApplication.Instance.AnalyticsManager.UserProperties["version_build"]);
-            Assert.True(FirebaseAnalytics.AnalyticsCollectionEnabled);
+            // The analytics SDK answers on a worker thread, as the real one does.
+            Assert.True(System.Threading.SpinWait.SpinUntil(() => FirebaseAnalytics.AnalyticsCollectionEnabled, 5000));
             Assert.True(UnityEngine.Object.FindObjectOfType<UnitySocialProvider>().Initialized);
             Assert.NotNull(CoreApplication.Instance.ScalableServerManager.AuthenticationWorkflow.AuthenticatedPlayer);
             // No French strings ship, so the English ones are loaded in their place.
