@@ -23,15 +23,11 @@ namespace Galaxy.Api
         private bool signedIn;
 
         /// <summary>
-        /// Signs in the local store user; no store server is reached, so the user stays off-line.
+        /// Signs in the local store user; no store server is reached, so the user stays off-line
+        /// whatever is asked.
         /// </summary>
         public void SignInGalaxy(bool requireOnline, IAuthListener listener)
         {
-            if (requireOnline)
-            {
-                listener.OnAuthFailure(FailureReason.FAILURE_REASON_UNDEFINED);
-                return;
-            }
             signedIn = true;
             listener.OnAuthSuccess();
         }

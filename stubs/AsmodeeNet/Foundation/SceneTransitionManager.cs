@@ -25,7 +25,7 @@ namespace AsmodeeNet.Foundation
         /// <summary>
         /// Loads the scene once the transition has run for its duration, then raises SceneDidLoad.
         /// </summary>
-        public void DisplayScene(string sceneName, TransitionType transitionType, float duration, bool keepOverlay = false)
+        public void DisplayScene(string sceneName, TransitionType transitionType, float duration)
         {
             host.StartCoroutine(transition(sceneName, duration));
         }

@@ -20,9 +20,9 @@ namespace AsmodeeNet.Network
         }
 
         /// <summary>
-        /// Signs in the local account named by the setting, then calls back.
+        /// Signs in the local account named by the setting.
         /// </summary>
-        public void RequireOnlineStatus(Type status, Action onStatusReached = null)
+        public void RequireOnlineStatus(Type status)
         {
             var workflow = server.AuthenticationWorkflow;
             if (workflow.AuthenticatedPlayer == null)
@@ -30,7 +30,6 @@ namespace AsmodeeNet.Network
                 workflow.AuthenticatedPlayer = new Player { Name = Environment.GetEnvironmentVariable(AccountSetting) ?? "LocalPlayer" };
                 Debug.Log("[CommunityHub] Signed in as " + workflow.AuthenticatedPlayer.Name + " (" + status.Name + ")");
             }
-            onStatusReached?.Invoke();
         }
     }
 }

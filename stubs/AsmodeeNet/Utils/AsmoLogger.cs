@@ -5,9 +5,7 @@ namespace AsmodeeNet.Utils
     {
         public enum Severity
         {
-            Trace,
             Info,
-            Warning,
             Error
         }
 

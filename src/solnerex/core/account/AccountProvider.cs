@@ -8,18 +8,18 @@ namespace solnerex.core.account
 	/// </summary>
 	public class AccountProvider : MonoBehaviour
 	{
-		public IAccountSource Source { get; private set; }
-		public IAccountFactory Factory { get; private set; }
+		private IAccountSource source;
+		private IAccountFactory factory;
 
 		public void SetSource(IAccountSource source)
 		{
-			Source = source;
+			this.source = source;
 			source.Request();
 		}
 
 		public void SetFactory(IAccountFactory factory)
 		{
-			Factory = factory;
+			this.factory = factory;
 		}
 	}
 }
