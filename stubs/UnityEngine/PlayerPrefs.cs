@@ -17,12 +17,7 @@ namespace UnityEngine
 
         private static string FilePath => Path.Combine(Application.persistentDataPath, FileName);
 
-        public static int GetInt(string key)
-        {
-            return GetInt(key, 0);
-        }
-
-        public static int GetInt(string key, int defaultValue)
+        public static int GetInt(string key, int defaultValue = 0)
         {
             return Values.TryGetValue(key, out object value) && value is int number ? number : defaultValue;
         }
@@ -32,12 +27,7 @@ namespace UnityEngine
             Values[key] = value;
         }
 
-        public static float GetFloat(string key)
-        {
-            return GetFloat(key, 0f);
-        }
-
-        public static float GetFloat(string key, float defaultValue)
+        public static float GetFloat(string key, float defaultValue = 0f)
         {
             return Values.TryGetValue(key, out object value) && value is float number ? number : defaultValue;
         }
@@ -47,12 +37,7 @@ namespace UnityEngine
             Values[key] = value;
         }
 
-        public static string GetString(string key)
-        {
-            return GetString(key, "");
-        }
-
-        public static string GetString(string key, string defaultValue)
+        public static string GetString(string key, string defaultValue = "")
         {
             return Values.TryGetValue(key, out object value) && value is string text ? text : defaultValue;
         }
