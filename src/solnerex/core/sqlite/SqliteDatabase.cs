@@ -27,7 +27,7 @@ namespace solnerex.core.sqlite
 			}
 			connection = new SqliteConnection(new SqliteConnectionStringBuilder { DataSource = config.DbPath, Pooling = false }.ToString());
 			connection.Open();
-			if (ExecuteScalar("PRAGMA user_version") != config.SchemaVersion)
+			if ((long)QueryScalar("PRAGMA user_version") != config.SchemaVersion)
 			{
 				connection.Close();
 				File.Delete(config.DbPath);
@@ -42,16 +42,10 @@ namespace solnerex.core.sqlite
 			command.ExecuteNonQuery();
 		}
 
-		public long ExecuteScalar(string sql, params (string name, object value)[] parameters)
+		public object QueryScalar(string sql, params (string name, object value)[] parameters)
 		{
 			using SqliteCommand command = createCommand(sql, parameters);
-			return (long)command.ExecuteScalar();
-		}
-
-		public string QueryString(string sql, params (string name, object value)[] parameters)
-		{
-			using SqliteCommand command = createCommand(sql, parameters);
-			return command.ExecuteScalar() as string;
+			return command.ExecuteScalar();
 		}
 
 		public void ExecuteBatch(string sql, IEnumerable<(string name, object value)[]> rows)

@@ -39,7 +39,7 @@ namespace solnerex.core.sqlite.localization.provider
 
 		public string Lookup(string key)
 		{
-			return localeDB.QueryString("SELECT value FROM strings WHERE key = @key", ("@key", key));
+			return localeDB.QueryScalar("SELECT value FROM strings WHERE key = @key", ("@key", key)) as string;
 		}
 	}
 }
