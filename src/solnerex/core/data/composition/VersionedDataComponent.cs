@@ -5,11 +5,13 @@ namespace solnerex.core.data.composition
 	/// </summary>
 	public abstract class VersionedDataComponent : DataComponent
 	{
-		public int Version { get; private set; }
+		private ulong version;
+
+		public virtual ulong Version => version;
 
 		protected void markDirty()
 		{
-			Version++;
+			version++;
 		}
 	}
 }
