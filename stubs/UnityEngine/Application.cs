@@ -32,6 +32,14 @@ namespace UnityEngine
             set => language = value;
         }
 
+        // Not in Unity: the addresses OpenURL was given, in order.
+        public static List<string> OpenedURLs { get; } = new List<string>();
+
+        public static void OpenURL(string url)
+        {
+            OpenedURLs.Add(url);
+        }
+
         // Not in Unity: what Quit recorded.
         public static bool HasQuit { get; private set; }
 
@@ -90,6 +98,7 @@ namespace UnityEngine
             logMessageReceived = null;
             logMessageReceivedThreaded = null;
             HasQuit = false;
+            OpenedURLs.Clear();
             ExitCode = 0;
         }
     }

@@ -1,9 +1,19 @@
-// Stand-in for the Unity engine (UnityEngine): Component (its GameObject, name and destruction).
+// Stand-in for the Unity engine (UnityEngine): Component (its GameObject, Transform, component look-ups, destruction).
+using System;
+
 namespace UnityEngine
 {
     public class Component : Object
     {
         public GameObject gameObject { get; internal set; }
+
+        public Transform transform => gameObject.transform;
+
+        public string tag
+        {
+            get => gameObject.tag;
+            set => gameObject.tag = value;
+        }
 
         public override string name
         {
@@ -20,6 +30,20 @@ namespace UnityEngine
                 }
             }
         }
+
+        public T GetComponent<T>() => gameObject.GetComponent<T>();
+
+        public Component GetComponent(Type type) => gameObject.GetComponent(type);
+
+        public T[] GetComponents<T>() => gameObject.GetComponents<T>();
+
+        public T GetComponentInChildren<T>(bool includeInactive = false) => gameObject.GetComponentInChildren<T>(includeInactive);
+
+        public T[] GetComponentsInChildren<T>(bool includeInactive = false) => gameObject.GetComponentsInChildren<T>(includeInactive);
+
+        public T GetComponentInParent<T>() => gameObject.GetComponentInParent<T>();
+
+        public bool CompareTag(string other) => gameObject.tag == other;
 
         internal virtual void EngineDestroy()
         {

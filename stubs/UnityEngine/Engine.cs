@@ -85,27 +85,40 @@ namespace UnityEngine
             SceneManagement.SceneManager.EngineReset();
             Application.EngineReset();
             PlayerPrefs.EngineReset();
+            Input.EngineReset();
+            Screen.EngineReset();
+            QualitySettings.EngineReset();
+            Resources.EngineReset();
         }
     }
 
     public static class Time
     {
-        private const double FrameLength = 1.0 / 60.0;
+        private const float FrameLength = 1f / 60f;
 
-        public static float time { get; private set; }
+        private static double elapsed;
+
+        public static float time => (float)elapsed;
+
+        public static float unscaledTime => (float)(frameCount / 60.0);
+
+        public static float timeScale { get; set; } = 1f;
+
+        public static float deltaTime => FrameLength * timeScale;
 
         public static int frameCount { get; private set; }
 
         internal static void EngineAdvance()
         {
             frameCount++;
-            time = (float)(frameCount * FrameLength);
+            elapsed += (double)timeScale / 60.0;
         }
 
         internal static void EngineReset()
         {
             frameCount = 0;
-            time = 0f;
+            elapsed = 0.0;
+            timeScale = 1f;
         }
     }
 }

@@ -1,4 +1,4 @@
-// Stand-in for the Unity engine (UnityEngine): small enums, constants, Screen and SerializeField.
+// Stand-in for the Unity engine (UnityEngine): small enums, constants and the attributes scripts carry.
 using System;
 
 namespace UnityEngine
@@ -32,13 +32,57 @@ namespace UnityEngine
         public const int SystemSetting = -2;
     }
 
-    public static class Screen
-    {
-        public static int sleepTimeout { get; set; } = SleepTimeout.SystemSetting;
-    }
-
     [AttributeUsage(AttributeTargets.Field)]
     public class SerializeField : Attribute
+    {
+    }
+
+    // AddComponent adds the required component types first when the GameObject lacks them.
+    [AttributeUsage(AttributeTargets.Class, AllowMultiple = true)]
+    public class RequireComponent : Attribute
+    {
+        public RequireComponent(Type type)
+        {
+            Types = new[] { type };
+        }
+
+        internal Type[] Types { get; }
+    }
+
+    public class TooltipAttribute : Attribute
+    {
+        public TooltipAttribute(string tooltip)
+        {
+        }
+    }
+
+    public class HeaderAttribute : Attribute
+    {
+        public HeaderAttribute(string header)
+        {
+        }
+    }
+
+    public class SpaceAttribute : Attribute
+    {
+    }
+
+    public class HideInInspector : Attribute
+    {
+    }
+
+    public class HelpURLAttribute : Attribute
+    {
+        public HelpURLAttribute(string url)
+        {
+        }
+    }
+
+    public class ExecuteInEditMode : Attribute
+    {
+    }
+
+    public class ExecuteAlways : Attribute
     {
     }
 }

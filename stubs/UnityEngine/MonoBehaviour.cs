@@ -6,15 +6,13 @@ using System.Reflection;
 
 namespace UnityEngine
 {
-    public class MonoBehaviour : Component
+    public class MonoBehaviour : Behaviour
     {
         private static readonly Dictionary<(Type, string), MethodInfo> methodCache = new Dictionary<(Type, string), MethodInfo>();
 
         internal bool awoken;
         internal bool started;
         internal bool enableNotified;
-
-        public bool isActiveAndEnabled => !destroyed && !dying && gameObject is not null && gameObject.activeInHierarchy;
 
         public Coroutine StartCoroutine(IEnumerator routine)
         {
@@ -29,6 +27,19 @@ namespace UnityEngine
                 return null;
             }
             return CoroutineRunner.Start(this, routine);
+        }
+
+        public void StopCoroutine(Coroutine routine)
+        {
+            if (routine is not null)
+            {
+                CoroutineRunner.Stop(routine);
+            }
+        }
+
+        public void StopAllCoroutines()
+        {
+            CoroutineRunner.StopAll(this);
         }
 
         // Calls a parameterless lifecycle method (any visibility, declared here or in a base class);
@@ -66,37 +77,47 @@ namespace UnityEngine
             return found;
         }
 
-        // The component was added to an active GameObject: Awake, then OnEnable unless Awake destroyed it.
-        internal void EngineActivate()
+        // Awake once the GameObject is active; OnEnable/OnDisable as the behaviour becomes active and enabled or stops
+        // being so; coroutines stop with the GameObject's deactivation.
+        internal void EngineReconcile()
         {
-            awoken = true;
-            EngineCall("Awake");
-            if (!destroyed && !dying && gameObject.activeInHierarchy)
+            if (destroyed)
+            {
+                return;
+            }
+            if (!awoken && gameObject.activeInHierarchy)
+            {
+                awoken = true;
+                EngineCall("Awake");
+            }
+            if (awoken && isActiveAndEnabled && !enableNotified)
             {
                 enableNotified = true;
                 EngineCall("OnEnable");
             }
-        }
-
-        // The GameObject is being destroyed.
-        internal void EngineDeactivate()
-        {
-            CoroutineRunner.StopAll(this);
-            if (enableNotified)
+            else if (enableNotified && !isActiveAndEnabled)
             {
                 enableNotified = false;
                 EngineCall("OnDisable");
+            }
+            if (!gameObject.activeInHierarchy)
+            {
+                CoroutineRunner.StopAll(this);
+            }
+        }
+
+        internal void EngineRefreshEnabled()
+        {
+            if (gameObject is not null)
+            {
+                EngineReconcile();
             }
         }
 
         internal override void EngineDestroy()
         {
             dying = true;
-            if (enableNotified)
-            {
-                enableNotified = false;
-                EngineCall("OnDisable");
-            }
+            EngineReconcile();
             CoroutineRunner.StopAll(this);
             if (awoken)
             {

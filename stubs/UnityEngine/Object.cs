@@ -5,7 +5,7 @@ using System.Linq;
 
 namespace UnityEngine
 {
-    public class Object
+    public partial class Object
     {
         private static int nextId;
 
@@ -73,7 +73,12 @@ namespace UnityEngine
             }
         }
 
-        // Moves the object's GameObject into the DontDestroyOnLoad scene.
+        public static void DestroyImmediate(Object obj)
+        {
+            Destroy(obj);
+        }
+
+        // Moves the object's root GameObject into the DontDestroyOnLoad scene.
         public static void DontDestroyOnLoad(Object obj)
         {
             GameObject gameObject = obj as GameObject ?? (obj as Component)?.gameObject;
@@ -81,7 +86,7 @@ namespace UnityEngine
             {
                 return;
             }
-            gameObject.sceneField = SceneManagement.SceneManager.DontDestroyScene;
+            gameObject.transform.root.gameObject.sceneField = SceneManagement.SceneManager.DontDestroyScene;
         }
 
         // Not in Unity: every live component of an active GameObject, in creation order.

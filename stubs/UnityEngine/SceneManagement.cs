@@ -65,7 +65,7 @@ namespace UnityEngine.SceneManagement
         {
             Scene scene = NewScene(name);
             GameObject[] roots = Engine.gameObjects
-                .Where(go => go.sceneField != DontDestroyScene)
+                .Where(go => go.transform.parent is null && !go.isAsset && go.sceneField != DontDestroyScene)
                 .ToArray();
             active = scene;
             foreach (var root in roots)
