@@ -4,6 +4,7 @@ using System.Diagnostics;
 using System.IO;
 using System.Linq;
 using AsmodeeNet.Foundation;
+using Canis.utils.localization;
 using Firebase.Analytics;
 using iron;
 using iron.prefs;

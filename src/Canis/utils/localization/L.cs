@@ -1,6 +1,7 @@
+using localization;
 using solnerex.core.localization;
 
-namespace localization
+namespace Canis.utils.localization
 {
 	/// <summary>
 	/// Looks up localized text.
