@@ -1,4 +1,4 @@
-// Stand-in for the store SDK (Galaxy.Api): sign-in with no store client, answered in-process.
+// Stand-in for the store SDK (Galaxy.Api): sign-in to the in-process store service, with no store client.
 namespace Galaxy.Api
 {
     public enum FailureReason
@@ -21,10 +21,10 @@ namespace Galaxy.Api
     public class IUser
     {
         private bool signedIn;
+        private static readonly GalaxyID localUser = new GalaxyID(1);
 
         /// <summary>
-        /// Signs in the local store user; no store server is reached, so the user stays off-line
-        /// whatever is asked.
+        /// Signs in the local store user to the in-process store service; no store server is reached.
         /// </summary>
         public void SignInGalaxy(bool requireOnline, IAuthListener listener)
         {
@@ -34,7 +34,12 @@ namespace Galaxy.Api
 
         public bool SignedIn() => signedIn;
 
-        public bool IsLoggedOn() => false;
+        /// <summary>
+        /// The store service is in-process, so a signed-in user is logged on to it.
+        /// </summary>
+        public bool IsLoggedOn() => signedIn;
+
+        public GalaxyID GetGalaxyID() => signedIn ? localUser : new GalaxyID(0);
     }
 
     public class IUtils
@@ -46,9 +51,12 @@ namespace Galaxy.Api
     {
         private static readonly IUser user = new IUser();
         private static readonly IUtils utils = new IUtils();
+        private static readonly IStats stats = new IStats();
 
         public static IUser User() => user;
 
         public static IUtils Utils() => utils;
+
+        public static IStats Stats() => stats;
     }
 }

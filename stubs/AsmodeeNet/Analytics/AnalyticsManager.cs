@@ -56,5 +56,11 @@ namespace AsmodeeNet.Analytics
             var properties = new Dictionary<string, object>(extra ?? new Dictionary<string, object>()) { { "boot_step", step } };
             Foundation.CoreApplication.Instance.AnalyticsManager.LogEvent("APP_BOOT", properties);
         }
+
+        public static void LogAchievementUnlockEvent(string achievementId, Dictionary<string, object> extra)
+        {
+            var properties = new Dictionary<string, object>(extra ?? new Dictionary<string, object>()) { { "achievement_id", achievementId } };
+            Foundation.CoreApplication.Instance.AnalyticsManager.LogEvent("ACHIEVEMENT_UNLOCKED", properties);
+        }
     }
 }

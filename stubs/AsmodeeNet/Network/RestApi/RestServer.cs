@@ -1,0 +1,49 @@
+// Stand-in for the publisher's web servers (AsmodeeNet REST API): accounts, the games' achievements and the awards granted, kept in-process.
+using System.Collections.Generic;
+using System.Linq;
+
+namespace AsmodeeNet.Network.RestApi
+{
+    public class RestServer
+    {
+        public readonly Dictionary<string, User> Accounts = new Dictionary<string, User>();
+
+        /// <summary>
+        /// Each game's achievements, as its publisher set them up.
+        /// </summary>
+        public readonly Dictionary<string, List<GameAchievementGetData>> Achievements = new Dictionary<string, List<GameAchievementGetData>>();
+
+        /// <summary>
+        /// The award ids granted to each user.
+        /// </summary>
+        public readonly Dictionary<int, List<int>> Awards = new Dictionary<int, List<int>>();
+
+        /// <summary>
+        /// The account of that name, made on first sign-in; a new account owns nothing.
+        /// </summary>
+        public User Account(string loginName)
+        {
+            if (!Accounts.TryGetValue(loginName, out User user))
+            {
+                user = new User { UserId = Accounts.Count + 1, LoginName = loginName };
+                Accounts.Add(loginName, user);
+            }
+            return user;
+        }
+
+        internal IEnumerable<GameAchievementGetData> GameAchievements(string game, AchievementType type) =>
+            Achievements.TryGetValue(game, out var list) ? list.Where(a => a.Type == type) : Enumerable.Empty<GameAchievementGetData>();
+
+        internal List<int> UserAwards(int userId)
+        {
+            if (!Awards.TryGetValue(userId, out var awards))
+            {
+                Awards[userId] = awards = new List<int>();
+            }
+            return awards;
+        }
+
+        internal static WebError CheckSignedIn(OAuthGate gate) =>
+            gate?.UserDetails == null ? new WebError(401, "not signed in") : null;
+    }
+}
