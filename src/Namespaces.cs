@@ -1,5 +1,4 @@
 // The game's own namespaces that its files import but whose types are not in the build yet.
-namespace iron.achievements {}
 namespace iron.confighub {}
 namespace iron.data {}
 namespace iron.social {}
@@ -11,3 +10,10 @@ namespace Canis.utils.structs {}
 namespace sound {}
 namespace Sound.core {}
 namespace Sound.impl {}
+namespace Source.client.enums {}
+namespace IronCanis.match {}
+namespace gamelib.data {}
+namespace solnerex.iap.data.attributes {}
+namespace solnerex.iap.epic {}
+namespace solnerex.iap.store.systemapi {}
+namespace Canis.core {}

@@ -2,3 +2,6 @@
 namespace AsmodeeNet.Commands {}
 namespace AsmodeeNet.User {}
 namespace AsmodeeNet.User.UserBrowser {}
+namespace Asmodee.Core {}
+namespace AsmodeeNet.Foundation.IGAPI {}
+namespace AsmodeeNet.Foundation.IGAPI.Data {}
