@@ -12,10 +12,10 @@ namespace iron.client.prompt.prompts
         public bool Resolved { get; private set; }
         public DataComposition PromptData { get; }
 
-        public GenericPrompt(DataComposition data, IEnumerable<string> tags)
+        public GenericPrompt(DataComposition data, params string[] subSection)
         {
             PromptData = data;
-            PrefabLookupTags = tags;
+            PrefabLookupTags = subSection;
         }
 
         public int Result { get; private set; }
