@@ -1,3 +1,5 @@
+using solnerex.core.settings;
+
 namespace solnerex.core.settings.config.definitions
 {
 	public class StringConfigDefinition : ConfigDefinition
@@ -11,9 +13,9 @@ namespace solnerex.core.settings.config.definitions
 			this.defaultValue = defaultValue;
 		}
 
-		public string Get()
+		public Setting<string> Get()
 		{
-			return tryRead(Key, out string value) ? value : defaultValue;
+			return new Setting<string>(() => tryRead(Key, out string value) ? value : defaultValue);
 		}
 	}
 }

@@ -1,4 +1,5 @@
 using Canis.settings;
+using solnerex.core.settings;
 using UnityEngine;
 
 namespace solnerex.core.settings.playerPrefs.definitions
@@ -13,6 +14,7 @@ namespace solnerex.core.settings.playerPrefs.definitions
 		private readonly bool isSystem;
 		private readonly T defaultValue;
 		private readonly string nameSpace;
+		private ulong version;
 
 		protected PrefDefinition(string key, bool isSystem, T defaultValue, string nameSpace)
 		{
@@ -24,15 +26,16 @@ namespace solnerex.core.settings.playerPrefs.definitions
 
 		private string storedKey => isSystem ? nameSpace + Key : SimpleSettings.AccountPrefFormatter.Format(nameSpace + Key);
 
-		public T Get()
+		public Setting<T> Get()
 		{
-			return PlayerPrefs.HasKey(storedKey) ? read(storedKey) : defaultValue;
+			return new Setting<T>(() => PlayerPrefs.HasKey(storedKey) ? read(storedKey) : defaultValue, Set, () => version);
 		}
 
 		public void Set(T value)
 		{
 			write(storedKey, value);
 			PlayerPrefs.Save();
+			version++;
 		}
 
 		protected abstract T read(string key);
