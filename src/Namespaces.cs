@@ -3,7 +3,6 @@ namespace iron.confighub {}
 namespace iron.data {}
 namespace iron.social {}
 namespace solnerex.core.data {}
-namespace solnerex.core.match.commands {}
 namespace solnerex.core.settings.playerPrefs {}
 namespace Canis.platform {}
 namespace Canis.utils.structs {}
@@ -11,7 +10,6 @@ namespace sound {}
 namespace Sound.core {}
 namespace Sound.impl {}
 namespace Source.client.enums {}
-namespace IronCanis.match {}
 namespace gamelib.data {}
 namespace solnerex.iap.data.attributes {}
 namespace solnerex.iap.epic {}

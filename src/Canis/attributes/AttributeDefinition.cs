@@ -13,5 +13,10 @@ namespace Canis.attributes
 			Key = key;
 			Name = name;
 		}
+
+		/// <summary>
+		/// A new attribute of this definition that holds no value yet.
+		/// </summary>
+		internal abstract IAttribute CreateEmpty();
 	}
 }

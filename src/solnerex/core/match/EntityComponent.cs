@@ -1,9 +1,86 @@
+using System.Collections.Generic;
+using Canis.attributes;
+using Canis.utils.ids;
+using solnerex.core.data.composition;
+
 namespace solnerex.core.match
 {
 	/// <summary>
-	/// A game entity: a unit, an area, a card or a player.
+	/// A game entity: a unit, an area, a card or a player. It sits in a tree (Parent, Children) and
+	/// holds typed attributes; its Version goes up when its attributes or its children change.
 	/// </summary>
-	public class EntityComponent
+	public class EntityComponent : AttributeDataComponent
 	{
+		public EntityComponent(EntityID entityID, AccountID owningPlayerID, MutableAttributes attributes) : base(attributes)
+		{
+			EntityID = entityID;
+			OwningPlayerID = owningPlayerID;
+		}
+
+		public EntityID EntityID { get; }
+
+		public AccountID OwningPlayerID { get; }
+
+		public string EntityName { get; internal set; }
+
+		public EntityComponent Parent { get; private set; }
+
+		public List<EntityComponent> Children { get; } = new List<EntityComponent>();
+
+		/// <summary>
+		/// Moves the entity (from wherever it was) to the end of this one's children.
+		/// </summary>
+		public void AddChild(EntityComponent child)
+		{
+			child.RemoveFromParent();
+			child.Parent = this;
+			Children.Add(child);
+			markDirty();
+		}
+
+		public void RemoveFromParent()
+		{
+			if (Parent != null)
+			{
+				Parent.Children.Remove(this);
+				Parent.markDirty();
+				Parent = null;
+			}
+		}
+
+		/// <summary>
+		/// Gives the entity its name and the values of the attributes given.
+		/// </summary>
+		public void Introduce(string name, ReadOnlyAttributes attributes)
+		{
+			EntityName = name;
+			foreach (IAttribute attribute in attributes)
+			{
+				Attributes.Set(attribute);
+			}
+			markDirty();
+		}
+
+		/// <summary>
+		/// Puts a component beside this entity in its composition.
+		/// </summary>
+		public void Add(DataComponent component)
+		{
+			((DataComposition)this).Add(component);
+		}
+
+		/// <summary>
+		/// A detached copy: same id, owner, name and attribute values; no parent, children or
+		/// composition.
+		/// </summary>
+		public EntityComponent Clone()
+		{
+			return new EntityComponent(EntityID, OwningPlayerID, new MutableAttributes(this)) { EntityName = EntityName };
+		}
+
+		public override string ToString()
+		{
+			return EntityName + "#" + EntityID;
+		}
 	}
 }

@@ -11,7 +11,7 @@ namespace solnerex.iap.gog
 
 		public override string Purchase(IAPProduct product, string commerceURL, string authorization)
 		{
-			return Commerce.CommerceBackend.Purchase(commerceURL, authorization, GOGID, product.ArchetypeID.Id);
+			return Commerce.CommerceBackend.Purchase(commerceURL, authorization, GOGID, product.ArchetypeID.ToString());
 		}
 	}
 }

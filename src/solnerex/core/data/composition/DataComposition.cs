@@ -16,20 +16,25 @@ namespace solnerex.core.data.composition
 
 		public DataComposition(params DataComponent[] components)
 		{
-			this.components = new List<DataComponent>(components);
+			this.components = new List<DataComponent>(components.Length);
+			foreach (DataComponent component in components)
+			{
+				Add(component);
+			}
 		}
 
 		/// <summary>
-		/// A single component stands for the composition that holds only it.
+		/// A component stands for its composition (a new one holding only it when it has none).
 		/// </summary>
 		public static implicit operator DataComposition(DataComponent component)
 		{
-			return new DataComposition(component);
+			return component == null ? null : component.Composition ?? new DataComposition(component);
 		}
 
 		public void Add(DataComponent component)
 		{
 			components.Add(component);
+			component.Composition ??= this;
 		}
 
 		/// <summary>

@@ -1,0 +1,76 @@
+using System.Collections;
+using System.Collections.Generic;
+
+namespace Canis.attributes
+{
+	/// <summary>
+	/// A set of attributes that can be changed. Asking for an attribute that is not there adds an
+	/// empty one, so a holder of it sees the value once it is set.
+	/// </summary>
+	public class MutableAttributes : ReadOnlyAttributes
+	{
+		private readonly Dictionary<int, IAttribute> attributes = new Dictionary<int, IAttribute>();
+
+		public MutableAttributes()
+		{
+		}
+
+		/// <summary>
+		/// A copy of the source's attributes.
+		/// </summary>
+		public MutableAttributes(ReadOnlyAttributes source)
+		{
+			foreach (IAttribute attribute in source)
+			{
+				attributes[attribute.Name] = attribute.Copy();
+			}
+		}
+
+		public ReadOnlyAttribute<T> GetAttribute<T>(AttributeDefinition<T> definition)
+		{
+			if (!attributes.TryGetValue(definition.Key, out IAttribute attribute))
+			{
+				attribute = definition.CreateEmpty();
+				attributes.Add(definition.Key, attribute);
+			}
+			return (ReadOnlyAttribute<T>)attribute;
+		}
+
+		public IAttribute GetAttribute(int key)
+		{
+			attributes.TryGetValue(key, out IAttribute attribute);
+			return attribute;
+		}
+
+		public T GetAttributeValue<T>(AttributeDefinition definition, T defaultValue)
+		{
+			return GetAttribute(definition.Key)?.Value is T value ? value : defaultValue;
+		}
+
+		/// <summary>
+		/// Gives the attribute of the same key the value of this one (adding a copy when there is
+		/// none yet).
+		/// </summary>
+		public void Set(IAttribute attribute)
+		{
+			if (attributes.TryGetValue(attribute.Name, out IAttribute existing))
+			{
+				existing.Assign(attribute.Value);
+			}
+			else
+			{
+				attributes.Add(attribute.Name, attribute.Copy());
+			}
+		}
+
+		public IEnumerator<IAttribute> GetEnumerator()
+		{
+			return attributes.Values.GetEnumerator();
+		}
+
+		IEnumerator IEnumerable.GetEnumerator()
+		{
+			return GetEnumerator();
+		}
+	}
+}

@@ -1,0 +1,9 @@
+namespace IronCanis.scenario
+{
+	/// <summary>
+	/// An objective of a scenario.
+	/// </summary>
+	public class Objective
+	{
+	}
+}
