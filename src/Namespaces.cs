@@ -15,3 +15,4 @@ namespace solnerex.iap.data.attributes {}
 namespace solnerex.iap.epic {}
 namespace solnerex.iap.store.systemapi {}
 namespace Canis.core {}
+namespace solnerex.iap.store.dirus {}

@@ -9,6 +9,8 @@ public abstract class Subscriber<T> : MonoBehaviour where T : DataComponent
 {
 	protected T model;
 
+	protected T Model => model;
+
 	private SubscriptionProvider provider;
 
 	private void Start()

@@ -22,5 +22,13 @@ namespace Canis.attributes
 				byKey.Add(definition.Key, definition);
 			}
 		}
+
+		/// <summary>
+		/// The definition with that key, or null.
+		/// </summary>
+		public static AttributeDefinition Find(int key)
+		{
+			return byKey.TryGetValue(key, out AttributeDefinition definition) ? definition : null;
+		}
 	}
 }

@@ -115,7 +115,7 @@ namespace IronCanis.data.attributes
 		public static readonly AttributeDefinition<AccountID> GameLogReceiver = new AttributeDefinition<AccountID>(199, nameof(GameLogReceiver));
 		public static readonly AttributeDefinition<AccountID> GameLogRequester = new AttributeDefinition<AccountID>(200, nameof(GameLogRequester));
 		public static readonly AttributeDefinition<List<AccountID>> GameLogPlayers = new AttributeDefinition<List<AccountID>>(201, nameof(GameLogPlayers));
-		public static readonly AttributeDefinition<string> OnlineFeature = new AttributeDefinition<string>(202, nameof(OnlineFeature));
+		public static readonly AttributeDefinition<string> OnlineFeature = new AttributeDefinition<string>(400127, nameof(OnlineFeature));
 		public static readonly AttributeDefinition<int?> EntityComponentTypeID = new AttributeDefinition<int?>(203, nameof(EntityComponentTypeID));
 
 		public static IEnumerable<AttributeDefinition> Definitions =>

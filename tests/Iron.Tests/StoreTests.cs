@@ -1,0 +1,247 @@
+using System;
+using System.Collections;
+using System.Collections.Generic;
+using System.IO;
+using System.Reflection;
+using AsmodeeNet.Foundation;
+using gamelib.ui;
+using iron.asmodee;
+using iron.client.prompt;
+using iron.client.prompt.prompts;
+using iron.iap;
+using iron.prompt.data;
+using solnerex.core.ui.prompt.prompts;
+using solnerex.iap.store;
+using UnityEngine;
+using UnityEngine.Events;
+using UnityEngine.SceneManagement;
+using UnityEngine.UI;
+using Xunit;
+
+namespace Iron.Tests
+{
+    public class StoreTests : IDisposable
+    {
+        /// <summary>
+        /// The Dialog scope's prompter, as the scene holds one: it keeps each prompt it shows.
+        /// </summary>
+        private class DialogPrompter : IronPrompter
+        {
+            public readonly List<GenericPrompt> Shown = new List<GenericPrompt>();
+            private IPrompt current;
+
+            public override IPrompt CurrentPrompt => current;
+
+            public override IEnumerator Prompt(IPrompt prompt, IronPromptDisplayData displayData = null)
+            {
+                var generic = (GenericPrompt)prompt;
+                Shown.Add(generic);
+                current = prompt;
+                while (!generic.Resolved)
+                {
+                    yield return null;
+                }
+                current = null;
+            }
+        }
+
+        private DialogPrompter prompter;
+
+        public StoreTests()
+        {
+            Engine.Reset();
+            Application.persistentDataPath = Path.Combine(Path.GetTempPath(), "iron-tests-" + Guid.NewGuid().ToString("N"));
+        }
+
+        public void Dispose()
+        {
+            Engine.Reset();
+        }
+
+        private static void set(object target, string field, object value)
+        {
+            for (Type type = target.GetType(); type != null; type = type.BaseType)
+            {
+                FieldInfo info = type.GetField(field, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly);
+                if (info != null)
+                {
+                    info.SetValue(target, value);
+                    return;
+                }
+            }
+            throw new ArgumentException(field);
+        }
+
+        private void boot()
+        {
+            host.Program.CreateBootScene();
+            Assert.True(Engine.RunUntil(() => SceneManager.GetActiveScene().name == "Landing" && Galaxy.Api.GalaxyInstance.User().SignedIn()));
+            createPrompter();
+        }
+
+        private void createPrompter()
+        {
+            prompter = add<DialogPrompter>("Prompter", null, p => set(p, "scopes", new List<IronModalScope> { IronModalScope.Dialog }));
+        }
+
+        private static T add<T>(string name, Transform parent, Action<T> wire = null) where T : Component
+        {
+            var gameObject = new GameObject(name);
+            gameObject.transform.SetParent(parent);
+            gameObject.SetActive(false);
+            T component = gameObject.AddComponent<T>();
+            wire?.Invoke(component);
+            gameObject.SetActive(true);
+            return component;
+        }
+
+        private static IronIAPStoreBehaviour createStore()
+        {
+            var store = new GameObject("Store");
+            store.AddComponent<solnerex.iap.store.DirusProductProvider>();
+            store.AddComponent<IronIAPStoreFactory>();
+            return store.AddComponent<IronIAPStoreBehaviour>();
+        }
+
+        /// <summary>
+        /// The two expansion panels that IronProductInitializer fills; returns the Feast for Crows one.
+        /// </summary>
+        private static SubscriptionProvider createProductPanels()
+        {
+            SubscriptionProvider panel(string name)
+            {
+                var provider = add<SubscriptionProvider>(name, null);
+                provider.gameObject.AddComponent<Animator>();
+                add<IAPOwnershipRenderer>("Owned", provider.transform, r => set(r, "animator", r.gameObject.AddComponent<Animator>()));
+                return provider;
+            }
+            SubscriptionProvider adwd = panel("ADWD"), affc = panel("AFFC");
+            add<IronProductInitializer>("Products", null, i =>
+            {
+                set(i, "adwdProvider", adwd);
+                set(i, "affcProvider", affc);
+            });
+            return affc;
+        }
+
+        private static bool ownershipShown(SubscriptionProvider panel) =>
+            panel.GetComponentInChildren<IAPOwnershipRenderer>().GetComponent<Animator>().GetBool("PlayerOwns");
+
+        private static GameObject toggledByFeastForCrows()
+        {
+            var target = new GameObject("Owned badge");
+            target.SetActive(false);
+            add<ToggleByProductOwnership>("Toggle", null, t =>
+            {
+                set(t, "targetObject", target);
+                set(t, "feastForCrows", true);
+            });
+            return target;
+        }
+
+        [Fact]
+        public void NothingIsOwnedWithoutAGrant()
+        {
+            boot();
+            IronIAPStoreBehaviour store = createStore();
+            SubscriptionProvider affc = createProductPanels();
+            Assert.True(affc.GetComponent<Animator>().GetBool("Spinner"));
+
+            Engine.RunUntil(() => false, 10);
+
+            Assert.True(store.Initialized);
+            Assert.False(affc.GetComponent<Animator>().GetBool("Spinner"));
+            Assert.Equal(IronProducts.FeastForCrows, affc.Data.GetOne<IAPProductDataComponent>().product.ArchetypeID);
+            Assert.False(IronProducts.OwnsFeastForCrows());
+            Assert.False(IronProducts.OwnsDanceWithDragons());
+            Assert.False(ownershipShown(affc));
+            Assert.False(toggledByFeastForCrows().activeSelf);
+        }
+
+        [Fact]
+        public void AnExpansionNamedByTheAccountsFeaturesIsShownOwned()
+        {
+            boot();
+            CoreApplication.Instance.OAuthGate.UserDetails.Features = new[] { "gotdbg-affc" };
+            createStore();
+            SubscriptionProvider affc = createProductPanels();
+
+            Engine.RunUntil(() => false, 10);
+
+            Assert.True(IronProducts.OwnsFeastForCrows());
+            Assert.False(IronProducts.OwnsDanceWithDragons());
+            Assert.True(ownershipShown(affc));
+            Assert.True(toggledByFeastForCrows().activeSelf);
+            Assert.Equal("{\"gotdbg-affc\":true,\"gotdbg-adwd\":false}", IronProducts.GetAnalyticsDlcOwned()["dlc_owned"]);
+        }
+
+        [Fact]
+        public void BuyingAnExpansionIsRefusedAndShowsThePurchaseError()
+        {
+            boot();
+            IronIAPStoreBehaviour store = createStore();
+            SubscriptionProvider affc = createProductPanels();
+            var renderer = add<IAPProductRenderer>("Buy", affc.transform);
+            var link = add<IronIAPProductLink>("Link", affc.transform, l => set(l, "productRenderer", renderer));
+            var spinner = new GameObject("Spinner").AddComponent<IAPPurchaseSpinner>();
+            var started = new UnityEvent();
+            var ended = new UnityEvent();
+            started.AddListener(spinner.Event_Show);
+            ended.AddListener(spinner.Event_Hide);
+            set(store, "purchaseStarted", started);
+            set(store, "purchaseEnded", ended);
+            Engine.RunUntil(() => false, 10);
+
+            link.Event_PurchaseProduct();
+            Engine.RunUntil(() => false, 10);
+
+            Assert.Equal(2, prompter.Shown.Count);
+            Assert.Equal("iap.purchasing", prompter.Shown[0].PromptData.GetOne<GenericPromptData>().Body);
+            Assert.True(prompter.Shown[0].Resolved);
+            Assert.Equal("iap.purchasesError", prompter.Shown[1].PromptData.GetOne<GenericPromptData>().Body);
+            Assert.False(IronProducts.OwnsFeastForCrows());
+        }
+
+        private static (Button, IronRestorePurchases) createRestoreButton()
+        {
+            var button = new GameObject("Restore").AddComponent<Button>();
+            return (button, add<IronRestorePurchases>("RestorePurchases", null, r => set(r, "restorePurchasesButton", button)));
+        }
+
+        [Fact]
+        public void RestoreReadsTheAccountAgainAndDisablesTheButton()
+        {
+            boot();
+            createStore();
+            var (button, restore) = createRestoreButton();
+            Engine.RunUntil(() => false, 10);
+            CoreApplication.Instance.OAuthGate.UserDetails.Features = new[] { "gotdbg-adwd" };
+
+            restore.Event_Restore();
+            Engine.RunUntil(() => false, 10);
+
+            Assert.True(IronProducts.OwnsDanceWithDragons());
+            Assert.False(button.interactable);
+            Assert.Equal("iap.restoringPurchases", Assert.Single(prompter.Shown).PromptData.GetOne<GenericPromptData>().Body);
+            Assert.True(prompter.Shown[0].Resolved);
+        }
+
+        [Fact]
+        public void RestoreSignedOutFailsWithTheRestoreError()
+        {
+            new GameObject("CoreApplication").AddComponent<SOLNEREXCoreApplication>();
+            createPrompter();
+            createStore();
+            var (button, restore) = createRestoreButton();
+            Engine.RunUntil(() => false, 10);
+
+            restore.Event_Restore();
+            Engine.RunUntil(() => false, 10);
+
+            Assert.True(button.interactable);
+            Assert.Equal(2, prompter.Shown.Count);
+            Assert.True(prompter.Shown[0].Resolved);
+            Assert.Equal("iap.restorePurchasesError", prompter.Shown[1].PromptData.GetOne<GenericPromptData>().Body);
+        }
+    }
+}
