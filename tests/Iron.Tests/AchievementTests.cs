@@ -2,13 +2,18 @@ using System;
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
+using System.Reflection;
 using AsmodeeNet.Foundation;
 using AsmodeeNet.Network.RestApi;
+using gamelib.achievements;
 using Galaxy.Api;
 using iron.achievements;
 using IronCanis.achievements;
+using iron.asmodee;
 using solnerex.core.commands;
+using TMPro;
 using UnityEngine;
+using UnityEngine.UI;
 using UnityEngine.SceneManagement;
 using Xunit;
 
@@ -22,6 +27,11 @@ namespace Iron.Tests
         {
             Engine.Reset();
             Application.persistentDataPath = Path.Combine(Path.GetTempPath(), "iron-tests-" + Guid.NewGuid().ToString("N"));
+            Application.systemLanguage = SystemLanguage.English;
+        }
+
+        private static void boot()
+        {
             host.Program.CreateBootScene();
             Assert.True(Engine.RunUntil(() => SceneManager.GetActiveScene().name == "Landing" && GalaxyInstance.User().SignedIn()));
         }
@@ -53,6 +63,7 @@ namespace Iron.Tests
         [Fact]
         public void CompletedAchievementIsAwardedAndStoredInTheStoreStats()
         {
+            boot();
             server.Achievements[Game] = new List<GameAchievementGetData> { achievement(IronAchievements.CampaignComplete) };
 
             complete(IronAchievements.CampaignComplete);
@@ -66,11 +77,84 @@ namespace Iron.Tests
         [Fact]
         public void AwardUnknownToThePublisherIsStillStoredInTheStoreStats()
         {
+            boot();
             complete(IronAchievements.Heartbroken);
 
             Assert.Empty(server.Awards);
             Assert.True(GalaxyInstance.Stats().GetAchievement("iron" + (int)IronAchievements.Heartbroken));
             Assert.Equal(0, unlockEvents());
+        }
+    
+        private static void set(object target, string field, object value) =>
+            target.GetType().GetField(field, BindingFlags.Instance | BindingFlags.NonPublic).SetValue(target, value);
+
+        private static GameObject child(Transform parent, string name)
+        {
+            var gameObject = new GameObject(name);
+            gameObject.transform.SetParent(parent);
+            return gameObject;
+        }
+
+        /// <summary>
+        /// The dialog as its scene holds it: the local achievement list, the grid and the row prefab.
+        /// </summary>
+        private static Transform showDialog()
+        {
+            var data = new AchievementData();
+            set(data, "achievements", new List<AchievementDataEntry>
+            {
+                new AchievementDataEntry { ID = (int)IronAchievements.CampaignComplete, NameKey = "achievement.campaign.name", DescriptionKey = "achievement.campaign.description" },
+                new AchievementDataEntry { ID = (int)IronAchievements.GroupTherapy, NameKey = "achievement.therapy.name", DescriptionKey = "achievement.therapy.description", Hidden = true }
+            });
+            var prefab = new GameObject("AchievementRow");
+            prefab.SetActive(false);
+            var row = prefab.AddComponent<SubscriptionProvider>();
+            var renderer = prefab.AddComponent<IronAchievementRenderer>();
+            set(renderer, "icon", child(prefab.transform, "Icon").AddComponent<Image>());
+            set(renderer, "name", child(prefab.transform, "Name").AddComponent<TextMeshProUGUI>());
+            set(renderer, "description", child(prefab.transform, "Description").AddComponent<TextMeshProUGUI>());
+            set(renderer, "lockedDisplay", child(prefab.transform, "Locked"));
+
+            var dialogObject = new GameObject("AchievementsDialog");
+            dialogObject.SetActive(false);
+            var dialog = dialogObject.AddComponent<IronAchievementsDialog>();
+            var grid = child(dialogObject.transform, "Grid").transform;
+            set(dialog, "achievementData", data);
+            set(dialog, "gridRoot", grid);
+            set(dialog, "achievementPrefab", row);
+            dialogObject.SetActive(true);
+            Engine.RunUntil(() => false, 10);
+            return grid;
+        }
+
+        private static (string name, string description, bool locked) shown(Transform row) =>
+            (row.Find("Name").GetComponent<TMP_Text>().text, row.Find("Description").GetComponent<TMP_Text>().text, row.Find("Locked").gameObject.activeSelf);
+
+        [Fact]
+        public void DialogShowsTheServersAchievementsUnlockedWhereAwarded()
+        {
+            boot();
+            server.Achievements[Game] = new List<GameAchievementGetData> { achievement(IronAchievements.CampaignComplete), achievement(IronAchievements.GroupTherapy, true) };
+            server.Awards[CoreApplication.Instance.OAuthGate.UserDetails.UserId] = new List<int> { (int)IronAchievements.CampaignComplete };
+
+            Transform grid = showDialog();
+
+            Assert.Equal(2, grid.childCount);
+            Assert.Equal(("CampaignComplete name", "CampaignComplete text", false), shown(grid.GetChild(0)));
+            Assert.Equal(("GroupTherapy name", "achievement.description.Hidden", true), shown(grid.GetChild(1)));
+            Assert.Equal(Color.white, grid.GetChild(0).Find("Icon").GetComponent<Image>().color);
+        }
+
+        [Fact]
+        public void DialogShowsTheLocalListAllLockedWhenTheServerRefuses()
+        {
+            new GameObject("CoreApplication").AddComponent<SOLNEREXCoreApplication>();
+
+            Transform grid = showDialog();
+
+            Assert.Equal(2, grid.childCount);
+            Assert.Equal(("achievement.campaign.name", "achievement.campaign.description", true), shown(grid.GetChild(0)));
+            Assert.Equal(("achievement.therapy.name", "achievement.description.Hidden", true), shown(grid.GetChild(1)));
         }
     }
 }
