@@ -6,7 +6,7 @@ namespace AsmodeeNet.Network.RestApi
 {
     public class RestServer
     {
-        public readonly Dictionary<string, User> Accounts = new Dictionary<string, User>();
+        private readonly Dictionary<string, User> accounts = new Dictionary<string, User>();
 
         /// <summary>
         /// Each game's achievements, as its publisher set them up.
@@ -23,10 +23,10 @@ namespace AsmodeeNet.Network.RestApi
         /// </summary>
         public User Account(string loginName)
         {
-            if (!Accounts.TryGetValue(loginName, out User user))
+            if (!accounts.TryGetValue(loginName, out User user))
             {
-                user = new User { UserId = Accounts.Count + 1, LoginName = loginName };
-                Accounts.Add(loginName, user);
+                user = new User { UserId = accounts.Count + 1, LoginName = loginName };
+                accounts.Add(loginName, user);
             }
             return user;
         }
