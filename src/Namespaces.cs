@@ -16,3 +16,5 @@ namespace solnerex.iap.epic {}
 namespace solnerex.iap.store.systemapi {}
 namespace Canis.core {}
 namespace solnerex.iap.store.dirus {}
+namespace Core.Commands {}
+namespace Canis.commands {}

@@ -5,5 +5,6 @@ namespace IronCanis.scenario
 	/// </summary>
 	public class Objective
 	{
+		public int id;
 	}
 }

@@ -1,4 +1,3 @@
-using System.Collections.Generic;
 using Canis.attributes;
 using Canis.utils.ids;
 using solnerex.core.data.composition;
@@ -25,7 +24,7 @@ namespace solnerex.core.match
 
 		public EntityComponent Parent { get; private set; }
 
-		public List<EntityComponent> Children { get; } = new List<EntityComponent>();
+		public EntityChildren Children { get; } = new EntityChildren();
 
 		/// <summary>
 		/// Moves the entity (from wherever it was) to the end of this one's children.
@@ -35,6 +34,7 @@ namespace solnerex.core.match
 			child.RemoveFromParent();
 			child.Parent = this;
 			Children.Add(child);
+			Children.Version++;
 			markDirty();
 		}
 
@@ -43,6 +43,7 @@ namespace solnerex.core.match
 			if (Parent != null)
 			{
 				Parent.Children.Remove(this);
+				Parent.Children.Version++;
 				Parent.markDirty();
 				Parent = null;
 			}
