@@ -21,4 +21,21 @@ public static class GameObjectUtil
 		}
 		return copy;
 	}
+
+	/// <summary>
+	/// The object's component of type T, added when it has none.
+	/// </summary>
+	public static T GetComponentForced<T>(this GameObject gameObject) where T : Component
+	{
+		return gameObject.GetComponent<T>() ?? gameObject.AddComponent<T>();
+	}
+
+	/// <summary>
+	/// The component of type T on the object of the given component; throws when there is none.
+	/// </summary>
+	public static T GetComponentOrThrow<T>(Component owner)
+	{
+		T found = owner.GetComponent<T>();
+		return found != null ? found : throw new System.InvalidOperationException(typeof(T).Name + " missing on " + owner.name);
+	}
 }

@@ -5,3 +5,5 @@ namespace AsmodeeNet.User.UserBrowser {}
 namespace Asmodee.Core {}
 namespace AsmodeeNet.Foundation.IGAPI {}
 namespace AsmodeeNet.Foundation.IGAPI.Data {}
+namespace AsmodeeNet.Foundation.Client {}
+namespace DC.Obb {}

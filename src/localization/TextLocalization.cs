@@ -1,12 +1,15 @@
 using System;
 using System.Globalization;
+using System.Linq;
+using System.Reflection;
 
 namespace localization
 {
 	public static class TextLocalization
 	{
 		/// <summary>
-		/// Each name is the name of its strings resource, "loc/&lt;name&gt;".
+		/// The first name of each locale is the name of its strings resource, "loc/&lt;name&gt;"; the game also
+		/// calls the locales by language.
 		/// </summary>
 		public enum Locale
 		{
@@ -14,7 +17,24 @@ namespace localization
 			fr_FR,
 			de_DE,
 			es_419,
-			it_IT
+			it_IT,
+			ru_RU,
+			pl_PL,
+			uk_UA,
+			FrenchCN,
+			English = en_US,
+			French = fr_FR,
+			German = de_DE,
+			SpanishES = es_419,
+			Italian = it_IT,
+			Russian = ru_RU,
+			Polish = pl_PL,
+			Ukrainian = uk_UA
+		}
+
+		public static string ResourceName(Locale locale)
+		{
+			return typeof(Locale).GetFields(BindingFlags.Public | BindingFlags.Static).First(f => (Locale)f.GetValue(null) == locale).Name;
 		}
 
 		/// <summary>

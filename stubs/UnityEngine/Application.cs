@@ -22,6 +22,8 @@ namespace UnityEngine
 
         public static string dataPath { get; } = System.AppContext.BaseDirectory;
 
+        public static string streamingAssetsPath => Path.Combine(dataPath, "StreamingAssets");
+
         public static bool isEditor => false;
 
         public static bool isMobilePlatform => false;

@@ -10,6 +10,21 @@ namespace UnityEngine
             Write(LogType.Log, Text(message), null);
         }
 
+        public static void Log(object message, Object context)
+        {
+            Write(LogType.Log, Text(message), null);
+        }
+
+        public static void LogErrorFormat(string format, params object[] args)
+        {
+            Write(LogType.Error, string.Format(format, args), null);
+        }
+
+        public static void LogWarningFormat(string format, params object[] args)
+        {
+            Write(LogType.Warning, string.Format(format, args), null);
+        }
+
         public static void LogWarning(object message)
         {
             Write(LogType.Warning, Text(message), null);

@@ -32,6 +32,8 @@ namespace UnityEngine
 
         public Transform transform { get; private set; }
 
+        public GameObject gameObject => this;
+
         public string tag { get; set; } = "Untagged";
 
         public int layer { get; set; }

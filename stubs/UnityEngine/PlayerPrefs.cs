@@ -52,6 +52,11 @@ namespace UnityEngine
             return Values.ContainsKey(key);
         }
 
+        public static void DeleteKey(string key)
+        {
+            Values.Remove(key);
+        }
+
         public static void DeleteAll()
         {
             Values.Clear();

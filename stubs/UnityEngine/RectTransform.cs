@@ -19,6 +19,16 @@ namespace UnityEngine
         public Vector2 pivot { get; set; } = new Vector2(0.5f, 0.5f);
 
         public Rect rect => new Rect(-pivot.x * sizeDelta.x, -pivot.y * sizeDelta.y, sizeDelta.x, sizeDelta.y);
+
+        // Bottom-left, top-left, top-right, bottom-right, in world space.
+        public void GetWorldCorners(Vector3[] fourCornersArray)
+        {
+            Rect r = rect;
+            fourCornersArray[0] = TransformPoint(new Vector3(r.x, r.y));
+            fourCornersArray[1] = TransformPoint(new Vector3(r.x, r.y + r.height));
+            fourCornersArray[2] = TransformPoint(new Vector3(r.x + r.width, r.y + r.height));
+            fourCornersArray[3] = TransformPoint(new Vector3(r.x + r.width, r.y));
+        }
     }
 
     public struct Rect

@@ -3,6 +3,7 @@ using System;
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
+using System.Reflection;
 using System.Text;
 
 namespace UnityEngine
@@ -30,7 +31,9 @@ namespace UnityEngine
     }
 
     // Text assets are files "<Root>/<path>.<any extension>". A prefab is "<Root>/<path>.prefab.txt", one component
-    // type name (full or short) a line; it is loaded once, as an inert asset that Instantiate copies.
+    // type name (full or short) a line; it is loaded once, as an inert asset that Instantiate copies. As the text holds
+    // no references, a serialized field of a component or GameObject type is set to the prefab's own component of that
+    // type (or its GameObject), when it has one.
     public static class Resources
     {
         private static readonly Dictionary<string, GameObject> prefabs = new Dictionary<string, GameObject>();
@@ -57,6 +60,22 @@ namespace UnityEngine
             return null;
         }
 
+        // Every prefab under the folder (and its subfolders) that has a T.
+        public static T[] LoadAll<T>(string path) where T : Component
+        {
+            string folder = Path.Combine(Root, path.Replace('/', Path.DirectorySeparatorChar));
+            if (!Directory.Exists(folder))
+            {
+                return new T[0];
+            }
+            return Directory.GetFiles(folder, "*.prefab.txt", SearchOption.AllDirectories)
+                .OrderBy(f => f, StringComparer.Ordinal)
+                .Select(f => Path.GetRelativePath(Root, f))
+                .Select(f => LoadPrefab(f.Substring(0, f.Length - ".prefab.txt".Length)).GetComponent<T>())
+                .Where(c => c is not null)
+                .ToArray();
+        }
+
         private static GameObject LoadPrefab(string relative)
         {
             if (prefabs.TryGetValue(relative, out GameObject cached) && !cached.destroyed)
@@ -79,6 +98,10 @@ namespace UnityEngine
                 }
                 prefab.AddComponent(componentType);
             }
+            foreach (var component in prefab.components)
+            {
+                Wire(component, prefab);
+            }
             prefabs[relative] = prefab;
             return prefab;
         }
@@ -86,6 +109,23 @@ namespace UnityEngine
         internal static void EngineReset()
         {
             prefabs.Clear();
+        }
+
+        private static void Wire(Component component, GameObject prefab)
+        {
+            const BindingFlags flags = BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly;
+            for (Type type = component.GetType(); type.Assembly != typeof(Component).Assembly; type = type.BaseType)
+            {
+                foreach (var field in type.GetFields(flags).Where(f => f.IsPublic || f.IsDefined(typeof(SerializeField))))
+                {
+                    if (field.GetValue(component) is null)
+                    {
+                        object value = field.FieldType == typeof(GameObject) ? prefab
+                            : typeof(Component).IsAssignableFrom(field.FieldType) ? prefab.GetComponent(field.FieldType) : null;
+                        field.SetValue(component, value);
+                    }
+                }
+            }
         }
 
         private static Type FindType(string name)

@@ -98,6 +98,19 @@ namespace UnityEngine
 
         public Transform GetChild(int index) => children[index];
 
+        // True for the transform itself and its descendants.
+        public bool IsChildOf(Transform ancestor)
+        {
+            for (Transform current = this; current is not null; current = current.parentField)
+            {
+                if (ReferenceEquals(current, ancestor))
+                {
+                    return true;
+                }
+            }
+            return false;
+        }
+
         public int GetSiblingIndex() => parentField is null ? 0 : parentField.children.IndexOf(this);
 
         public void SetSiblingIndex(int index)

@@ -10,7 +10,8 @@ namespace AsmodeeNet.Foundation
     {
         public enum TransitionType
         {
-            Fading
+            Fading,
+            FADE_TO_BLACK
         }
 
         public event Action<Scene> SceneDidLoad;
@@ -23,11 +24,20 @@ namespace AsmodeeNet.Foundation
         }
 
         /// <summary>
-        /// Loads the scene once the transition has run for its duration, then raises SceneDidLoad.
+        /// Loads the scene once the transition has run for its duration, then raises SceneDidLoad. The current scene is
+        /// loaded again only when forced.
         /// </summary>
-        public void DisplayScene(string sceneName, TransitionType transitionType, float duration)
+        public void DisplayScene(string sceneName, TransitionType transitionType, float duration, bool forceReload = false)
         {
-            host.StartCoroutine(transition(sceneName, duration));
+            if (forceReload || !IsCurrentScene(sceneName))
+            {
+                host.StartCoroutine(transition(sceneName, duration));
+            }
+        }
+
+        public bool IsCurrentScene(string sceneName)
+        {
+            return SceneManager.GetActiveScene().name == sceneName;
         }
 
         private IEnumerator transition(string sceneName, float duration)

@@ -37,5 +37,14 @@ namespace AsmodeeNet.Network
                 Debug.Log("[CommunityHub] Signed in as " + workflow.AuthenticatedPlayer.Name + " (" + status.Name + ")");
             }
         }
+
+        /// <summary>
+        /// Signs in as above, then calls back; the local account is always reachable, so onFailure is not called.
+        /// </summary>
+        public void RequireOnlineStatus(Type status, Action onSuccess, Action onFailure)
+        {
+            RequireOnlineStatus(status);
+            onSuccess();
+        }
     }
 }

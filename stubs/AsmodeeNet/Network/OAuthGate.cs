@@ -12,6 +12,14 @@ namespace AsmodeeNet.Network
 
         public User UserDetails { get; private set; }
 
+        /// <summary>
+        /// Calls back with no error once a user is signed in, else with the error.
+        /// </summary>
+        public void GetPrivateAccessToken(bool forceRefresh, Action<string> onDone)
+        {
+            onDone(AccessToken == null ? "not signed in" : null);
+        }
+
         public void SignIn(User user)
         {
             UserDetails = user;

@@ -4,4 +4,8 @@ namespace AsmodeeNet.UserInterface
     public class InternetConnectionWithScalableServerConnectionOptionalStatus
     {
     }
+
+    public class InternetConnectionWithScalableServerConnectionRequiredStatus
+    {
+    }
 }

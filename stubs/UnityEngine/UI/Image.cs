@@ -15,6 +15,9 @@ namespace UnityEngine.UI
             set => spriteField = value;
         }
 
+        // The sprite shown in place of sprite while it is set.
+        public Sprite overrideSprite { get; set; }
+
         public float fillAmount
         {
             get => fillAmountField;

@@ -28,6 +28,10 @@ namespace UnityEngine.UI
 
         public Vector2 velocity { get; set; }
 
+        public Scrollbar verticalScrollbar { get; set; }
+
+        public Scrollbar horizontalScrollbar { get; set; }
+
         public Vector2 normalizedPosition
         {
             get => normalizedPositionField;

@@ -21,8 +21,12 @@ namespace solnerex.core.commands
 				var runnerObject = new GameObject("CommandRunner");
 				UnityEngine.Object.DontDestroyOnLoad(runnerObject);
 				runner = runnerObject.AddComponent<CommandRunner>();
+				// The commands of a runner that is gone stopped with it.
+				CommandRegistry.Clear();
 			}
-			return runner.StartCoroutine(command.AsCommand());
+			Command started = command.AsCommand();
+			CommandRegistry.Add(started);
+			return runner.StartCoroutine(started);
 		}
 	}
 }

@@ -33,7 +33,7 @@ namespace solnerex.core.localization
 				repository = repositoryObject.AddComponent<SqliteLocaleRepository>();
 				repository.Open(ReflectionTypeInitializer.CreateImplementation<IDatabaseConfig>());
 			}
-			TextAsset strings = Resources.Load<TextAsset>("loc/" + locale) ?? Resources.Load<TextAsset>("loc/" + fallback);
+			TextAsset strings = Resources.Load<TextAsset>("loc/" + TextLocalization.ResourceName(locale)) ?? Resources.Load<TextAsset>("loc/" + TextLocalization.ResourceName(fallback));
 			repository.Replace(parse(strings.text));
 			TextLocalization.CurrentLocale = locale;
 			yield break;

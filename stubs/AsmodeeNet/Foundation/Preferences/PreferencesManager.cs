@@ -1,10 +1,16 @@
 // Stand-in for the publisher SDK (AsmodeeNet): the SDK's display preferences.
 namespace AsmodeeNet.Foundation.Preferences
 {
+    // The game names the small-screen interface several ways; they are one value.
     public enum DisplayMode
     {
         WIDE,
-        Tablet
+        Tablet,
+        Small = Tablet,
+        Mobile = Tablet,
+        mobile = Tablet,
+        MOBILE = Tablet,
+        PHONE = Tablet
     }
 
     public class PreferencesManager

@@ -5,5 +5,6 @@ namespace solnerex.core.ui.prompt.prompts
 	/// </summary>
 	public interface IPrompt
 	{
+		bool Resolved { get; }
 	}
 }

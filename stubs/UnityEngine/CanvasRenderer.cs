@@ -1,0 +1,16 @@
+// Stand-in for the Unity engine (UnityEngine): CanvasRenderer, which holds the mesh and material a UI element draws.
+namespace UnityEngine
+{
+    public class CanvasRenderer : Component
+    {
+        public Mesh mesh { get; private set; }
+
+        public void SetMesh(Mesh newMesh) => mesh = newMesh;
+
+        public void SetMaterial(Material material, Texture texture)
+        {
+        }
+
+        public void Clear() => mesh = null;
+    }
+}
