@@ -79,6 +79,7 @@ namespace UnityEngine
                 }
             }
             var component = (Component)Activator.CreateInstance(type, true);
+            SerializedFields.FillDefaults(component);
             Attach(component);
             if (component is MonoBehaviour behaviour)
             {

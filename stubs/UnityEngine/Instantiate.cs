@@ -82,26 +82,10 @@ namespace UnityEngine
 
         private static void CopyFields(object source, object target, Dictionary<Object, Object> map)
         {
-            for (Type type = source.GetType(); type is not null && type != typeof(Object); type = type.BaseType)
+            foreach (var field in SerializedFields.Of(source.GetType()))
             {
-                if (type.Namespace == "UnityEngine" && (type == typeof(Component) || type == typeof(Behaviour) || type == typeof(MonoBehaviour)))
-                {
-                    continue;
-                }
-                foreach (var field in type.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
-                {
-                    if (IsSerialized(field))
-                    {
-                        field.SetValue(target, CopyValue(field.GetValue(source), map));
-                    }
-                }
+                field.SetValue(target, CopyValue(field.GetValue(source), map));
             }
-        }
-
-        private static bool IsSerialized(FieldInfo field)
-        {
-            return !field.IsInitOnly && !field.IsNotSerialized && !typeof(Delegate).IsAssignableFrom(field.FieldType)
-                && (field.IsPublic || field.IsDefined(typeof(SerializeField)));
         }
 
         private static object CopyValue(object value, Dictionary<Object, Object> map)

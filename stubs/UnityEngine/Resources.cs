@@ -3,7 +3,6 @@ using System;
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
-using System.Reflection;
 using System.Text;
 
 namespace UnityEngine
@@ -113,18 +112,11 @@ namespace UnityEngine
 
         private static void Wire(Component component, GameObject prefab)
         {
-            const BindingFlags flags = BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly;
-            for (Type type = component.GetType(); type.Assembly != typeof(Component).Assembly; type = type.BaseType)
+            foreach (var field in SerializedFields.Of(component.GetType()).Where(f => f.GetValue(component) is null))
             {
-                foreach (var field in type.GetFields(flags).Where(f => f.IsPublic || f.IsDefined(typeof(SerializeField))))
-                {
-                    if (field.GetValue(component) is null)
-                    {
-                        object value = field.FieldType == typeof(GameObject) ? prefab
-                            : typeof(Component).IsAssignableFrom(field.FieldType) ? prefab.GetComponent(field.FieldType) : null;
-                        field.SetValue(component, value);
-                    }
-                }
+                object value = field.FieldType == typeof(GameObject) ? prefab
+                    : typeof(Component).IsAssignableFrom(field.FieldType) ? prefab.GetComponent(field.FieldType) : null;
+                field.SetValue(component, value);
             }
         }
 
