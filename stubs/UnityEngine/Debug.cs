@@ -35,6 +35,11 @@ namespace UnityEngine
             Write(LogType.Error, Text(message), null);
         }
 
+        public static void LogError(object message, Object context)
+        {
+            Write(LogType.Error, Text(message), null);
+        }
+
         public static void LogException(Exception exception)
         {
             Write(LogType.Exception, exception.GetType().Name + ": " + exception.Message, exception.StackTrace ?? "");

@@ -43,6 +43,12 @@ namespace UnityEngine
             return !(a == b);
         }
 
+        // An object tests true while it exists (not null, not destroyed), as in Unity.
+        public static implicit operator bool(Object exists)
+        {
+            return exists != null;
+        }
+
         public override bool Equals(object other)
         {
             return ReferenceEquals(this, other) || (other is null && destroyed);

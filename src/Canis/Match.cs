@@ -1,0 +1,10 @@
+namespace Canis
+{
+	/// <summary>
+	/// A match run by the rules engine, with the data it was started with.
+	/// </summary>
+	public abstract class Match
+	{
+		public MatchInitData matchInitData;
+	}
+}

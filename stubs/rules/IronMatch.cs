@@ -1,0 +1,275 @@
+// Stand-in for the rules engine (IronCanis.match.IronMatch), the game's server and AI: no rules and no AI.
+// It builds the first game state from the init data (a playmat and one player entity per seat, with its
+// house and AI flag), sends it through the dispatcher the client installs, records what the client writes
+// (saving the game after each write), and lets a caller acting as the server Send any further message.
+using System.Collections.Generic;
+using System.Collections.ObjectModel;
+using System.IO;
+using System.Linq;
+using Canis;
+using Canis.attributes;
+using Canis.entities;
+using Canis.json.events;
+using Canis.messages;
+using Canis.messages.sequence;
+using Canis.utils.ids;
+using Canis.utils.localization;
+using Google.Protobuf;
+using IronCanis.data;
+using IronCanis.data.attributes;
+using IronCanis.match.entities;
+using IronCanis.networking.messages;
+using IronCanis.networking.protobuf;
+using solnerex.core.match;
+using UnityEngine;
+using House = IronCanis.networking.protobuf.House;
+
+namespace IronCanis.match
+{
+    public class IronMatch : Match
+    {
+        private static readonly FamilyHouses[] houseOrder =
+        {
+            FamilyHouses.Stark, FamilyHouses.Lannister, FamilyHouses.Baratheon, FamilyHouses.Greyjoy,
+            FamilyHouses.Tyrell, FamilyHouses.Martell, FamilyHouses.Arryn,
+        };
+
+        private readonly int randomSeed;
+        private readonly MatchThread thread;
+        private readonly List<IronPlayer> players = new List<IronPlayer>();
+        private System.Action<AccountID, SOLNEREXEvent> dispatcher;
+        private EngineEntities entities;
+        private long nextEntityID = 1;
+
+        public IronMatch(int randomSeed)
+        {
+            this.randomSeed = randomSeed;
+            thread = new MatchThread(this);
+        }
+
+        public event System.Action OnGameSave = () => { };
+
+        // What the client wrote, in order.
+        public List<object> Written { get; } = new List<object>();
+
+        // The scenario's rules, kept but not run.
+        public Canis.actions.Action Scenario { get; private set; }
+
+        public bool MatchDisposed { get; set; }
+
+        public bool ReloadingMatch { get; set; }
+
+        public GameID GameID => matchInitData.gameID;
+
+        private IronMatchInitData ironInitData => (IronMatchInitData)matchInitData;
+
+        public bool IsReconnect => ironInitData.IsReconnect;
+
+        public bool IsTutorial => matchInitData.ValueForOption("isTutorial", "false") == "True";
+
+        public bool IsCampaign => matchInitData.ValueForOption("isCampaign", "false") == "True";
+
+        public bool IsTidesOfBattle => ironInitData.TidesOfBattle;
+
+        public bool FeastForCrows => ironInitData.FeastForCrows;
+
+        public EntityComponent Playmat => entities.Playmat;
+
+        public ReadOnlyCollection<IronPlayer> TurnOrderedPlayers => players.AsReadOnly();
+
+        public void SetMessageDispatcher(System.Action<AccountID, SOLNEREXEvent> dispatcher)
+        {
+            this.dispatcher = dispatcher;
+        }
+
+        // Builds the playmat and the players from the init data; a reconnect takes its players from the
+        // saved state instead.
+        public void Configure(MatchInitData matchInitData, Canis.actions.Action scenario)
+        {
+            this.matchInitData = matchInitData;
+            Scenario = scenario;
+            entities = new EngineEntities();
+            EntityID playmat = add("Playmat", null, null, attributes =>
+            {
+                attributes.Set(value(TCAttributes.OnTurn, (int?)1));
+                attributes.Set(value(IronAttributes.GameOver, (bool?)false));
+            });
+            foreach (var (accountID, name, house, isAI) in seats())
+            {
+                add("Player" + (players.Count + 1), accountID, playmat, attributes =>
+                {
+                    attributes.Set(value(TCAttributes.Name, new LocalizableText(name)));
+                    attributes.Set(value(IronAttributes.House, (FamilyHouses?)house));
+                    attributes.Set(value(TCAttributes.IsAIPlayer, (bool?)isAI));
+                });
+                players.Add((IronPlayer)entities[new EntityID(nextEntityID - 1)]);
+            }
+        }
+
+        // Offline play against the computer: the AI seats would be played here; this stand-in has no AI.
+        public void InitPVEGame()
+        {
+        }
+
+        public void Start()
+        {
+            thread.Run();
+        }
+
+        public MatchThread GetThread(string name)
+        {
+            return thread;
+        }
+
+        // Sends the whole current state to the client.
+        public void GetSerializedGameState()
+        {
+            Send(new SerializedGameState
+            {
+                GameID = GameID,
+                PlayerAccounts = players.Select(p => p.OwningPlayerID).ToArray(),
+                Entities = serialize(entities.Playmat),
+            });
+        }
+
+        // Sends a message to the client as the server would, applying its entity changes here first.
+        public void Send(IGameMessage message)
+        {
+            switch (message)
+            {
+                case EntityAdded msg:
+                    entities.Add(msg.EntityID, msg.OwningPlayerID, msg.ParentEntityID);
+                    break;
+                case EntityIntroduced msg:
+                    entities.Introduce(msg.EntityID, msg.EntityName, msg.AttributeMap);
+                    break;
+                case EntityMoved msg:
+                    entities[msg.DestinationID].AddChild(entities[msg.EntityID]);
+                    break;
+                case EntityDestroyed msg:
+                    entities.Remove(msg.EntityID);
+                    break;
+                case AttributeModified msg:
+                    entities.ModifyAttribute(msg.EntityID, msg.Attribute);
+                    break;
+            }
+            dispatcher(null, new SequenceMessage { GameID = GameID, Msg = message });
+        }
+
+        public void Write(object message)
+        {
+            Written.Add(message);
+            save();
+        }
+
+        public MatchResults GetMatchResults()
+        {
+            var results = new MatchResults();
+            foreach (IronPlayer player in players.OrderByDescending(p => p.GetAttributeValue(IronAttributes.Score, 0)))
+            {
+                results.players.Add(new PlayerResults
+                {
+                    accountID = player.OwningPlayerID,
+                    house = player.GetAttributeValue(IronAttributes.House, FamilyHouses.None),
+                    castles = player.GetAttributeValue(IronAttributes.Score, 0),
+                });
+            }
+            return results;
+        }
+
+        public void DeleteGameState()
+        {
+            File.Delete(savePath);
+        }
+
+        private string savePath => Path.Combine(Application.persistentDataPath, "savedGames", ironInitData.scenarioID + ".json");
+
+        private void save()
+        {
+            var configuration = new IronGameConfiguration { TidesOfBattle = ironInitData.TidesOfBattle, CreatedBy = ironInitData.CreatedBy };
+            foreach (IronPlayer player in players)
+            {
+                var house = (House)player.GetAttributeValue(IronAttributes.House, FamilyHouses.None);
+                if (player.IsAI)
+                {
+                    configuration.AiPlayers.Add(new IronAIPlayer { AccountId = (int)player.OwningPlayerID._ID, House = house });
+                }
+                else
+                {
+                    configuration.HumanPlayers.Add(new IronHumanPlayer { PlayerId = (int)player.OwningPlayerID._ID, House = house });
+                }
+            }
+            Directory.CreateDirectory(Path.GetDirectoryName(savePath));
+            File.WriteAllBytes(savePath, new IronGameState { GameId = GameID._ID, Configuration = configuration }.ToByteArray());
+            OnGameSave();
+        }
+
+        // The seats: from the saved state on a reconnect that has one, else from the init data.
+        private IEnumerable<(AccountID, string, FamilyHouses, bool)> seats()
+        {
+            var taken = new HashSet<FamilyHouses>();
+            if (IsReconnect && ironInitData.ironGameState != null)
+            {
+                IronGameConfiguration saved = IronGameState.Parser.ParseFrom(ironInitData.ironGameState).Configuration;
+                foreach (IronHumanPlayer human in saved.HumanPlayers)
+                {
+                    yield return (new AccountID(human.PlayerId), "Player", (FamilyHouses)human.House, false);
+                }
+                foreach (IronAIPlayer ai in saved.AiPlayers)
+                {
+                    yield return (new AccountID(ai.AccountId), "AI", (FamilyHouses)ai.House, true);
+                }
+                yield break;
+            }
+            foreach (IronPlayerMatchInitData seat in ironInitData.ironPlayers)
+            {
+                FamilyHouses house = seat.StartingHouse != FamilyHouses.None
+                    ? seat.StartingHouse
+                    : houseOrder.First(h => !taken.Contains(h) && ironInitData.ironPlayers.All(p => p.StartingHouse != h));
+                taken.Add(house);
+                yield return (seat.accountID, seat.Name ?? "AI", house, seat.IsAI);
+            }
+        }
+
+        private EntityID add(string name, AccountID owner, EntityID parent, System.Action<MutableAttributes> setAttributes)
+        {
+            var id = new EntityID(nextEntityID++);
+            var attributes = new MutableAttributes();
+            setAttributes(attributes);
+            entities.Add(id, owner, parent);
+            entities.Introduce(id, name, attributes);
+            return id;
+        }
+
+        private static IAttribute value<T>(AttributeDefinition<T> definition, T value)
+        {
+            var attribute = new MutableAttribute<T>(definition);
+            attribute.Value = value;
+            return attribute;
+        }
+
+        private static SerializedEntity serialize(EntityComponent entity)
+        {
+            var serialized = new SerializedEntity
+            {
+                EntityID = entity.EntityID,
+                OwningPlayerID = entity.OwningPlayerID,
+                EntityName = entity.EntityName,
+                Attributes = new MutableAttributes(entity),
+            };
+            serialized.Children.AddRange(entity.Children.Select(serialize));
+            return serialized;
+        }
+
+        // The engine's own entity tree; the playmat's direct children owned by an account are players.
+        private class EngineEntities : Entities
+        {
+            protected override EntityComponent createEntity(EntityID id, AccountID owningPlayerID, EntityComponent parent)
+            {
+                return owningPlayerID != null && parent != null && parent.Parent == null
+                    ? new IronPlayer(id, owningPlayerID, new MutableAttributes())
+                    : new EntityComponent(id, owningPlayerID, new MutableAttributes());
+            }
+        }
+    }
+}
