@@ -33,3 +33,16 @@ namespace solnerex.core.data.event_queue {}
 namespace solnerex.core.prefs {}
 namespace solnerex.core.ui.prompt.commands {}
 namespace solnerex.platform.solnerex {}
+namespace Canis.controllers {}
+namespace Canis.messages.scenario {}
+namespace IronCanis.providers {}
+namespace Network.requests.messages.match.commands {}
+namespace iron.match.data {}
+namespace iron.match.data.composition {}
+namespace iron.match.data.composition.units {}
+namespace iron.match.data.composition.tiles {}
+namespace iron.match.factories {}
+namespace solnerex.core.match.input {}
+namespace solnerex.core.providers {}
+namespace solnerex.core.match.view {}
+namespace Canis.actions {}

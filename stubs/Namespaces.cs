@@ -7,3 +7,4 @@ namespace AsmodeeNet.Foundation.IGAPI {}
 namespace AsmodeeNet.Foundation.IGAPI.Data {}
 namespace AsmodeeNet.Foundation.Client {}
 namespace DC.Obb {}
+namespace Cinemachine.Timeline {}
