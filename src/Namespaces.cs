@@ -45,4 +45,3 @@ namespace iron.match.factories {}
 namespace solnerex.core.match.input {}
 namespace solnerex.core.providers {}
 namespace solnerex.core.match.view {}
-namespace Canis.actions {}

@@ -6,5 +6,7 @@ namespace Canis
 	public abstract class Match
 	{
 		public MatchInitData matchInitData;
+
+		public abstract solnerex.core.match.EntityComponent Playmat { get; }
 	}
 }

@@ -32,7 +32,8 @@ namespace UnityEngine
     // Text assets are files "<Root>/<path>.<any extension>". A prefab is "<Root>/<path>.prefab.txt", one component
     // type name (full or short) a line; it is loaded once, as an inert asset that Instantiate copies. As the text holds
     // no references, a serialized field of a component or GameObject type is set to the prefab's own component of that
-    // type (or its GameObject), when it has one.
+    // type (or its GameObject), when it has one, and an empty serialized list of a component type holds the prefab's
+    // other components of that type, in their order.
     public static class Resources
     {
         private static readonly Dictionary<string, GameObject> prefabs = new Dictionary<string, GameObject>();
@@ -117,6 +118,17 @@ namespace UnityEngine
                 object value = field.FieldType == typeof(GameObject) ? prefab
                     : typeof(Component).IsAssignableFrom(field.FieldType) ? prefab.GetComponent(field.FieldType) : null;
                 field.SetValue(component, value);
+            }
+            foreach (var field in SerializedFields.Of(component.GetType()).Where(f => f.FieldType.IsGenericType
+                && f.FieldType.GetGenericTypeDefinition() == typeof(List<>) && typeof(Component).IsAssignableFrom(f.FieldType.GetGenericArguments()[0])))
+            {
+                if (field.GetValue(component) is System.Collections.IList { Count: 0 } list)
+                {
+                    foreach (var other in prefab.components.Where(c => c != component && field.FieldType.GetGenericArguments()[0].IsInstanceOfType(c)))
+                    {
+                        list.Add(other);
+                    }
+                }
             }
         }
 

@@ -73,7 +73,7 @@ namespace IronCanis.match
 
         public bool FeastForCrows => ironInitData.FeastForCrows;
 
-        public EntityComponent Playmat => entities.Playmat;
+        public override EntityComponent Playmat => entities.Playmat;
 
         public ReadOnlyCollection<IronPlayer> TurnOrderedPlayers => players.AsReadOnly();
 

@@ -117,6 +117,7 @@ namespace IronCanis.data.attributes
 		public static readonly AttributeDefinition<List<AccountID>> GameLogPlayers = new AttributeDefinition<List<AccountID>>(201, nameof(GameLogPlayers));
 		public static readonly AttributeDefinition<string> OnlineFeature = new AttributeDefinition<string>(400127, nameof(OnlineFeature));
 		public static readonly AttributeDefinition<int?> EntityComponentTypeID = new AttributeDefinition<int?>(203, nameof(EntityComponentTypeID));
+		public static readonly AttributeDefinition<bool?> CompletedScenarioTasks = new AttributeDefinition<bool?>(204, nameof(CompletedScenarioTasks));
 
 		public static IEnumerable<AttributeDefinition> Definitions =>
 			typeof(IronAttributes).GetFields(BindingFlags.Public | BindingFlags.Static)
