@@ -38,4 +38,19 @@ public static class GameObjectUtil
 		T found = owner.GetComponent<T>();
 		return found != null ? found : throw new System.InvalidOperationException(typeof(T).Name + " missing on " + owner.name);
 	}
+
+	/// <summary>
+	/// Destroys every child of the parent but the one to keep.
+	/// </summary>
+	public static void DestroyAllChildren(Transform parent, Transform keep = null)
+	{
+		for (int i = parent.childCount - 1; i >= 0; i--)
+		{
+			Transform child = parent.GetChild(i);
+			if (child != keep)
+			{
+				Object.Destroy(child.gameObject);
+			}
+		}
+	}
 }

@@ -45,3 +45,15 @@ namespace iron.match.factories {}
 namespace solnerex.core.match.input {}
 namespace solnerex.core.providers {}
 namespace solnerex.core.match.view {}
+namespace Canis.actions {}
+namespace iron.match.create {}
+namespace iron.match.player {}
+namespace iron.match.screens {}
+namespace solnerex.tyrion.datamodels {}
+namespace solnerex.tyrion.gameservices {}
+namespace solnerex.tyrion.gameservices.query {}
+namespace solnerex.tyrion.gameservices.request {}
+namespace solnerex.tyrion.gameservices.response {}
+namespace solnerex.tyrion.rest {}
+namespace solnerex.tyrion.rest.response {}
+namespace solnerex.tyrion.tools {}

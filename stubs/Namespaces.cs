@@ -8,3 +8,5 @@ namespace AsmodeeNet.Foundation.IGAPI.Data {}
 namespace AsmodeeNet.Foundation.Client {}
 namespace DC.Obb {}
 namespace Cinemachine.Timeline {}
+namespace AsmodeeNet.Localization {}
+namespace AsmodeeNet.Network.ScalableServer.Workflows {}

@@ -2,7 +2,7 @@ using System.Collections.Generic;
 using solnerex.core.data.composition;
 using IronCanis.data;
 using IronCanis.networking.protobuf;
-using com.zenmerix.async;
+using com.daysofwonder.async;
 using iron.prompt.data;
 
 namespace iron.asmodee

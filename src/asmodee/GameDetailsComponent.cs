@@ -1,7 +1,7 @@
-using com.zenmerix.async;
+using com.daysofwonder.async;
 using solnerex.core.data.composition;
 using IronCanis.networking.protobuf;
-using Player = com.zenmerix.Player;
+using Player = com.daysofwonder.Player;
 
 namespace iron.asmodee
 {

@@ -4,9 +4,9 @@ using AsmodeeNet.Foundation;
 using solnerex.core.data.composition;
 using IronCanis.data;
 using IronCanis.networking.protobuf;
-using com.zenmerix.async;
+using com.daysofwonder.async;
 using iron.util;
-using Player = com.zenmerix.Player;
+using Player = com.daysofwonder.Player;
 
 namespace iron.asmodee
 {

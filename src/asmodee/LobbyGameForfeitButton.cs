@@ -1,5 +1,5 @@
 using AsmodeeNet.Foundation;
-using com.zenmerix.async;
+using com.daysofwonder.async;
 using solnerex;
 using solnerex.core;
 using solnerex.core.commands;

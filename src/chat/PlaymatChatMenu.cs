@@ -7,7 +7,7 @@ using AsmodeeNet.Network.ScalableServer.Chat;
 using Canis.attributes;
 using Canis.json;
 using Canis.utils.ids;
-using com.zenmerix;
+using com.daysofwonder;
 using cutscenes;
 using solnerex.core;
 using solnerex.core.commands;

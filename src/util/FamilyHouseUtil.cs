@@ -1,5 +1,5 @@
     using System.Collections.Generic;
-    using com.zenmerix.async;
+    using com.daysofwonder.async;
     using solnerex.core.match;
     using IronCanis.data;
 

@@ -28,6 +28,11 @@ namespace UnityEngine
 
         public static bool isMobilePlatform => false;
 
+        /// <summary>
+        /// The player runs until it quits.
+        /// </summary>
+        public static bool isPlaying => !HasQuit;
+
         public static SystemLanguage systemLanguage
         {
             get => language ?? LanguageOf(CultureInfo.CurrentUICulture);

@@ -1,6 +1,6 @@
 using AsmodeeNet.Analytics;
 using AsmodeeNet.Foundation;
-using com.zenmerix;
+using com.daysofwonder;
 using solnerex.tyrion.datamodels;
 using solnerex.tyrion.gameservices;
 using solnerex.tyrion.gameservices.query;

@@ -2,7 +2,7 @@ using System.Collections.Generic;
 using System.Linq;
 using AsmodeeNet.Foundation;
 using Canis.achievements;
-using com.zenmerix;
+using com.daysofwonder;
 using solnerex.core;
 using gamelib.match.create;
 using iron.match.components;

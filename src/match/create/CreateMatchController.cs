@@ -1,7 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using com.zenmerix.async;
+using com.daysofwonder.async;
 using models.SharedData.min.protobuf;
 using AsmodeeNet.Network.ScalableServer;
 using AsmodeeNet.Analytics;

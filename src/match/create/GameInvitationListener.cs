@@ -2,13 +2,13 @@ namespace iron.match.create
 {
     using System.Collections.Generic;
     using canis.act;
-    using com.zenmerix;
+    using com.daysofwonder;
     using solnerex.core;
     using solnerex.core.commands;
     using IronCanis.actors;
     using IronCanis.networking.protobuf;
     using IronCanis.serialization;
-    using com.zenmerix.@async;
+    using com.daysofwonder.@async;
     using UnityEngine;
     using AsmodeeNet.Foundation;
     using AsmodeeNet.Network.ScalableServer;

@@ -36,7 +36,7 @@ namespace iron.match.online {
         /// Only reacts when a match with an online session is running and the message is about this
         /// game and a player who became a robot.
         /// </summary>
-        private void onPlayerReplaced(com.zenmerix.@async.PlayerReplacedRequest playerReplacedRequest, long id) {
+        private void onPlayerReplaced(com.daysofwonder.@async.PlayerReplacedRequest playerReplacedRequest, long id) {
             var match = Finder.TryFind<IronBaseMatch>();
             if (match == null || match.Match.AsmodeeMatch == null) {
                 return;
@@ -57,9 +57,9 @@ namespace iron.match.online {
 
                 // Only forfeit and AI-replacement statuses produce a prompt. Other statuses are
                 // ignored.
-                if (playerReplacedRequest.Status == com.zenmerix.@async.PlayerTimeoutRequest.Types.PlayerStatus.TerminatedBySimpleForfeit) {
+                if (playerReplacedRequest.Status == com.daysofwonder.@async.PlayerTimeoutRequest.Types.PlayerStatus.TerminatedBySimpleForfeit) {
                     message = "match.prompt.playerForfeited";
-                } else if (playerReplacedRequest.Status == com.zenmerix.@async.PlayerTimeoutRequest.Types.PlayerStatus.ByAI) {
+                } else if (playerReplacedRequest.Status == com.daysofwonder.@async.PlayerTimeoutRequest.Types.PlayerStatus.ByAI) {
                     message = "match.prompt.playerReplaced";
                 }
 

@@ -22,6 +22,19 @@ namespace AsmodeeNet.Analytics
             return contexts.OfType<T>().Any();
         }
 
+        /// <summary>
+        /// Throws when no such context is open, as the SDK does.
+        /// </summary>
+        public T GetContext<T>()
+        {
+            return contexts.OfType<T>().First();
+        }
+
+        public void RemoveContext<T>()
+        {
+            contexts.RemoveAll(context => context is T);
+        }
+
         public void SetPushPlatform(string platform) => UserProperties["push_platform"] = platform;
 
         public void SetVersionBuildNumber(string buildNumber) => UserProperties["version_build"] = buildNumber;
@@ -49,12 +62,107 @@ namespace AsmodeeNet.Analytics
     {
     }
 
+    public static class TUTORIAL_STEP
+    {
+        public enum step_status
+        {
+            DONE,
+            ABORTED
+        }
+    }
+
     public static class AnalyticsEvents
     {
         public static void LogAppBootEvent(string step, Dictionary<string, object> extra)
         {
             var properties = new Dictionary<string, object>(extra ?? new Dictionary<string, object>()) { { "boot_step", step } };
             Foundation.CoreApplication.Instance.AnalyticsManager.LogEvent("APP_BOOT", properties);
+        }
+
+        /// <summary>
+        /// Opens the lobby session that later events name.
+        /// </summary>
+        public static void LogLobbyStartEvent(int connectedPlayers, int playersInLobby, int playersInLobbyGames, int players, int gamesInLobby, int hostedGames)
+        {
+            var analytics = Foundation.CoreApplication.Instance.AnalyticsManager;
+            analytics.RemoveContext<LobbyAnalyticsContext>();
+            analytics.AddContext(new LobbyAnalyticsContext());
+            analytics.LogEvent("LOBBY_START", lobbyProperties(connectedPlayers, playersInLobby, playersInLobbyGames, players, gamesInLobby, hostedGames));
+        }
+
+        public static void LogLobbyStopEvent(int connectedPlayers, int playersInLobby, int playersInLobbyGames, int players, int gamesInLobby, int hostedGames, string reason)
+        {
+            var analytics = Foundation.CoreApplication.Instance.AnalyticsManager;
+            var properties = lobbyProperties(connectedPlayers, playersInLobby, playersInLobbyGames, players, gamesInLobby, hostedGames);
+            properties["end_reason"] = reason;
+            analytics.LogEvent("LOBBY_STOP", properties);
+            analytics.RemoveContext<LobbyAnalyticsContext>();
+        }
+
+        private static Dictionary<string, object> lobbyProperties(int connectedPlayers, int playersInLobby, int playersInLobbyGames, int players, int gamesInLobby, int hostedGames)
+        {
+            var analytics = Foundation.CoreApplication.Instance.AnalyticsManager;
+            return new Dictionary<string, object>
+            {
+                { "lobby_session_id", analytics.GetContext<LobbyAnalyticsContext>().LobbySessionId },
+                { "player_count_online", connectedPlayers },
+                { "player_count_lobby", playersInLobby },
+                { "player_count_lobby_games", playersInLobbyGames },
+                { "player_count", players },
+                { "game_count_lobby", gamesInLobby },
+                { "game_count_hosted", hostedGames }
+            };
+        }
+
+        /// <summary>
+        /// Opens the table session that lasts until its TABLE_STOP.
+        /// </summary>
+        public static void LogTableStartEvent(string lobbySessionId, string matchSessionId, TABLE_START.launch_method launchMethod, int playerCountSlots, int playerCountHuman, int playerCountAI, int clock, bool rated, bool isPrivate, bool ranked, bool obsRequestAccess, TABLE_START.obs_access obsAccess, bool forcePassRestrict)
+        {
+            var analytics = Foundation.CoreApplication.Instance.AnalyticsManager;
+            analytics.AddContext(new TableAnalyticsContext());
+            analytics.LogEvent("TABLE_START", new Dictionary<string, object>
+            {
+                { "lobby_session_id", lobbySessionId },
+                { "match_session_id", matchSessionId },
+                { "launch_method", launchMethod.ToString() },
+                { "player_count_slots", playerCountSlots },
+                { "player_count_human", playerCountHuman },
+                { "player_count_ai", playerCountAI },
+                { "clock", clock },
+                { "rated", rated },
+                { "private", isPrivate },
+                { "ranked", ranked },
+                { "obs_request_access", obsRequestAccess },
+                { "obs_access", obsAccess.ToString() },
+                { "force_pass_restrict", forcePassRestrict }
+            });
+        }
+
+        public static void LogTableStopEvent(string reason, int playerCountSlots, int playerCountHuman, int playerCountAI)
+        {
+            var analytics = Foundation.CoreApplication.Instance.AnalyticsManager;
+            analytics.LogEvent("TABLE_STOP", new Dictionary<string, object>
+            {
+                { "end_reason", reason },
+                { "player_count_slots", playerCountSlots },
+                { "player_count_human", playerCountHuman },
+                { "player_count_ai", playerCountAI }
+            });
+            analytics.RemoveContext<TableAnalyticsContext>();
+        }
+
+        public static void LogTutorialStepEvent(string stepId, float sequenceNumber, TUTORIAL_STEP.step_status status, int elapsedTime, bool tutorialCompleted, Dictionary<string, object> extra = null)
+        {
+            var properties = new Dictionary<string, object>(extra ?? new Dictionary<string, object>())
+            {
+                { "step_id", stepId },
+                { "step_sequence_number", sequenceNumber },
+                { "step_status", status.ToString() },
+                { "time_spent", elapsedTime },
+                { "tutorial_completed", tutorialCompleted }
+            };
+            Foundation.CoreApplication.Instance.AnalyticsManager.LogEvent("TUTORIAL_STEP", properties);
         }
 
         public static void LogAchievementUnlockEvent(string achievementId, Dictionary<string, object> extra)

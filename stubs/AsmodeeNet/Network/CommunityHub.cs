@@ -1,7 +1,9 @@
-// Stand-in for the publisher SDK (AsmodeeNet): the community hub that asks for an online status and signs in.
+// Stand-in for the publisher SDK (AsmodeeNet): the community hub that asks for an online status and signs in, and
+// holds the contents (banner, account panel) shown in it.
 using System;
+using System.Collections.Generic;
 using AsmodeeNet.Network.RestApi;
-using com.daysofwonder;
+using AsmodeeNet.UserInterface;
 using UnityEngine;
 
 namespace AsmodeeNet.Network
@@ -24,6 +26,13 @@ namespace AsmodeeNet.Network
             this.restServer = restServer;
         }
 
+        public readonly List<CommunityHubContent> CommunityHubContents = new List<CommunityHubContent>();
+
+        /// <summary>
+        /// The hub's old and new size, raised when its contents change.
+        /// </summary>
+        public event Action<Vector2, Vector2> layoutDidChange;
+
         /// <summary>
         /// Signs in the local account named by the setting, on the game server and the OAuth gate.
         /// </summary>
@@ -32,9 +41,10 @@ namespace AsmodeeNet.Network
             var workflow = server.AuthenticationWorkflow;
             if (workflow.AuthenticatedPlayer == null)
             {
-                workflow.AuthenticatedPlayer = new Player { Name = Environment.GetEnvironmentVariable(AccountSetting) ?? "LocalPlayer" };
-                gate.SignIn(restServer.Account(workflow.AuthenticatedPlayer.Name));
-                Debug.Log("[CommunityHub] Signed in as " + workflow.AuthenticatedPlayer.Name + " (" + status.Name + ")");
+                User user = restServer.Account(Environment.GetEnvironmentVariable(AccountSetting) ?? "LocalPlayer");
+                gate.SignIn(user);
+                workflow.SignIn(user);
+                Debug.Log("[CommunityHub] Signed in as " + user.LoginName + " (" + status.Name + ")");
             }
         }
 
@@ -45,6 +55,28 @@ namespace AsmodeeNet.Network
         {
             RequireOnlineStatus(status);
             onSuccess();
+        }
+
+        public void AddContent(CommunityHubContent content)
+        {
+            CommunityHubContents.Add(content);
+            content.Hub = this;
+            layoutDidChange?.Invoke(Vector2.zero, Vector2.zero);
+        }
+
+        public void RemoveContent(CommunityHubContent content)
+        {
+            CommunityHubContents.Remove(content);
+            layoutDidChange?.Invoke(Vector2.zero, Vector2.zero);
+        }
+
+        /// <summary>
+        /// Signs the account out of the game server and the OAuth gate.
+        /// </summary>
+        internal void LogOut()
+        {
+            gate.SignOut();
+            server.AuthenticationWorkflow.SignOut();
         }
     }
 }

@@ -25,6 +25,12 @@ namespace AsmodeeNet.Network
             UserDetails = user;
             AccessToken = Guid.NewGuid().ToString("N");
         }
+
+        public void SignOut()
+        {
+            UserDetails = null;
+            AccessToken = null;
+        }
     }
 
     /// <summary>

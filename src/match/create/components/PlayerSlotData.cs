@@ -1,7 +1,7 @@
 namespace iron.match.create.components
 {
     using Canis.attributes;
-    using com.zenmerix;
+    using com.daysofwonder;
     using Canis.utils.complex;
     using Canis.utils.localization;
     using solnerex.core.data.composition;

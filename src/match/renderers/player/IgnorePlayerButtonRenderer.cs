@@ -1,8 +1,8 @@
 using UnityEngine;
 using AsmodeeNet.Foundation;
 using solnerex.core;
-using com.zenmerix;
-using com.zenmerix.@async;
+using com.daysofwonder;
+using com.daysofwonder.@async;
 using System.Linq;
 using Canis.attributes;
 using AsmodeeNet.Network.ScalableServer;

@@ -3,7 +3,7 @@ using System.Collections;
 using System.Linq;
 using Canis.attributes;
 using Canis.utils.ids;
-using com.zenmerix.async;
+using com.daysofwonder.async;
 using solnerex.core;
 using solnerex.core.commands;
 using solnerex.core.match;

@@ -1,7 +1,7 @@
 using System;
 using Canis.attributes;
 using Canis.utils.localization;
-using com.zenmerix.async;
+using com.daysofwonder.async;
 using solnerex.core;
 using solnerex.core.data.composition;
 using solnerex.core.match;

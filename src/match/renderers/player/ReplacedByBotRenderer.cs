@@ -2,7 +2,7 @@ using System.Linq;
 using Canis;
 using Canis.attributes;
 using Canis.utils.ids;
-using com.zenmerix.async;
+using com.daysofwonder.async;
 using solnerex.core;
 using solnerex.core.match;
 using IronCanis.data.attributes;

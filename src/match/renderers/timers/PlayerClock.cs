@@ -85,7 +85,7 @@ namespace iron.match.renderers.timers
             }
         }
 
-        private void onPlayerClocksReceived(com.zenmerix.@async.ClocksStatusRequest request, long gameId)
+        private void onPlayerClocksReceived(com.daysofwonder.@async.ClocksStatusRequest request, long gameId)
         {
             // Replies for every clock instance arrive here. A disabled or cleared model ignores
             // them.

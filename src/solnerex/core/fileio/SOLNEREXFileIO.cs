@@ -12,5 +12,18 @@ namespace solnerex.core.fileio
 				return System.IO.Path.Combine(first, second);
 			}
 		}
+
+		public static class File
+		{
+			public static bool Exists(string path)
+			{
+				return System.IO.File.Exists(path);
+			}
+
+			public static void Delete(string path)
+			{
+				System.IO.File.Delete(path);
+			}
+		}
 	}
 }

@@ -1,4 +1,5 @@
 // Stand-in for the publisher's web servers (AsmodeeNet REST API): accounts, the games' achievements and the awards granted, kept in-process.
+using System;
 using System.Collections.Generic;
 using System.Linq;
 
@@ -42,6 +43,43 @@ namespace AsmodeeNet.Network.RestApi
             }
             return awards;
         }
+
+        /// <summary>
+        /// Each leaderboard's scores by user id, keyed "game/leaderboard/period".
+        /// </summary>
+        public readonly Dictionary<string, Dictionary<int, int>> Leaderboards = new Dictionary<string, Dictionary<int, int>>();
+
+        /// <summary>
+        /// The buddy ids of each user.
+        /// </summary>
+        public readonly Dictionary<int, List<int>> Buddies = new Dictionary<int, List<int>>();
+
+        /// <summary>
+        /// A user's buddy was added (true) or removed: user id, buddy id.
+        /// </summary>
+        public event Action<int, int, bool> BuddyChanged;
+
+        public void SetBuddy(int userId, int buddyId, bool buddy)
+        {
+            if (!Buddies.TryGetValue(userId, out var buddies))
+            {
+                Buddies[userId] = buddies = new List<int>();
+            }
+            if (buddies.Contains(buddyId) != buddy)
+            {
+                if (buddy)
+                {
+                    buddies.Add(buddyId);
+                }
+                else
+                {
+                    buddies.Remove(buddyId);
+                }
+                BuddyChanged?.Invoke(userId, buddyId, buddy);
+            }
+        }
+
+        internal User AccountById(int userId) => accounts.Values.FirstOrDefault(user => user.UserId == userId);
 
         internal static WebError CheckSignedIn(OAuthGate gate) =>
             gate?.UserDetails == null ? new WebError(401, "not signed in") : null;

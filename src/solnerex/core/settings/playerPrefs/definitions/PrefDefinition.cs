@@ -27,6 +27,8 @@ namespace solnerex.core.settings.playerPrefs.definitions
 
 		private string storedKey => isSystem ? nameSpace + Key : SimpleSettings.AccountPrefFormatter.Format(nameSpace + Key);
 
+		public static implicit operator T(PrefDefinition<T> definition) => definition.Get();
+
 		public Setting<T> Get()
 		{
 			return new Setting<T>(() => PlayerPrefs.HasKey(storedKey) ? read(storedKey) : defaultValue, Set, () => version);

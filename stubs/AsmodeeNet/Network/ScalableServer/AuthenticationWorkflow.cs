@@ -1,0 +1,49 @@
+// Stand-in for the publisher SDK (AsmodeeNet): the game server's sign-in state.
+using System;
+using AsmodeeNet.Network.ScalableServer;
+using com.daysofwonder;
+
+namespace AsmodeeNet.Network.ScalableServer
+{
+    public enum AuthenticationState
+    {
+        NOT_AUTHENTICATED,
+        AUTHENTICATED
+    }
+}
+
+namespace AsmodeeNet.Network
+{
+    public class AuthenticationWorkflow
+    {
+        private readonly GameServer server;
+
+        public AuthenticationWorkflow(GameServer server)
+        {
+            this.server = server;
+        }
+
+        public Player AuthenticatedPlayer { get; private set; }
+
+        public AuthenticationState AuthenticationState => AuthenticatedPlayer != null ? AuthenticationState.AUTHENTICATED : AuthenticationState.NOT_AUTHENTICATED;
+
+        public event Action Authenticated;
+        public event Action DeAuthenticated;
+
+        /// <summary>
+        /// Connects the account to the game server.
+        /// </summary>
+        public void SignIn(User user)
+        {
+            AuthenticatedPlayer = server.Connect(user.UserId, user.LoginName);
+            Authenticated?.Invoke();
+        }
+
+        public void SignOut()
+        {
+            server.Disconnect(AuthenticatedPlayer);
+            AuthenticatedPlayer = null;
+            DeAuthenticated?.Invoke();
+        }
+    }
+}

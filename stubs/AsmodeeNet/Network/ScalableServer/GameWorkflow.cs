@@ -1,0 +1,36 @@
+// Stand-in for the publisher SDK (AsmodeeNet): the requests about one's games, and the news that a game was made.
+using System;
+using com.daysofwonder.async;
+
+namespace AsmodeeNet.Network.ScalableServer
+{
+    public class GameWorkflow
+    {
+        private readonly GameServer server;
+        private readonly ServerConnection connection;
+        private readonly AuthenticationWorkflow authentication;
+
+        /// <summary>
+        /// Who invited (0 for a lobby table), the local player's id in the game, the game.
+        /// </summary>
+        public event Action<int, int, GameDetails> gameCreatedListener;
+
+        public GameWorkflow(GameServer server, ServerConnection connection, AuthenticationWorkflow authentication)
+        {
+            this.server = server;
+            this.connection = connection;
+            this.authentication = authentication;
+            connection.GameCreatedRequestReceived += (request, packetId) =>
+            {
+                int localId = request.Details.Players.Find(player => player.WWWId == authentication.AuthenticatedPlayer?.WWWId)?.Id ?? 0;
+                gameCreatedListener?.Invoke(request.InvitedBy, localId, request.Details);
+            };
+        }
+
+        public void GameForfeit(Action<ErrorCode?, bool?> onForfeited, long gameId)
+        {
+            bool forfeited = server.Forfeit(authentication.AuthenticatedPlayer, gameId);
+            connection.Deliver(() => onForfeited(forfeited ? (ErrorCode?)null : ErrorCode.ErrorGameNotFound, forfeited));
+        }
+    }
+}

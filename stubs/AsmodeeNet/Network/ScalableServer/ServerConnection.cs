@@ -1,0 +1,100 @@
+// Stand-in for the publisher SDK (AsmodeeNet): the connection to the game server; what the server sends arrives one
+// frame later, as over a network.
+using System;
+using System.Collections;
+using System.Collections.Generic;
+using AsmodeeNet.Network.RestApi;
+using com.daysofwonder.async;
+using UnityEngine;
+
+namespace AsmodeeNet.Network.ScalableServer
+{
+    public class ServerConnection
+    {
+        private readonly GameServer server;
+        private readonly AuthenticationWorkflow authentication;
+        private readonly Queue<Action> inbox = new Queue<Action>();
+        private long packetId;
+        private float nextBeat;
+
+        /// <summary>
+        /// Raised every few seconds, when the server sends its regular updates.
+        /// </summary>
+        internal event Action Beat;
+
+        public event Action<GameCreatedRequest, long> GameCreatedRequestReceived;
+        public event Action<InvitationAnsweredRequest, long> InvitationAnsweredRequestReceived;
+        public event Action<AsyncBuddyAddedRequest, long> AsyncBuddyAddedRequestReceived;
+        public event Action<AsyncBuddyRemovedRequest, long> AsyncBuddyRemovedRequestReceived;
+
+        /// <summary>
+        /// The game this client last said it looks at.
+        /// </summary>
+        public long SwitchedToGameId { get; private set; }
+
+        public ServerConnection(GameServer server, AuthenticationWorkflow authentication, RestServer restServer)
+        {
+            this.server = server;
+            this.authentication = authentication;
+            server.GameCreated += (wwwId, request) => deliverTo(wwwId, () => GameCreatedRequestReceived?.Invoke(request, ++packetId));
+            server.InvitationAnswered += (wwwId, answer) => deliverTo(wwwId, () => InvitationAnsweredRequestReceived?.Invoke(answer, ++packetId));
+            restServer.BuddyChanged += (userId, buddyId, added) => deliverTo(userId, () =>
+            {
+                if (added)
+                {
+                    AsyncBuddyAddedRequestReceived?.Invoke(new AsyncBuddyAddedRequest { BuddyId = buddyId }, ++packetId);
+                }
+                else
+                {
+                    AsyncBuddyRemovedRequestReceived?.Invoke(new AsyncBuddyRemovedRequest { BuddyId = buddyId }, ++packetId);
+                }
+            });
+        }
+
+        public void SendSwitchedToGameRequest(long gameId)
+        {
+            SwitchedToGameId = gameId;
+        }
+
+        public void SendAnswerInvitationRequest(long gameId, bool accepted, byte[] userData = null)
+        {
+            server.AnswerInvitation(authentication.AuthenticatedPlayer, gameId, accepted, userData);
+        }
+
+        /// <summary>
+        /// Queues what the server sends to this client.
+        /// </summary>
+        internal void Deliver(Action message)
+        {
+            inbox.Enqueue(message);
+        }
+
+        private void deliverTo(int wwwId, Action message)
+        {
+            if (authentication.AuthenticatedPlayer?.WWWId == wwwId)
+            {
+                Deliver(message);
+            }
+        }
+
+        /// <summary>
+        /// Runs on the host's frames: hands on what arrived since the last frame.
+        /// </summary>
+        internal IEnumerator Receive()
+        {
+            while (true)
+            {
+                if (Time.time >= nextBeat)
+                {
+                    nextBeat = Time.time + 5f;
+                    Beat?.Invoke();
+                }
+                for (int count = inbox.Count; count > 0; count--)
+                {
+                    inbox.Dequeue()();
+                }
+                yield return null;
+            }
+        }
+    }
+}

@@ -1,0 +1,9 @@
+// Stand-in for the publisher's server protocol (com.daysofwonder.async): the error a request is answered with.
+namespace com.daysofwonder.async
+{
+    public enum ErrorCode
+    {
+        ErrorNoError,
+        ErrorGameNotFound
+    }
+}
