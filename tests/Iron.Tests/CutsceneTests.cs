@@ -1,7 +1,6 @@
 using System;
 using System.IO;
 using cutscenes;
-using iron.prefs;
 using solnerex.core.commands;
 using UnityEngine;
 using Xunit;
@@ -42,9 +41,9 @@ namespace Iron.Tests
         [Fact]
         public void ClickedCutscenePlaysItsStepsInOrderOnceThenItsSeenPrefHoldsIt()
         {
-            var manager = scene(Prefs.StrategicView.Key, (typeof(CutSceneDialog), 0.5f, null), (typeof(CutSceneEmitSignal), 0, "shown"));
+            var manager = scene("Tutorial01Intro", (typeof(CutSceneDialog), 0.5f, null), (typeof(CutSceneEmitSignal), 0, "shown"));
             var click = new GameObject("Help").AddComponent<ShowCutSceneOnClick>();
-            click.cutSceneKey = Prefs.StrategicView.Key;
+            click.cutSceneKey = "Tutorial01Intro";
             int shown = 0;
             CommandUtil.Execute(manager.WaitForSignal("shown", () => shown++));
 
@@ -53,7 +52,7 @@ namespace Iron.Tests
             Assert.True(Engine.RunUntil(() => shown == 1, 100));
             // The dialog step's delay runs before the signal step.
             Assert.True(Time.unscaledTime - clicked >= 0.5f);
-            Assert.True(Prefs.StrategicView.Get().Get());
+            Assert.Equal(1, PlayerPrefs.GetInt("Tutorial01Intro"));
 
             CommandUtil.Execute(manager.WaitForSignal("shown", () => shown++));
             click.OnPointerClick(null);

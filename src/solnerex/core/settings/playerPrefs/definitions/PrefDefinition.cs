@@ -22,7 +22,6 @@ namespace solnerex.core.settings.playerPrefs.definitions
 			this.isSystem = isSystem;
 			this.defaultValue = defaultValue;
 			this.nameSpace = nameSpace ?? string.Empty;
-			PrefsManager.Register(key, this);
 		}
 
 		private string storedKey => isSystem ? nameSpace + Key : SimpleSettings.AccountPrefFormatter.Format(nameSpace + Key);

@@ -1,29 +1,20 @@
-using System.Collections.Generic;
+using System.Linq;
+using System.Reflection;
 
 namespace solnerex.core.settings.playerPrefs.definitions
 {
 	/// <summary>
-	/// The pref definitions made so far, by key: a definition registers itself when it is made.
+	/// Prefs named by a key known only at run time (a cutscene's, a game log flavor's).
 	/// </summary>
 	public static class PrefsManager
 	{
-		private static readonly Dictionary<string, object> byKey = new Dictionary<string, object>();
-
-		internal static void Register(string key, object definition)
-		{
-			byKey[key] = definition;
-		}
-
 		/// <summary>
-		/// Throws when no definition of that type has the key.
+		/// The machine-wide pref of the key, of the kind T, with T's default: T.SystemPref(key).
 		/// </summary>
 		public static T GetConfig<T>(string key) where T : class
 		{
-			if (byKey.TryGetValue(key, out object definition) && definition is T found)
-			{
-				return found;
-			}
-			throw new KeyNotFoundException("No pref " + typeof(T).Name + " " + key);
+			MethodInfo systemPref = typeof(T).GetMethod("SystemPref", BindingFlags.Public | BindingFlags.Static);
+			return (T)systemPref.Invoke(null, systemPref.GetParameters().Select((p, i) => i == 0 ? key : p.DefaultValue).ToArray());
 		}
 	}
 }
