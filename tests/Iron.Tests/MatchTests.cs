@@ -2,14 +2,22 @@ using System;
 using System.Collections;
 using System.Collections.Generic;
 using System.Linq;
-using Canis.json.events;
+using Canis.attributes;
 using Canis.messages;
+using Canis.messages.effect;
 using Canis.messages.sequence;
 using Canis.utils.ids;
 using iron.match;
 using iron.match.commands;
 using iron.match.sequences;
+using iron.match.ui;
+using IronCanis.data.attributes;
+using IronCanis.networking.messages.effect;
 using solnerex.core.commands;
+using solnerex.core.match.commands;
+using solnerex.core.match.sequence;
+using solnerex.core.match.sequence.commands;
+using solnerex.core.settings.playerPrefs.definitions;
 using UnityEngine;
 using Xunit;
 
@@ -57,6 +65,51 @@ namespace Iron.Tests
             // B waits for the blocking A; C, like B not blocking, runs beside B.
             Assert.Equal(new[] { "a+", "a-", "b+", "c+", "c-", "b-" }, log);
             Assert.Throws<InvalidOperationException>(() => queue.StartProcessing(host));
+        }
+
+        // The match's wiring of a message stream: parsed into sequences, turned into commands by their
+        // [SequenceCommandConstructor] / [MessageCommandConstructor], run by the queue.
+        private static System.Action<IGameMessage> matchStream()
+        {
+            var queue = new MatchCommandQueue();
+            queue.StartProcessing(new GameObject("PersistDuringMatch").AddComponent<MatchQueueProvider>());
+            var parser = new SequenceParser(false);
+            var factory = new SequenceCommandFactory(new IronSequenceCommands(), new MessageCommands(message => false));
+            return message =>
+            {
+                parser.Enqueue(new SequenceMessage { Msg = message });
+                if (parser.Count == 1)
+                {
+                    queue.Enqueue(factory.GetCommand(parser.Dequeue()));
+                }
+            };
+        }
+
+        [Theory]
+        [InlineData(false)]
+        [InlineData(true)]
+        public void ASequenceOfEffectsRunsAsItsCommandsOnceItEnds(bool flavorMuted)
+        {
+            var hud = new GameObject("PlayerHud").AddComponent<PlayerHudController>();
+            var hudAnimator = hud.gameObject.AddComponent<Animator>();
+            PromptTests.Set(hud, "hudAnimators", new List<Animator> { hudAnimator });
+            // A pref the game knows, keyed by the log flavor.
+            BoolPrefDefinition.SystemPref("HudTips").Set(flavorMuted);
+            var flavor = new MutableAttribute<string>(IronAttributes.GameLogFlavor) { Value = "HudTips" };
+            var attributes = new MutableAttributes();
+            attributes.Set(flavor);
+            var arrive = matchStream();
+
+            arrive(new SequenceStarted { SequenceID = new SequenceID(3), Name = "PreferencedSequence", Attributes = attributes });
+            arrive(new EffectPlayed { EffectMessage = new SetHudVisibilityEffect() });
+            Engine.Step();
+            Assert.False(hudAnimator.GetBool("RevealUI"));
+
+            arrive(new SequenceEnded { SequenceID = new SequenceID(3) });
+            Engine.RunUntil(() => hudAnimator.GetBool("RevealUI"), 10);
+
+            // A sequence whose log flavor the player muted skips its children.
+            Assert.Equal(!flavorMuted, hudAnimator.GetBool("RevealUI"));
         }
 
         [Fact]

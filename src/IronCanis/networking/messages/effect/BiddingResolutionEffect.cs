@@ -1,0 +1,14 @@
+using System.Collections.Generic;
+using IronCanis.data;
+
+namespace IronCanis.networking.messages.effect
+{
+	/// <summary>
+	/// The bids on an influence track are resolved.
+	/// </summary>
+	public class BiddingResolutionEffect
+	{
+		public List<FamilyHouses> orderedHouses;
+		public bool willHaveTiebreak;
+	}
+}

@@ -1,0 +1,9 @@
+namespace IronCanis.networking.messages.effect
+{
+	/// <summary>
+	/// The combat's sides are set.
+	/// </summary>
+	public class CombatStartedEffect
+	{
+	}
+}

@@ -1,0 +1,9 @@
+namespace IronCanis.networking.messages.effect
+{
+	/// <summary>
+	/// The player HUD is shown.
+	/// </summary>
+	public class SetHudVisibilityEffect
+	{
+	}
+}
