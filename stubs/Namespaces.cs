@@ -10,3 +10,4 @@ namespace DC.Obb {}
 namespace Cinemachine.Timeline {}
 namespace AsmodeeNet.Localization {}
 namespace AsmodeeNet.Network.ScalableServer.Workflows {}
+namespace GalaxyCSharp {}
