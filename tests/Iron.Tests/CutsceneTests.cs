@@ -1,6 +1,11 @@
 using System;
 using System.IO;
+using System.Linq;
+using System.Reflection;
+using AsmodeeNet.Foundation;
 using cutscenes;
+using iron.asmodee;
+using iron.asmodee.analytics;
 using solnerex.core.commands;
 using UnityEngine;
 using Xunit;
@@ -20,44 +25,49 @@ namespace Iron.Tests
             Engine.Reset();
         }
 
-        private static CutSceneManager scene(string key, params (Type type, float delay, string signal)[] steps)
+        private static T step<T>(GameObject holder, params (string field, object value)[] fields) where T : CutSceneAction
         {
-            var manager = new GameObject("CutScenes").AddComponent<CutSceneManager>();
-            var holder = new GameObject("CutScene " + key);
-            holder.AddComponent<CutScene>().key = key;
-            foreach (var (type, delay, signal) in steps)
+            var action = holder.AddComponent<T>();
+            foreach (var (field, value) in fields)
             {
-                var action = (CutSceneAction)holder.AddComponent(type);
-                action.initialDelay = delay;
-                if (action is CutSceneEmitSignal emit)
-                {
-                    emit.signal = signal;
-                }
+                typeof(T).GetField(field, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic).SetValue(action, value);
             }
-            Engine.Step();
-            return manager;
+            return action;
         }
 
         [Fact]
         public void ClickedCutscenePlaysItsStepsInOrderOnceThenItsSeenPrefHoldsIt()
         {
-            var manager = scene("Tutorial01Intro", (typeof(CutSceneDialog), 0.5f, null), (typeof(CutSceneEmitSignal), 0, "shown"));
+            new GameObject("CoreApplication").AddComponent<SOLNEREXCoreApplication>();
+            new GameObject("Analytics").AddComponent<TutorialAnalyticsManager>();
+            var manager = new GameObject("CutScenes").AddComponent<CutSceneManager>();
+            var holder = new GameObject("CutScene");
+            holder.AddComponent<CutScene>().key = "Tutorial01Intro";
+            step<CutSceneStartTutorialAnalyticsLog>(holder, ("StepID", "intro"), ("SequenceNumber", 1f));
+            step<CutSceneDialog>(holder).initialDelay = 0.5f;
+            step<CutSceneCompleteTutorialAnalyticsLog>(holder, ("StepID", "intro"), ("SequenceNumber", 1f));
+            step<CutSceneEmitSignal>(holder).signal = "shown";
             var click = new GameObject("Help").AddComponent<ShowCutSceneOnClick>();
             click.cutSceneKey = "Tutorial01Intro";
+            Engine.Step();
             int shown = 0;
             CommandUtil.Execute(manager.WaitForSignal("shown", () => shown++));
 
             click.OnPointerClick(null);
             float clicked = Time.unscaledTime;
             Assert.True(Engine.RunUntil(() => shown == 1, 100));
-            // The dialog step's delay runs before the signal step.
+            // The dialog step's delay runs between the analytics steps, before the signal step.
             Assert.True(Time.unscaledTime - clicked >= 0.5f);
+            var steps = CoreApplication.Instance.AnalyticsManager.Events.Where(e => e.Key == "TUTORIAL_STEP").Select(e => e.Value).ToList();
+            Assert.Equal(2, steps.Count);
+            Assert.All(steps, e => Assert.Equal("intro", e["step_id"]));
             Assert.Equal(1, PlayerPrefs.GetInt("Tutorial01Intro"));
 
             CommandUtil.Execute(manager.WaitForSignal("shown", () => shown++));
             click.OnPointerClick(null);
             Engine.RunUntil(() => false, 60);
             Assert.Equal(1, shown);
+            Assert.Equal(2, CoreApplication.Instance.AnalyticsManager.Events.Count(e => e.Key == "TUTORIAL_STEP"));
         }
     }
 }
