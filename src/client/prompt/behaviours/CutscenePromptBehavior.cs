@@ -7,7 +7,7 @@ using iron.match.selection;
 using UnityEngine;
 using UnityEngine.UI;
 using iron.client.prompt.commands;
-using iron.client.prompt.cutscenes;
+using cutscenes;
 using iron.client.prompt.prompts;
 
 namespace iron.client.prompt.behaviours

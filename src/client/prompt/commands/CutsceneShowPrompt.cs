@@ -8,7 +8,7 @@ using gamelib.data;
 using iron.match.commands;
 using UnityEngine;
 using iron.client.prompt.prompts;
-using iron.client.prompt.cutscenes;
+using cutscenes;
 using iron.match.data;
 using AsmodeeNet.Foundation;
 using gamelib.ui;
@@ -20,7 +20,7 @@ namespace iron.client.prompt.commands
     /// Cutscene step that moves the cutscene on and returns a command to show a dialog prompt. The
     /// lookup tags choose the prefab.
     /// </summary>
-    public class CutsceneShowPrompt : iron.client.prompt.cutscenes.CutSceneAction
+    public class CutsceneShowPrompt : cutscenes.CutSceneAction
     {
         [SerializeField] private string promptKey = string.Empty;
         [SerializeField] private List<string> additionalPrompts = new List<string>();
