@@ -73,9 +73,16 @@ namespace IronCanis.match
 
         public bool FeastForCrows => ironInitData.FeastForCrows;
 
+        public bool IsVassalGame() => ironInitData.ironPlayers.Any(p => p.IsVassal);
+
         public override EntityComponent Playmat => entities.Playmat;
 
         public ReadOnlyCollection<IronPlayer> TurnOrderedPlayers => players.AsReadOnly();
+
+        public EntityComponent GetPlayerEntity(AccountID accountID)
+        {
+            return players.FirstOrDefault(p => p.OwningPlayerID == accountID);
+        }
 
         public void SetMessageDispatcher(System.Action<AccountID, SOLNEREXEvent> dispatcher)
         {

@@ -2,24 +2,14 @@ namespace Canis.attributes
 {
 	/// <summary>
 	/// An attribute that its holder can read; the value is changed only through the holder.
-	/// A value of another type than T (an absent value included) reads as default(T).
 	/// </summary>
-	public class ReadOnlyAttribute<T> : IAttribute<T>
+	public abstract class ReadOnlyAttribute : IAttribute
 	{
 		private object value;
 
-		public ReadOnlyAttribute(AttributeDefinition<T> definition)
-		{
-			Definition = definition;
-		}
+		public abstract int Name { get; }
 
-		public AttributeDefinition<T> Definition { get; }
-
-		public int Name => Definition.Key;
-
-		public T Value => value is T typed ? typed : default;
-
-		object IAttribute.Value => value;
+		public object Value => value;
 
 		public ulong Version { get; private set; }
 
@@ -29,16 +19,36 @@ namespace Canis.attributes
 			Version++;
 		}
 
-		public IAttribute Copy()
+		public abstract IAttribute Copy();
+	}
+
+	/// <summary>
+	/// A read-only attribute whose values are of type T; a value of another type (an absent value
+	/// included) reads as default(T).
+	/// </summary>
+	public class ReadOnlyAttribute<T> : ReadOnlyAttribute, IAttribute<T>
+	{
+		public ReadOnlyAttribute(AttributeDefinition<T> definition)
+		{
+			Definition = definition;
+		}
+
+		public AttributeDefinition<T> Definition { get; }
+
+		public override int Name => Definition.Key;
+
+		public new T Value => base.Value is T typed ? typed : default;
+
+		public override IAttribute Copy()
 		{
 			var copy = new MutableAttribute<T>(Definition);
-			copy.Assign(value);
+			copy.Assign(base.Value);
 			return copy;
 		}
 
 		public override string ToString()
 		{
-			return Definition.Name + "=" + value;
+			return Definition.Name + "=" + base.Value;
 		}
 	}
 }

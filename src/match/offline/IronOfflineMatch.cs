@@ -54,7 +54,16 @@ namespace iron.match.offline {
 		protected override void messageDispatcher(AccountID accountID, SOLNEREXEvent evt) {
 			// An event that is not a NetworkMessageEvent is queued as null.
 			matchQueueProvider.Queue(evt as NetworkMessageEvent);
+			foreach (var (type, listener) in listeners.ToArray()) {
+				if (type.IsInstanceOfType(evt)) listener.DynamicInvoke(listener is System.Action ? new object[0] : new object[] { evt });
+			}
 		}
+
+		private readonly List<(System.Type type, System.Delegate listener)> listeners = new List<(System.Type, System.Delegate)>();
+		public override void AddListener<T>(System.Action listener) => listeners.Add((typeof(T), listener));
+		public override void AddListener<T>(System.Action<T> listener) => listeners.Add((typeof(T), listener));
+		public override void RemoveListener<T>(System.Action listener) => listeners.Remove((typeof(T), listener));
+		public override void RemoveListener<T>(System.Action<T> listener) => listeners.Remove((typeof(T), listener));
 
 		public override void Write(object message) {
 			Match.Write(message);
