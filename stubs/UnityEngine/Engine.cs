@@ -67,9 +67,14 @@ namespace UnityEngine
             return done();
         }
 
-        // Forgets every object (no callbacks), coroutine, scene, quit state and cached PlayerPrefs.
+        // Destroys every object (OnDisable and OnDestroy run, so nothing stays subscribed to the game's static events),
+        // then forgets every coroutine, scene, quit state and cached PlayerPrefs.
         public static void Reset()
         {
+            foreach (var root in gameObjects.Where(go => go.transform.parent is null).ToArray())
+            {
+                root.EngineDestroy();
+            }
             foreach (var component in components)
             {
                 component.destroyed = true;
