@@ -85,3 +85,4 @@ namespace gamelib.match.commands.archetypeassignment {}
 namespace solnerex.core.audio {}
 namespace solnerex.core.logging {}
 namespace models.SharedData.min.protobuf {}
+namespace IronCanis.archetypes {}

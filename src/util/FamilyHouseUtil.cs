@@ -108,13 +108,15 @@
                         return FamilyHouses.Independent;
                 }
 
+                // The houses of this game, Stark to Tully, stand under the same numbers in both.
+                if (house >= IronCanis.networking.protobuf.House.Stark && house <= IronCanis.networking.protobuf.House.Tully) return (FamilyHouses)(int)house;
                 return FamilyHouses.None;
             }
 
             /// <summary>
             /// None, Neutral and any other unlisted house map to SPECTATOR.
             /// </summary>
-            public static IronCanis.networking.protobuf.House GetProtobufHouseForFamilyHouse(FamilyHouses house)
+            public static IronCanis.networking.protobuf.House GetProtobufHouseForFamilyHouse(this FamilyHouses house)
             {
                 switch(house)
                 {
@@ -134,6 +136,7 @@
                         return IronCanis.networking.protobuf.House.INDEPENDENT;
                 }
 
+                if (house >= FamilyHouses.Stark && house <= FamilyHouses.Tully) return (IronCanis.networking.protobuf.House)(int)house;
                 return IronCanis.networking.protobuf.House.SPECTATOR;
             }
 

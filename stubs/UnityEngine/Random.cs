@@ -3,5 +3,14 @@ namespace UnityEngine
 {
     public static class Random
     {
+        private static System.Random source = new System.Random();
+
+        /// <summary>
+        /// An int from min (included) to max (excluded).
+        /// </summary>
+        public static int Range(int min, int max)
+        {
+            return source.Next(min, max);
+        }
     }
 }

@@ -1,6 +1,7 @@
 using Canis;
 using Canis.utils.ids;
 using IronCanis.data;
+using IronCanis.networking.protobuf;
 
 namespace IronCanis.match
 {
@@ -13,6 +14,9 @@ namespace IronCanis.match
 		public FamilyHouses StartingHouse;
 		public int Difficulty;
 		public bool IsVassal;
+		public IronAIPlayer.Types.Personality Personality;
+		public float Trustworthiness;
+		public float Agreeableness;
 
 		/// <summary>
 		/// A human player.
@@ -31,6 +35,21 @@ namespace IronCanis.match
 		{
 			Difficulty = difficulty;
 			this.accountID = accountID;
+		}
+
+		/// <summary>
+		/// A computer player of that difficulty whose account is not known yet.
+		/// </summary>
+		public IronPlayerMatchInitData(int difficulty) : this(difficulty, null)
+		{
+		}
+
+		/// <summary>
+		/// A computer player that is a vassal, or not.
+		/// </summary>
+		public IronPlayerMatchInitData(bool isVassal)
+		{
+			IsVassal = isVassal;
 		}
 
 		public bool IsAI => !isHuman;

@@ -172,7 +172,7 @@ namespace iron.match.create
         {
             // On mobile the phone controller shows this prompt itself when the last page is
             // reached.
-            if (createMatchDataComponent.IsFriendGame == false && CoreApplication.Instance.Preferences.InterfaceDisplayMode != DisplayMode.MOBILE)
+            if (createMatchDataComponent.IsFriendGame == false && CoreApplication.Instance.Preferences.InterfaceDisplayMode != AsmodeeNet.Foundation.Preferences.DisplayMode.MOBILE)
             {
                 tryShowOnlineMatchPrompt();
             }
@@ -316,7 +316,7 @@ namespace iron.match.create
                     var ironPlayer = new IronPlayerMatchInitData(ai.Difficulty, new AccountID(ai.AccountId))
                     {
                         Personality = ai.Personality,
-                        StartingHouse = FamilyHousesUtils.ToFamilyHouse(ai.House),
+                        StartingHouse = FamilyHouseUtil.GetFamilyHouseForProtobufHouse(ai.House),
                         IsVassal = ai.Vassal,
                         Trustworthiness = ai.Trustworthiness,
                         Agreeableness = ai.Agreeableness
@@ -682,7 +682,7 @@ namespace iron.match.create
         {
             Debug.Log($"LobbyManager.createGameCallback. ErrorCode: {errorCode ?? 0}, GameId: {gameDetails?.GameId}");
             Finder.FindOrThrow<TableAnalyticsManager>().TableStart(gameDetails,
-                TABLE_START.launch_method.STANDARD_GAME);
+                AsmodeeNet.Analytics.TABLE_START.launch_method.STANDARD_GAME);
         }
         #endregion
 

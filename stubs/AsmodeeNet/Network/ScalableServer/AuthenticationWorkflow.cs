@@ -8,7 +8,9 @@ namespace AsmodeeNet.Network.ScalableServer
     public enum AuthenticationState
     {
         NOT_AUTHENTICATED,
-        AUTHENTICATED
+        AUTHENTICATED,
+        Authenticated = AUTHENTICATED,
+        JoinedQueue = AUTHENTICATED
     }
 }
 

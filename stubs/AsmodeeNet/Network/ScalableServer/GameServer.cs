@@ -41,6 +41,11 @@ namespace AsmodeeNet.Network.ScalableServer
         public readonly List<Game> Games = new List<Game>();
 
         /// <summary>
+        /// The accounts each account ignores, by account id.
+        /// </summary>
+        public readonly Dictionary<int, HashSet<int>> Ignored = new Dictionary<int, HashSet<int>>();
+
+        /// <summary>
         /// The lobby's tables or players changed.
         /// </summary>
         public event Action LobbyChanged;
@@ -189,7 +194,7 @@ namespace AsmodeeNet.Network.ScalableServer
             LobbyChanged?.Invoke();
             foreach (Player player in game.Details.Players)
             {
-                GameCreated?.Invoke(player.WWWId, new GameCreatedRequest { InvitedBy = 0, Details = copy(game.Details) });
+                GameCreated?.Invoke(player.WWWId, new GameCreatedRequest { InvitedBy = 0, LocalPlayerId = player.WWWId, Details = copy(game.Details) });
             }
             return copy(game.Details);
         }
@@ -199,6 +204,10 @@ namespace AsmodeeNet.Network.ScalableServer
         /// </summary>
         public GameDetails EngageGameWithFriends(Player host, GameConfiguration configuration, IList<int> friendIds)
         {
+            if (friendIds.Any(id => Ignored.TryGetValue(id, out HashSet<int> ignored) && ignored.Contains(host.WWWId)))
+            {
+                return null;
+            }
             var game = new Game { Details = new GameDetails { GameId = ++lastGameId, Configuration = configuration }, Status = GameStatus.StatusInitApproved, Invitation = new InvitationDetails() };
             Games.Add(game);
             foreach (Player player in new[] { host }.Concat(friendIds.Where(id => id > 0).Select(id => Player(id))))
@@ -207,7 +216,7 @@ namespace AsmodeeNet.Network.ScalableServer
             }
             foreach (int friendId in friendIds.Where(id => id > 0))
             {
-                GameCreated?.Invoke(friendId, new GameCreatedRequest { InvitedBy = host.WWWId, Details = copy(game.Details) });
+                GameCreated?.Invoke(friendId, new GameCreatedRequest { InvitedBy = host.WWWId, LocalPlayerId = friendId, Details = copy(game.Details) });
             }
             return copy(game.Details);
         }
@@ -238,12 +247,21 @@ namespace AsmodeeNet.Network.ScalableServer
                 game.Status = GameStatus.StatusPlaying;
                 game.ActivePlayer = game.Details.Configuration.FirstPlayer;
             }
-            var answer = new InvitationAnsweredRequest { GameId = gameId, PlayerId = seated.Id, Accepted = accepted };
+            var answer = new InvitationAnsweredRequest { GameId = gameId, PlayerId = seated.Id, Accept = accepted };
             foreach (Player other in game.Details.Players)
             {
                 InvitationAnswered?.Invoke(other.WWWId, answer);
             }
             return answer;
+        }
+
+        public void Ignore(Player player, int wwwId)
+        {
+            if (!Ignored.TryGetValue(player.WWWId, out HashSet<int> ignored))
+            {
+                Ignored[player.WWWId] = ignored = new HashSet<int>();
+            }
+            ignored.Add(wwwId);
         }
 
         /// <summary>

@@ -47,6 +47,12 @@ namespace AsmodeeNet.Network.ScalableServer
             connection.Deliver(() => onReceived(null, games));
         }
 
+        public void AddIgnore(Action<ErrorCode?> onAdded, int wwwId)
+        {
+            server.Ignore(authentication.AuthenticatedPlayer, wwwId);
+            connection.Deliver(() => onAdded(null));
+        }
+
         private void sendStatistics()
         {
             if (!statisticsAsked)

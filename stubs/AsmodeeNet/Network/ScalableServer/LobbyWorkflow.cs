@@ -64,7 +64,10 @@ namespace AsmodeeNet.Network.ScalableServer
             }
         }
 
-        public void CreateGame(Action<ErrorCode?, GameDetails> onCreated, GameConfiguration configuration, string password = "")
+        /// <summary>
+        /// The request's further fields the game leaves unset.
+        /// </summary>
+        public void CreateGame(Action<ErrorCode?, GameDetails> onCreated, GameConfiguration configuration, string password = "", params object[] unset)
         {
             GameDetails details = server.CreateGame(authentication.AuthenticatedPlayer, configuration, password);
             connection.Deliver(() => onCreated(null, details));

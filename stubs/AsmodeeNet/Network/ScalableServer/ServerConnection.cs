@@ -24,6 +24,8 @@ namespace AsmodeeNet.Network.ScalableServer
 
         public event Action<GameCreatedRequest, long> GameCreatedRequestReceived;
         public event Action<InvitationAnsweredRequest, long> InvitationAnsweredRequestReceived;
+        public event Action<GameStatusReportRequest, long> GameStatusReportRequestReceived;
+        public event Action<ErrorRequest, long> ErrorRequestReceived;
         public event Action<AsyncBuddyAddedRequest, long> AsyncBuddyAddedRequestReceived;
         public event Action<AsyncBuddyRemovedRequest, long> AsyncBuddyRemovedRequestReceived;
 
@@ -59,6 +61,27 @@ namespace AsmodeeNet.Network.ScalableServer
         public void SendAnswerInvitationRequest(long gameId, bool accepted, byte[] userData = null)
         {
             server.AnswerInvitation(authentication.AuthenticatedPlayer, gameId, accepted, userData);
+        }
+
+        /// <summary>
+        /// Asks for the state of one of this player's games: answered with a status report.
+        /// </summary>
+        public void SendWhatsNewPussycatRequest(long gameId, bool full = false)
+        {
+            var request = new GameStatusReportRequest { Reports = server.CurrentGames(authentication.AuthenticatedPlayer).FindAll(report => report.GameId == gameId) };
+            Deliver(() => GameStatusReportRequestReceived?.Invoke(request, ++packetId));
+        }
+
+        /// <summary>
+        /// Makes a game with the invited friends (0 for an AI seat); the request's other fields the game leaves unset.
+        /// An account that ignores this player is not invited: the server answers with an error.
+        /// </summary>
+        public void SendEngageGameWithFriendsRequest(GameConfiguration configuration, IList<int> friendIds, params object[] unset)
+        {
+            if (server.EngageGameWithFriends(authentication.AuthenticatedPlayer, configuration, friendIds) == null)
+            {
+                Deliver(() => ErrorRequestReceived?.Invoke(new ErrorRequest { Code = ErrorCode.AA_INIT_WITH_ERROR }, ++packetId));
+            }
         }
 
         /// <summary>

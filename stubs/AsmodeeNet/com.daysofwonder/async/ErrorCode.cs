@@ -4,6 +4,7 @@ namespace com.daysofwonder.async
     public enum ErrorCode
     {
         ErrorNoError,
-        ErrorGameNotFound
+        ErrorGameNotFound,
+        AA_INIT_WITH_ERROR
     }
 }

@@ -18,6 +18,7 @@ namespace com.daysofwonder.async
         public bool Rated;
         public int RulesEngineVersion;
         public int Timeout;
+        public int IdleTime;
 
         /// <summary>
         /// The game's own settings, packed; the server does not read them.
@@ -29,12 +30,16 @@ namespace com.daysofwonder.async
             public enum GameMode
             {
                 Bot2,
-                Live
+                Live,
+                // The game writes Normal for a live table, which the lobby reads as Live.
+                Normal = Live,
+                Asynchronous
             }
 
             public enum Observers
             {
-                __NONE
+                __NONE,
+                NoObserver = __NONE
             }
         }
     }

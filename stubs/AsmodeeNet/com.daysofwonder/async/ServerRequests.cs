@@ -1,4 +1,6 @@
 // Stand-in for the publisher's server protocol (com.daysofwonder.async): the messages the server pushes to a client.
+using System.Collections.Generic;
+
 namespace com.daysofwonder.async
 {
     /// <summary>
@@ -7,6 +9,11 @@ namespace com.daysofwonder.async
     public class GameCreatedRequest
     {
         public int InvitedBy;
+
+        /// <summary>
+        /// The account id of the player this request is sent to.
+        /// </summary>
+        public int LocalPlayerId;
         public GameDetails Details;
     }
 
@@ -14,7 +21,23 @@ namespace com.daysofwonder.async
     {
         public long GameId;
         public int PlayerId;
-        public bool Accepted;
+        public bool Accept;
+    }
+
+    /// <summary>
+    /// The state of the games asked for.
+    /// </summary>
+    public class GameStatusReportRequest
+    {
+        public List<StatusReport> Reports = new List<StatusReport>();
+    }
+
+    /// <summary>
+    /// A request of this client failed on the server.
+    /// </summary>
+    public class ErrorRequest
+    {
+        public ErrorCode Code;
     }
 
     public class AsyncBuddyAddedRequest

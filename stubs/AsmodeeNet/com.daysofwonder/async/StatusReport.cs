@@ -9,6 +9,7 @@ namespace com.daysofwonder.async
         Pregame,
         StatusInitApproved,
         StatusPlaying,
+        InProgress = StatusPlaying,
         StatusPaused
     }
 
