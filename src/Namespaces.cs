@@ -86,3 +86,6 @@ namespace solnerex.core.audio {}
 namespace solnerex.core.logging {}
 namespace models.SharedData.min.protobuf {}
 namespace IronCanis.archetypes {}
+namespace solnerex.core.helpers {}
+namespace solnerex.app.game {}
+namespace Canis.fsm {}

@@ -20,6 +20,12 @@ namespace UnityEngine
             return bundle;
         }
 
+        // Nothing is read from the file: an asset is a blank placeholder of that name.
+        public T LoadAsset<T>(string name) where T : Object, new()
+        {
+            return new T { name = name };
+        }
+
         public static void UnloadAllAssetBundles(bool unloadAllObjects)
         {
             foreach (var bundle in loaded)

@@ -1,4 +1,4 @@
-// Stand-in for the Unity engine (UnityEngine): CanvasRenderer, which holds the mesh and material a UI element draws.
+// Stand-in for the Unity engine (UnityEngine): CanvasRenderer, which holds the mesh and texture a UI element draws.
 namespace UnityEngine
 {
     public class CanvasRenderer : Component
@@ -10,6 +10,10 @@ namespace UnityEngine
         public void SetMaterial(Material material, Texture texture)
         {
         }
+
+        public Texture texture { get; private set; }
+
+        public void SetTexture(Texture newTexture) => texture = newTexture;
 
         public void Clear() => mesh = null;
     }

@@ -3,7 +3,7 @@ using UnityEngine;
 
 namespace iron.match.renderers
 {
-    public abstract class AssetBundleTexture : Subscriber<EntityComponent>
+    public abstract class AssetBundleTexture : Subscriber<solnerex.core.match.EntityComponent>
     {
         Texture bundleTexture;
 

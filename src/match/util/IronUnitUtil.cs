@@ -8,7 +8,7 @@ namespace iron.match.util
         /// <summary>
         /// True only for these four types. Any other type returns false.
         /// </summary>
-        public static bool IsUnitType(IronTypes ironType)
+        public static bool IsUnitType(this IronTypes ironType)
         {
             return
                 ironType == IronTypes.TheHound ||

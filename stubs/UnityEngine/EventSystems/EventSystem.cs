@@ -6,6 +6,7 @@ namespace UnityEngine.EventSystems
 {
     public class UIBehaviour : MonoBehaviour
     {
+        public bool IsActive() => isActiveAndEnabled;
     }
 
     public class EventSystem : UIBehaviour

@@ -17,5 +17,13 @@ namespace Canis.utils.localization
 			string text = LocalizationDB.Instance.Lookup(key.ToLower(TextLocalization.EnglishCulture));
 			return text == null ? key : string.Format(text, args);
 		}
+
+		/// <summary>
+		/// Whether the loaded locale has a string for the key.
+		/// </summary>
+		public static bool Has(string key)
+		{
+			return LocalizationDB.Instance.Lookup(key.ToLower(TextLocalization.EnglishCulture)) != null;
+		}
 	}
 }

@@ -14,7 +14,7 @@ namespace Canis.utils.localization
 			Key = key;
 		}
 
-		public static explicit operator string(LocalizableText text)
+		public static implicit operator string(LocalizableText text)
 		{
 			return text?.Key;
 		}

@@ -94,9 +94,9 @@ namespace IronCanis.data.attributes
 		public static readonly AttributeDefinition<List<FamilyHouses>> IronThroneTrack = new AttributeDefinition<List<FamilyHouses>>(178, nameof(IronThroneTrack));
 		public static readonly AttributeDefinition<List<FamilyHouses>> FiefdomTrack = new AttributeDefinition<List<FamilyHouses>>(179, nameof(FiefdomTrack));
 		public static readonly AttributeDefinition<List<FamilyHouses>> KingsCourtTrack = new AttributeDefinition<List<FamilyHouses>>(180, nameof(KingsCourtTrack));
-		public static readonly AttributeDefinition<int> IronThroneSpot = new AttributeDefinition<int>(181, nameof(IronThroneSpot));
-		public static readonly AttributeDefinition<int> FiefdomSpot = new AttributeDefinition<int>(182, nameof(FiefdomSpot));
-		public static readonly AttributeDefinition<int> KingsCourtSpot = new AttributeDefinition<int>(183, nameof(KingsCourtSpot));
+		public static readonly AttributeDefinition<int?> IronThroneSpot = new AttributeDefinition<int?>(181, nameof(IronThroneSpot));
+		public static readonly AttributeDefinition<int?> FiefdomSpot = new AttributeDefinition<int?>(182, nameof(FiefdomSpot));
+		public static readonly AttributeDefinition<int?> KingsCourtSpot = new AttributeDefinition<int?>(183, nameof(KingsCourtSpot));
 		public static readonly AttributeDefinition<List<int>> KingsCourtData = new AttributeDefinition<List<int>>(184, nameof(KingsCourtData));
 		public static readonly AttributeDefinition<Objective[]> Objectives = new AttributeDefinition<Objective[]>(185, nameof(Objectives));
 		public static readonly AttributeDefinition<int[]> CompletedObjectives = new AttributeDefinition<int[]>(186, nameof(CompletedObjectives));
