@@ -76,7 +76,6 @@ namespace IronCanis.data.model {}
 namespace IronCanis.data.setup {}
 namespace IronCanis.exception {}
 namespace IronCanis.serialization {}
-namespace IronMatch.Utils {}
 namespace IronMultiplayer {}
 namespace SolnerexJson {}
 namespace canis.act {}

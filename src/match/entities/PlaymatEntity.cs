@@ -7,7 +7,7 @@ namespace iron.match.entities
 	/// <summary>
 	/// Drag on the playmat pans the camera, and after release it coasts to a stop.
 	/// </summary>
-	public class PlaymatEntity : BaseEntity, IDraggableObject
+	public class PlaymatEntity : BaseEntity, iron.input.IDraggableObject
 	{
 		[SerializeField] private float endDragSmoothTime = 0.25f;
 		[SerializeField] private CameraControlProvider cameraControlProvider = null;

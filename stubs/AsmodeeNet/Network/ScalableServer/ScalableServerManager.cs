@@ -17,6 +17,7 @@ namespace AsmodeeNet.Network
         public LobbyWorkflow LobbyWorkflow { get; }
         public GameWorkflow GameWorkflow { get; }
         public GeneralWorkflow GeneralWorkflow { get; }
+        public ChatWorkflow ChatWorkflow { get; } = new ChatWorkflow();
 
         /// <summary>
         /// What the server sends reaches the game on the host's frames.
