@@ -11,3 +11,4 @@ namespace Cinemachine.Timeline {}
 namespace AsmodeeNet.Localization {}
 namespace AsmodeeNet.Network.ScalableServer.Workflows {}
 namespace GalaxyCSharp {}
+namespace AsmodeeNet.Analytics.MATCH_START {}

@@ -463,7 +463,7 @@ namespace iron.asmodee
             Debug.Log($"LobbyManager.createGameCallback. ErrorCode: {errorCode ?? ErrorCode.ErrorNoError}, JoinError: {joinError?.ToString() ?? "None"} GameId: {gameDetails?.GameId}");
             
             // Runs on every answer, including refused joins, and gameDetails may be null then.
-            Finder.FindOrThrow<TableAnalyticsManager>().TableStart(gameDetails, TABLE_START.launch_method.forcejoincrossplay);
+            Finder.FindOrThrow<TableAnalyticsManager>().TableStart(gameDetails, AsmodeeNet.Analytics.TABLE_START.launch_method.forcejoincrossplay);
         }
 
         public void ForfeitFriendGame(long gameId)

@@ -87,7 +87,7 @@ namespace iron.asmodee
 
         private void onGameCreated(ErrorCode? errorCode, GameDetails gameDetails){
             Debug.Log("LobbyManager.createGameCallback." + " ErrorCode: " + (errorCode ?? 0) + ", GameId: " + gameDetails?.GameId);
-            Finder.FindOrThrow<TableAnalyticsManager>().TableStart(gameDetails);
+            Finder.FindOrThrow<TableAnalyticsManager>().TableStart(gameDetails, AsmodeeNet.Analytics.TABLE_START.launch_method.quickmatch);
         }
 
         private void showCreatingGamePrompt()

@@ -42,6 +42,32 @@ namespace UnityEngine
             CoroutineRunner.StopAll(this);
         }
 
+        private readonly Dictionary<string, Coroutine> invokes = new Dictionary<string, Coroutine>();
+
+        // Calls the named method after time seconds, then every repeatRate seconds, on the frame loop.
+        public void InvokeRepeating(string methodName, float time, float repeatRate)
+        {
+            invokes[methodName] = StartCoroutine(repeat(methodName, time, repeatRate));
+        }
+
+        public void CancelInvoke(string methodName)
+        {
+            if (invokes.Remove(methodName, out Coroutine invoke))
+            {
+                StopCoroutine(invoke);
+            }
+        }
+
+        private IEnumerator repeat(string methodName, float time, float repeatRate)
+        {
+            yield return new WaitForSeconds(time);
+            while (true)
+            {
+                EngineCall(methodName);
+                yield return new WaitForSeconds(repeatRate);
+            }
+        }
+
         // Calls a parameterless lifecycle method (any visibility, declared here or in a base class);
         // an exception is logged, as Unity does, and null is returned.
         internal object EngineCall(string methodName)

@@ -95,7 +95,7 @@ namespace Iron.Tests
             return component;
         }
 
-        private static IronIAPStoreBehaviour createStore()
+        internal static IronIAPStoreBehaviour createStore()
         {
             var store = new GameObject("Store");
             store.AddComponent<solnerex.iap.store.DirusProductProvider>();

@@ -114,7 +114,14 @@ namespace AsmodeeNet.Network.ScalableServer
                 }
                 for (int count = inbox.Count; count > 0; count--)
                 {
-                    inbox.Dequeue()();
+                    try
+                    {
+                        inbox.Dequeue()();
+                    }
+                    catch (Exception e)
+                    {
+                        Debug.LogException(e);
+                    }
                 }
                 yield return null;
             }
