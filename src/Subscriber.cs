@@ -9,7 +9,7 @@ public abstract class Subscriber<T> : MonoBehaviour where T : DataComponent
 {
 	protected T model;
 
-	protected T Model => model;
+	public T Model => model;
 
 	private SubscriptionProvider provider;
 

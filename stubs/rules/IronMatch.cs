@@ -98,16 +98,16 @@ namespace IronCanis.match
             entities = new EngineEntities();
             EntityID playmat = add("Playmat", null, null, attributes =>
             {
-                attributes.Set(value(TCAttributes.OnTurn, (int?)1));
-                attributes.Set(value(IronAttributes.GameOver, (bool?)false));
+                attributes.Set(TCAttributes.OnTurn.Factory((int?)1));
+                attributes.Set(IronAttributes.GameOver.Factory((bool?)false));
             });
             foreach (var (accountID, name, house, isAI) in seats())
             {
                 add("Player" + (players.Count + 1), accountID, playmat, attributes =>
                 {
-                    attributes.Set(value(TCAttributes.Name, new LocalizableText(name)));
-                    attributes.Set(value(IronAttributes.House, (FamilyHouses?)house));
-                    attributes.Set(value(TCAttributes.IsAIPlayer, (bool?)isAI));
+                    attributes.Set(TCAttributes.Name.Factory(new LocalizableText(name)));
+                    attributes.Set(IronAttributes.House.Factory((FamilyHouses?)house));
+                    attributes.Set(TCAttributes.IsAIPlayer.Factory((bool?)isAI));
                 });
                 players.Add((IronPlayer)entities[new EntityID(nextEntityID - 1)]);
             }
@@ -246,13 +246,6 @@ namespace IronCanis.match
             entities.Add(id, owner, parent);
             entities.Introduce(id, name, attributes);
             return id;
-        }
-
-        private static IAttribute value<T>(AttributeDefinition<T> definition, T value)
-        {
-            var attribute = new MutableAttribute<T>(definition);
-            attribute.Value = value;
-            return attribute;
         }
 
         private static SerializedEntity serialize(EntityComponent entity)

@@ -9,6 +9,14 @@ namespace Canis.attributes
 		{
 		}
 
+		/// <summary>
+		/// A new attribute of this definition holding the value.
+		/// </summary>
+		public MutableAttribute<T> Factory(T value)
+		{
+			return new MutableAttribute<T>(this) { Value = value };
+		}
+
 		internal override IAttribute CreateEmpty()
 		{
 			return new MutableAttribute<T>(this);

@@ -20,6 +20,14 @@ namespace Canis.attributes
 		}
 
 		public abstract IAttribute Copy();
+
+		/// <summary>
+		/// Takes the value of the other attribute.
+		/// </summary>
+		public void Set(IAttribute other)
+		{
+			Assign(other.Value);
+		}
 	}
 
 	/// <summary>

@@ -15,6 +15,15 @@ namespace solnerex.core
 			return found != null;
 		}
 
+		/// <summary>
+		/// The live object of type T, or null.
+		/// </summary>
+		public static T TryFind<T>() where T : class
+		{
+			TryFind(out T found);
+			return found;
+		}
+
 		public static T FindOrThrow<T>() where T : class
 		{
 			if (!TryFind(out T found))
