@@ -34,6 +34,14 @@ namespace UnityEngine
 
         public static Color clear => new Color(0f, 0f, 0f, 0f);
 
+        public static bool operator ==(Color x, Color y) => x.r == y.r && x.g == y.g && x.b == y.b && x.a == y.a;
+
+        public static bool operator !=(Color x, Color y) => !(x == y);
+
+        public override bool Equals(object other) => other is Color color && this == color;
+
+        public override int GetHashCode() => (r, g, b, a).GetHashCode();
+
         public override string ToString() => $"RGBA({r:F3}, {g:F3}, {b:F3}, {a:F3})";
     }
 }

@@ -10,6 +10,8 @@ namespace UnityEngine
     [AttributeUsage(AttributeTargets.Class)]
     public class CreateAssetMenuAttribute : Attribute
     {
+        public string fileName { get; set; }
+
         public string menuName { get; set; }
     }
 }

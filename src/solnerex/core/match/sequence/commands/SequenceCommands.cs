@@ -37,14 +37,12 @@ namespace solnerex.core.match.sequence.commands
 			{
 				foreach (MethodBase method in type.GetConstructors(flags).Cast<MethodBase>().Concat(type.GetMethods(flags)))
 				{
-					var mark = method.GetCustomAttribute<SequenceCommandConstructorAttribute>();
-					if (mark == null)
+					foreach (var mark in method.GetCustomAttributes<SequenceCommandConstructorAttribute>())
 					{
-						continue;
+						found[mark.Name] = (id, name, sequence) => (SequenceCommand)(method is ConstructorInfo constructor
+							? constructor.Invoke(new object[] { id, name, sequence })
+							: method.Invoke(null, new object[] { id, name, sequence }));
 					}
-					found[mark.Name] = (id, name, sequence) => (SequenceCommand)(method is ConstructorInfo constructor
-						? constructor.Invoke(new object[] { id, name, sequence })
-						: method.Invoke(null, new object[] { id, name, sequence }));
 				}
 			}
 			return found;

@@ -1,0 +1,25 @@
+// Stand-in for the Unity engine (UnityEngine): LineRenderer, a line through points; it holds them so what is drawn
+// can be read back.
+namespace UnityEngine
+{
+    public class LineRenderer : Component
+    {
+        private Vector3[] positions = new Vector3[0];
+
+        public int positionCount
+        {
+            get => positions.Length;
+            set => System.Array.Resize(ref positions, value);
+        }
+
+        public void SetPosition(int index, Vector3 position)
+        {
+            positions[index] = position;
+        }
+
+        public Vector3 GetPosition(int index)
+        {
+            return positions[index];
+        }
+    }
+}
