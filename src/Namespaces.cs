@@ -78,13 +78,14 @@ namespace IronCanis.exception {}
 namespace IronCanis.serialization {}
 namespace IronMultiplayer {}
 namespace SolnerexJson {}
-namespace canis.act {}
 namespace gamelib.gameacts.commands {}
 namespace gamelib.match.commands.archetypeassignment {}
 namespace solnerex.core.audio {}
 namespace solnerex.core.logging {}
 namespace models.SharedData.min.protobuf {}
-namespace IronCanis.archetypes {}
 namespace solnerex.core.helpers {}
 namespace solnerex.app.game {}
 namespace Canis.fsm {}
+namespace iron.canis.act {}
+namespace iron.match.renderers.map.garrison {}
+namespace canis.act {}
