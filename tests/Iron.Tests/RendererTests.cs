@@ -1,14 +1,20 @@
 using System;
+using System.Collections.Generic;
+using System.IO;
 using System.Linq;
 using Canis.attributes;
 using Canis.entities;
 using Canis.utils.ids;
+using iron.bundles;
 using iron.match.renderers.area;
+using iron.match.renderers.cards;
 using iron.match.renderers.player;
 using IronCanis.data;
 using IronCanis.data.attributes;
 using solnerex.core.match;
+using TMPro;
 using UnityEngine;
+using UnityEngine.UI;
 using Xunit;
 using static Iron.Tests.PromptTests;
 
@@ -50,6 +56,13 @@ namespace Iron.Tests
                 attributes.Set(attr(IronAttributes.House, house));
             }
             tree.Introduce(new EntityID(id), type.ToString(), attributes);
+            return tree[new EntityID(id)];
+        }
+
+        private EntityComponent add(long id, long parent, string name)
+        {
+            tree.Add(new EntityID(id), null, new EntityID(parent));
+            tree.Introduce(new EntityID(id), name, new MutableAttributes());
             return tree[new EntityID(id)];
         }
 
@@ -113,6 +126,86 @@ namespace Iron.Tests
             Assert.Equal("Knight", units.transform.Cast<Transform>().Single().name);
             Assert.Equal(new Vector3(0, 0, 0), units.GetFirstUnitAnchor());
             Assert.True(icon.activeSelf);
+        }
+
+        [Fact]
+        public void PlayerPanelShowsItsHouseColourAndCountsCastlesAndPowerAsTheirAnimationsEnd()
+        {
+            EntityComponent player = add(2, 1, IronTypes.Player, FamilyHouses.Lannister);
+            tree.ModifyAttribute(player.EntityID, attr<int?>(IronAttributes.Score, 2));
+            add(3, 2, "PowerPool");
+            add(4, 3, IronTypes.PowerToken);
+            var panel = new GameObject("Panel");
+            panel.AddComponent<SubscriptionProvider>().Data = player;
+            var colour = new GameObject("Banner", typeof(UnityEngine.UI.Image));
+            colour.transform.SetParent(panel.transform, false);
+            colour.AddComponent<HouseColorRenderer>();
+            (TMP_Text text, Animator animator, ResourceVFXEvents events) counter<T>() where T : PlayerResourceVFXRenderer
+            {
+                var go = new GameObject(typeof(T).Name, typeof(TextMeshProUGUI), typeof(Animator), typeof(ResourceVFXEvents));
+                go.SetActive(false);
+                go.transform.SetParent(panel.transform, false);
+                var r = go.AddComponent<T>();
+                Set(r, "text", go.GetComponent<TMP_Text>());
+                Set(r, "animator", go.GetComponent<Animator>());
+                Set(r, "events", go.GetComponent<ResourceVFXEvents>());
+                go.SetActive(true);
+                return (go.GetComponent<TMP_Text>(), go.GetComponent<Animator>(), go.GetComponent<ResourceVFXEvents>());
+            }
+            var castles = counter<PlayerResourceCastles>();
+            var power = counter<PlayerResourcePower>();
+            Engine.Step();
+
+            Assert.Equal(new Color(0.34117648f, 0.1254902f, 0.1254902f, 1f), colour.GetComponent<UnityEngine.UI.Image>().color);
+            // The counters start from nothing and count up; the number changes when the animation says so.
+            Assert.True(castles.animator.GetBool("CountUp"));
+            Assert.Equal("0", castles.text.text);
+            castles.events.Event_AnimationTriggered();
+            power.events.Event_AnimationTriggered();
+            Assert.Equal("2", castles.text.text);
+            Assert.Equal("1", power.text.text);
+
+            tree.ModifyAttribute(player.EntityID, attr<int?>(IronAttributes.Score, 1));
+            add(5, 3, IronTypes.PowerToken);
+            add(6, 3, IronTypes.PowerToken);
+            Engine.Step();
+            castles.events.Event_AnimationTriggered();
+            power.events.Event_AnimationTriggered();
+
+            Assert.True(castles.animator.GetBool("CountDn"));
+            Assert.Equal("1", castles.text.text);
+            Assert.Equal("3", power.text.text);
+        }
+    
+        [Fact]
+        public void HandOfHouseCardsShowsEachCardsArtFromItsHousesBundleFannedOut()
+        {
+            string bundles = Path.Combine(Application.streamingAssetsPath, "Bundles");
+            Directory.CreateDirectory(bundles);
+            File.WriteAllBytes(Path.Combine(bundles, "b_stark_cards"), new byte[0]);
+            new GameObject("Bundles").AddComponent<AssetBundleProvider>();
+            var logged = new List<string>();
+            Application.logMessageReceived += (message, trace, type) => logged.Add(message);
+            var hand = new GameObject("Hand");
+            hand.SetActive(false);
+            var fan = hand.AddComponent<FanViewRenderer>();
+            Set(fan, "container", hand.transform);
+            var cards = new[] { (FamilyHouses.Stark, "eddard"), (FamilyHouses.Stark, "robb"), (FamilyHouses.Tyrell, "mace") }
+                .Select((c, i) =>
+                {
+                    EntityComponent card = add(2 + i, 1, IronTypes.Commander, c.Item1);
+                    tree.ModifyAttribute(card.EntityID, attr(IronAttributes.Image, c.Item2));
+                    return draw<HouseCardTexture2D>(card, r => r.gameObject.AddComponent<RawImage>(), hand.transform).GetComponent<RawImage>();
+                }).ToArray();
+            hand.SetActive(true);
+            Engine.Step();
+
+            Assert.Equal(new[] { "eddard", "robb", null }, cards.Select(c => c.texture?.name));
+            Assert.Contains(logged, m => m.StartsWith("Unable to load mace out of b_tyrell"));
+            // The middle card stands upright at the centre, the others turn away on either side.
+            Assert.Equal(Vector3.zero, cards[1].transform.localPosition);
+            Assert.True(cards[0].transform.localPosition.x < 0 && cards[2].transform.localPosition.x > 0);
+            Assert.Equal(Quaternion.identity, cards[1].transform.localRotation);
         }
     }
 }
