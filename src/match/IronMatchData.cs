@@ -162,7 +162,7 @@ namespace iron.match
             }
             else
             {
-                Debug.LogWarning("Dropping unhandled message " + message.GetType().FullName);
+                UnityEngine.Debug.LogWarning("Dropping unhandled message " + message.GetType().FullName);
             }
         }
 
