@@ -89,3 +89,7 @@ namespace Canis.fsm {}
 namespace iron.canis.act {}
 namespace iron.match.renderers.map.garrison {}
 namespace canis.act {}
+namespace iron.match.online {}
+namespace solnerex.core.utils.linq {}
+namespace iron.match.client_server.messenger_messages {}
+namespace Canis.client.Kernel {}

@@ -12,3 +12,4 @@ namespace AsmodeeNet.Localization {}
 namespace AsmodeeNet.Network.ScalableServer.Workflows {}
 namespace GalaxyCSharp {}
 namespace AsmodeeNet.Analytics.MATCH_START {}
+namespace AsmodeeNet.Foundation.Server {}

@@ -46,11 +46,11 @@ namespace iron.ui
 
 		void OnEnable()
         {
-            var shouldDisplay = prefs.SavedLocale.Get() == TextLocalization.Locale.French || prefs.SwitchedToFrench.Get();
+            var shouldDisplay = iron.prefs.Prefs.SavedLocale.Get() == TextLocalization.Locale.French || iron.prefs.Prefs.SwitchedToFrench.Get();
             gameObject.SetActive(shouldDisplay);
-            if (shouldDisplay) { checkbox.isOn = prefs.KeyboardLayout.Get() == input.AZERTY; }
+            if (shouldDisplay) { checkbox.isOn = iron.prefs.Prefs.KeyboardLayout.Get() == iron.input.KeyboardLayout.AZERTY; }
 		}
 
-        public void Event_ToggleAzertyLayout(bool value) => prefs.KeyboardLayout.Set(value ? input.AZERTY : input.QWERTY);
+        public void Event_ToggleAzertyLayout(bool value) => iron.prefs.Prefs.KeyboardLayout.Set(value ? iron.input.KeyboardLayout.AZERTY : iron.input.KeyboardLayout.QWERTY);
     }
 }

@@ -45,10 +45,10 @@ namespace iron.ui
 
 		void Start()
 		{
-			if (prefs.SavedLocale.Get() == TextLocalization.Locale.French && !prefs.SpawnedAzertyPrompt.Get())
+			if (iron.prefs.Prefs.SavedLocale.Get() == TextLocalization.Locale.French && !iron.prefs.Prefs.SpawnedAzertyPrompt.Get())
 			{
 				trySpawnAzertyModal();
-				prefs.SpawnedAzertyPrompt.Set(true);
+				iron.prefs.Prefs.SpawnedAzertyPrompt.Set(true);
 			}
 			currentlySpawned = false;
 		}
@@ -72,17 +72,17 @@ namespace iron.ui
 
         void trySpawnAzertyModal()
         {
-            if (prefs.KeyboardLayout.Get() != input.AZERTY && !currentlySpawned)
+            if (iron.prefs.Prefs.KeyboardLayout.Get() != iron.input.KeyboardLayout.AZERTY && !currentlySpawned)
             {
 				var spawnAzertyPrompt = new ShowYesNoPrompt(
-					key: "prompts.azertyLayout",
-					onNoClick: () => prefs.KeyboardLayout.Set(input.QWERTY),
-                    onYesClick: () => prefs.KeyboardLayout.Set(input.AZERTY)
+					body: "prompts.azertyLayout",
+					onNoSelected: () => iron.prefs.Prefs.KeyboardLayout.Set(iron.input.KeyboardLayout.QWERTY),
+                    onYesSelected: () => iron.prefs.Prefs.KeyboardLayout.Set(iron.input.KeyboardLayout.AZERTY)
 				);
 				CommandUtil.Execute(spawnAzertyPrompt);
 				currentPrompt = spawnAzertyPrompt.Prompt;
 				currentlySpawned = true;
-                prefs.SwitchedToFrench.Set(true);
+                iron.prefs.Prefs.SwitchedToFrench.Set(true);
 			}
 		}
 	}

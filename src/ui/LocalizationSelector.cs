@@ -52,7 +52,7 @@ namespace iron.ui
 
 		void OnEnable()
 		{
-			localeToConfirm = prefs.SavedLocale.Get().Get();
+			localeToConfirm = iron.prefs.Prefs.SavedLocale.Get().Get();
 			GetComponent<TMP_Dropdown>().value = Mathf.Min(supportedLocales.IndexOf(localeToConfirm), supportedLocales.Count);
 		}
 
@@ -70,7 +70,7 @@ namespace iron.ui
 
 		public void Event_ConfirmLocaleChange()
 		{
-			if (localeToConfirm == prefs.SavedLocale.Get().Get())
+			if (localeToConfirm == iron.prefs.Prefs.SavedLocale.Get().Get())
 			{
 				return;
 			}
@@ -81,10 +81,10 @@ namespace iron.ui
 		IEnumerator switchToLocale()
 		{
 			yield return new InitLocalization(localeToConfirm);
-			prefs.SavedLocale.Set(localeToConfirm);
+			iron.prefs.Prefs.SavedLocale.Set(localeToConfirm);
 
 			// Set back the settings menu to the currently active panel
-			prefs.LastMenuAnimatorState.Set("SettingsOn");
+			iron.prefs.Prefs.LastMenuAnimatorState.Set("SettingsOn");
 
 			//Now update admanager language
 			LocalizationManager.Language asmodeeLang = getAsmodeeLanguageFromLocale(localeToConfirm);

@@ -3,6 +3,9 @@ using System.IO;
 using AsmodeeNet.Foundation;
 using iron.audio;
 using iron.client.prompt.behaviours;
+using iron.input;
+using iron.util;
+using localization;
 using iron.prefs;
 using iron.ui;
 using lotus;
@@ -106,6 +109,28 @@ namespace Iron.Tests
             Assert.True(Prefs.Screen.Get().Get().IsWindowed);
             Assert.Equal(0, QualitySettings.GetQualityLevel());
             Assert.Equal(0, quality.GetComponent<TMP_Dropdown>().value);
+        }
+   
+        [Fact]
+        public void TheKeyboardLayoutChosenIsSavedAndTheCameraReadsItsKeys()
+        {
+            Prefs.SavedLocale.Set(TextLocalization.Locale.French);
+            var box = new GameObject("Azerty");
+            box.SetActive(false);
+            var checkbox = box.AddComponent<KeyboardLayoutCheckbox>();
+            Set(checkbox, "checkbox", box.AddComponent<Toggle>());
+            box.SetActive(true);
+
+            Assert.False(box.GetComponent<Toggle>().isOn);
+            checkbox.Event_ToggleAzertyLayout(true);
+            Assert.Equal(KeyboardLayout.AZERTY, (KeyboardLayout)Prefs.KeyboardLayout.Get());
+
+            IKeyboardCameraInput azerty = KeyboardCameraInputFactory.Create(Prefs.KeyboardLayout.Get());
+            IKeyboardCameraInput qwerty = KeyboardCameraInputFactory.Create(KeyboardLayout.QWERTY);
+            UnityEngine.Input.SetKey(KeyCode.Q, true);
+            UnityEngine.Input.SetKey(KeyCode.W, true);
+            Assert.Equal((-1f, 0f), (azerty.XValue, azerty.ZValue));
+            Assert.Equal((0f, 1f), (qwerty.XValue, qwerty.ZValue));
         }
     }
 }
