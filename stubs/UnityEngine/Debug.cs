@@ -30,6 +30,11 @@ namespace UnityEngine
             Write(LogType.Warning, Text(message), null);
         }
 
+        public static void LogWarning(object message, Object context)
+        {
+            Write(LogType.Warning, Text(message), null);
+        }
+
         public static void LogError(object message)
         {
             Write(LogType.Error, Text(message), null);

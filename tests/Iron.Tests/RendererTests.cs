@@ -6,6 +6,7 @@ using Canis.attributes;
 using Canis.entities;
 using Canis.utils.ids;
 using iron.bundles;
+using iron.match.components;
 using iron.match.renderers.area;
 using iron.match.renderers.cards;
 using iron.match.renderers.player;
@@ -126,6 +127,36 @@ namespace Iron.Tests
             Assert.Equal("Knight", units.transform.Cast<Transform>().Single().name);
             Assert.Equal(new Vector3(0, 0, 0), units.GetFirstUnitAnchor());
             Assert.True(icon.activeSelf);
+        }
+
+        [Fact]
+        public void NeutralForceTokenStandsWhileTheAreaHoldsOneAndDiesWithItsAnimation()
+        {
+            EntityComponent area = add(2, 1, IronTypes.Area);
+            area.Add(new AreaData(area));
+            var token = new GameObject("NeutralForce", typeof(SubscriptionProvider), typeof(Animator), typeof(DeathAnimationEvents));
+            NeutralForceTokenRenderer renderer = draw<NeutralForceTokenRenderer>(area, r =>
+            {
+                Set(r, "childRenderer", token);
+                Set(r, "ironTypes", new[] { IronTypes.NeutralForce });
+            });
+            Engine.Step();
+            Assert.Equal(0, renderer.transform.childCount);
+
+            EntityComponent force = add(3, 2, IronTypes.NeutralForce);
+            Engine.Step();
+            GameObject shown = renderer.InstantiatedPrefab;
+            Assert.Same(renderer.transform, shown.transform.parent);
+            Assert.Same(force, shown.GetComponent<SubscriptionProvider>().Data.TryGetOne<EntityComponent>());
+
+            tree.Remove(force.EntityID);
+            Engine.Step();
+            // The token plays its death and goes when the clip ends.
+            Assert.True(shown.GetComponent<Animator>().GetBool("Death"));
+            Assert.Equal(1, renderer.transform.childCount);
+            shown.GetComponent<DeathAnimationEvents>().Event_InvokeAnimationComplete();
+            Assert.Equal(0, renderer.transform.childCount);
+            Assert.Null(renderer.InstantiatedPrefab);
         }
 
         [Fact]

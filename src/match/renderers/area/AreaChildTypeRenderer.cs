@@ -72,7 +72,7 @@ namespace iron.match.renderers.area
 
 			if (hitCount > 1)
 			{
-				Debug.LogWarning($"AreaChildTypeRenderer, matched multiple of {JoinString(ironTypes, ", ")}", this);
+				Debug.LogWarning($"AreaChildTypeRenderer, matched multiple of {ironTypes.JoinString(", ")}", this);
 			}
 		}
 		
