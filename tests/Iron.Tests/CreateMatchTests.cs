@@ -5,7 +5,9 @@ using System.Linq;
 using iron.asmodee;
 using iron.match.components;
 using iron.match.create;
+using gamelib.match.create;
 using iron.match.create.components;
+using iron.match.renderers.player;
 using solnerex.core.data.composition;
 using IronCanis.data;
 using TMPro;
@@ -28,6 +30,13 @@ namespace Iron.Tests
         private CreateGamePlayerList list;
         private MatchCreateHouseContextMenu houseMenu;
         private GameObject vassalDescription;
+        private TMP_Dropdown dropdown;
+        private PlayerHouseDropdown houseDropdown;
+        private GameObject randomHouse;
+        private GameObject houseInfo;
+        private Image housePreview;
+        private readonly Dictionary<FamilyHouses, Sprite> baseArt = new Dictionary<FamilyHouses, Sprite>();
+        private readonly Dictionary<FamilyHouses, Sprite> affcArt = new Dictionary<FamilyHouses, Sprite>();
         private readonly List<SubscriptionProvider> slots = new List<SubscriptionProvider>();
         private readonly Dictionary<FamilyHouses, CreateGamePlayerHouseButton> houseButtons = new Dictionary<FamilyHouses, CreateGamePlayerHouseButton>();
 
@@ -78,8 +87,56 @@ namespace Iron.Tests
                 Set(button, "createGamePlayerList", list);
                 houseButtons[house] = button;
             }
+            createHousePicker(matchProvider);
             root.SetActive(true);
             Engine.RunUntil(() => false, 5);
+        }
+
+        // The host's house dropdown (one option list a game size, random first) and the house preview it feeds.
+        private void createHousePicker(SubscriptionProvider matchProvider)
+        {
+            var infoProvider = child("HouseInfo", root).AddComponent<SubscriptionProvider>();
+            var renderer = infoProvider.gameObject.AddComponent<HouseInfoRenderer>();
+            randomHouse = child("Random", infoProvider.gameObject);
+            houseInfo = child("Info", infoProvider.gameObject);
+            housePreview = child("Preview", infoProvider.gameObject).AddComponent<Image>();
+            Set(renderer, "housePreviews", pairs(houses.Take(6), baseArt));
+            Set(renderer, "adwdHousePreviews", pairs(houses.Take(6), new Dictionary<FamilyHouses, Sprite>()));
+            Set(renderer, "affcHousePreviews", pairs(new[] { FamilyHouses.Stark, FamilyHouses.Lannister, FamilyHouses.Baratheon, FamilyHouses.Arryn }, affcArt));
+            Set(renderer, "randomDefaultObject", randomHouse);
+            Set(renderer, "houseInfoObject", houseInfo);
+            Set(renderer, "housePreview", housePreview);
+            foreach (string text in new[] { "StartingUnitsText", "ThronePosition", "SwordPosition", "RavenPosition", "Supply", "Castles" })
+            {
+                Set(renderer, text, child(text, infoProvider.gameObject).AddComponent<TMP_Text>());
+            }
+
+            var picker = child("HouseDropdown", root);
+            dropdown = picker.AddComponent<TMP_Dropdown>();
+            houseDropdown = picker.AddComponent<PlayerHouseDropdown>();
+            Set(houseDropdown, "houseDropdown", dropdown);
+            Set(houseDropdown, "houseInfoProvider", infoProvider);
+            Set(houseDropdown, "createGamePlayerList", list);
+            string[] names = { "threePlayerOptions", "fourPlayerOptions", "fivePlayerOptions", "sixPlayerOptions" };
+            for (int count = 3; count <= 6; count++)
+            {
+                Set(houseDropdown, names[count - 3], options(MatchTypeHouseAvailability.GetAvailableHouses(count)));
+            }
+            Set(houseDropdown, "affcPlayerOptions", options(MatchTypeHouseAvailability.GetAvailableHouses(4, affcEnabled: true)));
+            dropdown.options = options(MatchTypeHouseAvailability.GetAvailableHouses(6));
+            dropdown.onValueChanged.AddListener(houseDropdown.Event_UpdatePreview);
+        }
+
+        private static List<TMP_Dropdown.OptionData> options(IEnumerable<FamilyHouses> available) =>
+            available.Select(house => new TMP_Dropdown.OptionData(house == FamilyHouses.None ? "Random" : house.ToString())).ToList();
+
+        private static HouseSpritePair[] pairs(IEnumerable<FamilyHouses> shown, Dictionary<FamilyHouses, Sprite> art) =>
+            shown.Select(house => new HouseSpritePair { House = house, HouseSprite = art[house] = new Sprite() }).ToArray();
+
+        private void pick(FamilyHouses house)
+        {
+            dropdown.value = dropdown.options.FindIndex(option => option.text == house.ToString());
+            Engine.RunUntil(() => false, 3);
         }
 
         private static GameObject child(string name, GameObject parent)
@@ -136,6 +193,36 @@ namespace Iron.Tests
             list.SetVassalsEnabled(false);
             Assert.Equal(3, list.currentPlayerCount);
             Assert.False(vassalDescription.activeSelf);
+        }
+
+        [Fact]
+        public void HostHousePickedIsPreviewedSeatedAndConfigured()
+        {
+            createScreen(online: false);
+            Assert.True(randomHouse.activeSelf);
+            Assert.False(houseInfo.activeSelf);
+            Assert.Equal("pve.dropdown.random", dropdown.options[0].text);
+
+            pick(FamilyHouses.Greyjoy);
+            Assert.False(randomHouse.activeSelf);
+            Assert.True(houseInfo.activeSelf);
+            Assert.Same(baseArt[FamilyHouses.Greyjoy], housePreview.sprite);
+            Assert.Equal(FamilyHouses.Greyjoy, list.GetAllPlayerDatas()[0].House);
+            var options = new Dictionary<string, string>();
+            houseDropdown.Configure(options);
+            Assert.Equal("Greyjoy", options["startingHouse"]);
+
+            // A Feast for Crows offers four houses without Greyjoy: the pick goes back to random.
+            root.GetComponent<SubscriptionProvider>().Data.GetOne<CreateMatchDataComponent>().UpdateWith(false, true);
+            Engine.RunUntil(() => false, 3);
+            Assert.Equal(5, dropdown.options.Count);
+            Assert.True(randomHouse.activeSelf);
+            houseDropdown.Configure(options);
+            Assert.Equal("None", options["startingHouse"]);
+
+            pick(FamilyHouses.Arryn);
+            Assert.Same(affcArt[FamilyHouses.Arryn], housePreview.sprite);
+            Assert.Equal(FamilyHouses.Arryn, list.GetAllPlayerDatas()[0].House);
         }
     }
 }
