@@ -1,20 +1,65 @@
+using System;
 using Canis.attributes;
+using Canis.utils.ids;
 using IronCanis.data;
 using IronCanis.data.attributes;
 
 namespace IronCanis.match
 {
 	/// <summary>
-	/// An entry of the game log, held as attributes (text, type, players, ...).
+	/// An entry of the game log, held as attributes (text, type, players, ...). The With methods
+	/// give a copy with one attribute changed.
 	/// </summary>
 	public class GameLogMessage : MutableAttributes
 	{
+		private static readonly Random random = new Random();
+
 		/// <summary>
 		/// The kind of entry; an entry without one counts as public.
 		/// </summary>
 		public LogTypes GetLogType()
 		{
 			return GetAttribute(IronAttributes.LogType).Value ?? LogTypes.Public;
+		}
+
+		public int GetID() => GetAttribute(IronAttributes.GameLogID).Value ?? 0;
+
+		public AccountID GetRequester() => GetAttribute(IronAttributes.GameLogRequester).Value;
+
+		public AccountID GetReceiver() => GetAttribute(IronAttributes.GameLogReceiver).Value;
+
+		public string GetFlavor() => GetAttribute(IronAttributes.GameLogFlavor).Value;
+
+		/// <summary>
+		/// The key of the entry's text.
+		/// </summary>
+		public string GetText() => (string)GetAttribute(IronAttributes.LogText).Value;
+
+		public EntityID GetRegion() => GetAttribute(IronAttributes.EntityIDAttribute).Value;
+
+		public bool IsReconnect() => GetAttribute(IronAttributes.IsReconnect).Value == true;
+
+		public GameLogMessage WithID(int id) => with(IronAttributes.GameLogID.Factory(id));
+
+		public GameLogMessage WithRandomID() => WithID(random.Next());
+
+		public GameLogMessage WithRequester(AccountID requester) => with(IronAttributes.GameLogRequester.Factory(requester));
+
+		public GameLogMessage WithReceiver(AccountID receiver) => with(IronAttributes.GameLogReceiver.Factory(receiver));
+
+		public GameLogMessage WithRegion(EntityID region) => with(IronAttributes.EntityIDAttribute.Factory(region));
+
+		public GameLogMessage WithIsReconnect(bool isReconnect) => with(IronAttributes.IsReconnect.Factory(isReconnect));
+
+		private GameLogMessage with(IAttribute attribute)
+		{
+			var copy = new GameLogMessage();
+			foreach (IAttribute own in this)
+			{
+				copy.Set(own);
+			}
+			copy.Set(attribute);
+			return copy;
 		}
 	}
 }
