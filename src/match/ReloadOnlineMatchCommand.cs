@@ -63,7 +63,7 @@ namespace iron.match {
       }
 
       // This runs only after the old scene has unloaded.
-      CommandUtil.Execute(new StartOnlineMatch(gameId: gameId, forceReload: true, loadingTextKey: TimeoutKey, gameActionsSnapshot: gameActionsSnapshot));
+      CommandUtil.Execute(new StartOnlineMatch(gameId: gameId, isReconnect: true, loadingText: TimeoutKey, gameActionsSnapshot: gameActionsSnapshot));
     }
 
     private void sceneLoaded(Scene scene) {

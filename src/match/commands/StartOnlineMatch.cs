@@ -396,7 +396,7 @@ namespace iron.match.commands
                 yield return null;
             }
             
-            yield return new PlayMatchCommand(matchInstance, displayName: loadingText).Then(() =>
+            yield return new PlayMatchCommand(matchInstance, loadingText: loadingText).Then(() =>
             {
                 // The server game is left only when the match ended without being reloaded.
                 if (!matchInstance.Match.ReloadingMatch)
