@@ -93,3 +93,17 @@ namespace iron.match.online {}
 namespace solnerex.core.utils.linq {}
 namespace iron.match.client_server.messenger_messages {}
 namespace Canis.client.Kernel {}
+namespace Lotus.Util.Attributes {}
+namespace solnerex.core.util {}
+namespace iron.match.factory {}
+namespace Canis.attributes.messages {}
+namespace IronCanis.data.deck {}
+namespace IronCanis.data.match.settings {}
+namespace IronCanis.data.causes {}
+namespace IronCanis.match.causes {}
+namespace iron.prefabs {}
+namespace Networking.game.messages.effect {}
+namespace iron.match.extensions {}
+namespace solnerex.core.Tasks {}
+namespace iron.match.tasks {}
+namespace iron.bootstrap {}

@@ -13,3 +13,5 @@ namespace AsmodeeNet.Network.ScalableServer.Workflows {}
 namespace GalaxyCSharp {}
 namespace AsmodeeNet.Analytics.MATCH_START {}
 namespace AsmodeeNet.Foundation.Server {}
+namespace AsmodeeNet.Utils.Device {}
+namespace Asmodee.Foundation {}
