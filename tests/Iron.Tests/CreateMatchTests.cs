@@ -2,6 +2,8 @@ using System;
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
+using AsmodeeNet.UserInterface;
+using com.daysofwonder;
 using iron.asmodee;
 using iron.match.components;
 using iron.match.create;
@@ -54,12 +56,14 @@ namespace Iron.Tests
 
         // The create-match screen as the scene holds it: the seat list with six slots drawn by name,
         // and the house menu with a button for each house.
-        private void createScreen(bool online)
+        private void createScreen(bool online, bool friendGame = false)
         {
             root = new GameObject("CreateMatch");
             root.SetActive(false);
             var matchProvider = root.AddComponent<SubscriptionProvider>();
-            matchProvider.Data = new DataComposition(new CreateMatchDataComponent());
+            var matchData = new CreateMatchDataComponent();
+            matchData.UpdateWith(friendGame);
+            matchProvider.Data = new DataComposition(matchData);
 
             houseMenu = child("HouseMenu", root).AddComponent<MatchCreateHouseContextMenu>();
             Set(houseMenu, "createMatchProvider", matchProvider);
@@ -87,7 +91,10 @@ namespace Iron.Tests
                 Set(button, "createGamePlayerList", list);
                 houseButtons[house] = button;
             }
-            createHousePicker(matchProvider);
+            if (!online)
+            {
+                createHousePicker(matchProvider);
+            }
             root.SetActive(true);
             Engine.RunUntil(() => false, 5);
         }
@@ -223,6 +230,41 @@ namespace Iron.Tests
             pick(FamilyHouses.Arryn);
             Assert.Same(affcArt[FamilyHouses.Arryn], housePreview.sprite);
             Assert.Equal(FamilyHouses.Arryn, list.GetAllPlayerDatas()[0].House);
+        }
+
+        [Fact]
+        public void FriendClickedTakesTheNextSeatAndLeavesTheFriendsList()
+        {
+            createScreen(online: true, friendGame: true);
+            Assert.Equal(new[] { "generic.defaultPlayerName", "create.addplayer" }, shownNames());
+
+            var friends = new GameObject("Friends");
+            friends.SetActive(false);
+            var entries = friends.AddComponent<FriendsListEntryRenderer>();
+            Set(entries, "playersParent", friends.transform);
+            var cells = new[] { new Player { WWWId = 11, Name = "Ann" }, new Player { WWWId = 12, Name = "Bob" } }.Select(player =>
+            {
+                var cell = child(player.Name, friends).AddComponent<PlayerListModuleCell>();
+                cell.Player = player;
+                child("Invite", cell.gameObject).AddComponent<AddFriendToMatchListener>();
+                return cell;
+            }).ToList();
+            friends.SetActive(true);
+
+            // The player opened the empty seat's menu, then picked Ann from the friends list.
+            list.SetActiveSlot(1);
+            cells[0].GetComponentInChildren<AddFriendToMatchListener>().Event_OnFriendClicked();
+            Engine.RunUntil(() => false, 3);
+            Assert.Equal(new[] { "generic.defaultPlayerName", "Ann", "create.addplayer" }, shownNames());
+            Assert.Equal(new[] { 11 }, list.GetAllFriendPlayerIds());
+            var options = new Dictionary<string, string>();
+            list.Configure(options);
+            Assert.Equal(("1", "2"), (options["friends"], options["maxPlayers"]));
+
+            friends.SetActive(false);
+            friends.SetActive(true);
+            Assert.False(cells[0].gameObject.activeSelf);
+            Assert.True(cells[1].gameObject.activeSelf);
         }
     }
 }
