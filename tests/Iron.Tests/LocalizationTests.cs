@@ -1,0 +1,99 @@
+using System;
+using System.Collections;
+using System.IO;
+using AsmodeeNet.Foundation;
+using iron.animation;
+using iron.localization;
+using iron.prefs;
+using iron.ui;
+using localization;
+using solnerex.core.commands;
+using TMPro;
+using UnityEngine;
+using UnityEngine.UI;
+using Xunit;
+using static Iron.Tests.PromptTests;
+
+namespace Iron.Tests
+{
+    public class LocalizationTests : IDisposable
+    {
+        public LocalizationTests()
+        {
+            Engine.Reset();
+            Application.persistentDataPath = Path.Combine(Path.GetTempPath(), "iron-tests-" + Guid.NewGuid().ToString("N"));
+        }
+
+        public void Dispose()
+        {
+            Engine.Reset();
+        }
+
+        // As the boot does it.
+        private static void load(TextLocalization.Locale locale)
+        {
+            Canis.ReflectionTypeInitializer.Initialize();
+            Command init = new InitLocalization(locale);
+            CommandUtil.Execute(init);
+            Assert.True(Engine.RunUntil(() => init.Completed, 10));
+        }
+
+        [Fact]
+        public void TextsAndImagesFollowTheLocaleLoaded()
+        {
+            var app = new GameObject("App").AddComponent<CoreApplication>();
+            load(TextLocalization.Locale.English);
+            var version = new GameObject("Version", typeof(TextMeshProUGUI), typeof(VersionNumberText));
+            var title = new GameObject("Title");
+            title.SetActive(false);
+            var localizer = title.AddComponent<TMPLocalizer>();
+            localizer.LocKey = "generic.yes";
+            Set(title.AddComponent<RelocalizeOnSceneLoad>(), "localizer", localizer);
+            Set(title.GetComponent<RelocalizeOnSceneLoad>(), "locKey", "generic.no");
+            title.SetActive(true);
+            Engine.Step();
+            Assert.Equal("Version 1.0.0.1290", version.GetComponent<TMP_Text>().text);
+            Assert.Equal("Yes", title.GetComponent<TMP_Text>().text);
+
+            load(TextLocalization.Locale.French);
+            Assert.Equal("Oui", title.GetComponent<TMP_Text>().text);
+            UnityEngine.Object.DontDestroyOnLoad(title);
+            app.SceneTransitionManager.DisplayScene("Landing", SceneTransitionManager.TransitionType.FADE_TO_BLACK, 0f);
+            Engine.Step();
+            Assert.Equal("Non", title.GetComponent<TMP_Text>().text);
+
+            Prefs.SavedLocale.Set(TextLocalization.Locale.French);
+            var flag = new GameObject("Flag");
+            flag.SetActive(false);
+            var image = flag.AddComponent<LocalizedImage>();
+            Set(image, "image", flag.AddComponent<Image>());
+            var french = new Sprite();
+            Type pairType = typeof(LocalizedImage).GetNestedType("LocaleSpritePair", System.Reflection.BindingFlags.NonPublic);
+            object pair = Activator.CreateInstance(pairType);
+            pairType.GetField("Locale").SetValue(pair, TextLocalization.Locale.fr_FR);
+            pairType.GetField("Sprite").SetValue(pair, french);
+            var pairs = (IList)Activator.CreateInstance(typeof(System.Collections.Generic.List<>).MakeGenericType(pairType));
+            pairs.Add(pair);
+            Set(image, "pairs", pairs);
+            flag.SetActive(true);
+            Assert.Same(french, flag.GetComponent<Image>().overrideSprite);
+        }
+
+        [Fact]
+        public void TheMenuSavedBeforeAReloadIsOpenedAgain()
+        {
+            Prefs.LastMenuAnimatorState.Set("SettingsOn");
+            var menu = new GameObject("Menu");
+            menu.SetActive(false);
+            var animator = menu.AddComponent<Animator>();
+            var setter = menu.AddComponent<SetAnyAnimParam>();
+            Set(setter, "animator", animator);
+            Set(menu.AddComponent<MenuStateReloader>(), "setAnyAnimParam", setter);
+            menu.SetActive(true);
+
+            Engine.RunUntil(() => Time.time > 0.6f);
+            Assert.True(animator.GetBool("SettingsOn"));
+            Assert.Equal("", (string)Prefs.LastMenuAnimatorState.Get());
+        }
+    }
+}
