@@ -10,6 +10,7 @@ using iron.match.components;
 using iron.match.renderers.area;
 using iron.match.renderers.cards;
 using iron.match.renderers.player;
+using iron.match.renderers.strategicview;
 using IronCanis.data;
 using IronCanis.data.attributes;
 using solnerex.core.match;
@@ -237,6 +238,38 @@ namespace Iron.Tests
             Assert.Equal(Vector3.zero, cards[1].transform.localPosition);
             Assert.True(cards[0].transform.localPosition.x < 0 && cards[2].transform.localPosition.x > 0);
             Assert.Equal(Quaternion.identity, cards[1].transform.localRotation);
+        }
+    
+        [Fact]
+        public void StrategicViewColoursAreasByTheHouseOfTheirUnitsAndCountsShipsInPorts()
+        {
+            var baratheon = new Color(1, 1, 0, 1);
+            var locked = new Color(0, 0, 0, 1);
+            EntityComponent area = add(2, 1, IronTypes.Land);
+            EntityComponent port = add(3, 2, IronTypes.Port);
+            var highlight = draw<AreaHouseHighlight>(area, r =>
+            {
+                Set(r, "houseColors", new[] { new HouseColorPair { House = FamilyHouses.Baratheon, HouseColor = baratheon } });
+                Set(r, "lockedColor", locked);
+                Set(r, "areaImage", r.gameObject.AddComponent<Image>());
+            });
+            var ships = draw<PortShipCountRenderer>(port, r => Set(r, "shipCount", r.gameObject.AddComponent<TextMeshProUGUI>()));
+            Image image = highlight.GetComponent<Image>();
+            TMP_Text count = ships.GetComponent<TMP_Text>();
+            Engine.Step();
+            Assert.Equal(Color.gray, image.color);
+            Assert.Equal("0", count.text);
+
+            add(4, 2, IronTypes.Footman, FamilyHouses.Baratheon);
+            add(5, 3, IronTypes.Ship, FamilyHouses.Baratheon);
+            add(6, 3, IronTypes.Ship, FamilyHouses.Baratheon);
+            Engine.Step();
+            Assert.Equal(baratheon, image.color);
+            Assert.Equal("2", count.text);
+
+            tree.ModifyAttribute(area.EntityID, attr<bool?>(IronAttributes.LockedArea, true));
+            Engine.Step();
+            Assert.Equal(locked, image.color);
         }
     }
 }
