@@ -4,6 +4,9 @@ using System.IO;
 using System.Linq;
 using AsmodeeNet.UserInterface;
 using com.daysofwonder;
+using com.daysofwonder.async;
+using iron.client.prompt;
+using iron.client.prompt.behaviours;
 using iron.asmodee;
 using iron.match.components;
 using iron.match.create;
@@ -46,7 +49,6 @@ namespace Iron.Tests
         {
             Engine.Reset();
             Application.persistentDataPath = Path.Combine(Path.GetTempPath(), "iron-tests-" + Guid.NewGuid().ToString("N"));
-            new GameObject("CoreApplication").AddComponent<SOLNEREXCoreApplication>();
         }
 
         public void Dispose()
@@ -58,6 +60,7 @@ namespace Iron.Tests
         // and the house menu with a button for each house.
         private void createScreen(bool online, bool friendGame = false)
         {
+            new GameObject("CoreApplication").AddComponent<SOLNEREXCoreApplication>();
             root = new GameObject("CreateMatch");
             root.SetActive(false);
             var matchProvider = root.AddComponent<SubscriptionProvider>();
@@ -265,6 +268,32 @@ namespace Iron.Tests
             friends.SetActive(true);
             Assert.False(cells[0].gameObject.activeSelf);
             Assert.True(cells[1].gameObject.activeSelf);
+        }
+
+        [Fact]
+        public void GameInfoModalTakesTheRowDataAndExplainsLiveTablesOnce()
+        {
+            LandingTests.Boot();
+            GenericPrompter prompter = Prompter();
+            var modal = LandingTests.Add<LobbyGameInfoModal>("GameInfo", null, m => Set(m, "provider", m.gameObject.AddComponent<SubscriptionProvider>()));
+            SubscriptionProvider row(long gameId)
+            {
+                var provider = new GameObject("Row" + gameId).AddComponent<SubscriptionProvider>();
+                provider.Data = new DataComposition(new GameDetailsComponent(gameId, new GameConfiguration { GameMode = GameConfiguration.Types.GameMode.Normal }, false));
+                return provider;
+            }
+
+            SubscriptionProvider first = row(1);
+            modal.Event_SetGameInfoData(first);
+            Assert.Same(first.Data, modal.GetComponent<SubscriptionProvider>().Data);
+            Assert.NotNull(first.Data.TryGetOne<PlayerLevelComponent>());
+            Assert.True(Engine.RunUntil(() => Shown<TMP_Text>(prompter)?.text == "prompts.lobby.livemode", 100));
+            Shown<GenericPromptBehaviour>(prompter).Event_Resolve(0);
+            Assert.True(Engine.RunUntil(() => Shown<GenericPromptBehaviour>(prompter) == null, 100));
+
+            modal.Event_SetGameInfoData(row(2));
+            Engine.RunUntil(() => false, 10);
+            Assert.Null(Shown<GenericPromptBehaviour>(prompter));
         }
     }
 }
