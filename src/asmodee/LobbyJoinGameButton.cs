@@ -36,7 +36,7 @@ namespace iron.asmodee
         /// counts.
         /// </summary>
         private bool localPlayerHasInvitation => model.GetOne<GameDetailsComponent>().IsFriendGame
-                                                    && !model.HasAcceptedInvitation(localPlayer)
+                                                    && !model.HasLocalPlayerAcceptedInvitation()
                                                     && model.Players[0].WWWId != localPlayer;
 
         protected override void dirtyUpdate() {
