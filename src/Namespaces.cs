@@ -107,3 +107,4 @@ namespace iron.match.extensions {}
 namespace solnerex.core.Tasks {}
 namespace iron.match.tasks {}
 namespace iron.bootstrap {}
+namespace IronBase.data {}

@@ -7,5 +7,16 @@ namespace UnityEngine
     {
         // Stable for this machine.
         public static string deviceUniqueIdentifier => Environment.MachineName;
+
+        // The game runs here on a desktop computer.
+        public static DeviceType deviceType => DeviceType.Desktop;
+    }
+
+    public enum DeviceType
+    {
+        Unknown,
+        Handheld,
+        Console,
+        Desktop
     }
 }

@@ -11,6 +11,8 @@ namespace Canis.attributes
 
 		public object Value => value;
 
+		public string ValueAsString => value?.ToString();
+
 		public ulong Version { get; private set; }
 
 		public virtual void Assign(object newValue)

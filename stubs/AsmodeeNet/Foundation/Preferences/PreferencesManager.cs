@@ -16,5 +16,8 @@ namespace AsmodeeNet.Foundation.Preferences
     public class PreferencesManager
     {
         public DisplayMode InterfaceDisplayMode { get; set; } = DisplayMode.WIDE;
+
+        // Whether the screen has the 4:3 shape of a tablet.
+        public bool Is4By3 => UnityEngine.Mathf.Abs((float)UnityEngine.Screen.width / UnityEngine.Screen.height - 4f / 3f) < 0.01f;
     }
 }
