@@ -1,4 +1,4 @@
-// Stand-in for the Unity engine (UnityEngine): Resources.Load of text assets and prefabs from a folder on disk, and TextAsset.
+// Stand-in for the Unity engine (UnityEngine): Resources.Load of text assets, prefabs and ScriptableObject assets from a folder on disk, and TextAsset.
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -57,6 +57,10 @@ namespace UnityEngine
                 GameObject prefab = LoadPrefab(relative);
                 return type == typeof(GameObject) ? prefab : prefab?.GetComponent(type);
             }
+            if (typeof(ScriptableObject).IsAssignableFrom(type))
+            {
+                return ScriptableObjectAssets.Load(Path.Combine(Root, relative + ".asset.json"), type);
+            }
             return null;
         }
 
@@ -109,6 +113,7 @@ namespace UnityEngine
         internal static void EngineReset()
         {
             prefabs.Clear();
+            ScriptableObjectAssets.EngineReset();
         }
 
         private static void Wire(Component component, GameObject prefab)
