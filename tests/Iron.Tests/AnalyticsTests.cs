@@ -6,6 +6,12 @@ using AsmodeeNet.Analytics;
 using AsmodeeNet.Analytics.TABLE_START;
 using AsmodeeNet.Foundation;
 using AsmodeeNet.Network;
+using Canis.attributes;
+using Canis.utils.ids;
+using IronCanis.data;
+using IronCanis.data.attributes;
+using IronCanis.match;
+using IronCanis.match.entities;
 using com.daysofwonder.async;
 using Google.Protobuf;
 using iron.asmodee.analytics;
@@ -65,6 +71,39 @@ namespace Iron.Tests
             Assert.Equal(4, events("TABLE_START").Single()["player_count_slots"]);
             Assert.Equal("quit", events("TABLE_STOP").Single()["end_reason"]);
             Assert.False(CoreApplication.Instance.AnalyticsManager.HasContext<LobbyAnalyticsContext>());
+        }
+
+        private static IronPlayer seat(long account, FamilyHouses house, bool ai)
+        {
+            var attributes = new MutableAttributes();
+            attributes.Set(new MutableAttribute<FamilyHouses?>(IronAttributes.House) { Value = house });
+            attributes.Set(new MutableAttribute<bool?>(TCAttributes.IsAIPlayer) { Value = ai });
+            return new IronPlayer(new EntityID(account + 100), new AccountID(account), attributes);
+        }
+
+        [Fact]
+        public void AnOnlineMatchIsReportedAtItsStartAndEndAndTwoSeatsOfOneHouseAreNot()
+        {
+            Boot();
+            createStore();
+            var matches = Add<MatchAnalyticsManager>("MatchAnalytics");
+            var me = new AccountID(7);
+            var init = new IronMatchInitData(new GameID(42)) { scenarioID = "Base", CreatedBy = 7, IsRanked = true };
+            init.AddOption("player_clock", "3600");
+            var players = new List<IronPlayer> { seat(9, FamilyHouses.Stark, false), seat(7, FamilyHouses.Lannister, false), seat(0, FamilyHouses.Greyjoy, true) }.AsReadOnly();
+
+            matches.MatchStart(init, players, me, me);
+            matches.MatchComplete(init, "victory", true, 10, 7, new Dictionary<string, int>(), 1, players);
+            matches.MatchStart(init, new List<IronPlayer> { seat(9, FamilyHouses.Stark, false), seat(7, FamilyHouses.Stark, false) }.AsReadOnly(), me, me);
+
+            Dictionary<string, object> start = events("MATCH_START").Single();
+            Assert.Equal("online", start["game_mode"]);
+            Assert.Equal(2, start["player_count_human"]);
+            Assert.Equal(2, start["player_position"]);
+            Assert.Equal("created", start["table_state"]);
+            Assert.Equal(3600, start["clock"]);
+            Assert.Equal("{\"Stark\":[\"9\"],\"Lannister\":[\"7\"],\"Greyjoy\":[\"ai\"]}", start["factions"]);
+            Assert.Equal("win", events("MATCH_STOP").Single()["player_result"]);
         }
 
         [Fact]

@@ -165,6 +165,41 @@ namespace AsmodeeNet.Analytics
             Foundation.CoreApplication.Instance.AnalyticsManager.LogEvent("TUTORIAL_STEP", properties);
         }
 
+        public static void LogMatchStartEvent(string matchSessionId, string lobbySessionId, string gameMode, string mapId, string[] dlcActivated, int playerCountHuman, int playerCountAI, int? playerPosition, string tableState, int? clock, string lang, bool isOnline, bool isTutorial, bool? vsComputer, bool? isPrivate, bool? rated, bool? observable, string difficulty, string challengeId, Dictionary<string, object> extra)
+        {
+            Foundation.CoreApplication.Instance.AnalyticsManager.LogEvent("MATCH_START", new Dictionary<string, object>(extra ?? new Dictionary<string, object>())
+            {
+                { "match_session_id", matchSessionId },
+                { "lobby_session_id", lobbySessionId },
+                { "game_mode", gameMode },
+                { "map_id", mapId },
+                { "dlc_activated", string.Join(",", dlcActivated) },
+                { "player_count_human", playerCountHuman },
+                { "player_count_ai", playerCountAI },
+                { "player_position", playerPosition },
+                { "table_state", tableState },
+                { "clock", clock },
+                { "lang", lang },
+                { "online", isOnline },
+                { "tutorial", isTutorial },
+                { "private", isPrivate },
+                { "rated", rated },
+                { "observable", observable }
+            });
+        }
+
+        public static void LogMatchStopEvent(int playerCountHuman, int playerCountAI, string endReason, MATCH_STOP.player_result? playerResult, int turnCount, Dictionary<string, object> extra)
+        {
+            Foundation.CoreApplication.Instance.AnalyticsManager.LogEvent("MATCH_STOP", new Dictionary<string, object>(extra ?? new Dictionary<string, object>())
+            {
+                { "player_count_human", playerCountHuman },
+                { "player_count_ai", playerCountAI },
+                { "end_reason", endReason },
+                { "player_result", playerResult?.ToString() },
+                { "turn_count", turnCount }
+            });
+        }
+
         public static void LogAchievementUnlockEvent(string achievementId, Dictionary<string, object> extra)
         {
             var properties = new Dictionary<string, object>(extra ?? new Dictionary<string, object>()) { { "achievement_id", achievementId } };

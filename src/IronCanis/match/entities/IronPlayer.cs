@@ -14,5 +14,15 @@ namespace IronCanis.match.entities
 		}
 
 		public bool IsAI => GetAttribute(TCAttributes.IsAIPlayer).Value == true;
+
+		/// <summary>
+		/// The account the seat is played from.
+		/// </summary>
+		public AccountID AccountID => OwningPlayerID;
+
+		/// <summary>
+		/// How analytics names the seat: an AI as "ai", a human online by account id, else as "human".
+		/// </summary>
+		public string AnalyticsName(bool isOnline) => IsAI ? "ai" : isOnline ? AccountID._ID.ToString() : "human";
 	}
 }
