@@ -125,3 +125,4 @@ namespace IronCanis.text {}
 namespace Canis.match.viewmodel {}
 namespace iron.utils.texts.localization {}
 namespace IronCanis.networking.client {}
+namespace solnerex.core.match.selection {}

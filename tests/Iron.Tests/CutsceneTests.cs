@@ -6,6 +6,8 @@ using AsmodeeNet.Foundation;
 using cutscenes;
 using iron.asmodee;
 using iron.asmodee.analytics;
+using iron.match.scenario.cutscene;
+using iron.match.selection.hinting;
 using solnerex.core.commands;
 using UnityEngine;
 using Xunit;
@@ -30,9 +32,22 @@ namespace Iron.Tests
             var action = holder.AddComponent<T>();
             foreach (var (field, value) in fields)
             {
-                typeof(T).GetField(field, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic).SetValue(action, value);
+                set(action, field, value);
             }
             return action;
+        }
+
+        private static void set(object target, string field, object value)
+        {
+            for (Type type = target.GetType(); type != null; type = type.BaseType)
+            {
+                var info = type.GetField(field, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly);
+                if (info != null)
+                {
+                    info.SetValue(target, value);
+                    return;
+                }
+            }
         }
 
         [Fact]
@@ -68,6 +83,37 @@ namespace Iron.Tests
             Engine.RunUntil(() => false, 60);
             Assert.Equal(1, shown);
             Assert.Equal(2, CoreApplication.Instance.AnalyticsManager.Events.Count(e => e.Key == "TUTORIAL_STEP"));
+        }
+    
+        [Fact]
+        public void GestureStepShowsTheKeysHintUntilItsSignalThenTheClearStepTakesItDown()
+        {
+            new GameObject("Gestures").AddComponent<GestureHintManager>();
+            var manager = new GameObject("CutScenes").AddComponent<CutSceneManager>();
+            var submit = new GameObject("Submit");
+            var hint = submit.AddComponent<Gesturable>();
+            set(hint, "key", GestureKey.BidSubmit);
+            set(hint, "gesturePrefab", new GameObject("Arrow").transform);
+            var signalButton = submit.AddComponent<FireCutsceneSignalComponent>();
+            set(signalButton, "signal", "submitted");
+            var holder = new GameObject("CutScene");
+            holder.AddComponent<CutScene>().key = "BiddingIntro";
+            step<CutsceneShowGesturesOn>(holder, ("key", GestureKey.BidSubmit), ("signal", "submitted"));
+            step<CutsceneClearGestures>(holder);
+            step<CutSceneEmitSignal>(holder).signal = "done";
+            Engine.Step();
+            bool done = false;
+            CommandUtil.Execute(manager.WaitForSignal("done", () => done = true));
+
+            CommandUtil.Execute(new ShowCutSceneCommand("BiddingIntro"));
+            Engine.RunUntil(() => false, 10);
+            Assert.Equal(1, submit.transform.childCount);
+            Assert.False(done);
+
+            signalButton.Event_FireSignal();
+            Assert.True(Engine.RunUntil(() => done, 20));
+            Engine.Step();
+            Assert.Equal(0, submit.transform.childCount);
         }
     }
 }
