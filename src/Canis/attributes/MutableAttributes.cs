@@ -16,10 +16,11 @@ namespace Canis.attributes
 		}
 
 		/// <summary>
-		/// A copy of the source's attributes.
+		/// A copy of the source's attributes, room made for capacity of them.
 		/// </summary>
-		public MutableAttributes(ReadOnlyAttributes source)
+		public MutableAttributes(ReadOnlyAttributes source, int capacity = 0)
 		{
+			attributes.EnsureCapacity(capacity);
 			foreach (IAttribute attribute in source)
 			{
 				attributes[attribute.Name] = attribute.Copy();
