@@ -46,7 +46,6 @@ namespace solnerex.core.match.input {}
 namespace solnerex.core.providers {}
 namespace solnerex.core.match.view {}
 namespace Canis.actions {}
-namespace iron.match.create {}
 namespace iron.match.player {}
 namespace iron.match.screens {}
 namespace solnerex.tyrion.datamodels {}

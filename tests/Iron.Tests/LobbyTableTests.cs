@@ -216,12 +216,16 @@ namespace Iron.Tests
         }
 
         [Fact]
-        public void AFriendsInvitationIsAcceptedFromItsRowAndTheFifteenthGameIsRefused()
+        public void AFriendsInvitationIsAcceptedOrDeclinedFromItsRowAndTheFifteenthGameIsRefused()
         {
             lobby();
             Player bob = server.Connect(50, "Bob");
             GameDetails invited = server.EngageGameWithFriends(bob, table("Friends", iron: new IronGameConfiguration { IsFriendGame = true }), new[] { me.WWWId });
-            Assert.True(Engine.RunUntil(() => row("Friends") != null, 100));
+            GameDetails declined = server.EngageGameWithFriends(bob, table("Declined", iron: new IronGameConfiguration { IsFriendGame = true }), new[] { me.WWWId });
+            Assert.True(Engine.RunUntil(() => row("Friends") != null && row("Declined") != null, 100));
+
+            row("Declined").GetComponentInChildren<LobbyLeaveGameButton>().Event_LeaveLobbyGame();
+            Assert.Null(server.Find(declined.GameId));
 
             row("Friends").GetComponentInChildren<LobbyJoinGameButton>().Event_JoinGame();
             Assert.Equal(invited.GameId, CoreApplication.Instance.ScalableServerManager.ServerConnection.SwitchedToGameId);
