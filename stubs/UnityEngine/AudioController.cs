@@ -31,8 +31,7 @@ public class AudioController : MonoBehaviour
     {
     }
 
-    // Not in the plugin: forgets volumes and plays (Engine.Reset has no reach into this namespace).
-    public static void Clear()
+    internal static void EngineReset()
     {
         categoryVolumes.Clear();
         played.Clear();

@@ -91,6 +91,7 @@ namespace UnityEngine
             Application.EngineReset();
             PlayerPrefs.EngineReset();
             Input.EngineReset();
+            global::AudioController.EngineReset();
             Screen.EngineReset();
             QualitySettings.EngineReset();
             Resources.EngineReset();

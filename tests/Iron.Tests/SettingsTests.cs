@@ -22,7 +22,6 @@ namespace Iron.Tests
         public SettingsTests()
         {
             Engine.Reset();
-            AudioController.Clear();
             Application.persistentDataPath = Path.Combine(Path.GetTempPath(), "iron-tests-" + Guid.NewGuid().ToString("N"));
         }
 
