@@ -19,6 +19,7 @@ using TMPro;
 using UnityEngine;
 using UnityEngine.UI;
 using Xunit;
+using iron.util;
 using static Iron.Tests.PromptTests;
 
 namespace Iron.Tests
@@ -294,6 +295,19 @@ namespace Iron.Tests
             modal.Event_SetGameInfoData(row(2));
             Engine.RunUntil(() => false, 10);
             Assert.Null(Shown<GenericPromptBehaviour>(prompter));
+        }
+
+        [Fact]
+        public void HouseSentToTheServerIsTheHouseReadBack()
+        {
+            LandingTests.Boot();
+            var pregame = new PlayerPregameData { PlayerId = 2, Data = Google.Protobuf.ByteString.CopyFrom(FamilyHouses.Tyrell.AsUserData()) };
+            var seats = new[] { new IronCanis.networking.protobuf.IronHumanPlayer { House = FamilyHouses.Stark.GetProtobufHouseForFamilyHouse() } };
+            var ai = new[] { new IronCanis.networking.protobuf.IronAIPlayer { House = FamilyHouses.Arryn.GetProtobufHouseForFamilyHouse() } };
+
+            var taken = FamilyHouseUtil.GetConsumedHousesForMatch(seats, ai, new[] { pregame });
+
+            Assert.Equal(new[] { FamilyHouses.Arryn, FamilyHouses.Stark, FamilyHouses.Tyrell }, taken.OrderBy(h => h.ToString()));
         }
     }
 }
