@@ -126,3 +126,4 @@ namespace iron.utils.texts.localization {}
 namespace IronCanis.networking.client {}
 namespace solnerex.core.match.selection {}
 namespace Canis.archetypes {}
+namespace solnerex.util {}

@@ -12,10 +12,15 @@ namespace Canis.utils.localization
 		/// The key's string in the loaded locale, formatted with the args; the key itself when the
 		/// locale has no such string.
 		/// </summary>
-		public static string LT(string key, params object[] args)
+		public static string LT(this string key, params object[] args)
 		{
 			string text = LocalizationDB.Instance.Lookup(key.ToLower(TextLocalization.EnglishCulture));
 			return text == null ? key : string.Format(text, args);
+		}
+
+		public static string LT(this LocalizableText text)
+		{
+			return LT(text.Key);
 		}
 
 		/// <summary>

@@ -1,14 +1,17 @@
 using System.Collections.Generic;
 using System.Linq;
 
-namespace Utils
+namespace iron
 {
+	/// <summary>
+	/// Helpers over collections.
+	/// </summary>
 	public static class CollectionUtil
 	{
 		/// <summary>
-		/// True for null as for a collection with no items.
+		/// True for a null or empty collection.
 		/// </summary>
-		public static bool IsEmpty<T>(IEnumerable<T> collection)
+		public static bool IsEmpty<T>(this IEnumerable<T> collection)
 		{
 			return collection == null || !collection.Any();
 		}
