@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 using AsmodeeNet.Foundation;
@@ -6,6 +7,11 @@ using AsmodeeNet.Network;
 using AsmodeeNet.UserInterface;
 using iron.asmodee;
 using iron.asmodee.friends;
+using iron.asmodee.icons;
+using com.daysofwonder.async;
+using Google.Protobuf;
+using IronCanis.networking.protobuf;
+using solnerex.core.data.composition;
 using TMPro;
 using UnityEngine;
 using Xunit;
@@ -87,6 +93,70 @@ namespace Iron.Tests
             Assert.False(friendCount.activeSelf);
             Assert.Equal("", rank.text);
             Assert.DoesNotContain(pips, p => p.activeSelf);
+        }
+
+        private static GameObject flag(Transform parent, string name)
+        {
+            var gameObject = new GameObject(name);
+            gameObject.transform.SetParent(parent);
+            return gameObject;
+        }
+
+        [Fact]
+        public void ARowDrawsALobbyTableWithItsSettingsAndSeats()
+        {
+            Boot();
+            ScalableServerManager servers = CoreApplication.Instance.ScalableServerManager;
+            var iron = new IronGameConfiguration { TidesOfBattle = true, ExpansionFlags = IronGameConfiguration.Types.Expansions.FeastForCrows, AiPlayers = { new IronAIPlayer { Difficulty = 2 } } };
+            iron.HumanPlayers.AddRange(Enumerable.Range(0, 5).Select(i => new IronHumanPlayer()));
+            var configuration = new GameConfiguration { Name = "Crows", MaxPlayers = 6, Private = true, MinKarma = 30, MinRankscore = 600, Timeout = 0, Data = iron.ToByteString() };
+            servers.Server.CreateGame(servers.Server.Connect(50, "Bob"), configuration, "pw");
+            IList<GameDetails> lobby = null;
+            servers.LobbyWorkflow.LobbyGamesUpdated += games => lobby = games;
+            servers.LobbyWorkflow.EnterLobby(entered => { });
+            Assert.True(Engine.RunUntil(() => lobby != null, 10));
+
+            var row = Add<SubscriptionProvider>("Row");
+            TMP_Text name = text("Name"), clock = text("Clock"), count = text("Count");
+            foreach (TMP_Text shown in new[] { name, clock, count })
+            {
+                shown.transform.SetParent(row.transform);
+            }
+            name.gameObject.AddComponent<LobbyGameNameRenderer>();
+            clock.gameObject.AddComponent<LobbyGameClockRenderer>();
+            count.gameObject.AddComponent<LobbyGamePlayerCountRenderer>();
+            GameObject lockIcon = flag(row.transform, "Lock"), crows = flag(row.transform, "Crows"), dragons = flag(row.transform, "Dragons"),
+                karma = flag(row.transform, "Karma"), ranked = flag(row.transform, "Ranked"), tides = flag(row.transform, "Tides");
+            Add<LobbyGamePasswordVisibilityRenderer>("LockRenderer", row.transform, r => Set(r, "passwordObject", lockIcon));
+            Add<LobbyFeastForCrowsIconRenderer>("CrowsRenderer", row.transform, r => Set(r, "feastForCrowsObject", crows));
+            Add<LobbyDanceWithDragonsIconRenderer>("DragonsRenderer", row.transform, r => Set(r, "danceWithDragonsObject", dragons));
+            Add<LobbyKarmaIconRenderer>("KarmaRenderer", row.transform, r => Set(r, "karmaObject", karma));
+            Add<LobbyRankedIconRenderer>("RankedRenderer", row.transform, r => Set(r, "rankedObject", ranked));
+            Add<LobbyTidesOfBattleIconRenderer>("TidesRenderer", row.transform, r => Set(r, "tidesOfBattleObject", tides));
+            GameDetails table = lobby.Single();
+            var details = new GameDetailsComponent(table.GameId, table.Configuration, false);
+            var seats = new GamePlayersComponent(table);
+            row.Data = new DataComposition(details, seats);
+            Engine.RunUntil(() => false, 3);
+
+            Assert.Equal("Crows", name.text);
+            Assert.Equal("generic.off", clock.text);
+            Assert.Equal(new[] { true, true, false, true, true, true }, new[] { lockIcon, crows, dragons, karma, ranked, tides }.Select(o => o.activeSelf));
+            Assert.Equal("2/6", count.text);
+
+            LobbyJoinDeniedRequest.Types.JoinError? refused = null;
+            servers.LobbyWorkflow.JoinGame((error, denied, joined) => refused = denied, table.GameId, "pw", null);
+            Engine.RunUntil(() => false, 3);
+            Assert.Equal(LobbyJoinDeniedRequest.Types.JoinError.KarmaTooLow, refused);
+            servers.AuthenticationWorkflow.AuthenticatedPlayer.Karma = 50;
+            servers.AuthenticationWorkflow.AuthenticatedPlayer.RankScore = 700;
+            servers.LobbyWorkflow.JoinGame((error, denied, joined) => refused = denied, table.GameId, "pw", null);
+            Engine.RunUntil(() => false, 3);
+            Assert.Null(refused);
+            seats.UpdateWith(table.Configuration, lobby.Single().Players.ToList(), lobby.Single().UserData);
+            Engine.RunUntil(() => false, 3);
+            Assert.Equal("3/6", count.text);
+            Assert.True(seats.LocalPlayerInGame);
         }
     }
 }
