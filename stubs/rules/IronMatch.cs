@@ -111,6 +111,8 @@ namespace IronCanis.match
                 });
                 players.Add((IronPlayer)entities[new EntityID(nextEntityID - 1)]);
             }
+            // The entity whose attributes carry a scenario's selection filter; no filter is set.
+            add("SelectionAttrsEnt", null, playmat, attributes => { });
         }
 
         // Offline play against the computer: the AI seats would be played here; this stand-in has no AI.
