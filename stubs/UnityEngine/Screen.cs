@@ -1,4 +1,4 @@
-// Stand-in for the Unity engine (UnityEngine): Screen, one window on a display with a fixed list of full-screen
+// Stand-in for the Unity engine (UnityEngine): Screen and Resolution, one window on a display with a fixed list of full-screen
 // resolutions; SetResolution resizes it at once.
 using System.Linq;
 
@@ -47,25 +47,6 @@ namespace UnityEngine
         internal static void EngineReset()
         {
             SetResolution(1920, 1080, true);
-        }
-    }
-
-    public static class QualitySettings
-    {
-        private static int level = 1;
-
-        public static string[] names => new[] { "Low", "High" };
-
-        public static int GetQualityLevel() => level;
-
-        public static void SetQualityLevel(int index, bool applyExpensiveChanges = true)
-        {
-            level = Mathf.Clamp(index, 0, names.Length - 1);
-        }
-
-        internal static void EngineReset()
-        {
-            level = 1;
         }
     }
 }
