@@ -3,6 +3,7 @@ using System.IO;
 using System.Linq;
 using System.Reflection;
 using AsmodeeNet.Foundation;
+using Canis.messages;
 using cutscenes;
 using iron.asmodee;
 using iron.asmodee.analytics;
@@ -86,7 +87,7 @@ namespace Iron.Tests
         }
     
         [Fact]
-        public void GestureStepShowsTheKeysHintUntilItsSignalThenTheClearStepTakesItDown()
+        public void CutsceneTheRulesEngineAsksForShowsTheKeysHintUntilItsSignalThenClearsIt()
         {
             new GameObject("Gestures").AddComponent<GestureHintManager>();
             var manager = new GameObject("CutScenes").AddComponent<CutSceneManager>();
@@ -105,7 +106,8 @@ namespace Iron.Tests
             bool done = false;
             CommandUtil.Execute(manager.WaitForSignal("done", () => done = true));
 
-            CommandUtil.Execute(new ShowCutSceneCommand("BiddingIntro"));
+            // The rules engine's scenario asks for the cutscene.
+            MatchTests.matchStream()(new ShowCutScene { CutSceneKey = "BiddingIntro" });
             Engine.RunUntil(() => false, 10);
             Assert.Equal(1, submit.transform.childCount);
             Assert.False(done);

@@ -69,7 +69,7 @@ namespace Iron.Tests
 
         // The match's wiring of a message stream: parsed into sequences, turned into commands by their
         // [SequenceCommandConstructor] / [MessageCommandConstructor], run by the queue.
-        private static System.Action<IGameMessage> matchStream()
+        internal static System.Action<IGameMessage> matchStream()
         {
             var queue = new MatchCommandQueue();
             queue.StartProcessing(new GameObject("PersistDuringMatch").AddComponent<MatchQueueProvider>());
