@@ -11,7 +11,8 @@ namespace AsmodeeNet.Analytics.TABLE_START
         local_badge,
         remote_badge,
         reconnect,
-        forcejoincrossplay
+        forcejoincrossplay,
+        STANDARD_GAME
     }
 
     public enum obs_access
