@@ -1,4 +1,5 @@
 using System;
+using System.Collections;
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
@@ -6,14 +7,17 @@ using Canis.attributes;
 using Canis.entities;
 using Canis.utils.ids;
 using iron.bundles;
+using iron.match;
 using iron.match.components;
 using iron.match.renderers.area;
 using iron.match.renderers.cards;
+using iron.match.renderers.endgame;
 using iron.match.renderers.player;
 using iron.match.renderers.strategicview;
 using IronCanis.data;
 using IronCanis.data.attributes;
 using solnerex.core.match;
+using solnerex.core.prefabs.implementations.byflavor;
 using TMPro;
 using UnityEngine;
 using UnityEngine.UI;
@@ -270,6 +274,40 @@ namespace Iron.Tests
             tree.ModifyAttribute(area.EntityID, attr<bool?>(IronAttributes.LockedArea, true));
             Engine.Step();
             Assert.Equal(locked, image.color);
+        }
+    
+        [Fact]
+        public void VictoryPlaysItsEffectOverTheWinnersFortificationsOnly()
+        {
+            var effects = new GameObject("Effects");
+            effects.SetActive(false);
+            Set(effects.AddComponent<PrefabByFlavorLoader>(), "resourceFolder", "FX");
+            Set(effects.AddComponent<EffectLookup>(), "loader", effects.GetComponent<PrefabByFlavorLoader>());
+            effects.SetActive(true);
+            EntityComponent area = add(2, 1, IronTypes.Land);
+            area.Add(new AreaData(area));
+            AreaChildTypeRenderer token(IronTypes type) => draw<AreaChildTypeRenderer>(area, r =>
+            {
+                Set(r, "childRenderer", new GameObject(type.ToString(), typeof(SubscriptionProvider)));
+                Set(r, "ironTypes", new[] { type });
+            });
+            AreaChildTypeRenderer castle = token(IronTypes.Fortification);
+            AreaChildTypeRenderer garrison = token(IronTypes.Garrison);
+            add(3, 2, IronTypes.Fortification);
+            add(4, 2, IronTypes.Garrison);
+            Engine.Step();
+
+            // The victory command plays each renderer of the winner's areas in turn.
+            IEnumerator play = ((IVictoryRenderer)garrison).Play();
+            Assert.False(play.MoveNext());
+            play = ((IVictoryRenderer)castle).Play();
+            while (play.MoveNext())
+            {
+            }
+
+            var vfx = castle.InstantiatedPrefab.GetComponentInChildren<VictoryVFXRenderer>();
+            Assert.True(vfx.GetComponent<ParticleSystem>().isPlaying);
+            Assert.Null(garrison.InstantiatedPrefab.GetComponentInChildren<VictoryVFXRenderer>());
         }
     }
 }
