@@ -15,7 +15,7 @@ namespace solnerex.core.input.context
 			this.inner = inner;
 		}
 
-		public InputContext BlockingContext { get; } = new InputContext(int.MaxValue, true);
+		public InputContext BlockingContext { get; } = new InputContext();
 
 		protected override IEnumerator execute()
 		{
