@@ -1,9 +1,11 @@
 using System.Collections;
+using System.Collections.Generic;
+using UnityEngine;
 
 namespace solnerex.core.commands
 {
 	/// <summary>
-	/// Chains enumerators into serial commands.
+	/// Chains enumerators into serial commands, runs commands side by side, or starts one on the frame loop.
 	/// </summary>
 	public static class CommandExtensions
 	{
@@ -33,6 +35,52 @@ namespace solnerex.core.commands
 		public static Command AsCommand(this IEnumerator enumerator)
 		{
 			return enumerator as Command ?? new EnumeratorCommand(enumerator);
+		}
+
+		/// <summary>
+		/// Starts the enumerator on the frame loop and returns at once.
+		/// </summary>
+		public static Coroutine Execute(this IEnumerator enumerator)
+		{
+			return CommandUtil.Execute(enumerator);
+		}
+
+		/// <summary>
+		/// One command running the given ones side by side, each started delay seconds after the
+		/// one before; it ends when all have ended.
+		/// </summary>
+		public static Command Parallel(this IList<Command> commands, float delay = 0f)
+		{
+			return new ParallelCommand(commands, delay);
+		}
+
+		private class ParallelCommand : Command
+		{
+			private readonly IList<Command> commands;
+			private readonly float delay;
+
+			public ParallelCommand(IList<Command> commands, float delay)
+			{
+				this.commands = commands;
+				this.delay = delay;
+			}
+
+			protected override IEnumerator execute()
+			{
+				var running = new List<Command>();
+				int started = 0;
+				float nextStart = Time.time;
+				while (started < commands.Count || running.Count > 0)
+				{
+					while (started < commands.Count && Time.time >= nextStart)
+					{
+						running.Add(commands[started++]);
+						nextStart += delay;
+					}
+					running.RemoveAll(command => !command.MoveNext());
+					yield return null;
+				}
+			}
 		}
 	}
 }
