@@ -69,7 +69,7 @@ namespace cutscenes
 
 		public override bool Blocking
 		{
-			get { return command.Blocking; }
+			get { return command != null && command.Blocking; }
 		}
 	}
 }

@@ -4,6 +4,8 @@ using System.Linq;
 using System.Reflection;
 using AsmodeeNet.Foundation;
 using Canis.messages;
+using Canis.messages.sequence;
+using Canis.utils.ids;
 using cutscenes;
 using iron.asmodee;
 using iron.asmodee.analytics;
@@ -116,6 +118,30 @@ namespace Iron.Tests
             Assert.True(Engine.RunUntil(() => done, 20));
             Engine.Step();
             Assert.Equal(0, submit.transform.childCount);
+        }
+    
+        [Fact]
+        public void ACutsceneWaitingInARunningSequenceDoesNotStallTheMessagesQueuedAfterIt()
+        {
+            var manager = new GameObject("CutScenes").AddComponent<CutSceneManager>();
+            foreach (var key in new[] { "A", "B", "C" })
+            {
+                var holder = new GameObject(key);
+                holder.AddComponent<CutScene>().key = key;
+                step<CutSceneDialog>(holder).initialDelay = 0.2f;
+            }
+            Engine.Step();
+            var arrive = MatchTests.matchStream();
+            arrive(new SequenceStarted { SequenceID = new SequenceID(3), Name = "Intro" });
+            arrive(new ShowCutScene { CutSceneKey = "A" });
+            arrive(new ShowCutScene { CutSceneKey = "B" });
+            arrive(new SequenceEnded { SequenceID = new SequenceID(3) });
+            Engine.Step();
+
+            // The queue asks the running sequence whether it blocks while B has not played yet.
+            arrive(new ShowCutScene { CutSceneKey = "C" });
+            Engine.RunUntil(() => false, 60);
+            Assert.Equal(1, PlayerPrefs.GetInt("C"));
         }
     }
 }
