@@ -75,7 +75,7 @@ namespace Iron.Tests
         }
 
         // The online create screen: seats, name, password, karma and rank sliders, clock.
-        private void createScreen()
+        private void createScreen(bool friendGame = false)
         {
             var root = new GameObject("CreateGame");
             root.SetActive(false);
@@ -115,6 +115,7 @@ namespace Iron.Tests
             Set(controller, "houseSelectionToggle", child<Toggle>(root, "HouseSelection"));
             Set(controller, "anim", root.AddComponent<Animator>());
             root.SetActive(true);
+            controller.Event_SetFriendsGame(friendGame);
             Engine.RunUntil(() => false, 3);
         }
 
@@ -197,6 +198,33 @@ namespace Iron.Tests
 
             Assert.True(Engine.RunUntil(() => server.Ignored.TryGetValue(me.WWWId, out var ignored) && ignored.Contains(77), 100));
             Assert.Null(server.Find(game.GameId));
+        }
+
+        [Fact]
+        public void FriendsGameInvitesTheFriendsWithAnAISeat()
+        {
+            lobby();
+            createScreen(friendGame: true);
+            gameName.text = "Friends";
+            var cell = new GameObject("Ann").AddComponent<AsmodeeNet.UserInterface.PlayerListModuleCell>();
+            cell.Player = server.Connect(77, "Ann");
+            var invite = child<AddFriendToMatchListener>(cell.gameObject, "Invite");
+            list.SetActiveSlot(1);
+            invite.Event_OnFriendClicked();
+            list.SetActiveSlot(2);
+            list.AddAI(1);
+            Engine.RunUntil(() => false, 2);
+
+            controller.StartOnlineMatch();
+
+            GameServer.Game game = Assert.Single(server.Games);
+            Assert.Equal(new[] { me.WWWId, 77 }, game.Details.Players.Select(p => p.WWWId));
+            Assert.Equal(GameConfiguration.Types.GameMode.Asynchronous, game.Details.Configuration.GameMode);
+            Assert.NotNull(game.Invitation);
+            var iron = IronGameConfiguration.Parser.ParseFrom(game.Details.Configuration.Data);
+            Assert.True(iron.IsFriendGame);
+            Assert.Equal(1, Assert.Single(iron.AiPlayers).Difficulty);
+            Assert.Equal(2, iron.HumanPlayers.Count);
         }
     }
 }
