@@ -14,6 +14,13 @@ namespace Canis.utils.localization
 			Key = key;
 		}
 
+		public string ID => Key;
+
+		/// <summary>
+		/// The text in the loaded locale.
+		/// </summary>
+		public virtual string DisplayText => L.LT(Key);
+
 		public static implicit operator string(LocalizableText text)
 		{
 			return text?.Key;

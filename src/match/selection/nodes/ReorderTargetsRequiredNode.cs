@@ -43,6 +43,10 @@ public class ReorderTargetsRequiredNode : RootSelection {
 		this.orderedSelection.AddRange(selection);
 	}
 
+	protected override object getResponseMessage(bool cancelled) {
+		return new Networking.selection.messages.outgoing.ReorderTargets(this.message, this.sourceEntityID, this.orderedSelection);
+	}
+
 	protected override string GetKind() {
 		return this.message.TargetType;
 	}

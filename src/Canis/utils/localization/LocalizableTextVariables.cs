@@ -1,0 +1,31 @@
+namespace Canis.utils.localization
+{
+	/// <summary>
+	/// A localizable text with the values put in place of its [name] markers when it is shown.
+	/// </summary>
+	public class LocalizableTextVariables : LocalizableText
+	{
+		public TextVariables TextVars { get; set; }
+
+		public LocalizableTextVariables(string key, TextVariables textVars = null) : base(key)
+		{
+			TextVars = textVars;
+		}
+
+		public override string DisplayText
+		{
+			get
+			{
+				string text = base.DisplayText;
+				if (TextVars != null)
+				{
+					foreach (var pair in TextVars.varMap)
+					{
+						text = text.Replace(pair.Key, pair.Value is LocalizableText localizable ? localizable.DisplayText : pair.Value?.ToString());
+					}
+				}
+				return text;
+			}
+		}
+	}
+}

@@ -1,0 +1,18 @@
+using System.Collections.Generic;
+
+namespace Canis.utils.localization
+{
+	/// <summary>
+	/// The values of a text's [name] markers, by marker.
+	/// </summary>
+	public class TextVariables
+	{
+		public readonly Dictionary<string, object> varMap = new Dictionary<string, object>();
+
+		public TextVariables WithObject(string name, object value)
+		{
+			varMap[name] = value;
+			return this;
+		}
+	}
+}
