@@ -1,19 +1,16 @@
 using System.Collections.Generic;
 using System.Linq;
 
-namespace iron
+/// <summary>
+/// Helpers over collections (in the global namespace, where all their callers see them).
+/// </summary>
+public static class CollectionUtil
 {
 	/// <summary>
-	/// Helpers over collections.
+	/// True for a null or empty collection.
 	/// </summary>
-	public static class CollectionUtil
+	public static bool IsEmpty<T>(this IEnumerable<T> collection)
 	{
-		/// <summary>
-		/// True for a null or empty collection.
-		/// </summary>
-		public static bool IsEmpty<T>(this IEnumerable<T> collection)
-		{
-			return collection == null || !collection.Any();
-		}
+		return collection == null || !collection.Any();
 	}
 }

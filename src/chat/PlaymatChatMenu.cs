@@ -19,7 +19,6 @@ using IronCanis.data;
 using IronCanis.match;
 using UnityEngine;
 using UnityEngine.UI;
-using Logger = log4net.Logger;
 
 namespace iron.chat
 {

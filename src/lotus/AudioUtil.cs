@@ -9,5 +9,10 @@ namespace lotus
 		{
 			return AudioController.Play(audioID);
 		}
+
+		public static AudioObject Play(string audioID, UnityEngine.Transform parent)
+		{
+			return AudioController.Play(audioID, parent);
+		}
 	}
 }

@@ -27,6 +27,11 @@ public class AudioController : MonoBehaviour
         return new AudioObject(audioID);
     }
 
+    public static AudioObject Play(string audioID, Transform parentObj)
+    {
+        return Play(audioID);
+    }
+
     public static void Stop(string audioID)
     {
     }
@@ -47,9 +52,27 @@ public class AudioObject
 
     public string audioID { get; }
 
+    public AudioItem audioItem { get; } = new AudioItem();
+
+    // As for a destroyed object: a sound that has stopped counts as absent.
+    public static implicit operator bool(AudioObject audioObject) => !ReferenceEquals(audioObject, null) && audioObject.IsPlaying();
+
     public bool IsPlaying() => false;
 
     public void Stop()
     {
     }
+}
+
+// The audio plugin's sound item settings: the blank clips never loop.
+public class AudioItem
+{
+    public enum LoopMode
+    {
+        None,
+        LoopSubitem,
+        LoopSequence
+    }
+
+    public LoopMode Loop = LoopMode.None;
 }

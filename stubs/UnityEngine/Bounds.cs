@@ -18,6 +18,16 @@ namespace UnityEngine
         public Vector3 min => center - extents;
 
         public Vector3 max => center + extents;
+
+        // Grows the box to hold the other.
+        public void Encapsulate(Bounds bounds)
+        {
+            Vector3 a = min, b = bounds.min, c = max, d = bounds.max;
+            var newMin = new Vector3(System.MathF.Min(a.x, b.x), System.MathF.Min(a.y, b.y), System.MathF.Min(a.z, b.z));
+            var newMax = new Vector3(System.MathF.Max(c.x, d.x), System.MathF.Max(c.y, d.y), System.MathF.Max(c.z, d.z));
+            center = (newMin + newMax) * 0.5f;
+            extents = (newMax - newMin) * 0.5f;
+        }
     }
 
     public class Collider : Component

@@ -36,6 +36,12 @@ namespace UnityEngine
 
         public string tag { get; set; } = "Untagged";
 
+        // The first active object with the tag, or null.
+        public static GameObject FindGameObjectWithTag(string tag)
+        {
+            return System.Linq.Enumerable.FirstOrDefault(Engine.gameObjects, go => go.activeInHierarchy && go.tag == tag);
+        }
+
         public int layer { get; set; }
 
         public Scene scene => transform.root.gameObject.sceneField;

@@ -49,20 +49,23 @@ namespace UnityEngine
             MathF.Abs(b - a) < MathF.Max(1e-6f * MathF.Max(MathF.Abs(a), MathF.Abs(b)), float.Epsilon * 8f);
 
         // Critically damped spring (Game Programming Gems 4, 1.10), as Unity's.
-        public static float SmoothDamp(float current, float target, ref float currentVelocity, float smoothTime)
+        public static float SmoothDamp(float current, float target, ref float currentVelocity, float smoothTime, float maxSpeed = float.PositiveInfinity)
         {
             smoothTime = MathF.Max(0.0001f, smoothTime);
             float omega = 2f / smoothTime;
             float x = omega * Time.deltaTime;
             float exp = 1f / (1f + x + 0.48f * x * x + 0.235f * x * x * x);
-            float change = current - target;
+            float maxChange = maxSpeed * smoothTime;
+            float change = Math.Clamp(current - target, -maxChange, maxChange);
+            float originalTarget = target;
+            target = current - change;
             float temp = (currentVelocity + omega * change) * Time.deltaTime;
             currentVelocity = (currentVelocity - omega * temp) * exp;
             float output = target + (change + temp) * exp;
-            if (target - current > 0f == output > target)
+            if (originalTarget - current > 0f == output > originalTarget)
             {
-                output = target;
-                currentVelocity = (output - target) / Time.deltaTime;
+                output = originalTarget;
+                currentVelocity = 0f;
             }
             return output;
         }

@@ -106,6 +106,15 @@ namespace UnityEngine
             return new Quaternion(q.x / length, q.y / length, q.z / length, q.w / length);
         }
 
+        // Unity's equality: the rotations are (nearly) the same.
+        public static bool operator ==(Quaternion a, Quaternion b) => a.x * b.x + a.y * b.y + a.z * b.z + a.w * b.w > 0.999999f;
+
+        public static bool operator !=(Quaternion a, Quaternion b) => !(a == b);
+
+        public override bool Equals(object other) => other is Quaternion q && x == q.x && y == q.y && z == q.z && w == q.w;
+
+        public override int GetHashCode() => (x, y, z, w).GetHashCode();
+
         public static Quaternion operator *(Quaternion a, Quaternion b)
         {
             return new Quaternion(

@@ -12,5 +12,13 @@ namespace UnityEngine
         {
             return source.Next(min, max);
         }
+
+        /// <summary>
+        /// A float from min to max (both included).
+        /// </summary>
+        public static float Range(float min, float max)
+        {
+            return min + (float)source.NextDouble() * (max - min);
+        }
     }
 }

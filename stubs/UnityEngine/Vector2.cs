@@ -35,6 +35,17 @@ namespace UnityEngine
 
         public static Vector2 Lerp(Vector2 a, Vector2 b, float t) => a + (b - a) * Mathf.Clamp01(t);
 
+        // Critically damped spring, as Unity's SmoothDamp, per axis.
+        public static Vector2 SmoothDamp(Vector2 current, Vector2 target, ref Vector2 currentVelocity, float smoothTime)
+        {
+            float vx = currentVelocity.x, vy = currentVelocity.y;
+            var result = new Vector2(
+                Mathf.SmoothDamp(current.x, target.x, ref vx, smoothTime),
+                Mathf.SmoothDamp(current.y, target.y, ref vy, smoothTime));
+            currentVelocity = new Vector2(vx, vy);
+            return result;
+        }
+
         public static Vector2 operator +(Vector2 a, Vector2 b) => new Vector2(a.x + b.x, a.y + b.y);
 
         public static Vector2 operator -(Vector2 a, Vector2 b) => new Vector2(a.x - b.x, a.y - b.y);

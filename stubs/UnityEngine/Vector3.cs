@@ -68,13 +68,13 @@ namespace UnityEngine
         }
 
         // Critically damped spring, as Unity's SmoothDamp, per axis.
-        public static Vector3 SmoothDamp(Vector3 current, Vector3 target, ref Vector3 currentVelocity, float smoothTime)
+        public static Vector3 SmoothDamp(Vector3 current, Vector3 target, ref Vector3 currentVelocity, float smoothTime, float maxSpeed = float.PositiveInfinity)
         {
             float vx = currentVelocity.x, vy = currentVelocity.y, vz = currentVelocity.z;
             var result = new Vector3(
-                Mathf.SmoothDamp(current.x, target.x, ref vx, smoothTime),
-                Mathf.SmoothDamp(current.y, target.y, ref vy, smoothTime),
-                Mathf.SmoothDamp(current.z, target.z, ref vz, smoothTime));
+                Mathf.SmoothDamp(current.x, target.x, ref vx, smoothTime, maxSpeed),
+                Mathf.SmoothDamp(current.y, target.y, ref vy, smoothTime, maxSpeed),
+                Mathf.SmoothDamp(current.z, target.z, ref vz, smoothTime, maxSpeed));
             currentVelocity = new Vector3(vx, vy, vz);
             return result;
         }

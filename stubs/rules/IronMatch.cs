@@ -77,6 +77,10 @@ namespace IronCanis.match
 
         public override EntityComponent Playmat => entities.Playmat;
 
+        public Entities Entities => entities;
+
+        public AsmodeeMatch AsmodeeMatch { get; private set; }
+
         public ReadOnlyCollection<IronPlayer> TurnOrderedPlayers => players.AsReadOnly();
 
         public EntityComponent GetPlayerEntity(AccountID accountID)
@@ -95,6 +99,7 @@ namespace IronCanis.match
         {
             this.matchInitData = matchInitData;
             Scenario = scenario;
+            AsmodeeMatch = new AsmodeeMatch(ironInitData.ironGameState);
             entities = new EngineEntities();
             EntityID playmat = add("Playmat", null, null, attributes =>
             {
@@ -268,7 +273,11 @@ namespace IronCanis.match
         {
             protected override EntityComponent createEntity(EntityID id, AccountID owningPlayerID, EntityComponent parent)
             {
-                return owningPlayerID != null && parent != null && parent.Parent == null
+                if (parent == null)
+                {
+                    return new IronPlaymat(id, owningPlayerID, new MutableAttributes());
+                }
+                return owningPlayerID != null && parent.Parent == null
                     ? new IronPlayer(id, owningPlayerID, new MutableAttributes())
                     : new EntityComponent(id, owningPlayerID, new MutableAttributes());
             }

@@ -18,5 +18,10 @@ namespace Canis.attributes
 		/// A new attribute of this definition that holds no value yet.
 		/// </summary>
 		internal abstract IAttribute CreateEmpty();
+
+		/// <summary>
+		/// The attribute holding the value read from its JSON form.
+		/// </summary>
+		internal abstract IAttribute FromJSON(System.Text.Json.JsonElement value);
 	}
 }

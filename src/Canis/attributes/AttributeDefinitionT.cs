@@ -17,6 +17,11 @@ namespace Canis.attributes
 			return new MutableAttribute<T>(this) { Value = value };
 		}
 
+		internal override IAttribute FromJSON(System.Text.Json.JsonElement value)
+		{
+			return Factory(System.Text.Json.JsonSerializer.Deserialize<T>(value.GetRawText()));
+		}
+
 		internal override IAttribute CreateEmpty()
 		{
 			return new MutableAttribute<T>(this);

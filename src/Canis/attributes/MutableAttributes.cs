@@ -27,6 +27,14 @@ namespace Canis.attributes
 			}
 		}
 
+		/// <summary>
+		/// A copy of the source's attributes but the one of the skipped definition.
+		/// </summary>
+		public MutableAttributes(ReadOnlyAttributes source, AttributeDefinition skipped) : this(source)
+		{
+			attributes.Remove(skipped.Key);
+		}
+
 		public ReadOnlyAttribute<T> GetAttribute<T>(AttributeDefinition<T> definition)
 		{
 			if (!attributes.TryGetValue(definition.Key, out IAttribute attribute))

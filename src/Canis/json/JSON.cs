@@ -8,5 +8,20 @@ namespace Canis.json
 		{
 			return JsonSerializer.Serialize(value);
 		}
+
+		/// <summary>
+		/// The value read from the JSON text; the type's default when the text is not such a value.
+		/// </summary>
+		public static void Deserialize<T>(string json, out T value)
+		{
+			try
+			{
+				value = JsonSerializer.Deserialize<T>(json);
+			}
+			catch (JsonException)
+			{
+				value = default;
+			}
+		}
 	}
 }

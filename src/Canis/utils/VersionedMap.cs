@@ -20,7 +20,19 @@ namespace Canis.utils
 
 		public ValueCollection Values { get; }
 
-		public TValue this[TKey key] => items[key];
+		public TValue this[TKey key]
+		{
+			get => items[key];
+			set
+			{
+				if (!items.ContainsKey(key))
+				{
+					Version++;
+				}
+				items[key] = value;
+				Values.Version++;
+			}
+		}
 
 		public bool ContainsKey(TKey key) => items.ContainsKey(key);
 

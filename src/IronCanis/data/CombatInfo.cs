@@ -1,5 +1,9 @@
 using System.Collections.Generic;
+using System.Linq;
+using Canis.entities;
 using Canis.utils.ids;
+using IronCanis.match;
+using solnerex.core.match;
 
 namespace IronCanis.data
 {
@@ -26,9 +30,19 @@ namespace IronCanis.data
 		public bool HasDefendingOverride;
 		public bool HasSupportOverrides;
 		public bool OverrideAffectsOpponent;
-		public int FinalAttackingOverride;
-		public int FinalDefendingOverride;
+		public int? FinalAttackingOverride;
+		public int? FinalDefendingOverride;
 		public bool UsedValyiranSteelSword;
 		public bool ReplacedTidesCard;
+
+		public EntityComponent GetCombatZoneEntity(Canis.Match match) => ((IronMatch)match).Entities[combatZone];
+
+		/// <summary>
+		/// The defender's pieces in the combat zone.
+		/// </summary>
+		public List<Entity> DefendingUnits(Canis.Match match)
+		{
+			return GetCombatZoneEntity(match).Children.Where(child => child.OwningPlayerID == Defender).Select(child => new Entity(child.EntityID)).ToList();
+		}
 	}
 }

@@ -7,6 +7,7 @@ namespace IronCanis.data
 	{
 		None = 0,
 		NoIronType = None,
+		Empty = None,
 		INVALID = -1,
 		Player = 1,
 		Area,
@@ -77,5 +78,7 @@ namespace IronCanis.data
 		ECONOMY,
 		SUBMARINE,
 		TANK,
+		Region,
+		Capital,
 	}
 }

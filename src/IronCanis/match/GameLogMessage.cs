@@ -1,6 +1,7 @@
 using System;
 using Canis.attributes;
 using Canis.utils.ids;
+using Canis.utils.localization;
 using IronCanis.data;
 using IronCanis.data.attributes;
 
@@ -13,6 +14,27 @@ namespace IronCanis.match
 	public class GameLogMessage : MutableAttributes
 	{
 		private static readonly Random random = new Random();
+
+		public GameLogMessage()
+		{
+		}
+
+		/// <summary>
+		/// The entry read back from its serialized attributes (keys the game does not know are dropped).
+		/// </summary>
+		public GameLogMessage(SerializableAttributes serialized)
+		{
+			foreach (var (key, value) in serialized)
+			{
+				AttributeDefinition definition = AttributeDefinitions.Find(key);
+				if (definition != null)
+				{
+					Set(definition.FromJSON(value));
+				}
+			}
+		}
+
+		public int GetVersion() => GetAttribute(IronAttributes.GameLogVersion).Value ?? 0;
 
 		/// <summary>
 		/// The kind of entry; an entry without one counts as public.
@@ -48,6 +70,16 @@ namespace IronCanis.match
 		public GameLogMessage WithReceiver(AccountID receiver) => with(IronAttributes.GameLogReceiver.Factory(receiver));
 
 		public GameLogMessage WithRegion(EntityID region) => with(IronAttributes.EntityIDAttribute.Factory(region));
+
+		public GameLogMessage WithLogText(string key, TextVariables vars) => with(IronAttributes.LogText.Factory(new LocalizableTextVariables(key, vars)));
+
+		public GameLogMessage WithLogType(LogTypes logType) => with(IronAttributes.LogType.Factory(logType));
+
+		public GameLogMessage WithVersion(int version) => with(IronAttributes.GameLogVersion.Factory(version));
+
+		public GameLogMessage WithRound(int round) => with(IronAttributes.Round.Factory(round));
+
+		public GameLogMessage WithFlavor(string flavor) => with(IronAttributes.GameLogFlavor.Factory(flavor));
 
 		public GameLogMessage WithIsReconnect(bool isReconnect) => with(IronAttributes.IsReconnect.Factory(isReconnect));
 

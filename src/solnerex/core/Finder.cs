@@ -32,5 +32,13 @@ namespace solnerex.core
 			}
 			return found;
 		}
+
+		/// <summary>
+		/// Fills the field with the live object of its type when it holds none yet.
+		/// </summary>
+		public static T FindOrThrow<T>(ref T field) where T : class
+		{
+			return field ??= FindOrThrow<T>();
+		}
 	}
 }

@@ -11,7 +11,9 @@ namespace AsmodeeNet.Foundation
         public enum TransitionType
         {
             Fading,
-            FADE_TO_BLACK
+            FADE_TO_BLACK,
+            CROSSFADE,
+            CROSSFADE_POP
         }
 
         public event Action<Scene> SceneDidLoad;
@@ -31,9 +33,13 @@ namespace AsmodeeNet.Foundation
         {
             if (forceReload || !IsCurrentScene(sceneName))
             {
+                IsTransitioning = true;
                 host.StartCoroutine(transition(sceneName, duration));
             }
         }
+
+        // True from DisplayScene until the scene has loaded.
+        public bool IsTransitioning { get; private set; }
 
         public bool IsCurrentScene(string sceneName)
         {
@@ -44,6 +50,7 @@ namespace AsmodeeNet.Foundation
         {
             yield return new WaitForSeconds(duration / 2);
             SceneManager.LoadScene(sceneName);
+            IsTransitioning = false;
             Debug.Log("[SceneTransitionManager] Scene loaded: " + sceneName);
             SceneDidLoad?.Invoke(SceneManager.GetActiveScene());
         }

@@ -33,6 +33,9 @@ namespace AsmodeeNet.Network
         /// </summary>
         public event Action<Vector2, Vector2> layoutDidChange;
 
+        // Raised when the network comes or goes; the in-process servers are always reachable.
+        public event Action<bool> networkReachabilityDidChange;
+
         /// <summary>
         /// Signs in the local account named by the setting, on the game server and the OAuth gate.
         /// </summary>

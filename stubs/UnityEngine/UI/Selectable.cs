@@ -8,6 +8,14 @@ namespace UnityEngine.UI
         [SerializeField]
         private bool interactableField = true;
 
+        // Not in the engine: whether Select made it the selected widget.
+        public bool Selected { get; private set; }
+
+        public void Select()
+        {
+            Selected = true;
+        }
+
         public bool interactable
         {
             get => interactableField;

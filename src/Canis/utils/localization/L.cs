@@ -18,6 +18,14 @@ namespace Canis.utils.localization
 			return text == null ? key : string.Format(text, args);
 		}
 
+		/// <summary>
+		/// The key's string, for callers that import L's members by name.
+		/// </summary>
+		public static string LT(string key)
+		{
+			return LT(key, System.Array.Empty<object>());
+		}
+
 		public static string LT(this LocalizableText text)
 		{
 			return LT(text.Key);

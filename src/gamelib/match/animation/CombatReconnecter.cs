@@ -41,7 +41,7 @@ namespace gamelib.match.animation
 					if (info.combatPhase < CombatPhases.MovingArmies) break;
 					catchupCommands.Enqueue(presentation.HandleCombatStarted());
 
-					IronCanis.match.IronMatch thisMatch = Finder.FindOrThrow<IronBaseMatch>().Match;
+					global::IronCanis.match.IronMatch thisMatch = Finder.FindOrThrow<IronBaseMatch>().Match;
 					EntityComponent sword = match.GetLocalPlayerEntity().GetChildByName("SwordToken");
 					// House-card selection is replayed only in Tides of Battle matches where the
 					// local player holds the sword token.

@@ -143,11 +143,11 @@ namespace iron.match.selection.dialog
 
             IronBaseMatch match = Finder.FindOrThrow<IronBaseMatch>();
             ArchetypeID archetype = card.GetAttribute(IronAttributes.ArchID).Value;
-            if (archetype == cardArchs.CatelynStark.archID)
+            if (archetype == IronCanis.archetypes.cardArchs.CatelynStark.archID)
             {
                 return new Vector2(-115, 0);
             }
-            else if (match.GetScenarioKey() == "Tutorial02" && archetype == cardArchs.Tutorial.TutorialVanillaRooseBolton.archID)
+            else if (match.GetScenarioKey() == "Tutorial02" && archetype == IronCanis.archetypes.cardArchs.Tutorial.TutorialVanillaRooseBolton.archID)
             {
                 return new Vector2(100, 0);
             }

@@ -7,7 +7,7 @@ using solnerex.core.match;
 using solnerex.core.match.selection;
 using solnerex.core.match.selection.filtering;
 using iron.camera;
-using iron.match.cutscenes;
+using cutscenes;
 using Networking.selection;
 using Networking.selection.targetinformation;
 using Networking.selection.targetresponse;

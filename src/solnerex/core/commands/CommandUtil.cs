@@ -1,4 +1,5 @@
 using System.Collections;
+using System.Collections.Generic;
 using UnityEngine;
 
 namespace solnerex.core.commands
@@ -13,8 +14,10 @@ namespace solnerex.core.commands
 		}
 
 		private static CommandRunner runner;
+		private static readonly Queue<IEnumerator> queued = new Queue<IEnumerator>();
+		private static bool draining;
 
-		public static Coroutine Execute(IEnumerator command)
+		public static Coroutine Execute(this IEnumerator command)
 		{
 			if (runner == null)
 			{
@@ -23,10 +26,34 @@ namespace solnerex.core.commands
 				runner = runnerObject.AddComponent<CommandRunner>();
 				// The commands of a runner that is gone stopped with it.
 				CommandRegistry.Clear();
+				queued.Clear();
+				draining = false;
 			}
 			Command started = command.AsCommand();
 			CommandRegistry.Add(started);
 			return runner.StartCoroutine(started);
+		}
+
+		/// <summary>
+		/// Runs the command once the ones enqueued before it have finished.
+		/// </summary>
+		public static void Enqueue(IEnumerator command)
+		{
+			queued.Enqueue(command);
+			if (!draining)
+			{
+				draining = true;
+				Execute(drain());
+			}
+		}
+
+		private static IEnumerator drain()
+		{
+			while (queued.Count > 0)
+			{
+				yield return queued.Dequeue();
+			}
+			draining = false;
 		}
 	}
 }

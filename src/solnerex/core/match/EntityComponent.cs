@@ -1,5 +1,6 @@
 using Canis.attributes;
 using Canis.utils.ids;
+using Canis.utils.localization;
 using solnerex.core.data.composition;
 
 namespace solnerex.core.match
@@ -21,6 +22,11 @@ namespace solnerex.core.match
 		public AccountID OwningPlayerID { get; }
 
 		public string EntityName { get; internal set; }
+
+		/// <summary>
+		/// The name shown for the entity.
+		/// </summary>
+		public LocalizableText Name => GetAttribute(TCAttributes.Name).Value;
 
 		public EntityComponent Parent { get; private set; }
 

@@ -10,6 +10,7 @@ namespace AsmodeeNet.Network.ScalableServer
         NOT_AUTHENTICATED,
         AUTHENTICATED,
         Authenticated = AUTHENTICATED,
+        LoggedIn = AUTHENTICATED,
         JoinedQueue = AUTHENTICATED
     }
 }

@@ -1,6 +1,7 @@
 // Stand-in for the publisher SDK (AsmodeeNet): the game server connection, in-process with no network.
 using AsmodeeNet.Network.RestApi;
 using AsmodeeNet.Network.ScalableServer;
+using AsmodeeNet.Network.ScalableServer.Chat;
 using UnityEngine;
 
 namespace AsmodeeNet.Network

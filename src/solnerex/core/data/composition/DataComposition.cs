@@ -1,3 +1,4 @@
+using System.Collections;
 using System.Collections.Generic;
 
 namespace solnerex.core.data.composition
@@ -5,7 +6,7 @@ namespace solnerex.core.data.composition
 	/// <summary>
 	/// A bag of data components, looked up by type.
 	/// </summary>
-	public class DataComposition
+	public class DataComposition : IEnumerable<DataComponent>
 	{
 		private readonly List<DataComponent> components;
 
@@ -65,5 +66,9 @@ namespace solnerex.core.data.composition
 			found = TryGetOne<T>();
 			return found != null;
 		}
+	
+		public IEnumerator<DataComponent> GetEnumerator() => components.GetEnumerator();
+
+		IEnumerator IEnumerable.GetEnumerator() => GetEnumerator();
 	}
 }

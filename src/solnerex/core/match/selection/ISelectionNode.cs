@@ -24,5 +24,10 @@ namespace solnerex.core.match.selection
 		/// Makes the node current: its picks are cleared, then it runs its own entry step.
 		/// </summary>
 		void Enter(bool fromCancel);
+
+		/// <summary>
+		/// The node the offer moves to from this one, or null past the last.
+		/// </summary>
+		ISelectionNode NodeToAdvanceTo();
 	}
 }

@@ -1,0 +1,4 @@
+namespace solnerex.core
+{
+    public delegate bool Predicate();
+}

@@ -1,0 +1,38 @@
+// Stand-in for the publisher SDK (AsmodeeNet): the chat of the games, kept in-process; a message sent is
+// echoed back to the sender as received.
+using System.Collections.Generic;
+
+namespace AsmodeeNet.Network.ScalableServer.Chat
+{
+    public class ChatWorkflow
+    {
+        private readonly Dictionary<long, List<ChatEntryRaw>> history = new Dictionary<long, List<ChatEntryRaw>>();
+
+        public event System.Action<ChatEntryRaw> ChatReceived;
+
+        public event System.Action<List<ChatEntryRaw>> ChatHistoryReceived;
+
+        // Posts a message (of a code system: game log, playmat chat, ...) to the game's chat.
+        public void SendMessage(string text, long gameId, int codeSystem)
+        {
+            var entry = new ChatEntryRaw { Text = text, CodeSystem = codeSystem, GameID = gameId };
+            messages(gameId).Add(entry);
+            ChatReceived?.Invoke(entry);
+        }
+
+        // Sends the game's chat so far through ChatHistoryReceived.
+        public void RefreshHistory(long gameId)
+        {
+            ChatHistoryReceived?.Invoke(new List<ChatEntryRaw>(messages(gameId)));
+        }
+
+        private List<ChatEntryRaw> messages(long gameId)
+        {
+            if (!history.TryGetValue(gameId, out var list))
+            {
+                history.Add(gameId, list = new List<ChatEntryRaw>());
+            }
+            return list;
+        }
+    }
+}
