@@ -17,7 +17,7 @@ namespace solnerex.core.commands
 		private static readonly Queue<IEnumerator> queued = new Queue<IEnumerator>();
 		private static bool draining;
 
-		public static Coroutine Execute(this IEnumerator command)
+		public static Coroutine Execute(IEnumerator command)
 		{
 			if (runner == null)
 			{
