@@ -4,7 +4,7 @@ using System.Collections.Generic;
 namespace solnerex.core.commands
 {
 	/// <summary>
-	/// Steps every command once a frame until all of them are done.
+	/// Runs the commands side by side until all of them are done.
 	/// </summary>
 	public class ExecuteParallel : Command
 	{
@@ -17,15 +17,7 @@ namespace solnerex.core.commands
 
 		protected override IEnumerator execute()
 		{
-			var running = new List<Command>(commands);
-			while (running.Count > 0)
-			{
-				running.RemoveAll(command => !command.MoveNext());
-				if (running.Count > 0)
-				{
-					yield return null;
-				}
-			}
+			yield return commands.Parallel();
 		}
 	}
 }
