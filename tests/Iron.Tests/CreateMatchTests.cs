@@ -309,5 +309,23 @@ namespace Iron.Tests
 
             Assert.Equal(new[] { FamilyHouses.Arryn, FamilyHouses.Stark, FamilyHouses.Tyrell }, taken.OrderBy(h => h.ToString()));
         }
+
+        [Fact]
+        public void SummonSoundsComeBackTenSecondsLaterAtTheEffectsVolume()
+        {
+            iron.prefs.Prefs.SFXVolume.Set(0.4f);
+            AudioController.SetCategoryVolume("Summon", 0);
+
+            solnerex.core.commands.CommandUtil.Execute(new iron.match.audio.UnmuteSummonAudioAfterDelay());
+            Engine.RunUntil(() => Time.time > 9.5f);
+            Assert.Equal(0f, AudioController.GetCategoryVolume("Summon"));
+            Engine.RunUntil(() => Time.time > 10.5f);
+            Assert.Equal(0.4f, AudioController.GetCategoryVolume("Summon"));
+
+            iron.prefs.Prefs.SFXMuted.Set(true);
+            solnerex.core.commands.CommandUtil.Execute(new iron.match.audio.UnmuteSummonAudioAfterDelay());
+            Engine.RunUntil(() => Time.time > 21f);
+            Assert.Equal(0f, AudioController.GetCategoryVolume("Summon"));
+        }
     }
 }
