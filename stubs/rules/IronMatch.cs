@@ -40,6 +40,7 @@ namespace IronCanis.match
         private System.Action<AccountID, SOLNEREXEvent> dispatcher;
         private EngineEntities entities;
         private long nextEntityID = 1;
+        private bool firstStateSent;
 
         public IronMatch(int randomSeed)
         {
@@ -120,9 +121,21 @@ namespace IronCanis.match
             add("SelectionAttrsEnt", null, playmat, attributes => { });
         }
 
-        // Offline play against the computer: the AI seats would be played here; this stand-in has no AI.
+        // Offline play against the computer: the AI seats would be played here; this stand-in has no AI. The
+        // client gets the game's state as soon as it is set up.
         public void InitPVEGame()
         {
+            SendFirstState();
+        }
+
+        // The first state goes to the client once, whichever of set-up, start or resume comes first.
+        public void SendFirstState()
+        {
+            if (!firstStateSent)
+            {
+                firstStateSent = true;
+                GetSerializedGameState();
+            }
         }
 
         public void Start()

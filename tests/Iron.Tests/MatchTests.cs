@@ -7,13 +7,19 @@ using Canis.messages;
 using Canis.messages.effect;
 using Canis.messages.sequence;
 using Canis.utils.ids;
+using iron.asmodee;
 using iron.match;
 using iron.match.commands;
 using iron.match.sequences;
 using iron.match.ui;
+using iron.scenes;
+using IronCanis.data;
 using IronCanis.data.attributes;
+using IronCanis.match;
 using IronCanis.networking.messages.effect;
+using solnerex.core;
 using solnerex.core.commands;
+using solnerex.core.match;
 using solnerex.core.match.commands;
 using solnerex.core.match.sequence;
 using solnerex.core.match.sequence.commands;
@@ -49,6 +55,33 @@ namespace Iron.Tests
 
         private static GenericSequence sequence(string name, params Command[] commands) =>
             new GenericSequence(new SequenceID(1), name, commands.ToList());
+
+        [Fact]
+        public void StartedOfflineMatchPlaysOnThePlaymatWithBothTreesBuiltFromTheFirstState()
+        {
+            new GameObject("CoreApplication").AddComponent<SOLNEREXCoreApplication>();
+            var kept = new GameObject("Managers");
+            kept.AddComponent<iron.asmodee.analytics.MatchAnalyticsManager>();
+            kept.AddComponent<iron.asmodee.analytics.ScreenDisplayAnalyticsManager>();
+            kept.AddComponent<PlayerHudController>();
+            UnityEngine.Object.DontDestroyOnLoad(kept);
+            var local = new AccountID(7);
+            var initData = new IronMatchInitData(new GameID(3)) { scenarioID = "Campaign01" };
+            initData.AddIronPlayer(new IronPlayerMatchInitData("Me", local) { StartingHouse = FamilyHouses.Stark });
+            initData.AddIronPlayer(new IronPlayerMatchInitData(1, new AccountID(8)) { StartingHouse = FamilyHouses.Lannister });
+
+            CommandUtil.Execute(new StartOfflineMatch(initData, local));
+            Assert.True(Engine.RunUntil(() => UnityEngine.SceneManagement.SceneManager.GetActiveScene().name == SceneNames.Playmat, 300));
+            Assert.True(Engine.RunUntil(() => Finder.TryFind<EntitiesProvider>() != null, 10));
+
+            var match = Finder.FindOrThrow<IronBaseMatch>();
+            foreach (var tree in new[] { match.MatchData.AnimationEntities, match.MatchData.SelectionEntities })
+            {
+                var seats = tree.Playmat.Children.Where(p => p.OwningPlayerID != null).Select(p => (p.OwningPlayerID, p.GetAttributeValue(IronAttributes.House, FamilyHouses.None)));
+                Assert.Equal(new[] { (local, FamilyHouses.Stark), (new AccountID(8), FamilyHouses.Lannister) }, seats);
+            }
+            Assert.NotSame(match.MatchData.AnimationEntities.Playmat, match.MatchData.SelectionEntities.Playmat);
+        }
 
         [Fact]
         public void CommandQueueHoldsLaterSequencesWhileABlockingOneRuns()
