@@ -1,0 +1,86 @@
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using Canis.utils.ids;
+using Canis.utils.localization;
+using iron.match;
+using iron.match.offline;
+using iron.match.selection;
+using iron.match.selection.dialog;
+using iron.match.selection.hinting;
+using IronCanis.match;
+using Networking.selection.messages;
+using Networking.selection.messages.outgoing;
+using solnerex.core.match.selection.filtering;
+using TMPro;
+using UnityEngine;
+using UnityEngine.UI;
+using Xunit;
+
+namespace Iron.Tests
+{
+    public class SelectionTests : IDisposable
+    {
+        public SelectionTests()
+        {
+            Engine.Reset();
+            Application.persistentDataPath = System.IO.Path.Combine(System.IO.Path.GetTempPath(), "iron-tests-" + Guid.NewGuid().ToString("N"));
+        }
+
+        public void Dispose()
+        {
+            Engine.Reset();
+        }
+
+        // The offline match as StartOfflineMatch and PlayMatchCommand start it, with the selection
+        // objects the playmat scene holds.
+        private static IronOfflineMatch startMatch()
+        {
+            LandingTests.Boot();
+            new GameObject("MatchQueue").AddComponent<MatchQueueProvider>();
+            new GameObject("Analytics").AddComponent<iron.asmodee.analytics.MatchAnalyticsManager>();
+            var selection = new GameObject("Selection");
+            selection.AddComponent<SelectionProvider>();
+            selection.AddComponent<IronSelectionFilter>();
+            selection.AddComponent<GestureHintManager>();
+            var match = new GameObject("Match").AddComponent<IronOfflineMatch>();
+            var initData = new IronMatchInitData(new GameID(5));
+            match.InitMatch(initData, new[] { new AccountID(1) }, null);
+            match.GenerateSerializedGameState();
+            Engine.RunUntil(() => match.MatchData.Initialized, 20);
+            match.StartCoroutine(match.StartMatch());
+            Engine.Step();
+            return match;
+        }
+
+        [Fact]
+        public void CustomChoicePickedInItsDialogIsAnsweredToTheRulesEngine()
+        {
+            var match = startMatch();
+            var dialogObject = new GameObject("CustomChoiceDialog");
+            dialogObject.SetActive(false);
+            var dialog = dialogObject.AddComponent<CustomChoiceDialog>();
+            var template = new GameObject("Button").AddComponent<Button>();
+            new GameObject("Label").AddComponent<TextMeshProUGUI>().transform.SetParent(template.transform);
+            PromptTests.Set(dialog, "buttonTemplate", template);
+            PromptTests.Set(dialog, "buttonParent", dialogObject.transform);
+
+            match.Match.Send(new CustomChoiceRequired
+            {
+                GameID = match.Match.GameID, Counter = 4, Kind = "Test", Forced = true,
+                Choices = new List<LocalizableText> { new LocalizableText("choice.a"), new LocalizableText("choice.b") },
+            });
+            var provider = solnerex.core.Finder.FindOrThrow<SelectionProvider>();
+            Engine.RunUntil(() => provider.CurrentChoice != null, 20);
+            dialog.SetSelection(provider.CurrentChoice, match.MatchData);
+
+            var buttons = dialogObject.GetComponentsInChildren<Button>().ToList();
+            Assert.Equal("choice.b", buttons[1].GetComponentInChildren<TMP_Text>().text);
+            dialog.Event_Click(buttons[1]);
+
+            var answer = Assert.IsType<CustomChoice>(match.Match.Written.Last());
+            Assert.Equal(("choice.b", 4), (answer.Choice, answer.Counter));
+            Assert.Null(provider.CurrentOffer);
+        }
+    }
+}
