@@ -34,7 +34,7 @@ namespace Iron.Tests
 
         // The offline match as StartOfflineMatch and PlayMatchCommand start it, with the selection
         // objects the playmat scene holds.
-        private static IronOfflineMatch startMatch()
+        private static IronOfflineMatch startMatch(params IronPlayerMatchInitData[] seats)
         {
             LandingTests.Boot();
             new GameObject("MatchQueue").AddComponent<MatchQueueProvider>();
@@ -45,6 +45,7 @@ namespace Iron.Tests
             selection.AddComponent<GestureHintManager>();
             var match = new GameObject("Match").AddComponent<IronOfflineMatch>();
             var initData = new IronMatchInitData(new GameID(5));
+            initData.ironPlayers.AddRange(seats);
             match.InitMatch(initData, new[] { new AccountID(1) }, null);
             match.GenerateSerializedGameState();
             Engine.RunUntil(() => match.MatchData.Initialized, 20);
@@ -81,6 +82,37 @@ namespace Iron.Tests
             var answer = Assert.IsType<CustomChoice>(match.Match.Written.Last());
             Assert.Equal(("choice.b", 4), (answer.Choice, answer.Counter));
             Assert.Null(provider.CurrentOffer);
+        }
+    
+        [Fact]
+        public void PickedWinnerIsSentFirstInTheOrderTheRulesEngineReceives()
+        {
+            var match = startMatch(
+                new IronPlayerMatchInitData("Stark", new AccountID(1)) { StartingHouse = IronCanis.data.FamilyHouses.Stark },
+                new IronPlayerMatchInitData("Lannister", new AccountID(2)) { StartingHouse = IronCanis.data.FamilyHouses.Lannister });
+            var dialogObject = new GameObject("SelectWinnerOrLoserDialog");
+            dialogObject.SetActive(false);
+            var dialog = dialogObject.AddComponent<SelectWinnerOrLoserDialog>();
+            var tokens = new[] { new GameObject("Token0"), new GameObject("Token1") }
+                .Select(token => { token.transform.SetParent(dialogObject.transform); return token.AddComponent<SubscriptionProvider>(); }).ToArray();
+            PromptTests.Set(dialog, "houseTokens", tokens);
+            var players = match.MatchData.AnimationEntities.AllPlayers().Select(player => player.EntityID).ToList();
+
+            match.Match.Send(new ReorderTargetsRequired
+            {
+                GameID = match.Match.GameID, Counter = 9, TargetType = "SelectWinner",
+                targetList = new List<List<EntityID>> { players },
+            });
+            var provider = solnerex.core.Finder.FindOrThrow<SelectionProvider>();
+            Engine.RunUntil(() => provider.CurrentChoice != null, 20);
+            dialog.SetSelection(provider.CurrentChoice, match.MatchData);
+            EntityID second = tokens[1].Data.GetOne<solnerex.core.match.EntityComponent>().EntityID;
+            dialog.OnPointerClick(new UnityEngine.EventSystems.PointerEventData(null) { rawPointerPress = tokens[1].gameObject });
+
+            var answer = Assert.IsType<ReorderTargets>(match.Match.Written.Last());
+            Assert.Equal(second, answer.Order[0]);
+            Assert.Equal(2, answer.Order.Count);
+            Assert.Equal(match.MatchData.AnimationEntities.Playmat.EntityID, answer.Source);
         }
     }
 }
