@@ -15,13 +15,6 @@ namespace AsmodeeNet.Analytics.MATCH_START {}
 namespace AsmodeeNet.Foundation.Server {}
 namespace AsmodeeNet.Utils.Device {}
 namespace Asmodee.Foundation {}
-namespace Asmodee.Foundation.Runtime {}
-namespace Asmodee.Framework {}
-namespace Asmodee.UI {}
 namespace System.Runtime.Remoting.Messaging {}
 namespace UnityEngine.Assertions {}
-namespace Asmodee.Foundation.Runtime.Runtime {}
-namespace Asmodee.Framework.ScreenOrientationChange {}
-namespace Asmodee.UI.MVC {}
-namespace Asmodee.Foundation.Runtime.Runtime.Scripts.Scrolling {}
 namespace asmodee.gamebreaking {}
