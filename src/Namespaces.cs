@@ -192,3 +192,6 @@ namespace solnerex.netcode.match {}
 namespace gamelib.unity.match.entities {}
 namespace IronCanis.networking.entity.events.messages {}
 namespace SolnerexCommands.match.animData {}
+namespace iron.client.instructions.ui {}
+namespace gamelib.match.entities {}
+namespace IronCanis.match.entities.cards {}
