@@ -327,5 +327,33 @@ namespace Iron.Tests
             Engine.RunUntil(() => Time.time > 21f);
             Assert.Equal(0f, AudioController.GetCategoryVolume("Summon"));
         }
+
+        [Fact]
+        public void HelperTipShowsBothTextsAndIsClearedWhenItsToggleGoes()
+        {
+            new GameObject("CoreApplication").AddComponent<SOLNEREXCoreApplication>();
+            var hud = new GameObject("Hud");
+            hud.SetActive(false);
+            var tips = hud.AddComponent<iron.match.helperTips.HelperTips>();
+            var info = child("TipInfo", hud);
+            info.SetActive(false);
+            var text = child("TipText", info).AddComponent<TMP_Text>();
+            Set(tips, "tipInfo", info);
+            Set(tips, "tipText", text);
+            Set(tips, "delimiter", " / ");
+            Set(tips, "anim", hud.AddComponent<Animator>());
+            var toggle = child("Toggle", hud).AddComponent<iron.match.helperTips.ShowHelperTipToggle>();
+            Set(toggle, "key", "tips.power");
+            Set(toggle, "secondaryKey", "tips.power.more");
+            hud.SetActive(true);
+
+            toggle.Event_ShowTip(true);
+            Assert.True(info.activeSelf);
+            Assert.Equal("tips.power / tips.power.more", text.text);
+
+            toggle.gameObject.SetActive(false);
+            Assert.False(info.activeSelf);
+            Assert.Equal("", text.text);
+        }
     }
 }

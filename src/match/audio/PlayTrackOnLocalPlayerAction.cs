@@ -30,7 +30,7 @@ namespace iron.match.audio
                 // Assumes every prompt is LocalizableText; any other prompt type throws here.
                 if (soundPrompts.Contains(((LocalizableText)cachedChoice.Prompt).ID))
                 {
-                    AudioUtil.Play(track, null);
+                    global::lotus.AudioUtil.Play(track, null);
                 }
             }
         }
