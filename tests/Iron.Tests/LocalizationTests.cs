@@ -95,5 +95,29 @@ namespace Iron.Tests
             Assert.True(animator.GetBool("SettingsOn"));
             Assert.Equal("", (string)Prefs.LastMenuAnimatorState.Get());
         }
+   
+        [Fact]
+        public void ChoosingFrenchReloadsTheStringsAndLandingSavesItAndOffersAzerty()
+        {
+            var app = new GameObject("App").AddComponent<CoreApplication>();
+            load(TextLocalization.Locale.English);
+            var prompter = Prompter();
+            var menu = new GameObject("Language", typeof(TMP_Dropdown), typeof(LocalizationSelector));
+            menu.SetActive(false);
+            Set(menu.AddComponent<LocalizationChangedHandler>(), "localizationSelector", menu.GetComponent<LocalizationSelector>());
+            menu.SetActive(true);
+            UnityEngine.Object.DontDestroyOnLoad(menu);
+            UnityEngine.Object.DontDestroyOnLoad(prompter);
+
+            menu.GetComponent<LocalizationSelector>().Event_SetLocaleToConfirm(2);
+            menu.GetComponent<LocalizationSelector>().Event_ConfirmLocaleChange();
+            Assert.True(Engine.RunUntil(() => UnityEngine.SceneManagement.SceneManager.GetActiveScene().name == "Landing", 120));
+            Engine.RunUntil(() => false, 5);
+
+            Assert.Equal(TextLocalization.Locale.French, (TextLocalization.Locale)Prefs.SavedLocale.Get());
+            Assert.Equal("Oui", Canis.utils.localization.L.LT("generic.yes"));
+            Assert.Equal("SettingsOn", (string)Prefs.LastMenuAnimatorState.Get());
+            Assert.Equal("prompts.azertyLayout", Shown<TMP_Text>(prompter).text);
+        }
     }
 }
