@@ -114,5 +114,29 @@ namespace Iron.Tests
             Assert.Equal(2, answer.Order.Count);
             Assert.Equal(match.MatchData.AnimationEntities.Playmat.EntityID, answer.Source);
         }
+    
+        [Fact]
+        public void GlobalResponderAnswersASingleMusterPickWithTheFirstValidTargets()
+        {
+            var match = startMatch(new IronPlayerMatchInitData("Stark", new AccountID(1)), new IronPlayerMatchInitData("Tyrell", new AccountID(2)));
+            new GameObject("CutScenes").AddComponent<cutscenes.CutSceneManager>();
+            new GameObject("Responder").AddComponent<IronGlobalSelectionResponder>();
+            var players = match.MatchData.AnimationEntities.AllPlayers().Select(player => player.EntityID).ToArray();
+
+            match.Match.Send(new SelectionWithTargetsRequired
+            {
+                GameID = match.Match.GameID, Counter = 2, TargetType = "MusterSingle", Forced = true,
+                TargetMap = { [players[0]] = new Networking.selection.targetinformation.TargetInformation[]
+                {
+                    new Networking.selection.targetinformation.EntityListTargetInformation { ValidTargets = new[] { players[1] }, Forced = true, MinimumToSelect = 1, NumberToSelect = 1 },
+                } },
+            });
+            Engine.RunUntil(() => match.Match.Written.Count > 0, 30);
+
+            var answer = Assert.IsType<SelectionWithTargets>(match.Match.Written.Single());
+            Assert.Equal((players[0], 2), (answer.Selection, answer.Counter));
+            var picks = Assert.IsType<Networking.selection.targetresponse.EntityListTargetResponse>(answer.Responses.Single());
+            Assert.Equal(new[] { players[1] }, picks.Selections);
+        }
     }
 }
