@@ -195,3 +195,7 @@ namespace SolnerexCommands.match.animData {}
 namespace iron.client.instructions.ui {}
 namespace gamelib.match.entities {}
 namespace IronCanis.match.entities.cards {}
+namespace solnerex.canis.ui.match.messages {}
+namespace IronCanis.match.messages.game {}
+namespace iron.match.selection.announcements {}
+namespace UI.Loading {}

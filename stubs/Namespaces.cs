@@ -18,3 +18,8 @@ namespace Asmodee.Foundation {}
 namespace System.Runtime.Remoting.Messaging {}
 namespace UnityEngine.Assertions {}
 namespace asmodee.gamebreaking {}
+namespace asmodee.gamebreaking.FirebasePublicLog {}
+namespace AsmodeeNet.Coroutines {}
+namespace AsmodeeNet.GameServices {}
+namespace AsmodeeNet.GameServices.Models {}
+namespace AsmodeeNet.GameServices.Purchasing {}

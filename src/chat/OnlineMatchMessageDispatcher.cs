@@ -17,7 +17,7 @@ namespace iron.chat
     {
         private readonly ISessionWriter writer;
         private readonly IronBaseMatch ironMatch;
-        private readonly ChatWorkflow chatWorkflow;
+        private readonly AsmodeeNet.Network.ScalableServer.Chat.ChatWorkflow chatWorkflow;
 
         public OnlineMatchMessageDispatcher(ISessionWriter sessionWriter)
         {

@@ -6,6 +6,14 @@ namespace UnityEngine
         private static System.Random source = new System.Random();
 
         /// <summary>
+        /// Seeds the source: the same seed gives the same numbers.
+        /// </summary>
+        public static void InitState(int seed)
+        {
+            source = new System.Random(seed);
+        }
+
+        /// <summary>
         /// An int from min (included) to max (excluded).
         /// </summary>
         public static int Range(int min, int max)

@@ -1,9 +1,12 @@
 // Stand-in for the rules engine's online game state (IronCanis.match.AsmodeeMatch): what the game server last
-// sent about the game. The in-process server sends no status report, and it commits each alliance action as
+// sent about the game, and the local player's side of an online game (set up by InitAsmodeeMatch, forfeit sent
+// to the game server). The in-process server sends no status report, and it commits each alliance action as
 // it is sent, so none is left uncommitted.
 using System.Collections.Generic;
 using System.Linq;
+using AsmodeeNet.Foundation;
 using com.daysofwonder.async;
+using IronCanis.networking.protobuf;
 
 namespace IronCanis.match
 {
@@ -13,12 +16,36 @@ namespace IronCanis.match
 
         public AsmodeeMatch(byte[] gameState)
         {
-            CurrentGameState = gameState;
+            CurrentGameState = gameState == null ? null : IronGameState.Parser.ParseFrom(gameState);
         }
 
-        public bool Initialized => true;
+        // True once the online game is set up for the local player.
+        public bool Initialized { get; private set; }
 
-        public byte[] CurrentGameState { get; }
+        public IronGameState CurrentGameState { get; private set; }
+
+        public long GameId { get; private set; }
+
+        public int LocalPlayerId { get; private set; }
+
+        // The online game's state: the saved one, else a new one holding the actions the client kept.
+        public void Init(long gameId, int localPlayerId, IEnumerable<string> gameActions)
+        {
+            GameId = gameId;
+            LocalPlayerId = localPlayerId;
+            CurrentGameState ??= new IronGameState { GameId = gameId };
+            if (gameActions != null && CurrentGameState.GameActions.Count == 0)
+            {
+                CurrentGameState.GameActions.AddRange(gameActions);
+            }
+            Initialized = true;
+        }
+
+        // The local player gives up the game on the game server.
+        public void Forfeit()
+        {
+            CoreApplication.Instance.ScalableServerManager.GameWorkflow.GameForfeit((error, forfeited) => { }, GameId);
+        }
 
         public StatusReport Report { get; set; }
 

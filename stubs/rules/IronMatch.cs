@@ -138,6 +138,24 @@ namespace IronCanis.match
             }
         }
 
+        // Online play: the local player's side of the game on the game server.
+        public void InitAsmodeeMatch(int localPlayerId)
+        {
+            AsmodeeMatch.Init(GameID._ID, localPlayerId, ironInitData.GameActionsSnapshot);
+        }
+
+        // Runs the actions queued for the game; this stand-in has no rules, so it only sends the state.
+        public void RunGameActionsQueue()
+        {
+            SendFirstState();
+        }
+
+        // The online game is over for this client.
+        public void CleanupAsmodeeMatch()
+        {
+            AsmodeeMatch = null;
+        }
+
         public void Start()
         {
             thread.Run();

@@ -34,6 +34,20 @@ namespace IronCanis.match
 			}
 		}
 
+		/// <summary>
+		/// Cuts the flavor text to what a chat message holds.
+		/// </summary>
+		public void Truncate()
+		{
+			string flavor = GetFlavor();
+			if (flavor != null && flavor.Length > MaxFlavorLength)
+			{
+				Set(IronAttributes.GameLogFlavor.Factory(flavor.Substring(0, MaxFlavorLength)));
+			}
+		}
+
+		private const int MaxFlavorLength = 256;
+
 		public int GetVersion() => GetAttribute(IronAttributes.GameLogVersion).Value ?? 0;
 
 		/// <summary>

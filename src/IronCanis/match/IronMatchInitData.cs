@@ -18,6 +18,16 @@ namespace IronCanis.match
 		public bool DanceWithDragons;
 		public bool TidesOfBattle;
 		public bool IsRanked;
+
+		/// <summary>
+		/// An online game played live (turns on a clock), not by correspondence.
+		/// </summary>
+		public bool IsLiveGame;
+
+		/// <summary>
+		/// The game's actions as the client last held them, handed on when an online game reloads.
+		/// </summary>
+		public Google.Protobuf.Collections.RepeatedField<string> GameActionsSnapshot;
 		public List<IronPlayerMatchInitData> ironPlayers = new List<IronPlayerMatchInitData>();
 
 		/// <summary>

@@ -52,7 +52,7 @@ namespace iron.match.online {
                     return;
                 }
 
-                var playerName = player?.GetAttribute<string>(TCAttributes.Name).Value;
+                string playerName = player?.GetAttribute(TCAttributes.Name).Value;
                 string message = null;
 
                 // Only forfeit and AI-replacement statuses produce a prompt. Other statuses are

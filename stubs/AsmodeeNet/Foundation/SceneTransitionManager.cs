@@ -13,10 +13,13 @@ namespace AsmodeeNet.Foundation
             Fading,
             FADE_TO_BLACK,
             CROSSFADE,
+            CrossFade = CROSSFADE,
             CROSSFADE_POP
         }
 
         public event Action<Scene> SceneDidLoad;
+
+        public event Action<Scene> SceneDidUnload;
 
         private readonly MonoBehaviour host;
 
@@ -29,7 +32,7 @@ namespace AsmodeeNet.Foundation
         /// Loads the scene once the transition has run for its duration, then raises SceneDidLoad. The current scene is
         /// loaded again only when forced.
         /// </summary>
-        public void DisplayScene(string sceneName, TransitionType transitionType, float duration, bool forceReload = false)
+        public void DisplayScene(string sceneName, TransitionType transitionType, float duration = 1f, bool forceReload = false)
         {
             if (forceReload || !IsCurrentScene(sceneName))
             {
@@ -49,7 +52,9 @@ namespace AsmodeeNet.Foundation
         private IEnumerator transition(string sceneName, float duration)
         {
             yield return new WaitForSeconds(duration / 2);
+            Scene unloaded = SceneManager.GetActiveScene();
             SceneManager.LoadScene(sceneName);
+            SceneDidUnload?.Invoke(unloaded);
             IsTransitioning = false;
             Debug.Log("[SceneTransitionManager] Scene loaded: " + sceneName);
             SceneDidLoad?.Invoke(SceneManager.GetActiveScene());

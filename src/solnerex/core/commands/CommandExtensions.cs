@@ -32,6 +32,20 @@ namespace solnerex.core.commands
 			return new EnumeratorCommand(first, next);
 		}
 
+		/// <summary>
+		/// Runs the enumerator, then the action.
+		/// </summary>
+		public static IEnumerator Then(this IEnumerator first, System.Action next)
+		{
+			return new EnumeratorCommand(first, actionStep(next));
+		}
+
+		private static IEnumerator actionStep(System.Action action)
+		{
+			action();
+			yield break;
+		}
+
 		public static Command AsCommand(this IEnumerator enumerator)
 		{
 			return enumerator as Command ?? new EnumeratorCommand(enumerator);

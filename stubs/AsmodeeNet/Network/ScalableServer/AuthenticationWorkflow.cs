@@ -20,6 +20,7 @@ namespace AsmodeeNet.Network
     public class AuthenticationWorkflow
     {
         private readonly GameServer server;
+        private User lastUser;
 
         public AuthenticationWorkflow(GameServer server)
         {
@@ -38,8 +39,20 @@ namespace AsmodeeNet.Network
         /// </summary>
         public void SignIn(User user)
         {
+            lastUser = user;
             AuthenticatedPlayer = server.Connect(user.UserId, user.LoginName);
             Authenticated?.Invoke();
+        }
+
+        /// <summary>
+        /// Signs in again the account last signed in, if any.
+        /// </summary>
+        public void AuthenticateUser()
+        {
+            if (lastUser != null)
+            {
+                SignIn(lastUser);
+            }
         }
 
         public void SignOut()

@@ -29,6 +29,11 @@ namespace AsmodeeNet.Network.ScalableServer
             /// </summary>
             public InvitationDetails Invitation;
             public readonly List<int> Forfeiters = new List<int>();
+
+            /// <summary>
+            /// The game's own state as a client last stored it; the server does not read it.
+            /// </summary>
+            public ByteString Data = ByteString.Empty;
         }
 
         /// <summary>
@@ -64,6 +69,11 @@ namespace AsmodeeNet.Network.ScalableServer
         /// A seated player answered an invitation: sent to each account id seated in the game.
         /// </summary>
         public event Action<int, InvitationAnsweredRequest> InvitationAnswered;
+
+        /// <summary>
+        /// A seated player was replaced: sent to each account id seated in the game.
+        /// </summary>
+        public event Action<int, PlayerReplacedRequest> PlayerReplaced;
 
         private long lastGameId;
 
@@ -288,6 +298,20 @@ namespace AsmodeeNet.Network.ScalableServer
         }
 
         /// <summary>
+        /// A seat (per-game id) of a started game is played by a robot from now on, after the player's leave, forfeit or
+        /// timeout.
+        /// </summary>
+        public void ReplaceByRobot(long gameId, int playerId, PlayerTimeoutRequest.Types.PlayerStatus status)
+        {
+            Game game = Find(gameId);
+            var request = new PlayerReplacedRequest { GameId = gameId, PlayerId = playerId, BecomeRobot = true, Status = status };
+            foreach (Player player in game.Details.Players)
+            {
+                PlayerReplaced?.Invoke(player.WWWId, request);
+            }
+        }
+
+        /// <summary>
         /// The state of each started game the account sits in.
         /// </summary>
         public List<StatusReport> CurrentGames(Player player) => Games.Where(g => g.Status != null && seatOf(g, player) != null).Select(g => new StatusReport
@@ -299,7 +323,8 @@ namespace AsmodeeNet.Network.ScalableServer
             ActivePlayer = g.ActivePlayer,
             Forfeiters = g.Forfeiters.ToList(),
             UserData = g.Details.UserData.ToList(),
-            Invitation = g.Invitation
+            Invitation = g.Invitation,
+            Data = g.Data
         }).ToList();
 
         private int seat(Game game, Player player, byte[] userData)

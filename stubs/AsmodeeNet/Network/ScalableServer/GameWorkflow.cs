@@ -27,6 +27,25 @@ namespace AsmodeeNet.Network.ScalableServer
             };
         }
 
+        /// <summary>
+        /// This client now looks at the game: the server's news of it come to this client.
+        /// </summary>
+        public void SwitchToGame(long gameId)
+        {
+            connection.SendSwitchedToGameRequest(gameId);
+        }
+
+        /// <summary>
+        /// This client no longer looks at the game.
+        /// </summary>
+        public void LeaveGame(long gameId)
+        {
+            if (connection.SwitchedToGameId == gameId)
+            {
+                connection.SendSwitchedToGameRequest(0);
+            }
+        }
+
         public void GameForfeit(Action<ErrorCode?, bool?> onForfeited, long gameId)
         {
             bool forfeited = server.Forfeit(authentication.AuthenticatedPlayer, gameId);

@@ -47,6 +47,15 @@ namespace AsmodeeNet.Network.ScalableServer
             connection.Deliver(() => onReceived(null, games));
         }
 
+        /// <summary>
+        /// The state of one of this player's started games, with the game's own data as last stored on the server.
+        /// </summary>
+        public void GetGameInformation(Action<ErrorCode?, StatusReport> onReceived, long gameId)
+        {
+            StatusReport report = server.CurrentGames(authentication.AuthenticatedPlayer).Find(r => r.GameId == gameId);
+            connection.Deliver(() => onReceived(report == null ? ErrorCode.ErrorGameNotFound : (ErrorCode?)null, report));
+        }
+
         public void AddIgnore(Action<ErrorCode?> onAdded, int wwwId)
         {
             server.Ignore(authentication.AuthenticatedPlayer, wwwId);

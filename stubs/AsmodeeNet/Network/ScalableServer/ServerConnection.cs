@@ -4,6 +4,7 @@ using System;
 using System.Collections;
 using System.Collections.Generic;
 using AsmodeeNet.Network.RestApi;
+using com.daysofwonder;
 using com.daysofwonder.async;
 using UnityEngine;
 
@@ -26,6 +27,7 @@ namespace AsmodeeNet.Network.ScalableServer
         public event Action<InvitationAnsweredRequest, long> InvitationAnsweredRequestReceived;
         public event Action<GameStatusReportRequest, long> GameStatusReportRequestReceived;
         public event Action<ErrorRequest, long> ErrorRequestReceived;
+        public event Action<PlayerReplacedRequest, long> PlayerReplacedRequestReceived;
         public event Action<AsyncBuddyAddedRequest, long> AsyncBuddyAddedRequestReceived;
         public event Action<AsyncBuddyRemovedRequest, long> AsyncBuddyRemovedRequestReceived;
 
@@ -40,6 +42,7 @@ namespace AsmodeeNet.Network.ScalableServer
             this.authentication = authentication;
             server.GameCreated += (wwwId, request) => deliverTo(wwwId, () => GameCreatedRequestReceived?.Invoke(request, ++packetId));
             server.InvitationAnswered += (wwwId, answer) => deliverTo(wwwId, () => InvitationAnsweredRequestReceived?.Invoke(answer, ++packetId));
+            server.PlayerReplaced += (wwwId, request) => deliverTo(wwwId, () => PlayerReplacedRequestReceived?.Invoke(request, ++packetId));
             restServer.BuddyChanged += (userId, buddyId, added) => deliverTo(userId, () =>
             {
                 if (added)
@@ -51,6 +54,20 @@ namespace AsmodeeNet.Network.ScalableServer
                     AsyncBuddyRemovedRequestReceived?.Invoke(new AsyncBuddyRemovedRequest { BuddyId = buddyId }, ++packetId);
                 }
             });
+        }
+
+        /// <summary>
+        /// Connected while the signed-in account is online on the game server.
+        /// </summary>
+        public ConnectionState ConnectionState => authentication.AuthenticatedPlayer != null && server.Online.Contains(authentication.AuthenticatedPlayer) ? ConnectionState.Connected : ConnectionState.Disconnected;
+
+        public void Reconnect()
+        {
+            Player player = authentication.AuthenticatedPlayer;
+            if (player != null)
+            {
+                server.Connect(player.WWWId, player.Name);
+            }
         }
 
         public void SendSwitchedToGameRequest(long gameId)
