@@ -199,3 +199,7 @@ namespace solnerex.canis.ui.match.messages {}
 namespace IronCanis.match.messages.game {}
 namespace iron.match.selection.announcements {}
 namespace UI.Loading {}
+namespace IronCanis.attributes {}
+namespace iron.client.instructions.ui {}
+namespace gamelib.match.entities {}
+namespace IronCanis.match.entities.cards {}

@@ -23,3 +23,5 @@ namespace AsmodeeNet.Coroutines {}
 namespace AsmodeeNet.GameServices {}
 namespace AsmodeeNet.GameServices.Models {}
 namespace AsmodeeNet.GameServices.Purchasing {}
+namespace Asmodee.Foundation.Runtime {}
+namespace Asmodee.Framework {}
