@@ -200,6 +200,3 @@ namespace IronCanis.match.messages.game {}
 namespace iron.match.selection.announcements {}
 namespace UI.Loading {}
 namespace IronCanis.attributes {}
-namespace iron.client.instructions.ui {}
-namespace gamelib.match.entities {}
-namespace IronCanis.match.entities.cards {}
