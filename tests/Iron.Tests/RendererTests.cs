@@ -165,6 +165,27 @@ namespace Iron.Tests
         }
 
         [Fact]
+        public void AreaShowsItsPrintedPowerAndSupplyIconsInARow()
+        {
+            EntityComponent area = add(2, 1, IronTypes.Land);
+            tree.ModifyAttribute(area.EntityID, attr<int?>(IronAttributes.Power, 2));
+            tree.ModifyAttribute(area.EntityID, attr<int?>(IronAttributes.Supply, 1));
+            area.Add(new AreaData(area));
+            GameObject icon(string name)
+            {
+                var go = new GameObject(name);
+                go.AddComponent<MeshRenderer>().bounds = new Bounds(Vector3.zero, new Vector3(0.2f, 0.2f, 0.2f));
+                return go;
+            }
+            var power = draw<AreaPowerRenderer>(area, r => Set(r, "tokenPrefab", icon("Crown")));
+            var supply = draw<AreaSupplyRenderer>(area, r => Set(r, "tokenPrefab", icon("Barrel")));
+            Engine.Step();
+
+            Assert.Equal(new[] { 0f, 0.3f }, power.transform.Cast<Transform>().Select(t => (float)Math.Round(t.position.x, 3)));
+            Assert.Equal(1, supply.transform.childCount);
+        }
+
+        [Fact]
         public void PlayerPanelShowsItsHouseColourAndCountsCastlesAndPowerAsTheirAnimationsEnd()
         {
             EntityComponent player = add(2, 1, IronTypes.Player, FamilyHouses.Lannister);
