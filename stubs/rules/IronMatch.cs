@@ -138,10 +138,12 @@ namespace IronCanis.match
             }
         }
 
-        // Online play: the local player's side of the game on the game server.
+        // Online play: the local player's side of the game on the game server, whose state the client gets as
+        // soon as it is set up.
         public void InitAsmodeeMatch(int localPlayerId)
         {
             AsmodeeMatch.Init(GameID._ID, localPlayerId, ironInitData.GameActionsSnapshot);
+            SendFirstState();
         }
 
         // Runs the actions queued for the game; this stand-in has no rules, so it only sends the state.
