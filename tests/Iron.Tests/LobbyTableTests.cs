@@ -152,7 +152,7 @@ namespace Iron.Tests
             Assert.True(Engine.RunUntil(() => row("Bob's table") != null && row("Running") != null, 100));
 
             Assert.True(row("Bob's table").Find("LockIcon").gameObject.activeSelf);
-            Assert.Equal("lobby.playercount", row("Bob's table").Find("Count").GetComponent<TMP_Text>().text);
+            Assert.Equal("1/6", row("Bob's table").Find("Count").GetComponent<TMP_Text>().text);
             Assert.True(row("Running").Find("ForfeitButton").gameObject.activeSelf);
             Assert.False(row("Running").Find("LeaveButton").gameObject.activeSelf);
             Assert.True(row("My table").Find("LeaveButton").gameObject.activeSelf);
