@@ -200,3 +200,9 @@ namespace IronCanis.match.messages.game {}
 namespace iron.match.selection.announcements {}
 namespace UI.Loading {}
 namespace IronCanis.attributes {}
+namespace iron.commands.common {}
+namespace iron.match.deck {}
+namespace iron.sounds {}
+namespace iron.unity3d.attributes {}
+namespace Canis.Scenes {}
+namespace solnerex.core.Tutorial {}

@@ -25,3 +25,4 @@ namespace AsmodeeNet.GameServices.Models {}
 namespace AsmodeeNet.GameServices.Purchasing {}
 namespace Asmodee.Foundation.Runtime {}
 namespace Asmodee.Framework {}
+namespace Asmodee.UI.MVC {}

@@ -49,6 +49,11 @@ namespace IronCanis.match
 
         public StatusReport Report { get; set; }
 
+        public bool IsLiveGame { get; set; }
+
+        // Players of the last report who have neither forfeited nor timed out.
+        public int PlayersInGame => Report == null ? 0 : Report.Players.Count(p => !Report.Forfeiters.Contains(p.Id) && !Report.TimedOutPlayers.Contains(p.Id));
+
         public IEnumerable<GameLogMessage> GetAllianceMessages() => allianceMessages;
 
         // The version of the latest alliance action kept.

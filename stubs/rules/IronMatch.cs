@@ -143,6 +143,7 @@ namespace IronCanis.match
         public void InitAsmodeeMatch(int localPlayerId)
         {
             AsmodeeMatch.Init(GameID._ID, localPlayerId, ironInitData.GameActionsSnapshot);
+            AsmodeeMatch.IsLiveGame = ironInitData.IsLiveGame;
             SendFirstState();
         }
 
