@@ -83,6 +83,25 @@ namespace Iron.Tests
             Assert.NotSame(match.MatchData.AnimationEntities.Playmat, match.MatchData.SelectionEntities.Playmat);
         }
 
+        // Issue 5 job 7 / issue 9 job 4: quitting an offline match from the in-match settings menu leaves at once
+        // through LeaveGameCommand: curtain dropped, the match stopped in analytics, the match marked over.
+        [Fact]
+        public void QuitToMenuFromTheSettingsMenuLeavesAnOfflineMatchAtOnce()
+        {
+            StartedOfflineMatchPlaysOnThePlaymatWithBothTreesBuiltFromTheFirstState();
+            var curtainAnimator = new GameObject("Curtain").AddComponent<Animator>();
+            PromptTests.Set(curtainAnimator.gameObject.AddComponent<iron.match.animation.PlaymatCurtain>(), "anim", curtainAnimator);
+            new GameObject("Audio").AddComponent<LotusAudioController>();
+            var menu = new GameObject("Settings").AddComponent<iron.ui.IronSettingsMenu>();
+
+            menu.Event_QuitToMenu();
+            Engine.Step();
+
+            Assert.True(curtainAnimator.GetBool("On"));
+            Assert.True(Finder.FindOrThrow<IronBaseMatch>().LeavingPlaymat);
+            Assert.Contains(AsmodeeNet.Foundation.CoreApplication.Instance.AnalyticsManager.Events, e => e.Key == "MATCH_STOP");
+        }
+
         [Fact]
         public void CommandQueueHoldsLaterSequencesWhileABlockingOneRuns()
         {
