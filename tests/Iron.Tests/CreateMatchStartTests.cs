@@ -24,9 +24,7 @@ using static Iron.Tests.PromptTests;
 
 namespace Iron.Tests
 {
-    // Creating an online game and answering an invitation: CreateMatchController and GameInvitationListener start
-    // matches and look for the lobby list, so these tests come into the test project with them, LobbyGameList and
-    // StartOnlineMatch/StartOfflineMatch (they passed with those two commands replaced by do-nothing commands).
+    // Creating an online game and answering an invitation, through CreateMatchController and GameInvitationListener.
     public class CreateMatchStartTests : IDisposable
     {
         private GenericPrompter prompter;
