@@ -50,11 +50,19 @@ namespace UnityEngine
 
         public void ResetTrigger(int id) => parameters[id] = false;
 
+        // The state starts and, as no animation runs, has played to its end at once.
+        public void Play(int stateNameHash, int layer = -1, float normalizedTime = 0f)
+        {
+        }
+
         public AnimatorStateInfo GetCurrentAnimatorStateInfo(int layerIndex) => new AnimatorStateInfo();
     }
 
     public struct AnimatorStateInfo
     {
         public float normalizedTime => 1f;
+
+        // Clips are blank: a state lasts no time.
+        public float length => 0f;
     }
 }

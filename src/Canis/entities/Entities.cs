@@ -42,16 +42,17 @@ namespace Canis.entities
 		}
 
 		/// <summary>
-		/// A new entity under the parent; the first entity added without a parent is the Playmat.
+		/// A new entity under the parent (at that place among its children, or last); the first entity added
+		/// without a parent is the Playmat.
 		/// </summary>
-		public void Add(EntityID id, AccountID owningPlayerID, EntityID parentID)
+		public void Add(EntityID id, AccountID owningPlayerID, EntityID parentID, int? positionInParent = null)
 		{
 			EntityComponent parent = parentID != null && entities.TryGetValue(parentID, out EntityComponent found) ? found : null;
 			EntityComponent entity = createEntity(id, owningPlayerID, parent);
 			entities.Add(id, entity);
 			if (parent != null)
 			{
-				parent.AddChild(entity);
+				parent.AddChild(entity, positionInParent);
 			}
 			else if (Playmat == null)
 			{

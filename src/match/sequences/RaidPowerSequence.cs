@@ -38,7 +38,7 @@ namespace iron.match.sequences
                     var area = ironMatch.MatchData.AnimationEntities[possibleMoveMessageCommand.Message.DestinationID];
                     // Becomes true as soon as any move in the group lands on a port; later moves
                     // cannot reset it.
-                    if (!leftPowerInArea && area.GetAttribute(IronAttributes.IronType).Value == IronTypes.Port)
+                    if (!leftPowerInArea && area.GetAttribute(IronCanis.data.attributes.IronAttributes.IronType).Value == IronTypes.Port)
                     {
                         leftPowerInArea = true;
                     }
@@ -50,7 +50,7 @@ namespace iron.match.sequences
                 }
             }
 
-            var entityID = GetAttribute(IronAttributes.EntityIDAttribute).Value ?? EntityID.Empty;
+            var entityID = GetAttribute(IronCanis.data.attributes.IronAttributes.EntityIDAttribute).Value ?? EntityID.Empty;
             // The second argument is false here; the port flag from the loop is passed as the
             // third.
             var playPowerFx = new PlayPowerChangeFXCommand(entityID, false, leftPowerInArea);

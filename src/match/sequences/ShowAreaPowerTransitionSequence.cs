@@ -49,7 +49,7 @@ namespace iron.match.sequences
             {
                 // The persistent effect plays only while the area is in net power, and before the
                 // intro.
-                var netPowerFx = new PlayPowerChangeFXCommand( areaID, powerIncreased : isNetPower, leftPowerInArea : true );
+                var netPowerFx = new commands.PlayPowerChangeFXCommand( areaID, powerIncreased : isNetPower, leftPowerInArea : true );
                 while (netPowerFx.MoveNext())
                 {
                     yield return netPowerFx.Current;
@@ -58,7 +58,7 @@ namespace iron.match.sequences
             
             // Play Intro FX
             ///////////////////////////
-            var introPowerFx = new PlayPowerChangeFXCommand( areaID, powerIncreased : isNetPower );
+            var introPowerFx = new commands.PlayPowerChangeFXCommand( areaID, powerIncreased : isNetPower );
             while (introPowerFx.MoveNext())
             {
                 yield return introPowerFx.Current;

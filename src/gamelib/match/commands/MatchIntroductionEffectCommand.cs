@@ -45,13 +45,13 @@ namespace gamelib.match.commands
 
 			// Keeps only areas whose HomeArea is a real house; a missing value counts as None.
 			var households = matchData.AnimationEntities.Map.Children.Where
-				(a => a.GetAttribute(IronAttributes.HomeArea).Value.GetValueOrDefault(IronCanis.data.FamilyHouses.None) > 0);
+				(a => a.GetAttribute(IronAttributes.HomeArea).Value.GetValueOrDefault(global::IronCanis.data.FamilyHouses.None) > 0);
 
 			PrefabFlavorContext banner = new PrefabFlavorContext().WithFlavors(new string[] {"IntroBanner"});
 
 			foreach (EntityComponent home in households)
 			{
-				SubscriptionProvider component = lookup.GetAndInstantiateEffectWithComponent<SubscriptionProvider>(banner, ae.GetAreaPlayerBannerAnchor(home.GetAttribute(IronAttributes.Index).Value ?? (IronCanis.data.IronNodeIndex) (-1)));
+				SubscriptionProvider component = lookup.GetAndInstantiateEffectWithComponent<SubscriptionProvider>(banner, ae.GetAreaPlayerBannerAnchor(home.GetAttribute(IronAttributes.Index).Value ?? (global::IronCanis.data.IronNodeIndex) (-1)));
 
 				// SingleOrDefault returns null when no player has that house; if two players share
 				// it, it throws instead.

@@ -33,13 +33,13 @@ namespace solnerex.core.match
 		public EntityChildren Children { get; } = new EntityChildren();
 
 		/// <summary>
-		/// Moves the entity (from wherever it was) to the end of this one's children.
+		/// Moves the entity (from wherever it was) to that place among this one's children, or to their end.
 		/// </summary>
-		public void AddChild(EntityComponent child)
+		public void AddChild(EntityComponent child, int? position = null)
 		{
 			child.RemoveFromParent();
 			child.Parent = this;
-			Children.Add(child);
+			Children.Insert(position is int at && at >= 0 && at < Children.Count ? at : Children.Count, child);
 			Children.Version++;
 			markDirty();
 		}

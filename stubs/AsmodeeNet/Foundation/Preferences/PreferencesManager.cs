@@ -17,6 +17,9 @@ namespace AsmodeeNet.Foundation.Preferences
     {
         public DisplayMode InterfaceDisplayMode { get; set; } = DisplayMode.WIDE;
 
+        // Raised when the screen's shape changes; the stand-in's screen keeps its shape.
+        public event System.Action AspectDidChange;
+
         // Whether the screen has the 4:3 shape of a tablet.
         public bool Is4By3 => UnityEngine.Mathf.Abs((float)UnityEngine.Screen.width / UnityEngine.Screen.height - 4f / 3f) < 0.01f;
     }
