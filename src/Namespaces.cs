@@ -206,3 +206,7 @@ namespace iron.sounds {}
 namespace iron.unity3d.attributes {}
 namespace Canis.Scenes {}
 namespace solnerex.core.Tutorial {}
+namespace gamelib.ui.attributes {}
+namespace solnerex.core.data.components {}
+namespace iron.client.network {}
+namespace iron.match.network.messages {}

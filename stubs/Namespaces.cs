@@ -26,3 +26,5 @@ namespace AsmodeeNet.GameServices.Purchasing {}
 namespace Asmodee.Foundation.Runtime {}
 namespace Asmodee.Framework {}
 namespace Asmodee.UI.MVC {}
+namespace Asmodee.Framework.ScreenOrientationChange {}
+namespace Asmodee.Foundation.Runtime.Runtime.Scripts.Scrolling {}

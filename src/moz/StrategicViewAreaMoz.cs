@@ -37,7 +37,7 @@ namespace iron.moz {
 
       int direction = 0;
       float pivotX = 0.0f;
-      if (CoreApplication.Instance.Preferences.InterfaceDisplayMode == Preferences.DisplayMode.Tablet) {
+      if (CoreApplication.Instance.Preferences.InterfaceDisplayMode == AsmodeeNet.Foundation.Preferences.DisplayMode.Tablet) {
         if (Input.deviceOrientation == DeviceOrientation.PortraitUpsideDown) {
           // Direction is still 0 here, so this line leaves x unchanged.
           viewportPoint.x = viewportPoint.x + direction * -0.1f;

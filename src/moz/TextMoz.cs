@@ -68,7 +68,7 @@ namespace iron.moz {
 
     IEnumerator resizeInOneFrame(Vector2 pos) {
       bool isMobile =
-          CoreApplication.Instance.Preferences.InterfaceDisplayMode == Preferences.DisplayMode.Tablet ||
+          CoreApplication.Instance.Preferences.InterfaceDisplayMode == AsmodeeNet.Foundation.Preferences.DisplayMode.Tablet ||
           CoreApplication.Instance.Preferences.Is4By3;
 
       // Hide the moz while its in flux.

@@ -25,6 +25,13 @@ namespace TMPro
         }
 
         public Vector4 margin { get; set; }
+
+        // No text layout runs: a line is fontSize high and a character half as wide.
+        public Vector2 GetRenderedValues()
+        {
+            string[] lines = text.Split('\n');
+            return new Vector2(System.Linq.Enumerable.Max(lines, line => line.Length) * fontSize / 2f, lines.Length * fontSize);
+        }
     }
 
     public class TextMeshProUGUI : TMP_Text

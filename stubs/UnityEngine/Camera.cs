@@ -4,7 +4,7 @@ using System.Linq;
 
 namespace UnityEngine
 {
-    public class Camera : Behaviour
+    public partial class Camera : Behaviour
     {
         public static Camera main => FindObjectsOfType<Camera>().FirstOrDefault(c => c.enabled && c.CompareTag("MainCamera"));
 
@@ -28,6 +28,23 @@ namespace UnityEngine
             float tanHalf = Mathf.Tan(fieldOfView * Mathf.Deg2Rad / 2f);
             Vector3 local = Quaternion.Inverse(transform.rotation) * (position - transform.position);
             return new Vector3((local.x / (local.z * tanHalf * aspect) + 1f) / 2f, (local.y / (local.z * tanHalf) + 1f) / 2f, local.z);
+        }
+    }
+
+    public partial class Camera
+    {
+        public Vector3 WorldToScreenPoint(Vector3 position)
+        {
+            Vector3 viewport = WorldToViewportPoint(position);
+            return new Vector3(viewport.x * Screen.width, viewport.y * Screen.height, viewport.z);
+        }
+
+        // The world point at the viewport point, z in front of the camera.
+        public Vector3 ViewportToWorldPoint(Vector3 position)
+        {
+            float tanHalf = Mathf.Tan(fieldOfView * Mathf.Deg2Rad / 2f);
+            var local = new Vector3((2f * position.x - 1f) * tanHalf * aspect, (2f * position.y - 1f) * tanHalf, 1f);
+            return transform.position + transform.rotation * (local * position.z);
         }
     }
 

@@ -42,6 +42,8 @@ namespace UnityEngine
             return System.Linq.Enumerable.FirstOrDefault(Engine.gameObjects, go => go.activeInHierarchy && go.tag == tag);
         }
 
+        public static GameObject FindWithTag(string tag) => FindGameObjectWithTag(tag);
+
         public int layer { get; set; }
 
         public Scene scene => transform.root.gameObject.sceneField;

@@ -1,8 +1,8 @@
 // Stand-in for the Unity engine (UnityEngine): LineRenderer, a line through points; it holds them so what is drawn
-// can be read back.
+// can be read back, with its width curve.
 namespace UnityEngine
 {
-    public class LineRenderer : Component
+    public class LineRenderer : Renderer
     {
         private Vector3[] positions = new Vector3[0];
 
@@ -16,6 +16,13 @@ namespace UnityEngine
         {
             positions[index] = position;
         }
+
+        public void SetPositions(Vector3[] newPositions)
+        {
+            positions = (Vector3[])newPositions.Clone();
+        }
+
+        public AnimationCurve widthCurve { get; set; }
 
         public Vector3 GetPosition(int index)
         {

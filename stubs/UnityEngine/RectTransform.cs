@@ -48,5 +48,9 @@ namespace UnityEngine
         public float width { get; set; }
 
         public float height { get; set; }
+
+        public Vector2 min => new Vector2(x, y);
+
+        public Vector2 max => new Vector2(x + width, y + height);
     }
 }

@@ -10,6 +10,8 @@ namespace UnityEngine
         [SerializeField]
         private Bounds boundsField;
 
+        public bool enabled { get; set; } = true;
+
         public Material sharedMaterial
         {
             get => sharedMaterialField;

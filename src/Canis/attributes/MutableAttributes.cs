@@ -45,10 +45,10 @@ namespace Canis.attributes
 			return (ReadOnlyAttribute<T>)attribute;
 		}
 
-		public IAttribute GetAttribute(int key)
+		public ReadOnlyAttribute GetAttribute(int key)
 		{
 			attributes.TryGetValue(key, out IAttribute attribute);
-			return attribute;
+			return (ReadOnlyAttribute)attribute;
 		}
 
 		public T GetAttributeValue<T>(AttributeDefinition definition, T defaultValue)

@@ -15,7 +15,7 @@ namespace Canis.attributes
 		/// <summary>
 		/// The attribute with that key, or null.
 		/// </summary>
-		IAttribute GetAttribute(int key);
+		ReadOnlyAttribute GetAttribute(int key);
 
 		/// <summary>
 		/// The value of the attribute when it holds a T, else the default given.

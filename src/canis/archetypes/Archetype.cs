@@ -29,7 +29,7 @@ namespace iron.canis.archetypes
 			return attributes.GetAttribute(definition);
 		}
 
-		public IAttribute GetAttribute(int key)
+		public ReadOnlyAttribute GetAttribute(int key)
 		{
 			return attributes.GetAttribute(key);
 		}

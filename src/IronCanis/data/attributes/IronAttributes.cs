@@ -118,6 +118,7 @@ namespace IronCanis.data.attributes
 		public static readonly AttributeDefinition<string> OnlineFeature = new AttributeDefinition<string>(400127, nameof(OnlineFeature));
 		public static readonly AttributeDefinition<int?> EntityComponentTypeID = new AttributeDefinition<int?>(203, nameof(EntityComponentTypeID));
 		public static readonly AttributeDefinition<bool?> CompletedScenarioTasks = new AttributeDefinition<bool?>(204, nameof(CompletedScenarioTasks));
+		public static readonly AttributeDefinition<List<int>> WildlingData = new AttributeDefinition<List<int>>(205, nameof(WildlingData));
 
 		public static IEnumerable<AttributeDefinition> Definitions =>
 			typeof(IronAttributes).GetFields(BindingFlags.Public | BindingFlags.Static)

@@ -23,7 +23,7 @@ namespace solnerex.core.data.composition
 			return attributes.GetAttribute(definition);
 		}
 
-		public IAttribute GetAttribute(int key)
+		public ReadOnlyAttribute GetAttribute(int key)
 		{
 			return attributes.GetAttribute(key);
 		}
