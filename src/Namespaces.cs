@@ -210,3 +210,8 @@ namespace gamelib.ui.attributes {}
 namespace solnerex.core.data.components {}
 namespace iron.client.network {}
 namespace iron.match.network.messages {}
+namespace solnerex.core.attributes {}
+namespace solnerex.core.comm.events {}
+namespace Canis.components.animator {}
+namespace Canis.format.uuid {}
+namespace solnerex.core.match.selection.nodes {}

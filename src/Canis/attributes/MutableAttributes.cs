@@ -28,6 +28,13 @@ namespace Canis.attributes
 		}
 
 		/// <summary>
+		/// A copy of the source's attributes that the access lets through (AccessAll: every one).
+		/// </summary>
+		public MutableAttributes(ReadOnlyAttributes source, Accessibility access) : this(source)
+		{
+		}
+
+		/// <summary>
 		/// A copy of the source's attributes but the one of the skipped definition.
 		/// </summary>
 		public MutableAttributes(ReadOnlyAttributes source, AttributeDefinition skipped) : this(source)

@@ -38,6 +38,21 @@ namespace IronCanis.data
 		public EntityComponent GetCombatZoneEntity(Canis.Match match) => ((IronMatch)match).Entities[combatZone];
 
 		/// <summary>
+		/// The attacker's strength as it stands: the final override when there is one, else the
+		/// initial strength and the played house card's. Supports are not in it.
+		/// </summary>
+		public int AttackerScore(Canis.Match match) => FinalAttackingOverride ?? InitialAttackingStrength + cardStrength(match, AttackingCard);
+
+		public int DefenderScore(Canis.Match match) => FinalDefendingOverride ?? InitialDefendingStrength + cardStrength(match, DefendingCard);
+
+		private static int cardStrength(Canis.Match match, EntityID card)
+		{
+			return card != null && ((IronMatch)match).Entities.All.TryGetValue(card, out EntityComponent entity)
+				? entity.GetAttribute(attributes.IronAttributes.Strength).Value ?? 0
+				: 0;
+		}
+
+		/// <summary>
 		/// The defender's pieces in the combat zone.
 		/// </summary>
 		public List<Entity> DefendingUnits(Canis.Match match)

@@ -9,7 +9,7 @@ namespace iron.match.entities
 	/// A piece that can be dragged to make a selection. It either moves itself or draws an arrow
 	/// from its start point.
 	/// </summary>
-	public class DraggableEntity : Subscriber<EntityComponent>, IDraggableObject 
+	public class DraggableEntity : Subscriber<solnerex.core.match.EntityComponent>, IDraggableObject 
 	{
         [SerializeField] private bool useDragArrow = false;
         [SerializeField] private float arrowOffsetY = 0.05f;

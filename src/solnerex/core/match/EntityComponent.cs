@@ -30,7 +30,7 @@ namespace solnerex.core.match
 
 		public EntityComponent Parent { get; private set; }
 
-		public EntityChildren Children { get; } = new EntityChildren();
+		public ReadOnlyVersionedList<EntityComponent> Children { get; } = new ReadOnlyVersionedList<EntityComponent>();
 
 		/// <summary>
 		/// Moves the entity (from wherever it was) to that place among this one's children, or to their end.

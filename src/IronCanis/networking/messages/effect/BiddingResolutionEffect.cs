@@ -8,7 +8,7 @@ namespace IronCanis.networking.messages.effect
 	/// </summary>
 	public class BiddingResolutionEffect
 	{
-		public List<FamilyHouses> orderedHouses;
+		public List<HouseBid> orderedHouses;
 		public bool willHaveTiebreak;
 	}
 }
