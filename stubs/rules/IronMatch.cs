@@ -20,6 +20,7 @@ using IronCanis.data.attributes;
 using IronCanis.match.entities;
 using IronCanis.networking.messages;
 using IronCanis.networking.protobuf;
+using iron.util;
 using solnerex.core.match;
 using UnityEngine;
 using House = IronCanis.networking.protobuf.House;
@@ -180,8 +181,9 @@ namespace IronCanis.match
             });
         }
 
-        // Sends a message to the client as the server would, applying its entity changes here first.
-        public void Send(IGameMessage message)
+        // Sends a message to the client as the server would (to one player's account, or to all), applying its
+        // entity changes here first.
+        public void Send(IGameMessage message, AccountID to = null)
         {
             switch (message)
             {
@@ -201,7 +203,7 @@ namespace IronCanis.match
                     entities.ModifyAttribute(msg.EntityID, msg.Attribute);
                     break;
             }
-            dispatcher(null, new SequenceMessage { GameID = GameID, Msg = message });
+            dispatcher(to, new SequenceMessage { GameID = GameID, Msg = message });
         }
 
         public void Write(object message)
@@ -230,7 +232,8 @@ namespace IronCanis.match
             File.Delete(savePath);
         }
 
-        private string savePath => Path.Combine(Application.persistentDataPath, "savedGames", ironInitData.scenarioID + ".json");
+        // Where the game looks for the save: the skirmish's own file, else the scenario's.
+        private string savePath => matchInitData.ValueForOption("Skirmish", "False") == "True" ? IronPaths.SkirmishSavePath : IronPaths.GetGamePath(ironInitData.scenarioID);
 
         private void save()
         {

@@ -1,13 +1,23 @@
 using System;
 using System.Collections;
 using System.Collections.Generic;
+using System.IO;
 using System.Linq;
 using Canis.attributes;
+using Canis.entities;
 using Canis.messages;
 using Canis.messages.effect;
 using Canis.messages.sequence;
 using Canis.utils.ids;
 using iron.asmodee;
+using iron.client.prompt;
+using iron.client.prompt.behaviours;
+using iron.match.create;
+using iron.match.entities;
+using iron.match.selection;
+using iron.match.selection.hinting;
+using iron.ui;
+using iron.util;
 using iron.match;
 using iron.match.commands;
 using iron.match.sequences;
@@ -19,23 +29,29 @@ using IronCanis.match;
 using IronCanis.networking.messages.effect;
 using solnerex.core;
 using solnerex.core.commands;
+using solnerex.core.device;
+using solnerex.core.prefabs.implementations.byflavor;
+using solnerex.core.session;
 using solnerex.core.match;
 using solnerex.core.match.commands;
 using solnerex.core.match.sequence;
 using solnerex.core.match.sequence.commands;
 using solnerex.core.settings.playerPrefs.definitions;
 using UnityEngine;
+using UnityEngine.SceneManagement;
 using Xunit;
 
 namespace Iron.Tests
 {
     public class MatchTests : IDisposable
     {
+        private static readonly AccountID local = new AccountID(7);
         private readonly List<string> log = new List<string>();
 
         public MatchTests()
         {
             Engine.Reset();
+            Application.persistentDataPath = Path.Combine(Path.GetTempPath(), "iron-tests-" + Guid.NewGuid().ToString("N"));
         }
 
         public void Dispose()
@@ -56,31 +72,84 @@ namespace Iron.Tests
         private static GenericSequence sequence(string name, params Command[] commands) =>
             new GenericSequence(new SequenceID(1), name, commands.ToList());
 
-        [Fact]
-        public void StartedOfflineMatchPlaysOnThePlaymatWithBothTreesBuiltFromTheFirstState()
+        // The objects the boot keeps across scenes.
+        internal static void boot()
         {
             new GameObject("CoreApplication").AddComponent<SOLNEREXCoreApplication>();
             var kept = new GameObject("Managers");
             kept.AddComponent<iron.asmodee.analytics.MatchAnalyticsManager>();
             kept.AddComponent<iron.asmodee.analytics.ScreenDisplayAnalyticsManager>();
+            kept.AddComponent<iron.asmodee.analytics.LobbyAnalyticsManager>();
+            kept.AddComponent<iron.asmodee.analytics.TableAnalyticsManager>();
             kept.AddComponent<PlayerHudController>();
             UnityEngine.Object.DontDestroyOnLoad(kept);
-            var local = new AccountID(7);
+        }
+
+        // Runs frames until the match plays on the playmat, whose scene holds the selection.
+        internal static IronBaseMatch playmat()
+        {
+            Assert.True(Engine.RunUntil(() => SceneManager.GetActiveScene().name == SceneNames.Playmat && Finder.TryFind<EntitiesProvider>() != null, 300));
+            new GameObject("Selection").AddComponent<SelectionProvider>().gameObject.AddComponent<GestureHintManager>();
+            return Finder.FindOrThrow<IronBaseMatch>();
+        }
+
+        // The in-match settings menu and what it finds in the playmat scene.
+        internal static IronSettingsMenu settingsMenu(out Animator curtain)
+        {
+            curtain = new GameObject("Curtain").AddComponent<Animator>();
+            PromptTests.Set(curtain.gameObject.AddComponent<iron.match.animation.PlaymatCurtain>(), "anim", curtain);
+            new GameObject("Audio").AddComponent<LotusAudioController>();
+            return new GameObject("Settings").AddComponent<IronSettingsMenu>();
+        }
+
+        private static IronBaseMatch startCampaign()
+        {
+            boot();
             var initData = new IronMatchInitData(new GameID(3)) { scenarioID = "Campaign01" };
             initData.AddIronPlayer(new IronPlayerMatchInitData("Me", local) { StartingHouse = FamilyHouses.Stark });
             initData.AddIronPlayer(new IronPlayerMatchInitData(1, new AccountID(8)) { StartingHouse = FamilyHouses.Lannister });
-
             CommandUtil.Execute(new StartOfflineMatch(initData, local));
-            Assert.True(Engine.RunUntil(() => UnityEngine.SceneManagement.SceneManager.GetActiveScene().name == SceneNames.Playmat, 300));
-            Assert.True(Engine.RunUntil(() => Finder.TryFind<EntitiesProvider>() != null, 10));
+            return playmat();
+        }
 
-            var match = Finder.FindOrThrow<IronBaseMatch>();
+        private static (AccountID, FamilyHouses, bool)[] seats(Entities tree) => tree.Playmat.Children.Where(p => p.OwningPlayerID != null)
+            .Select(p => (p.OwningPlayerID, p.GetAttributeValue(IronAttributes.House, FamilyHouses.None), p.GetAttributeValue(TCAttributes.IsAIPlayer, false))).ToArray();
+
+        [Fact]
+        public void StartedOfflineMatchPlaysOnThePlaymatWithBothTreesBuiltFromTheFirstState()
+        {
+            var match = startCampaign();
+
             foreach (var tree in new[] { match.MatchData.AnimationEntities, match.MatchData.SelectionEntities })
             {
-                var seats = tree.Playmat.Children.Where(p => p.OwningPlayerID != null).Select(p => (p.OwningPlayerID, p.GetAttributeValue(IronAttributes.House, FamilyHouses.None)));
-                Assert.Equal(new[] { (local, FamilyHouses.Stark), (new AccountID(8), FamilyHouses.Lannister) }, seats);
+                Assert.Equal(new[] { (local, FamilyHouses.Stark, false), (new AccountID(8), FamilyHouses.Lannister, true) }, seats(tree));
             }
             Assert.NotSame(match.MatchData.AnimationEntities.Playmat, match.MatchData.SelectionEntities.Playmat);
+        }
+
+        [Fact]
+        public void AttributeChangeSentByTheRulesEngineReachesTheSelectionTreeAtOnceAndThenTheAnimationTree()
+        {
+            var match = startCampaign();
+            var playmat = match.MatchData.SelectionEntities.Playmat;
+
+            match.Match.Send(new AttributeModified { EntityID = playmat.EntityID, Attribute = TCAttributes.OnTurn.Factory((int?)4) });
+            Engine.Step();
+
+            Assert.Equal(4, playmat.GetAttributeValue(TCAttributes.OnTurn, 0));
+            Assert.True(Engine.RunUntil(() => match.MatchData.AnimationEntities.Playmat.GetAttributeValue(TCAttributes.OnTurn, 0) == 4, 10));
+        }
+
+        // The selection answers through the match as its session writer.
+        [Fact]
+        public void AResponseWrittenThroughTheSessionWriterReachesTheRulesEngine()
+        {
+            var match = startCampaign();
+            ISessionWriter writer = Finder.FindOrThrow<SelectionProvider>().SessionWriter;
+
+            writer.Write("response");
+
+            Assert.Equal(new object[] { "response" }, match.Match.Written);
         }
 
         // Issue 5 job 7 / issue 9 job 4: quitting an offline match from the in-match settings menu leaves at once
@@ -88,18 +157,70 @@ namespace Iron.Tests
         [Fact]
         public void QuitToMenuFromTheSettingsMenuLeavesAnOfflineMatchAtOnce()
         {
-            StartedOfflineMatchPlaysOnThePlaymatWithBothTreesBuiltFromTheFirstState();
-            var curtainAnimator = new GameObject("Curtain").AddComponent<Animator>();
-            PromptTests.Set(curtainAnimator.gameObject.AddComponent<iron.match.animation.PlaymatCurtain>(), "anim", curtainAnimator);
-            new GameObject("Audio").AddComponent<LotusAudioController>();
-            var menu = new GameObject("Settings").AddComponent<iron.ui.IronSettingsMenu>();
+            var match = startCampaign();
 
-            menu.Event_QuitToMenu();
+            settingsMenu(out Animator curtainAnimator).Event_QuitToMenu();
             Engine.Step();
 
             Assert.True(curtainAnimator.GetBool("On"));
-            Assert.True(Finder.FindOrThrow<IronBaseMatch>().LeavingPlaymat);
-            Assert.Contains(AsmodeeNet.Foundation.CoreApplication.Instance.AnalyticsManager.Events, e => e.Key == "MATCH_STOP");
+            Assert.True(match.LeavingPlaymat);
+            Assert.Equal("stopped", lastEvent("MATCH_STOP")["end_reason"]);
+        }
+
+        internal static Dictionary<string, object> lastEvent(string name) =>
+            AsmodeeNet.Foundation.CoreApplication.Instance.AnalyticsManager.Events.Last(e => e.Key == name).Value;
+
+        [Fact]
+        public void ResignedOfflineMatchIsALossWhoseSaveIsDeletedOnTheWayBackToLanding()
+        {
+            var match = startCampaign();
+            match.Write("move");
+            Assert.True(File.Exists(IronPaths.GetGamePath("Campaign01")));
+            bool disposed = false;
+            match.OnMatchDisposed += () => disposed = true;
+            var prompter = PromptTests.Prompter(IronModalScope.Application);
+
+            settingsMenu(out _).Event_ForfeitGame();
+            Engine.Step();
+            PromptTests.Shown<GenericPromptBehaviour>(prompter).Event_Resolve(1);
+            Assert.True(Engine.RunUntil(() => SceneManager.GetActiveScene().name == SceneNames.Landing, 300));
+
+            Assert.True(disposed);
+            Assert.False(File.Exists(IronPaths.GetGamePath("Campaign01")));
+            Assert.Equal(("resign", "loss"), (lastEvent("MATCH_STOP")["end_reason"], lastEvent("MATCH_STOP")["player_result"]));
+        }
+
+        // A skirmish saved on each write (the spinner shows), quit, and continued from the create-match screen.
+        [Fact]
+        public void SavedSkirmishIsContinuedFromItsSavedSeatsAndEachSaveShowsTheSpinner()
+        {
+            boot();
+            var me = new AccountID(DeviceUniqueIdentifier.ID.GetHashCode());
+            var initData = new IronMatchInitData(new GameID(12));
+            initData.AddOption("Skirmish", "True");
+            initData.AddIronPlayer(new IronPlayerMatchInitData("Me", me) { StartingHouse = FamilyHouses.Tyrell });
+            initData.AddIronPlayer(new IronPlayerMatchInitData(2, new AccountID(9)) { StartingHouse = FamilyHouses.Greyjoy });
+            CommandUtil.Execute(new StartOfflineMatch(initData, me));
+            var match = playmat();
+            var effects = new GameObject("Effects");
+            effects.SetActive(false);
+            PromptTests.Set(effects.AddComponent<PrefabByFlavorLoader>(), "resourceFolder", "FX");
+            PromptTests.Set(effects.AddComponent<EffectLookup>(), "loader", effects.GetComponent<PrefabByFlavorLoader>());
+            effects.SetActive(true);
+            var anchor = LandingTests.Add<IronFXAnchor>("SaveSpinner", null, a => { PromptTests.Set(a, "name", "SaveSpinner"); PromptTests.Set(a, "anchor", a.transform); });
+            Engine.Step();
+
+            match.Write("move");
+            Assert.True(Engine.RunUntil(() => anchor.transform.childCount == 1, 10));
+            Assert.True(File.Exists(IronPaths.SkirmishSavePath));
+            settingsMenu(out _).Event_QuitToMenu();
+            Assert.True(Engine.RunUntil(() => SceneManager.GetActiveScene().name == SceneNames.Landing, 300));
+            LandingTests.Add<CreateMatchController>("CreateMatch", null, c => PromptTests.Set(c, "createMatchProvider", c.gameObject.AddComponent<SubscriptionProvider>()))
+                .StartSkirmishMatch();
+            var resumed = playmat();
+
+            Assert.True(resumed.IsReconnect);
+            Assert.Equal(new[] { (me, FamilyHouses.Tyrell, false), (new AccountID(9), FamilyHouses.Greyjoy, true) }, seats(resumed.MatchData.SelectionEntities));
         }
 
         [Fact]

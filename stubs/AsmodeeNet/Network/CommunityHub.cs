@@ -24,6 +24,7 @@ namespace AsmodeeNet.Network
             this.server = server;
             this.gate = gate;
             this.restServer = restServer;
+            server.ServerConnection.ConnectionChanged += online => networkReachabilityDidChange?.Invoke(online);
         }
 
         public readonly List<CommunityHubContent> CommunityHubContents = new List<CommunityHubContent>();
@@ -33,7 +34,7 @@ namespace AsmodeeNet.Network
         /// </summary>
         public event Action<Vector2, Vector2> layoutDidChange;
 
-        // Raised when the network comes or goes; the in-process servers are always reachable.
+        // Raised when the network comes or goes: the only network here is the connection to the game server.
         public event Action<bool> networkReachabilityDidChange;
 
         /// <summary>

@@ -23,6 +23,13 @@ namespace AsmodeeNet.Network.ScalableServer
         /// </summary>
         internal event Action Beat;
 
+        /// <summary>
+        /// Raised on the frame the connection comes (true) or goes (false).
+        /// </summary>
+        internal event Action<bool> ConnectionChanged;
+
+        private ConnectionState lastState;
+
         public event Action<GameCreatedRequest, long> GameCreatedRequestReceived;
         public event Action<InvitationAnsweredRequest, long> InvitationAnsweredRequestReceived;
         public event Action<GameStatusReportRequest, long> GameStatusReportRequestReceived;
@@ -128,6 +135,11 @@ namespace AsmodeeNet.Network.ScalableServer
                 {
                     nextBeat = Time.time + 5f;
                     Beat?.Invoke();
+                }
+                if (ConnectionState != lastState)
+                {
+                    lastState = ConnectionState;
+                    ConnectionChanged?.Invoke(lastState == ConnectionState.Connected);
                 }
                 for (int count = inbox.Count; count > 0; count--)
                 {
