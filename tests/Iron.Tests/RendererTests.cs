@@ -29,7 +29,7 @@ namespace Iron.Tests
     public class RendererTests : IDisposable
     {
         // An entity tree changed as the match's messages change it (added, introduced, modified, removed).
-        private class Tree : Entities
+        internal class Tree : Entities
         {
             protected override EntityComponent createEntity(EntityID id, AccountID owningPlayerID, EntityComponent parent) =>
                 new EntityComponent(id, owningPlayerID, new MutableAttributes());

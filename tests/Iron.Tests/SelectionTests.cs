@@ -34,7 +34,7 @@ namespace Iron.Tests
 
         // The offline match as StartOfflineMatch and PlayMatchCommand start it, with the selection
         // objects the playmat scene holds.
-        private static IronOfflineMatch startMatch(params IronPlayerMatchInitData[] seats)
+        internal static IronOfflineMatch startMatch(params IronPlayerMatchInitData[] seats)
         {
             LandingTests.Boot();
             new GameObject("MatchQueue").AddComponent<MatchQueueProvider>();

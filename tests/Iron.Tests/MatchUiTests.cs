@@ -1,0 +1,194 @@
+using System;
+using System.Linq;
+using Canis.attributes;
+using Canis.messages;
+using Canis.utils.ids;
+using Canis.utils.localization;
+using iron.attributes;
+using iron.match;
+using iron.match.offline;
+using iron.match.selection;
+using iron.match.ui;
+using iron.moz;
+using IronCanis.data;
+using IronCanis.data.attributes;
+using IronCanis.match;
+using Networking.selection.messages;
+using Networking.selection.messages.outgoing;
+using solnerex.core.match;
+using TMPro;
+using UnityEngine;
+using UnityEngine.EventSystems;
+using UnityEngine.UI;
+using Xunit;
+using static Iron.Tests.LandingTests;
+using static Iron.Tests.PromptTests;
+
+namespace Iron.Tests
+{
+    public class MatchUiTests : IDisposable
+    {
+        public MatchUiTests()
+        {
+            Engine.Reset();
+            Application.persistentDataPath = System.IO.Path.Combine(System.IO.Path.GetTempPath(), "iron-tests-" + Guid.NewGuid().ToString("N"));
+        }
+
+        public void Dispose()
+        {
+            Engine.Reset();
+        }
+
+        private static IronOfflineMatch twoPlayerMatch() => SelectionTests.startMatch(
+            new IronPlayerMatchInitData("Stark", new AccountID(1)) { StartingHouse = FamilyHouses.Stark },
+            new IronPlayerMatchInitData("Lannister", new AccountID(2)) { StartingHouse = FamilyHouses.Lannister });
+
+        private static void click(Button button) => button.OnPointerClick(new PointerEventData(null));
+
+        [Fact]
+        public void OpponentPanelShowsWhatTheOpponentIsSelectingUntilThePhaseGoesBackToZero()
+        {
+            var match = twoPlayerMatch();
+            EntityComponent opponent = match.MatchData.AnimationEntities.AllPlayers().Single(p => !match.IsLocalPlayer(p.OwningPlayerID));
+            var panel = new GameObject("OpponentAction");
+            panel.SetActive(false);
+            Set(panel.AddComponent<InitOpponentDisplayActionProvider>(), "actionProvider", panel.AddComponent<SubscriptionProvider>());
+            TMP_Text text = Add<TextMeshProUGUI>("Action", panel.transform);
+            Set(text.gameObject.AddComponent<DisplayOpponentAction>(), "action", text);
+            panel.SetActive(true);
+            void send(EntityComponent entity, IAttribute attribute) =>
+                match.Match.Send(new AttributeModified { GameID = match.Match.GameID, EntityID = entity.EntityID, Attribute = attribute });
+
+            send(opponent, new MutableAttribute<LocalizableText>(IronAttributes.IsSelecting) { Value = new LocalizableText("Mustering") });
+            Assert.True(Engine.RunUntil(() => text.text == "Mustering", 20));
+
+            // The text stays once the opponent is done, until the phase goes back to 0.
+            send(opponent, new MutableAttribute<LocalizableText>(IronAttributes.IsSelecting) { Value = LocalizableText.Empty });
+            Engine.Step();
+            Engine.Step();
+            Assert.Equal("Mustering", text.text);
+            send(match.MatchData.AnimationEntities.Playmat, new MutableAttribute<int?>(IronAttributes.Phase) { Value = 0 });
+            Assert.True(Engine.RunUntil(() => string.IsNullOrEmpty(text.text), 20));
+        }
+
+        [Fact]
+        public void CustomChoiceButtonAnswersItsChoiceAndKindWidgetShowsWhileThatChoiceIsOpen()
+        {
+            var match = SelectionTests.startMatch();
+            var shown = new GameObject("TestChoiceHint");
+            shown.SetActive(false);
+            Add<SelectionKindVisibility>("KindVisibility", null, k => { Set(k, "selectionKind", "Test"); Set(k, "visibilityObject", shown); });
+            Button button = Add<Button>("ChoiceB");
+            var choose = button.gameObject.AddComponent<SelectCustomChoiceButton>();
+            Set(choose, "button", button);
+            Set(choose, "customChoiceAction", "choice.b");
+            button.onClick.AddListener(choose.Event_SelectChoice);
+
+            match.Match.Send(new CustomChoiceRequired
+            {
+                GameID = match.Match.GameID, Counter = 4, Kind = "Test", Forced = true,
+                Choices = new System.Collections.Generic.List<LocalizableText> { new LocalizableText("choice.a"), new LocalizableText("choice.b") },
+            });
+            Assert.True(Engine.RunUntil(() => shown.activeSelf && button.interactable, 20));
+            click(button);
+
+            var answer = Assert.IsType<CustomChoice>(match.Match.Written.Last());
+            Assert.Equal(("choice.b", 4), (answer.Choice, answer.Counter));
+            Engine.Step();
+            Assert.False(shown.activeSelf);
+            Assert.False(button.interactable);
+        }
+
+        [Fact]
+        public void OfflineMatchHidesOnlineWidgetsAndTheSettingsButtonOpensAndClosesItsMenu()
+        {
+            var match = twoPlayerMatch();
+            var onlineOnly = Add<ToggleOnOfflineMatch>("ChatButton", null, t => Set(t, "enabled", false));
+            var panel = new GameObject("OpponentPanel");
+            panel.AddComponent<SubscriptionProvider>().Data = match.MatchData.AnimationEntities.AllPlayers().Last();
+            var versus = Add<EnableForOnlineHumanPlayer>("Ignore", panel.transform);
+            var menu = new GameObject("SettingsMenu");
+            menu.SetActive(false);
+            Button settings = Add<Button>("SettingsButton");
+            var controller = settings.gameObject.AddComponent<SettingsMenuController>();
+            Set(controller, "settingsMenu", menu);
+            settings.onClick.AddListener(controller.Event_ToggleSettings);
+            Engine.Step();
+
+            Assert.False(onlineOnly.gameObject.activeSelf);
+            Assert.False(versus.gameObject.activeSelf);
+            click(settings);
+            Assert.True(menu.activeSelf);
+            click(settings);
+            Assert.False(menu.activeSelf);
+        }
+
+        [Fact]
+        public void DragArrowRunsFromStartToEndAndNarrowsToItsTip()
+        {
+            var arrow = Add<ArrowRenderer>("Arrow", null, a => Set(a, "lineRenderer", a.GetComponent<LineRenderer>()));
+            var line = arrow.GetComponent<LineRenderer>();
+            arrow.ShowArrow();
+            arrow.UpdatePositions(Vector3.zero, new Vector3(4, 0, 0));
+
+            Assert.True(line.enabled);
+            Assert.Equal(new[] { 0f, 3.596f, 3.6f, 4f }, Enumerable.Range(0, 4).Select(i => (float)Math.Round(line.GetPosition(i).x, 3)));
+            Assert.Equal(new[] { 0.01f, 0.2f, 0.5f, 0f }, line.widthCurve.keys.Select(k => k.value));
+            arrow.HideArrow();
+            Assert.False(line.enabled);
+        }
+
+        [Fact]
+        public void HoverOpensTheLocalizedTextTooltipAfterItsDelayAndExitRemovesIt()
+        {
+            Boot();
+            var canvas = new GameObject("Canvas", typeof(Canvas), typeof(CanvasScaler));
+            canvas.GetComponent<CanvasScaler>().referenceResolution = new Vector2(Screen.width, Screen.height);
+            ((RectTransform)canvas.transform).sizeDelta = new Vector2(Screen.width, Screen.height);
+            var mozParent = new GameObject("MozParent") { tag = "MozParent2D" };
+            mozParent.transform.SetParent(canvas.transform, false);
+            var template = new GameObject("Tooltip");
+            ((RectTransform)template.transform).sizeDelta = new Vector2(200, 10);
+            Add<TextMeshProUGUI>("Label", template.transform);
+            var moz = Add<TextMoz>("Token", null, m => { Set(m, "mozPrefab", template.transform); m.SetTooltip("generic.yes"); });
+            Engine.Step();
+
+            moz.OnPointerEnter(new PointerEventData(null) { position = new Vector2(Screen.width - 10, 300) });
+            Engine.Step();
+            Assert.Equal(0, mozParent.transform.childCount);
+            Assert.True(Engine.RunUntil(() => mozParent.transform.childCount == 1, 30));
+            Engine.Step();
+
+            var tooltip = (RectTransform)mozParent.transform.GetChild(0);
+            Assert.Equal("Yes", tooltip.GetComponentInChildren<TMP_Text>().text);
+            // Sized to its one line of text and kept inside the canvas.
+            Assert.Equal(new Vector2(200, 36), tooltip.sizeDelta);
+            Assert.Equal(Screen.width / 2f - 100, tooltip.localPosition.x);
+            moz.OnPointerExit(new PointerEventData(null));
+            Engine.Step();
+            Assert.Equal(0, mozParent.transform.childCount);
+        }
+
+        [Fact]
+        public void AttributeWidgetsShowTheValueTheirKeyNamesAsItChanges()
+        {
+            var tree = new RendererTests.Tree();
+            tree.Add(new EntityID(1), null, null);
+            tree.ModifyAttribute(new EntityID(1), new MutableAttribute<int?>(IronAttributes.Power) { Value = 2 });
+            var panel = new GameObject("Power");
+            panel.AddComponent<SubscriptionProvider>().Data = tree[new EntityID(1)];
+            TMP_Text count = Add<TextMeshProUGUI>("Count", panel.transform);
+            Add<TMPAttributeRenderer>("CountRenderer", panel.transform, r => { Set(r, "attributeKey", IronAttributes.Power.Key); Set(r, "tmpText", count); });
+            var pips = Enumerable.Range(0, 3).Select(i => new GameObject("Pip" + i)).ToArray();
+            Add<AttributeValueAsPipsRenderer>("Pips", panel.transform, r => { Set(r, "attributeKey", IronAttributes.Power.Key); Set(r, "visibilityObjects", pips); });
+            Engine.Step();
+            Assert.Equal("2", count.text);
+            Assert.Equal(new[] { true, true, false }, pips.Select(p => p.activeSelf));
+
+            tree.ModifyAttribute(new EntityID(1), new MutableAttribute<int?>(IronAttributes.Power) { Value = 3 });
+            Engine.Step();
+            Assert.Equal("3", count.text);
+            Assert.All(pips, p => Assert.True(p.activeSelf));
+        }
+    }
+}
