@@ -1,4 +1,5 @@
 using Canis.utils.ids;
+using iron.chat;
 using IronCanis.data;
 using IronCanis.match;
 using UnityEngine;

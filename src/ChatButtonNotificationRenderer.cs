@@ -2,8 +2,9 @@ using Canis.utils.ids;
 using IronCanis.data;
 using IronCanis.match;
 using UnityEngine;
-using static PlaymatChatMenu;
-using static PlaymatChatMenu.MessageType;
+using iron.chat;
+using static iron.chat.PlaymatChatMenu;
+using static iron.chat.PlaymatChatMenu.MessageType;
 
 /// <summary>
 /// Creates a notification if a message is received when the chat menu is not visible.

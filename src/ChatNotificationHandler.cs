@@ -1,5 +1,6 @@
 using Canis.utils.ids;
 using solnerex.core;
+using iron.chat;
 using iron.match;
 using IronCanis.data;
 using IronCanis.match;

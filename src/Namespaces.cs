@@ -215,3 +215,4 @@ namespace solnerex.core.comm.events {}
 namespace Canis.components.animator {}
 namespace Canis.format.uuid {}
 namespace solnerex.core.match.selection.nodes {}
+namespace solnerex.core.subscription {}

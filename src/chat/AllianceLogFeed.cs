@@ -5,6 +5,8 @@ using solnerex.core.data.composition;
 using solnerex.core.match;
 using IronCanis.data;
 using IronCanis.match;
+using iron.chat.components;
+using iron.match;
 
 namespace iron.chat {
     /// <summary>

@@ -36,8 +36,8 @@ namespace iron.chat
         public enum MessageType
         {
             History,
-            Public,
-            Private,
+            PactResponse,
+            Alliance,
             Chat
         }
         
@@ -437,7 +437,7 @@ namespace iron.chat
             allianceLogFeed.PopulateMessage(message);
             if (ironMatch.IsOnline)
                 ironMatch.Match.AsmodeeMatch.UpdateAllianceActions(message);
-            OnNewMessageReceived(logType == LogTypes.Public ? MessageType.Public : MessageType.Private, message);
+            OnNewMessageReceived(logType == LogTypes.Public ? MessageType.PactResponse : MessageType.Alliance, message);
         }
 
         protected override int getMessageCode()

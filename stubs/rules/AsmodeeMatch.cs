@@ -65,5 +65,10 @@ namespace IronCanis.match
         }
 
         public List<string> GetUncommittedAllianceActions() => new List<string>();
+
+        // Actions left uncommitted at the end of a round go stale; none is left uncommitted here.
+        public void ClearStaleActions()
+        {
+        }
     }
 }

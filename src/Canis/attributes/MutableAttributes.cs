@@ -79,6 +79,15 @@ namespace Canis.attributes
 			}
 		}
 
+		/// <summary>
+		/// Sets the definition's attribute to the value, in place.
+		/// </summary>
+		public MutableAttributes Has<T>(AttributeDefinition<T> definition, T value)
+		{
+			Set(definition.Factory(value));
+			return this;
+		}
+
 		public IEnumerator<IAttribute> GetEnumerator()
 		{
 			return attributes.Values.GetEnumerator();

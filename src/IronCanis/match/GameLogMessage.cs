@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 using Canis.attributes;
 using Canis.utils.ids;
 using Canis.utils.localization;
@@ -69,7 +70,12 @@ namespace IronCanis.match
 		/// <summary>
 		/// The key of the entry's text.
 		/// </summary>
-		public string GetText() => (string)GetAttribute(IronAttributes.LogText).Value;
+		public string GetText() => GetAttribute(IronAttributes.LogText).Value?.DisplayText;
+
+		/// <summary>
+		/// The houses the entry names, in the order its text names them.
+		/// </summary>
+		public List<FamilyHouses> GetLogPlayers() => GetAttribute(IronAttributes.GameLogPlayers).Value;
 
 		public EntityID GetRegion() => GetAttribute(IronAttributes.EntityIDAttribute).Value;
 
@@ -86,6 +92,11 @@ namespace IronCanis.match
 		public GameLogMessage WithRegion(EntityID region) => with(IronAttributes.EntityIDAttribute.Factory(region));
 
 		public GameLogMessage WithLogText(string key, TextVariables vars) => with(IronAttributes.LogText.Factory(new LocalizableTextVariables(key, vars)));
+
+		/// <summary>
+		/// The entry with a text already shown as it stands (not a key).
+		/// </summary>
+		public GameLogMessage WithLogText(string text) => with(IronAttributes.LogText.Factory(new LocalizableText(text)));
 
 		public GameLogMessage WithLogType(LogTypes logType) => with(IronAttributes.LogType.Factory(logType));
 

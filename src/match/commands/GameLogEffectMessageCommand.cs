@@ -1,6 +1,7 @@
 using System.Collections;
 using Canis;
 using Canis.attributes;
+using iron.chat;
 using solnerex.core;
 using solnerex.core.data.composition;
 using solnerex.core.match.commands;
@@ -57,7 +58,7 @@ namespace iron.match.commands
                 var selectionPhaseAttr = iron.MatchData.AnimationEntities.Playmat.GetAttribute(IronCanis.data.attributes.IronAttributes.SelectionPhase);
                 
                 // Pact messages wait until the selection phase is out of its not-ready state.
-                while (selectionPhaseAttr.Value == (int)IronCanis.data.SelectionPhases.NotReady) // Wait until out of setup state before attempting to send pact messages
+                while (selectionPhaseAttr.Value == (int)IronCanis.data.Phases.NotReady) // Wait until out of setup state before attempting to send pact messages
                 {
                     yield return null;
                 }

@@ -26,7 +26,7 @@ namespace iron.match.sequences
                 // Marked as reconnect and routed without alerts so restored messages do not notify
                 // the player again.
                 var submsg = msg.WithIsReconnect( true );
-                chat.RouteMessage( submsg, alertPlayer: false );
+                chat.RouteMessage( submsg, broadcast: false );
             }
 
             // Children are never run; only the logs are replayed.

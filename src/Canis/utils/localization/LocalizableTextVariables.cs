@@ -12,6 +12,13 @@ namespace Canis.utils.localization
 			TextVars = textVars;
 		}
 
+		/// <summary>
+		/// A copy of the text, with its values when it has some.
+		/// </summary>
+		public LocalizableTextVariables(LocalizableText text) : this(text.Key, (text as LocalizableTextVariables)?.TextVars)
+		{
+		}
+
 		public override string DisplayText
 		{
 			get

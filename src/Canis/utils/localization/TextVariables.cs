@@ -14,5 +14,15 @@ namespace Canis.utils.localization
 			varMap[name] = value;
 			return this;
 		}
+
+		public TextVariables Clone()
+		{
+			var clone = new TextVariables();
+			foreach (var pair in varMap)
+			{
+				clone.varMap[pair.Key] = pair.Value;
+			}
+			return clone;
+		}
 	}
 }

@@ -4,6 +4,7 @@ using System.Reflection;
 using Canis.attributes;
 using Canis.utils.ids;
 using Canis.utils.localization;
+using IronCanis.match;
 using IronCanis.scenario;
 
 namespace IronCanis.data.attributes
@@ -114,7 +115,8 @@ namespace IronCanis.data.attributes
 		public static readonly AttributeDefinition<string> GameLogFlavor = new AttributeDefinition<string>(198, nameof(GameLogFlavor));
 		public static readonly AttributeDefinition<AccountID> GameLogReceiver = new AttributeDefinition<AccountID>(199, nameof(GameLogReceiver));
 		public static readonly AttributeDefinition<AccountID> GameLogRequester = new AttributeDefinition<AccountID>(200, nameof(GameLogRequester));
-		public static readonly AttributeDefinition<List<AccountID>> GameLogPlayers = new AttributeDefinition<List<AccountID>>(201, nameof(GameLogPlayers));
+		public static readonly AttributeDefinition<List<FamilyHouses>> GameLogPlayers = new AttributeDefinition<List<FamilyHouses>>(201, nameof(GameLogPlayers));
+		public static readonly AttributeDefinition<List<GameLogMessage>> GameLogs = new AttributeDefinition<List<GameLogMessage>>(202, nameof(GameLogs));
 		public static readonly AttributeDefinition<string> OnlineFeature = new AttributeDefinition<string>(400127, nameof(OnlineFeature));
 		public static readonly AttributeDefinition<int?> EntityComponentTypeID = new AttributeDefinition<int?>(203, nameof(EntityComponentTypeID));
 		public static readonly AttributeDefinition<bool?> CompletedScenarioTasks = new AttributeDefinition<bool?>(204, nameof(CompletedScenarioTasks));

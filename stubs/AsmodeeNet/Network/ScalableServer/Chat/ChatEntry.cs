@@ -11,6 +11,12 @@ namespace AsmodeeNet.Network.ScalableServer.Chat
 
         public ChatEntryRaw Raw { get; }
 
+        public string PlayerName => Raw.PlayerName;
+
+        public int CodeSystem => Raw.CodeSystem;
+
         public string TextInterpreted;
+
+        public string DateTimeInterpreted;
     }
 }

@@ -6,6 +6,8 @@ namespace AsmodeeNet.Network.ScalableServer.Chat
         public string Text;
         public int CodeSystem;
         public int GlobalPlayerID;
+        public string PlayerName;
         public long GameID;
+        public System.DateTime Date;
     }
 }

@@ -15,8 +15,17 @@ namespace AsmodeeNet.Network.ScalableServer.Chat
         // Posts a message (of a code system: game log, playmat chat, ...) to the game's chat.
         public void SendMessage(string text, long gameId, int codeSystem)
         {
-            var entry = new ChatEntryRaw { Text = text, CodeSystem = codeSystem, GameID = gameId };
-            messages(gameId).Add(entry);
+            var user = AsmodeeNet.Foundation.CoreApplication.Instance?.OAuthGate.UserDetails;
+            Post(new ChatEntryRaw { Text = text, CodeSystem = codeSystem, GameID = gameId, GlobalPlayerID = user?.UserId ?? 0, PlayerName = user?.LoginName });
+        }
+
+        /// <summary>
+        /// Not in the SDK: a message arriving in a game's chat from another player (or the server, player 0).
+        /// </summary>
+        public void Post(ChatEntryRaw entry)
+        {
+            entry.Date = System.DateTime.Now;
+            messages(entry.GameID).Add(entry);
             ChatReceived?.Invoke(entry);
         }
 

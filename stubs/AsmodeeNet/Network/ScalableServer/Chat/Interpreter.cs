@@ -17,11 +17,12 @@ namespace AsmodeeNet.Network.ScalableServer.Chat
         }
     }
 
-    // Entries carry no date in this stand-in: nothing to rewrite.
+    // The time the entry arrived, as hours and minutes.
     public class DateInterpreter : Interpreter
     {
         public override void Interpret(ChatEntry entry)
         {
+            entry.DateTimeInterpreted = entry.Raw.Date.ToString("HH:mm");
         }
     }
 }
