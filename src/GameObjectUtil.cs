@@ -1,3 +1,4 @@
+using solnerex.core.data.composition;
 using UnityEngine;
 
 /// <summary>
@@ -19,6 +20,16 @@ public static class GameObjectUtil
 		{
 			copy.gameObject.SetActive(true);
 		}
+		return copy;
+	}
+
+	/// <summary>
+	/// A copy of the provider's prefab under the parent, zeroed as above, drawing the data given.
+	/// </summary>
+	public static T InstantiateWithDataComposition<T>(T prefab, Transform parent, DataComposition data, bool setActive = true) where T : SubscriptionProvider
+	{
+		T copy = InstantiateAndZero(prefab, parent, setActive);
+		copy.Data = data;
 		return copy;
 	}
 

@@ -3,7 +3,6 @@ namespace iron.confighub {}
 namespace iron.data {}
 namespace iron.social {}
 namespace solnerex.core.data {}
-namespace solnerex.core.settings.playerPrefs {}
 namespace Canis.platform {}
 namespace Canis.utils.structs {}
 namespace sound {}
@@ -216,3 +215,6 @@ namespace Canis.components.animator {}
 namespace Canis.format.uuid {}
 namespace solnerex.core.match.selection.nodes {}
 namespace solnerex.core.subscription {}
+namespace iron.client.audio {}
+namespace iron.client.cutScenes {}
+namespace iron.client.localization {}

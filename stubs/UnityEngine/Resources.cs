@@ -17,6 +17,8 @@ namespace UnityEngine
             data = bytes;
         }
 
+        public byte[] bytes => data;
+
         public string text
         {
             get
@@ -43,6 +45,12 @@ namespace UnityEngine
         public static T Load<T>(string path) where T : Object
         {
             return Load(path, typeof(T)) as T;
+        }
+
+        // A prefab at that path, else a text asset.
+        public static Object Load(string path)
+        {
+            return Load(path, typeof(GameObject)) ?? Load(path, typeof(TextAsset));
         }
 
         public static Object Load(string path, Type type)

@@ -222,6 +222,7 @@ namespace IronCanis.match
                     accountID = player.OwningPlayerID,
                     house = player.GetAttributeValue(IronAttributes.House, FamilyHouses.None),
                     castles = player.GetAttributeValue(IronAttributes.Score, 0),
+                    didWin = results.players.Count == 0,
                 });
             }
             return results;

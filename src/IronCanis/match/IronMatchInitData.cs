@@ -20,6 +20,11 @@ namespace IronCanis.match
 		public bool IsRanked;
 
 		/// <summary>
+		/// The castles a house must hold to win: the standard game's seven unless the match says otherwise.
+		/// </summary>
+		public int CastlesToWin = 7;
+
+		/// <summary>
 		/// An online game played live (turns on a clock), not by correspondence.
 		/// </summary>
 		public bool IsLiveGame;

@@ -1,6 +1,6 @@
 using System.Collections;
 using System.Collections.Generic;
-using Asmodee.Foundation;
+using AsmodeeNet.Foundation;
 using AsmodeeNet.Network.RestApi;
 using AsmodeeNet.Utils;
 using Canis.entities;

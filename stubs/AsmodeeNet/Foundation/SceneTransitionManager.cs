@@ -14,7 +14,8 @@ namespace AsmodeeNet.Foundation
             FADE_TO_BLACK,
             CROSSFADE,
             CrossFade = CROSSFADE,
-            CROSSFADE_POP
+            CROSSFADE_POP,
+            LyNoLy
         }
 
         public event Action<Scene> SceneDidLoad;

@@ -1,4 +1,8 @@
+using System.Collections.Generic;
+using System.Linq;
 using Canis.attributes;
+using IronCanis.data;
+using IronCanis.data.attributes;
 using Canis.utils.ids;
 using solnerex.core.match;
 
@@ -24,5 +28,30 @@ namespace IronCanis.match.entities
 		/// How analytics names the seat: an AI as "ai", a human online by account id, else as "human".
 		/// </summary>
 		public string AnalyticsName(bool isOnline) => IsAI ? "ai" : isOnline ? AccountID._ID.ToString() : "human";
+
+		/// <summary>
+		/// The land and sea areas of the board that the player's house controls.
+		/// </summary>
+		public IEnumerable<EntityComponent> GetControlledNodes() => controlled(IronTypes.Land, IronTypes.Sea);
+
+		/// <summary>
+		/// The ports of the board that the player's house controls.
+		/// </summary>
+		public IEnumerable<EntityComponent> GetControlledPorts() => controlled(IronTypes.Port);
+
+		private IEnumerable<EntityComponent> controlled(params IronTypes[] types)
+		{
+			var house = GetAttribute(IronAttributes.House).Value;
+			EntityComponent board = this;
+			while (board.Parent != null)
+			{
+				board = board.Parent;
+			}
+			return descendants(board).Where(e => types.Contains(e.GetAttributeValue(IronAttributes.IronType, IronTypes.None))
+				&& e.GetAttribute(IronAttributes.House).Value == house).ToList();
+		}
+
+		private static IEnumerable<EntityComponent> descendants(EntityComponent entity) =>
+			entity.Children.SelectMany(child => descendants(child).Prepend(child));
 	}
 }

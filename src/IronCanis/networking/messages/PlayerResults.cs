@@ -14,5 +14,6 @@ namespace IronCanis.networking.messages
 		public int supply;
 		public int totalLand;
 		public int ironThroneIndex;
+		public bool didWin;
 	}
 }

@@ -4,12 +4,14 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using AsmodeeNet.Foundation;
+using AsmodeeNet.Utils;
 
 namespace AsmodeeNet.Network.RestApi
 {
     public enum Period
     {
-        all_time
+        all_time,
+        WEEKLY
     }
 
     public class GameLeaderboardGetLeaderboardForGameData
@@ -27,6 +29,22 @@ namespace AsmodeeNet.Network.RestApi
     {
         public int Rank;
         public int Score;
+
+        public class Builder : Builder<UserLeaderboardData>
+        {
+            private int score;
+
+            public Builder Score(int value)
+            {
+                score = value;
+                return this;
+            }
+
+            public override Either<UserLeaderboardData, BuilderErrors[]> Build()
+            {
+                return new Either<UserLeaderboardData, BuilderErrors[]>(new UserLeaderboardData { Score = score });
+            }
+        }
     }
 
     public class GameLeaderboardGetLeaderboardForGameEndpoint

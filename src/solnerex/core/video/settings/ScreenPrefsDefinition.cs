@@ -1,4 +1,5 @@
 using solnerex.core.settings;
+using solnerex.core.settings.playerPrefs;
 using UnityEngine;
 
 namespace solnerex.core.video.settings
@@ -10,9 +11,9 @@ namespace solnerex.core.video.settings
 	{
 		private ulong version;
 
-		public Setting<ScreenSettings> Get()
+		public PrefSetting<ScreenSettings> Get()
 		{
-			return new Setting<ScreenSettings>(read, Set, () => version);
+			return new PrefSetting<ScreenSettings>(read, Set, () => version);
 		}
 
 		public void Set(ScreenSettings settings)

@@ -1,4 +1,5 @@
 using solnerex.core.settings;
+using solnerex.core.settings.playerPrefs;
 
 namespace solnerex.core.settings.config.definitions
 {
@@ -13,9 +14,9 @@ namespace solnerex.core.settings.config.definitions
 			this.defaultValue = defaultValue;
 		}
 
-		public Setting<string> Get()
+		public PrefSetting<string> Get()
 		{
-			return new Setting<string>(() => tryRead(Key, out string value) ? value : defaultValue);
+			return new PrefSetting<string>(() => tryRead(Key, out string value) ? value : defaultValue);
 		}
 	}
 }

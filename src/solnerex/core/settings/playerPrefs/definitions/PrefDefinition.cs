@@ -28,9 +28,9 @@ namespace solnerex.core.settings.playerPrefs.definitions
 
 		public static implicit operator T(PrefDefinition<T> definition) => definition.Get();
 
-		public Setting<T> Get()
+		public PrefSetting<T> Get()
 		{
-			return new Setting<T>(() => PlayerPrefs.HasKey(storedKey) ? read(storedKey) : defaultValue, Set, () => version);
+			return new PrefSetting<T>(() => PlayerPrefs.HasKey(storedKey) ? read(storedKey) : defaultValue, Set, () => version);
 		}
 
 		public void Set(T value)
