@@ -3,7 +3,7 @@ using UnityEngine;
 
 /// <summary>
 /// Draws the T found in the data of the nearest SubscriptionProvider up the hierarchy. The model is
-/// looked up each frame; modelChanged runs when another one is found.
+/// looked up at Start and each frame; modelChanged runs when another one is found.
 /// </summary>
 public abstract class Subscriber<T> : MonoBehaviour where T : DataComponent
 {
@@ -15,6 +15,7 @@ public abstract class Subscriber<T> : MonoBehaviour where T : DataComponent
 
 	private void Start()
 	{
+		resolve();
 		start();
 	}
 
@@ -30,6 +31,13 @@ public abstract class Subscriber<T> : MonoBehaviour where T : DataComponent
 
 	private void Update()
 	{
+		resolve();
+		update();
+	}
+
+	// A subclass with its own Update hides this one from the engine; it still gets its model at Start.
+	private void resolve()
+	{
 		if (provider == null)
 		{
 			provider = GetComponentInParent<SubscriptionProvider>();
@@ -40,7 +48,6 @@ public abstract class Subscriber<T> : MonoBehaviour where T : DataComponent
 			model = found;
 			modelChanged();
 		}
-		update();
 	}
 
 	protected virtual void start()

@@ -100,6 +100,48 @@ namespace Iron.Tests
         }
 
         [Fact]
+        public void ClickedEntityIsPickedThenItsTargetAndTheCancelWidgetStepsBackBetween()
+        {
+            var match = twoPlayerMatch();
+            var entities = match.MatchData.AnimationEntities;
+            EntityID[] players = entities.AllPlayers().Select(p => p.EntityID).ToArray();
+            SelectOnClick token(EntityID id)
+            {
+                entities.ModifyAttribute(id, new MutableAttribute<IronTypes?>(IronAttributes.IronType) { Value = IronTypes.Player });
+                var go = new GameObject("Token");
+                go.AddComponent<SubscriptionProvider>().Data = entities[id];
+                return go.AddComponent<SelectOnClick>();
+            }
+            SelectOnClick source = token(players[0]), target = token(players[1]);
+            var cancel = Add<CancelSelectionWhenClicked>("Cancel");
+            new GameObject("CutScenes").AddComponent<cutscenes.CutSceneManager>();
+            var provider = solnerex.core.Finder.FindOrThrow<SelectionProvider>();
+            match.Match.Send(new SelectionWithTargetsRequired
+            {
+                GameID = match.Match.GameID, Counter = 3, TargetType = "Test",
+                TargetMap = { [players[0]] = new Networking.selection.targetinformation.TargetInformation[]
+                {
+                    new Networking.selection.targetinformation.EntityListTargetInformation { ValidTargets = new[] { players[1] }, MinimumToSelect = 1, NumberToSelect = 1 },
+                } },
+            });
+            Assert.True(Engine.RunUntil(() => provider.CurrentChoice != null, 20));
+            Engine.Step();
+            var click = new PointerEventData(null);
+
+            source.OnPointerClick(click);
+            Assert.NotSame(provider.CurrentOffer, provider.CurrentChoice);
+            cancel.OnPointerClick(click);
+            Assert.Same(provider.CurrentOffer, provider.CurrentChoice);
+            source.OnPointerClick(click);
+            target.OnPointerClick(click);
+
+            var answer = Assert.IsType<SelectionWithTargets>(match.Match.Written.Last());
+            Assert.Equal((players[0], 3), (answer.Selection, answer.Counter));
+            var picks = Assert.IsType<Networking.selection.targetresponse.EntityListTargetResponse>(answer.Responses.Single());
+            Assert.Equal(new[] { players[1] }, picks.Selections);
+        }
+
+        [Fact]
         public void OfflineMatchHidesOnlineWidgetsAndTheSettingsButtonOpensAndClosesItsMenu()
         {
             var match = twoPlayerMatch();
