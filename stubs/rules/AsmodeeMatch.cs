@@ -1,11 +1,13 @@
 // Stand-in for the rules engine's online game state (IronCanis.match.AsmodeeMatch): what the game server last
-// sent about the game, and the local player's side of an online game (set up by InitAsmodeeMatch, forfeit sent
-// to the game server). The in-process server sends no status report, and it commits each alliance action as
-// it is sent, so none is left uncommitted.
+// sent about the game, and the local player's side of an online game (set up by InitAsmodeeMatch, its state kept
+// on the game server, forfeit sent to the game server). The in-process server sends no status report, and it
+// commits each alliance action as it is sent, so none is left uncommitted.
 using System.Collections.Generic;
 using System.Linq;
 using AsmodeeNet.Foundation;
+using AsmodeeNet.Network.ScalableServer;
 using com.daysofwonder.async;
+using Google.Protobuf;
 using IronCanis.networking.protobuf;
 
 namespace IronCanis.match
@@ -39,6 +41,18 @@ namespace IronCanis.match
                 CurrentGameState.GameActions.AddRange(gameActions);
             }
             Initialized = true;
+        }
+
+        // The game's state, with the actions kept, becomes the one the game server holds for the game.
+        public void Store(IronGameState state)
+        {
+            state.GameActions.AddRange(CurrentGameState.GameActions);
+            CurrentGameState = state;
+            GameServer.Game game = CoreApplication.Instance.ScalableServerManager.Server.Find(GameId);
+            if (game != null)
+            {
+                game.Data = state.ToByteString();
+            }
         }
 
         // The local player gives up the game on the game server.

@@ -139,12 +139,13 @@ namespace IronCanis.match
             }
         }
 
-        // Online play: the local player's side of the game on the game server, whose state the client gets as
-        // soon as it is set up.
+        // Online play: the local player's side of the game on the game server, which keeps the game's state;
+        // the client gets it as soon as it is set up.
         public void InitAsmodeeMatch(int localPlayerId)
         {
             AsmodeeMatch.Init(GameID._ID, localPlayerId, ironInitData.GameActionsSnapshot);
             AsmodeeMatch.IsLiveGame = ironInitData.IsLiveGame;
+            AsmodeeMatch.Store(gameState());
             SendFirstState();
         }
 
@@ -206,10 +207,18 @@ namespace IronCanis.match
             dispatcher(to, new SequenceMessage { GameID = GameID, Msg = message });
         }
 
+        // An online game's state is kept by the game server, an offline one's in the save file.
         public void Write(object message)
         {
             Written.Add(message);
-            save();
+            if (AsmodeeMatch.Initialized)
+            {
+                AsmodeeMatch.Store(gameState());
+            }
+            else
+            {
+                save();
+            }
         }
 
         public MatchResults GetMatchResults()
@@ -238,6 +247,14 @@ namespace IronCanis.match
 
         private void save()
         {
+            Directory.CreateDirectory(Path.GetDirectoryName(savePath));
+            File.WriteAllBytes(savePath, gameState().ToByteArray());
+            OnGameSave();
+        }
+
+        // The game's state: its configuration with each seat's house.
+        private IronGameState gameState()
+        {
             var configuration = new IronGameConfiguration { TidesOfBattle = ironInitData.TidesOfBattle, CreatedBy = ironInitData.CreatedBy };
             foreach (IronPlayer player in players)
             {
@@ -251,9 +268,7 @@ namespace IronCanis.match
                     configuration.HumanPlayers.Add(new IronHumanPlayer { PlayerId = (int)player.OwningPlayerID._ID, House = house });
                 }
             }
-            Directory.CreateDirectory(Path.GetDirectoryName(savePath));
-            File.WriteAllBytes(savePath, new IronGameState { GameId = GameID._ID, Configuration = configuration }.ToByteArray());
-            OnGameSave();
+            return new IronGameState { GameId = GameID._ID, Configuration = configuration };
         }
 
         // The seats: from the saved state on a reconnect that has one, else from the init data.

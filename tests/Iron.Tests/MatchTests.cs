@@ -83,12 +83,15 @@ namespace Iron.Tests
             kept.AddComponent<iron.asmodee.analytics.TableAnalyticsManager>();
             kept.AddComponent<PlayerHudController>();
             UnityEngine.Object.DontDestroyOnLoad(kept);
+            UnityEngine.Object.DontDestroyOnLoad(StoreTests.createStore().gameObject);
         }
 
-        // Runs frames until the match plays on the playmat, whose scene holds the selection.
+        // Runs frames until the match plays on the playmat (it starts on the frames after the scene loads),
+        // whose scene holds the selection.
         internal static IronBaseMatch playmat()
         {
             Assert.True(Engine.RunUntil(() => SceneManager.GetActiveScene().name == SceneNames.Playmat && Finder.TryFind<EntitiesProvider>() != null, 300));
+            Engine.RunUntil(() => false, 5);
             new GameObject("Selection").AddComponent<SelectionProvider>().gameObject.AddComponent<GestureHintManager>();
             return Finder.FindOrThrow<IronBaseMatch>();
         }

@@ -1,26 +1,40 @@
 using System;
 using System.Collections.Generic;
+using System.Linq;
 using AsmodeeNet.Foundation;
 using AsmodeeNet.Network;
+using AsmodeeNet.Network.ScalableServer;
+using Canis.attributes;
+using Canis.messages;
+using Canis.utils.ids;
 using com.daysofwonder;
 using com.daysofwonder.async;
 using Google.Protobuf;
-using iron.asmodee;
+using iron.client.prompt;
+using iron.client.prompt.behaviours;
 using iron.match;
 using iron.match.commands;
 using iron.match.online;
-using iron.match.ui;
 using iron.scenes;
 using IronCanis.networking.protobuf;
 using solnerex.core;
 using solnerex.core.commands;
+using TMPro;
 using UnityEngine;
+using UnityEngine.SceneManagement;
 using Xunit;
+using static Iron.Tests.MatchTests;
+using static Iron.Tests.PromptTests;
 
 namespace Iron.Tests
 {
     public class OnlineMatchTests : IDisposable
     {
+        private GameServer server;
+        private long gameId;
+
+        private static ServerConnection connection => CoreApplication.Instance.ScalableServerManager.ServerConnection;
+
         public OnlineMatchTests()
         {
             Engine.Reset();
@@ -31,29 +45,114 @@ namespace Iron.Tests
             Engine.Reset();
         }
 
+        // A game the server started from a lobby table of a host and me (seat 2) with an AI seat (WWWId 0 in the
+        // server's list), joined and played as the lobby starts it.
+        private IronOnlineMatch startOnline()
+        {
+            boot();
+            var manager = CoreApplication.Instance.ScalableServerManager;
+            server = manager.Server;
+            manager.AuthenticationWorkflow.SignIn(new User { UserId = 40, LoginName = "Me" });
+            manager.LobbyWorkflow.EnterLobby(_ => Finder.FindOrThrow<iron.asmodee.analytics.LobbyAnalyticsManager>().LobbyStart());
+            Engine.RunUntil(() => CoreApplication.Instance.AnalyticsManager.HasContext<AsmodeeNet.Analytics.LobbyAnalyticsContext>(), 5);
+            var iron = new IronGameConfiguration();
+            iron.AiPlayers.Add(new IronAIPlayer { Difficulty = 1 });
+            var configuration = new GameConfiguration { FirstPlayer = 1, MaxPlayers = 2, Data = iron.ToByteString() };
+            gameId = server.CreateGame(server.Connect(41, "Host"), configuration, null).GameId;
+            server.JoinGame(manager.AuthenticationWorkflow.AuthenticatedPlayer, gameId, null, null);
+            GameDetails details = server.StartGame(gameId);
+            Finder.FindOrThrow<iron.asmodee.analytics.TableAnalyticsManager>().TableStart(details, AsmodeeNet.Analytics.TABLE_START.launch_method.join_game);
+            var players = details.Players.Append(new Player { Id = 3, Name = "AI" }).ToList();
+
+            CommandUtil.Execute(new StartOnlineMatch(gameId, players, false, configuration));
+            return (IronOnlineMatch)playmat();
+        }
+
+        private static string shown(GenericPrompter prompter) => Shown<TMP_Text>(prompter)?.text;
+
         [Fact]
         public void StartedOnlineGameIsPlayedForTheLocalSeatAndTheServerIsToldWhichGame()
         {
-            new GameObject("CoreApplication").AddComponent<SOLNEREXCoreApplication>();
-            var kept = new GameObject("Managers");
-            kept.AddComponent<iron.asmodee.analytics.MatchAnalyticsManager>();
-            kept.AddComponent<iron.asmodee.analytics.ScreenDisplayAnalyticsManager>();
-            kept.AddComponent<iron.asmodee.analytics.LobbyAnalyticsManager>();
-            kept.AddComponent<PlayerHudController>();
-            UnityEngine.Object.DontDestroyOnLoad(kept);
-            var server = CoreApplication.Instance.ScalableServerManager;
-            server.AuthenticationWorkflow.SignIn(new User { UserId = 40, LoginName = "Me" });
-            var configuration = new GameConfiguration { FirstPlayer = 1, Data = new IronGameConfiguration().ToByteString() };
-            var players = new List<Player> { new Player { Id = 1, WWWId = 41, Name = "Host" }, new Player { Id = 2, WWWId = 40, Name = "Me" } };
+            var match = startOnline();
 
-            CommandUtil.Execute(new StartOnlineMatch(77, players, false, configuration));
-            Assert.True(Engine.RunUntil(() => UnityEngine.SceneManagement.SceneManager.GetActiveScene().name == SceneNames.Playmat, 300));
-
-            var match = Finder.FindOrThrow<IronBaseMatch>();
-            Assert.IsType<IronOnlineMatch>(match);
             Assert.Equal(2, match.Match.AsmodeeMatch.LocalPlayerId);
             Assert.Equal("Live", match.Match.matchInitData.options["matchType"]);
-            Assert.True(Engine.RunUntil(() => server.ServerConnection.SwitchedToGameId == 77, 10));
+            Assert.True(Engine.RunUntil(() => connection.SwitchedToGameId == gameId, 10));
+        }
+
+        [Fact]
+        public void OnlyMessagesForTheLocalSeatReachTheBoard()
+        {
+            var match = startOnline();
+            var playmat = match.MatchData.SelectionEntities.Playmat;
+            void turn(int turn, int seat) =>
+                match.Match.Send(new AttributeModified { EntityID = playmat.EntityID, Attribute = TCAttributes.OnTurn.Factory((int?)turn) }, new AccountID(seat));
+
+            turn(4, 1);
+            Engine.Step();
+            Assert.Equal(1, playmat.GetAttributeValue(TCAttributes.OnTurn, 0));
+            turn(5, 2);
+            Engine.Step();
+            Assert.Equal(5, playmat.GetAttributeValue(TCAttributes.OnTurn, 0));
+        }
+
+        [Fact]
+        public void ResumingFromAPauseReconnectsAndReloadsTheGameFromTheServersState()
+        {
+            var match = startOnline();
+            server.Disconnect(CoreApplication.Instance.ScalableServerManager.AuthenticationWorkflow.AuthenticatedPlayer);
+
+            match.OnApplicationPause(false);
+            Assert.True(Engine.RunUntil(() => SceneManager.GetActiveScene().name == SceneNames.RestoreGameToFixed, 60));
+            var reloaded = playmat();
+
+            Assert.NotSame(match, reloaded);
+            Assert.True(reloaded.IsReconnect);
+            Assert.Equal(2, reloaded.Match.AsmodeeMatch.LocalPlayerId);
+            Assert.Equal(3, reloaded.Match.TurnOrderedPlayers.Count);
+            Assert.Equal((gameId, ConnectionState.Connected), (connection.SwitchedToGameId, connection.ConnectionState));
+        }
+
+        [Fact]
+        public void AnotherPlayerReplacedByABotIsToldButNotMyOwnSeat()
+        {
+            startOnline();
+            var prompter = Prompter();
+
+            server.ReplaceByRobot(gameId, 2, PlayerTimeoutRequest.Types.PlayerStatus.ByAI);
+            Engine.RunUntil(() => false, 5);
+            Assert.Null(Shown<GenericPromptBehaviour>(prompter));
+            server.ReplaceByRobot(gameId, 1, PlayerTimeoutRequest.Types.PlayerStatus.ByAI);
+            Assert.True(Engine.RunUntil(() => shown(prompter) == "match.prompt.playerReplaced", 5));
+        }
+
+        [Fact]
+        public void ForfeitFromTheSettingsMenuStopsTheTableWithItsSeatsAndTellsTheServer()
+        {
+            startOnline();
+            var prompter = Prompter(IronModalScope.Application);
+
+            settingsMenu(out _).Event_ForfeitGame();
+            Engine.Step();
+            Shown<GenericPromptBehaviour>(prompter).Event_Resolve(1);
+            Engine.Step();
+
+            var stop = lastEvent("TABLE_STOP");
+            Assert.Equal(("quit", 3, 2, 1), (stop["end_reason"], stop["player_count_slots"], stop["player_count_human"], stop["player_count_ai"]));
+            Assert.Equal(new[] { 2 }, server.Find(gameId).Forfeiters);
+        }
+
+        [Fact]
+        public void LosingTheServerConnectionShowsTheNetworkIssuePromptThatLeadsBackToTheMenu()
+        {
+            startOnline();
+            var prompter = Prompter();
+
+            server.Disconnect(CoreApplication.Instance.ScalableServerManager.AuthenticationWorkflow.AuthenticatedPlayer);
+            Assert.True(Engine.RunUntil(() => shown(prompter) == "prompts.pvp.networkIssue", 5));
+            Shown<GenericPromptBehaviour>(prompter).Event_Resolve(0);
+
+            Assert.True(Engine.RunUntil(() => SceneManager.GetActiveScene().name == SceneNames.Landing, 300));
         }
     }
 }
