@@ -218,3 +218,10 @@ namespace solnerex.core.subscription {}
 namespace iron.client.audio {}
 namespace iron.client.cutScenes {}
 namespace iron.client.localization {}
+namespace iron.match.renderers.area.data {}
+namespace IronCanis.data.iron {}
+namespace IronCanis.directive {}
+namespace iron.match.presentation {}
+namespace iron.pipes {}
+namespace solnerex.netcode.match.entities {}
+namespace iron.match.renderers.narration.sections {}

@@ -28,3 +28,4 @@ namespace Asmodee.Framework {}
 namespace Asmodee.UI.MVC {}
 namespace Asmodee.Framework.ScreenOrientationChange {}
 namespace Asmodee.Foundation.Runtime.Runtime.Scripts.Scrolling {}
+namespace GoogleFu.data {}

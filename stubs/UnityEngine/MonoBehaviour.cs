@@ -58,6 +58,19 @@ namespace UnityEngine
             }
         }
 
+        // Calls the named method once, after time seconds.
+        public void Invoke(string methodName, float time)
+        {
+            invokes[methodName] = StartCoroutine(once(methodName, time));
+        }
+
+        private IEnumerator once(string methodName, float time)
+        {
+            yield return new WaitForSeconds(time);
+            invokes.Remove(methodName);
+            EngineCall(methodName);
+        }
+
         private IEnumerator repeat(string methodName, float time, float repeatRate)
         {
             yield return new WaitForSeconds(time);

@@ -14,8 +14,10 @@ using iron.match.renderers.cards;
 using iron.match.renderers.endgame;
 using iron.match.renderers.player;
 using iron.match.renderers.strategicview;
+using iron.match.renderers.tracks;
 using IronCanis.data;
 using IronCanis.data.attributes;
+using solnerex.core;
 using solnerex.core.match;
 using solnerex.core.prefabs.implementations.byflavor;
 using TMPro;
@@ -329,6 +331,58 @@ namespace Iron.Tests
             var vfx = castle.InstantiatedPrefab.GetComponentInChildren<VictoryVFXRenderer>();
             Assert.True(vfx.GetComponent<ParticleSystem>().isPlaying);
             Assert.Null(garrison.InstantiatedPrefab.GetComponentInChildren<VictoryVFXRenderer>());
+        }
+
+        // A live offline match for Stark (the local player, account 7) and Lannister (account 8).
+        private static IronBaseMatch startMatch()
+        {
+            new MatchTests().StartedOfflineMatchPlaysOnThePlaymatWithBothTreesBuiltFromTheFirstState();
+            return Finder.FindOrThrow<IronBaseMatch>();
+        }
+
+        [Fact]
+        public void IronThroneTrackSortsPlayersIntoSlotsByTheirSpotAndCollapsesToTheLocalPlayer()
+        {
+            IronBaseMatch match = startMatch();
+            IronEntities entities = match.MatchData.AnimationEntities;
+            EntityComponent stark = match.GetLocalPlayerEntity();
+            EntityComponent lannister = entities.GetPlayerByAccount(new AccountID(8));
+            entities.ModifyAttribute(stark.EntityID, IronAttributes.IronThroneSpot.Factory(2));
+            entities.ModifyAttribute(lannister.EntityID, IronAttributes.IronThroneSpot.Factory(1));
+            entities.ModifyAttribute(stark.EntityID, IronAttributes.HiddenElements.Factory(new List<VisualElements> { VisualElements.PowerTrackKingsCourt }));
+            var local = new GameObject("LocalPlayer").AddComponent<SubscriptionProvider>();
+            local.Data = stark;
+            var slots = Enumerable.Range(0, 3).Select(i => new GameObject("Slot" + i, typeof(Animator)).AddComponent<SubscriptionProvider>()).ToArray();
+            var tracks = new GameObject("Tracks", typeof(Animator));
+            tracks.SetActive(false);
+            var track = tracks.AddComponent<SingleTrackRenderer>();
+            Set(track, "trackAnimator", tracks.GetComponent<Animator>());
+            Set(track, "providers", slots);
+            Set(track, "localPlayerProvider", local);
+            var all = tracks.AddComponent<PowerTracksRenderer>();
+            Set(all, "trackRenderers", new[] { track });
+            Set(all, "anim", tracks.GetComponent<Animator>());
+            tracks.SetActive(true);
+            Engine.Step();
+            Engine.Step();
+
+            Animator animator = tracks.GetComponent<Animator>();
+            Assert.Equal(new[] { lannister, stark }, slots.Take(2).Select(p => p.Data.GetOne<EntityComponent>()));
+            Assert.False(animator.GetBool("IronThrone_TopTrack"));
+            Assert.Equal(2, animator.GetInteger("Players"));
+            Assert.True(animator.GetBool("KingsCourtTrackOff"));
+            Assert.False(animator.GetBool("IronThroneTrackOff"));
+
+            entities.ModifyAttribute(stark.EntityID, IronAttributes.IronThroneSpot.Factory(1));
+            entities.ModifyAttribute(lannister.EntityID, IronAttributes.IronThroneSpot.Factory(2));
+            Engine.Step();
+            Assert.Equal(new[] { stark, lannister }, slots.Take(2).Select(p => p.Data.GetOne<EntityComponent>()));
+            Assert.True(animator.GetBool("IronThrone_TopTrack"));
+
+            // Collapsed, the track shows the local player's slot alone, highlighted.
+            all.Event_SetCollapsed();
+            Assert.Equal(new[] { true, false, false }, slots.Select(p => p.gameObject.activeSelf));
+            Assert.True(slots[0].GetComponent<Animator>().GetBool("LocalPlayerHighlighted"));
         }
     }
 }

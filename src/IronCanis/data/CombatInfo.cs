@@ -13,6 +13,8 @@ namespace IronCanis.data
 	/// </summary>
 	public class CombatInfo
 	{
+		public static readonly CombatInfo Empty = new CombatInfo();
+
 		public CombatPhases combatPhase;
 		public AccountID Attacker;
 		public AccountID Defender;
@@ -24,6 +26,7 @@ namespace IronCanis.data
 		public EntityID DefendingCard;
 		public List<SupportInfo> AttackingSupport = new List<SupportInfo>();
 		public List<SupportInfo> DefendingSupport = new List<SupportInfo>();
+		public List<SupportInfo> InitialDefendingSupport = new List<SupportInfo>();
 		public int InitialAttackingStrength;
 		public int InitialDefendingStrength;
 		public bool HasAttackingOverride;
@@ -59,5 +62,7 @@ namespace IronCanis.data
 		{
 			return GetCombatZoneEntity(match).Children.Where(child => child.OwningPlayerID == Defender).Select(child => new Entity(child.EntityID)).ToList();
 		}
+
+		public List<EntityID> DefendingUnitIDs(Canis.Match match) => DefendingUnits(match).Select(unit => unit.EntityID).ToList();
 	}
 }

@@ -9,6 +9,15 @@ namespace Canis.utils.localization
 	{
 		public readonly Dictionary<string, object> varMap = new Dictionary<string, object>();
 
+		public TextVariables()
+		{
+		}
+
+		public TextVariables(string name, object value)
+		{
+			WithObject(name, value);
+		}
+
 		public TextVariables WithObject(string name, object value)
 		{
 			varMap[name] = value;

@@ -31,7 +31,7 @@ public class TidesOfBattleCardRenderer : VersionedSubscriber<TidesOfBattleCardCo
     protected override void onEnable()
     {
         base.onEnable();
-        ironMatch = Finder.FindOrThrow<IronBaseMatch>();
+        ironMatch = solnerex.core.Finder.FindOrThrow<IronBaseMatch>();
         localPlayer = ironMatch.GetLocalPlayerEntity();
     }
 
