@@ -8,7 +8,7 @@ namespace IronCanis.archetypes.cardArchs.Tutorial
 	/// </summary>
 	public class TutorialEuronCrowsEye : IronArchetype
 	{
-		public static readonly ArchetypeID archID = new ArchetypeID(157);
+		public static readonly ArchetypeID archID = new ArchetypeID(170);
 
 		public TutorialEuronCrowsEye() : base(archID, FamilyHouses.Greyjoy)
 		{
