@@ -290,11 +290,12 @@ namespace IronCanis.match
             }
             foreach (IronPlayerMatchInitData seat in ironInitData.ironPlayers)
             {
-                FamilyHouses house = seat.StartingHouse != FamilyHouses.None
+                FamilyHouses house = seat.StartingHouse > FamilyHouses.None
                     ? seat.StartingHouse
                     : houseOrder.First(h => !taken.Contains(h) && ironInitData.ironPlayers.All(p => p.StartingHouse != h));
                 taken.Add(house);
-                yield return (seat.accountID, seat.Name ?? "AI", house, seat.IsAI);
+                // An AI seat without an account (a skirmish's) gets one of its own here, by its seat.
+                yield return (seat.accountID ?? new AccountID(-taken.Count), seat.Name ?? "AI", house, seat.IsAI);
             }
         }
 

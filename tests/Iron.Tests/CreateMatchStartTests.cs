@@ -11,7 +11,11 @@ using iron.asmodee;
 using iron.asmodee.analytics;
 using iron.client.prompt;
 using iron.client.prompt.behaviours;
+using iron.match;
 using iron.match.create;
+using IronCanis.match;
+using Canis.utils.ids;
+using solnerex.core;
 using IronCanis.data;
 using IronCanis.networking.protobuf;
 using solnerex.core.animation;
@@ -73,12 +77,12 @@ namespace Iron.Tests
         }
 
         // The online create screen: seats, name, password, karma and rank sliders, clock.
-        private void createScreen(bool friendGame = false)
+        private void createScreen(bool friendGame = false, bool phone = false)
         {
             var root = new GameObject("CreateGame");
             root.SetActive(false);
             var provider = root.AddComponent<SubscriptionProvider>();
-            controller = root.AddComponent<CreateMatchController>();
+            controller = phone ? root.AddComponent<CreatePhoneMatchController>() : root.AddComponent<CreateMatchController>();
             list = child<CreateGamePlayerList>(root, "Players");
             var slots = Enumerable.Range(0, 6).Select(i => child<SubscriptionProvider>(list.gameObject, "Slot" + i)).ToArray();
             var houseMenu = child<MatchCreateHouseContextMenu>(root, "HouseMenu");
@@ -112,6 +116,10 @@ namespace Iron.Tests
             Set(controller, "playerList", list);
             Set(controller, "houseSelectionToggle", child<Toggle>(root, "HouseSelection"));
             Set(controller, "anim", root.AddComponent<Animator>());
+            if (phone)
+            {
+                wizard(root);
+            }
             root.SetActive(true);
             controller.Event_SetFriendsGame(friendGame);
             Engine.RunUntil(() => false, 3);
@@ -141,6 +149,89 @@ namespace Iron.Tests
             Assert.Equal((me.WWWId, FamilyHouses.Lannister), (iron.HumanPlayers[0].PlayerId, global::iron.util.FamilyHouseUtil.GetFamilyHouseForProtobufHouse(iron.HumanPlayers[0].House)));
             Assert.Equal(me.WWWId, Assert.Single(table.Players).WWWId);
             Assert.False(controller.GetComponent<Animator>().GetBool("On"));
+        }
+
+        // The phone's two pages: the seats, then the rest; past the last page the game is created.
+        private void wizard(GameObject root)
+        {
+            child<TextMeshProUGUI>(controller.GetComponentInChildren<Button>(true).gameObject, "Label");
+            Type pageType = typeof(CreatePhoneMatchController).GetNestedType("MatchConfigurePage", System.Reflection.BindingFlags.NonPublic);
+            var pages = (System.Collections.IList)Activator.CreateInstance(typeof(List<>).MakeGenericType(pageType));
+            foreach (var (number, containers) in new[] { (0, new List<GameObject> { list.gameObject }), (1, root.GetComponentsInChildren<IConfigureMatchOptions>(true).Where(c => c != list).Select(c => ((Component)c).gameObject).ToList()) })
+            {
+                object page = Activator.CreateInstance(pageType);
+                pageType.GetField("Page").SetValue(page, number);
+                pageType.GetField("ConfigurerContainers").SetValue(page, containers);
+                pages.Add(page);
+            }
+            Set(controller, "expansionMatchConfigurePages", pages);
+            Set(controller, "animator", controller.GetComponent<Animator>());
+            Set(controller, "defaultButtonTextKey", "create.next");
+            Set(controller, "lastPageButtonTextKey", "create.create");
+            var next = new UnityEngine.Events.UnityEvent();
+            next.AddListener(controller.StartOnlineMatch);
+            Set(controller, "onMoveNextScreen", next);
+        }
+
+        [Fact]
+        public void PhoneWizardAsksForTheNameOnItsLastPageAndCreatesTheGameWithEveryPagesOptions()
+        {
+            lobby();
+            createScreen(phone: true);
+            var phone = (CreatePhoneMatchController)controller;
+            var start = controller.GetComponentInChildren<Button>();
+            Assert.Equal("create.next", start.GetComponentInChildren<TMP_Text>().text);
+
+            phone.Event_MoveNextPage();
+            Assert.True(Engine.RunUntil(() => Shown<TMP_Text>(prompter)?.text.StartsWith("match.popup.sync") == true, 100));
+            Shown<GenericPromptBehaviour>(prompter).Event_Resolve(1);
+            Engine.RunUntil(() => false, 2);
+            Assert.Equal("create.create", start.GetComponentInChildren<TMP_Text>().text);
+            Assert.False(start.interactable);
+            phone.Event_MovePrevPage();
+            Assert.Equal("create.next", start.GetComponentInChildren<TMP_Text>().text);
+            phone.Event_MoveNextPage();
+            gameName.text = "Winter";
+            Engine.RunUntil(() => false, 2);
+            Assert.True(start.interactable);
+
+            phone.Event_MoveNextPage();
+            Assert.True(Engine.RunUntil(() => server.LobbyGames.Count == 1, 400));
+            Assert.Equal(("Winter", 6), (server.LobbyGames[0].Configuration.Name, server.LobbyGames[0].Configuration.MaxPlayers));
+            Assert.False(controller.gameObject.activeSelf);
+        }
+
+        // The managers a match finds, kept across the scene load; runs until the match plays and returns what it was started with.
+        internal static IronMatchInitData Played(Action start)
+        {
+            var kept = new GameObject("Managers");
+            kept.AddComponent<MatchAnalyticsManager>();
+            kept.AddComponent<iron.match.ui.PlayerHudController>();
+            if (Finder.TryFind<ScreenDisplayAnalyticsManager>() == null)
+            {
+                kept.AddComponent<ScreenDisplayAnalyticsManager>();
+            }
+            UnityEngine.Object.DontDestroyOnLoad(kept);
+            start();
+            Assert.True(Engine.RunUntil(() => UnityEngine.SceneManagement.SceneManager.GetActiveScene().name == iron.scenes.SceneNames.Playmat, 300));
+            return (IronMatchInitData)Finder.FindOrThrow<IronBaseMatch>().Match.matchInitData;
+        }
+
+        [Fact]
+        public void TutorialStartsFromTheProvidersTemplateWithTheSignedInPlayerOnTheHumanSeat()
+        {
+            Boot();
+            var template = new IronMatchInitData(new GameID(0)) { scenarioID = "Tutorial01" };
+            template.AddIronPlayer(new IronPlayerMatchInitData("Me", null) { StartingHouse = FamilyHouses.Stark });
+            template.AddIronPlayer(new IronPlayerMatchInitData(1) { StartingHouse = FamilyHouses.Lannister });
+            Add<IronMatchProvider>("Matches", null, p => { p.matches = new List<IronMatchInitData> { template }; p.campaigns = new List<IronMatchInitData>(); });
+
+            IronMatchInitData started = Played(() => Add<CreatePreludeMatchController>("Prelude").StartPreludeMatch("Tutorial01"));
+
+            Assert.Equal(("Tutorial01", "True", "false"), (started.scenarioID, started.ValueForOption("isTutorial", "false"), started.ValueForOption("isCampaign", "false")));
+            Assert.Equal(new[] { (new AccountID(me.WWWId), FamilyHouses.Stark), (new AccountID(), FamilyHouses.Lannister) }, started.ironPlayers.Select(p => (p.accountID, p.StartingHouse)));
+            Assert.Equal(started.gameID._ID, started.randomSeed);
+            Assert.Null(template.ironPlayers[0].accountID);
         }
 
         [Fact]

@@ -15,6 +15,8 @@ using iron.match.create.components;
 using iron.match.renderers.player;
 using solnerex.core.data.composition;
 using IronCanis.data;
+using IronCanis.match;
+using Canis.utils.ids;
 using TMPro;
 using UnityEngine;
 using UnityEngine.UI;
@@ -33,6 +35,7 @@ namespace Iron.Tests
         };
 
         private GameObject root;
+        private CreateMatchController controller;
         private CreateGamePlayerList list;
         private MatchCreateHouseContextMenu houseMenu;
         private GameObject vassalDescription;
@@ -59,7 +62,7 @@ namespace Iron.Tests
 
         // The create-match screen as the scene holds it: the seat list with six slots drawn by name,
         // and the house menu with a button for each house.
-        private void createScreen(bool online, bool friendGame = false)
+        private void createScreen(bool online, bool friendGame = false, bool skirmish = false)
         {
             new GameObject("CoreApplication").AddComponent<SOLNEREXCoreApplication>();
             root = new GameObject("CreateMatch");
@@ -98,6 +101,14 @@ namespace Iron.Tests
             if (!online)
             {
                 createHousePicker(matchProvider);
+            }
+            if (skirmish)
+            {
+                controller = root.AddComponent<CreateMatchController>();
+                Set(controller, "startButton", child("Start", root).AddComponent<Button>());
+                Set(controller, "createMatchProvider", matchProvider);
+                Set(controller, "playerList", list);
+                Set(controller, "houseSelectionToggle", child("HouseSelection", root).AddComponent<Toggle>());
             }
             root.SetActive(true);
             Engine.RunUntil(() => false, 5);
@@ -204,6 +215,42 @@ namespace Iron.Tests
             list.SetVassalsEnabled(false);
             Assert.Equal(3, list.currentPlayerCount);
             Assert.False(vassalDescription.activeSelf);
+        }
+
+        [Fact]
+        public void SkirmishStartsWithTheSeatsAILevelsHouseAndExpansionChosen()
+        {
+            createScreen(online: false, skirmish: true);
+            list.RemoveSlot(5);
+            list.SetActiveSlot(2);
+            list.AddAI(3);
+            pick(FamilyHouses.Greyjoy);
+            controller.Event_ToggleTidesOfBattle();
+
+            IronMatchInitData started = CreateMatchStartTests.Played(controller.StartSkirmishMatch);
+
+            Assert.Equal(("True", "Greyjoy", true, false), (started.ValueForOption("Skirmish", ""), started.options["startingHouse"], started.TidesOfBattle, started.IsReconnect));
+            Assert.Equal(new[] { "generic.defaultPlayerName", null, null, null, null }, started.ironPlayers.Select(p => p.Name));
+            Assert.Equal(new[] { 0, 2, 3, 2, 2 }, started.ironPlayers.Select(p => p.Difficulty));
+            Assert.Equal(FamilyHouses.Greyjoy, started.ironPlayers[0].StartingHouse);
+            Assert.Equal(new AccountID(solnerex.core.device.DeviceUniqueIdentifier.ID.GetHashCode()), started.ironPlayers[0].accountID);
+        }
+
+        [Fact]
+        public void SavedSkirmishIsResumedWithItsOwnSeatsAndExpansion()
+        {
+            var saved = new IronCanis.networking.protobuf.IronGameState { GameId = 41, Configuration = new IronCanis.networking.protobuf.IronGameConfiguration { ExpansionFlags = IronCanis.networking.protobuf.IronGameConfiguration.Types.Expansions.FeastForCrows } };
+            saved.Configuration.AiPlayers.Add(new IronCanis.networking.protobuf.IronAIPlayer { AccountId = 5, Difficulty = 3, House = IronCanis.networking.protobuf.House.Arryn });
+            Directory.CreateDirectory(Path.GetDirectoryName(IronPaths.SkirmishSavePath));
+            File.WriteAllBytes(IronPaths.SkirmishSavePath, Google.Protobuf.MessageExtensions.ToByteArray(saved));
+            createScreen(online: false, skirmish: true);
+            controller.Event_ToggleTidesOfBattle();
+
+            IronMatchInitData started = CreateMatchStartTests.Played(controller.StartSkirmishMatch);
+
+            Assert.Equal((41L, 41, true, true, false), (started.gameID._ID, started.randomSeed, started.IsReconnect, started.FeastForCrows, started.TidesOfBattle));
+            Assert.Equal(new[] { (true, FamilyHouses.None, 0), (false, FamilyHouses.Arryn, 3) }, started.ironPlayers.Select(p => (p.isHuman, p.StartingHouse, p.Difficulty)));
+            Assert.Equal(new AccountID(5), started.ironPlayers[1].accountID);
         }
 
         [Fact]

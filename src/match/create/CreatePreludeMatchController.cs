@@ -8,7 +8,6 @@ using Google.Protobuf;
 using IronCanis.data;
 using IronCanis.match;
 using IronCanis.networking.protobuf;
-using IronMatch.Utils;
 using gamelib.gameacts.commands;
 using solnerex.core;
 using solnerex.core.commands;
