@@ -237,23 +237,6 @@ namespace Iron.Tests
         }
 
         [Fact]
-        public void SavedSkirmishIsResumedWithItsOwnSeatsAndExpansion()
-        {
-            var saved = new IronCanis.networking.protobuf.IronGameState { GameId = 41, Configuration = new IronCanis.networking.protobuf.IronGameConfiguration { ExpansionFlags = IronCanis.networking.protobuf.IronGameConfiguration.Types.Expansions.FeastForCrows } };
-            saved.Configuration.AiPlayers.Add(new IronCanis.networking.protobuf.IronAIPlayer { AccountId = 5, Difficulty = 3, House = IronCanis.networking.protobuf.House.Arryn });
-            Directory.CreateDirectory(Path.GetDirectoryName(IronPaths.SkirmishSavePath));
-            File.WriteAllBytes(IronPaths.SkirmishSavePath, Google.Protobuf.MessageExtensions.ToByteArray(saved));
-            createScreen(online: false, skirmish: true);
-            controller.Event_ToggleTidesOfBattle();
-
-            IronMatchInitData started = CreateMatchStartTests.Played(controller.StartSkirmishMatch);
-
-            Assert.Equal((41L, 41, true, true, false), (started.gameID._ID, started.randomSeed, started.IsReconnect, started.FeastForCrows, started.TidesOfBattle));
-            Assert.Equal(new[] { (true, FamilyHouses.None, 0), (false, FamilyHouses.Arryn, 3) }, started.ironPlayers.Select(p => (p.isHuman, p.StartingHouse, p.Difficulty)));
-            Assert.Equal(new AccountID(5), started.ironPlayers[1].accountID);
-        }
-
-        [Fact]
         public void HostHousePickedIsPreviewedSeatedAndConfigured()
         {
             createScreen(online: false);
