@@ -9,6 +9,7 @@ using iron.match.selection;
 using iron.match.selection.dialog;
 using iron.match.selection.hinting;
 using IronCanis.match;
+using solnerex.core.match;
 using Networking.selection.messages;
 using Networking.selection.messages.outgoing;
 using solnerex.core.match.selection.filtering;
@@ -34,7 +35,9 @@ namespace Iron.Tests
 
         // The offline match as StartOfflineMatch and PlayMatchCommand start it, with the selection
         // objects the playmat scene holds.
-        internal static IronOfflineMatch startMatch(params IronPlayerMatchInitData[] seats)
+        internal static IronOfflineMatch startMatch(params IronPlayerMatchInitData[] seats) => startMatch(null, seats);
+
+        internal static IronOfflineMatch startMatch(Action<Canis.entities.Entities> board, params IronPlayerMatchInitData[] seats)
         {
             LandingTests.Boot();
             new GameObject("MatchQueue").AddComponent<MatchQueueProvider>();
@@ -49,9 +52,152 @@ namespace Iron.Tests
             match.InitMatch(initData, new[] { new AccountID(1) }, null);
             match.GenerateSerializedGameState();
             Engine.RunUntil(() => match.MatchData.Initialized, 20);
+            // Added to the engine's board and to the client's as the entity commands apply them.
+            foreach (var tree in new Canis.entities.Entities[] { match.Match.Entities, match.MatchData.AnimationEntities, match.MatchData.SelectionEntities })
+            {
+                board?.Invoke(tree);
+            }
             match.StartCoroutine(match.StartMatch());
             Engine.Step();
             return match;
+        }
+
+        private static EntityID piece(Canis.entities.Entities board, long id, EntityID parent, IronCanis.data.IronTypes type, AccountID owner = null, params Canis.attributes.IAttribute[] attributes)
+        {
+            var values = new Canis.attributes.MutableAttributes();
+            values.Set(IronCanis.data.attributes.IronAttributes.IronType.Factory(type));
+            foreach (var attribute in attributes)
+            {
+                values.Set(attribute);
+            }
+            board.Add(new EntityID(id), owner, parent);
+            board.Introduce(new EntityID(id), type.ToString(), values);
+            return new EntityID(id);
+        }
+
+        // The playmat scene's input and selection dialogs (the given dialog in its field), and the
+        // objects they find.
+        private static PlaymatPhysicsInputScene scene(string field = null, SelectionDialog dialog = null)
+        {
+            new GameObject("CutScenes").AddComponent<cutscenes.CutSceneManager>();
+            new GameObject("Areas").AddComponent<iron.match.entities.AreaEntities>();
+            LandingTests.Add<iron.match.renderers.tracks.PowerTracksRenderer>("PowerTracks", null, tracks => PromptTests.Set(tracks, "anim", tracks.gameObject.AddComponent<Animator>()));
+            var dialogs = LandingTests.Add<SelectionDialogs>("SelectionDialogs", null, d =>
+            {
+                d.tag = "SelectionDialogs";
+                if (field != null)
+                {
+                    PromptTests.Set(d, field, dialog);
+                }
+            });
+            var input = new GameObject("Playmat").AddComponent<iron.match.input.PlaymatPhysicsInput>();
+            Engine.Step();
+            return new PlaymatPhysicsInputScene(input, dialogs);
+        }
+
+        private record PlaymatPhysicsInputScene(iron.match.input.PlaymatPhysicsInput Input, SelectionDialogs Dialogs)
+        {
+            // A click on the board object that shows the entity.
+            public GameObject Click(EntityComponent entity)
+            {
+                var shown = new GameObject(entity.EntityName).AddComponent<SubscriptionProvider>();
+                shown.transform.SetParent(Input.transform);
+                shown.Data = entity;
+                Input.OnPointerClick(new UnityEngine.EventSystems.PointerEventData(null) { rawPointerPress = shown.gameObject });
+                return shown.gameObject;
+            }
+        }
+
+        private static T dialog<T>(Action<T> wire = null) where T : SelectionDialog
+        {
+            var dialog = LandingTests.Add<T>(typeof(T).Name, null, wire);
+            // A slide-out dialog stays in the scene and slides in; the others are shown when opened.
+            dialog.gameObject.SetActive(dialog is SlideOutSelectionDialog);
+            return dialog;
+        }
+
+        [Fact]
+        public void OrderPickedForTheClickedAreaIsSentToTheRulesEngine()
+        {
+            EntityID area = null, raid = null, defense = null;
+            var match = startMatch(board =>
+            {
+                area = piece(board, 50, board.Playmat.EntityID, IronCanis.data.IronTypes.Land);
+                var player = board.Playmat.Children.First(p => p.OwningPlayerID != null);
+                raid = piece(board, 51, player.EntityID, IronCanis.data.IronTypes.Order, player.OwningPlayerID,
+                    IronCanis.data.attributes.IronAttributes.OrderType.Factory(new List<IronCanis.data.OrderTypes> { IronCanis.data.OrderTypes.Raid }));
+                defense = piece(board, 52, player.EntityID, IronCanis.data.IronTypes.Order, player.OwningPlayerID,
+                    IronCanis.data.attributes.IronAttributes.OrderType.Factory(new List<IronCanis.data.OrderTypes> { IronCanis.data.OrderTypes.Defense }));
+            }, new IronPlayerMatchInitData("Stark", new AccountID(1)) { StartingHouse = IronCanis.data.FamilyHouses.Stark });
+            var token = Resources.Load<GameObject>("Tests/OrderToken");
+            var orders = dialog<AssignOrdersDialog>(d =>
+            {
+                PromptTests.Set(d, "expandAnimator", d.gameObject.AddComponent<Animator>());
+                PromptTests.Set(d, "tokenGrid", d.transform);
+                PromptTests.Set(d, "raidPrefab", token);
+                PromptTests.Set(d, "defensePrefab", token);
+            });
+            var board = scene("assignOrdersDialog", orders);
+
+            match.Match.Send(new SelectionWithTargetsRequired
+            {
+                GameID = match.Match.GameID, Counter = 3, TargetType = "AssignOrders", Forced = true,
+                TargetMap = { [area] = new Networking.selection.targetinformation.TargetInformation[]
+                {
+                    new Networking.selection.targetinformation.RevealEntityListTargetInformation
+                    {
+                        ValidTargets = new[] { raid, defense }, Forced = true, MinimumToSelect = 1, NumberToSelect = 1,
+                        RevealEntities = new[] { raid, defense }.ToDictionary(id => id, id => (Canis.attributes.ReadOnlyAttributes)new Canis.attributes.MutableAttributes()),
+                    },
+                } },
+            });
+            var provider = solnerex.core.Finder.FindOrThrow<SelectionProvider>();
+            Engine.RunUntil(() => provider.CurrentChoice != null, 20);
+            board.Click(match.MatchData.AnimationEntities[area]);
+            Engine.RunUntil(() => orders.transform.childCount == 2, 5);
+            Engine.Step();
+
+            var tokens = orders.GetComponentsInChildren<iron.match.input.ForwardClickEventsToPlaymatPhysicsInput>();
+            var picked = tokens.Single(t => t.GetComponent<SubscriptionProvider>().Data.GetOne<EntityComponent>().EntityID == defense);
+            picked.OnPointerClick(new UnityEngine.EventSystems.PointerEventData(null) { rawPointerPress = picked.gameObject });
+
+            var answer = Assert.IsType<SelectionWithTargets>(match.Match.Written.Last());
+            Assert.Equal((area, 3), (answer.Selection, answer.Counter));
+            Assert.Equal(new[] { defense }, Assert.IsType<Networking.selection.targetresponse.EntityListTargetResponse>(answer.Responses.Single()).Selections);
+            Engine.Step();
+            Assert.False(orders.GetComponent<Animator>().GetBool("Expanded"));
+        }
+
+        [Fact]
+        public void UnitClickedThenDestinationClickedIsTheMoveSentToTheRulesEngine()
+        {
+            EntityID from = null, to = null, footman = null;
+            var match = startMatch(board =>
+            {
+                from = piece(board, 50, board.Playmat.EntityID, IronCanis.data.IronTypes.Land);
+                to = piece(board, 51, board.Playmat.EntityID, IronCanis.data.IronTypes.Land);
+                footman = piece(board, 52, from, IronCanis.data.IronTypes.Footman, new AccountID(1));
+            }, new IronPlayerMatchInitData("Stark", new AccountID(1)) { StartingHouse = IronCanis.data.FamilyHouses.Stark });
+            var board = scene();
+
+            match.Match.Send(new IronCanis.networking.messages.MoveSelectionRequired
+            {
+                GameID = match.Match.GameID, Counter = 6, TargetType = "MarchResolution", Forced = true,
+                TargetMap = { new IronCanis.networking.messages.MoveKey
+                {
+                    entityIds = { footman },
+                    targetInfo = new IronCanis.match.targetInformation.IronCombatTargetInformation { ValidTargets = new[] { to }, Forced = true, MinimumToSelect = 1, NumberToSelect = 1 },
+                } },
+            });
+            var provider = solnerex.core.Finder.FindOrThrow<SelectionProvider>();
+            Engine.RunUntil(() => provider.CurrentChoice != null, 20);
+            board.Click(match.MatchData.AnimationEntities[footman]);
+            Assert.IsType<iron.match.selection.nodes.IronCombatTargetInformationNode>(provider.CurrentChoice);
+            board.Click(match.MatchData.AnimationEntities[to]);
+
+            var answer = Assert.IsType<IronCanis.networking.messages.outgoing.MoveSelection>(match.Match.Written.Last());
+            Assert.Equal((to, 6), (answer.MoveChoice.destination, answer.Counter));
+            Assert.Equal(new[] { footman }, answer.MoveChoice.unitsToMove);
         }
 
         [Fact]
@@ -120,6 +266,7 @@ namespace Iron.Tests
         {
             var match = startMatch(new IronPlayerMatchInitData("Stark", new AccountID(1)), new IronPlayerMatchInitData("Tyrell", new AccountID(2)));
             new GameObject("CutScenes").AddComponent<cutscenes.CutSceneManager>();
+            new GameObject("Areas").AddComponent<iron.match.entities.AreaEntities>();
             new GameObject("Responder").AddComponent<IronGlobalSelectionResponder>();
             var players = match.MatchData.AnimationEntities.AllPlayers().Select(player => player.EntityID).ToArray();
 

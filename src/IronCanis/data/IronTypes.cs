@@ -2,6 +2,8 @@ namespace IronCanis.data
 {
 	/// <summary>
 	/// What kind of thing an entity is. Names that the code spells two ways stand for one value.
+	/// The order counts: the units a move picks are 7 to 10 and 13, and the types from Footman to
+	/// Sloop or Wildlings are the pieces that give an area its house.
 	/// </summary>
 	public enum IronTypes
 	{
@@ -16,15 +18,6 @@ namespace IronCanis.data
 		RestingArea,
 		Land,
 		LAND = Land,
-		Sea,
-		SEA = Sea,
-		Port,
-		PORT = Port,
-		IronPort,
-		DefensePort,
-		Unit,
-		ArmyUnit,
-		Miniatures,
 		Footman,
 		Footmen = Footman,
 		FOOTMAN = Footman,
@@ -33,7 +26,6 @@ namespace IronCanis.data
 		KNIGHT = Knight,
 		Walls = Knight,
 		Mounted = Knight,
-		TokenKnight,
 		Ship,
 		SHIP = Ship,
 		Boats = Ship,
@@ -42,6 +34,10 @@ namespace IronCanis.data
 		Siege = SiegeEngine,
 		SIEGE_ENGINE = SiegeEngine,
 		Elephant = SiegeEngine,
+		TokenKnight,
+		ArmyUnit,
+		Unit,
+		Miniatures,
 		Lord,
 		MusterToken,
 		SSUnit,
@@ -80,5 +76,11 @@ namespace IronCanis.data
 		TANK,
 		Region,
 		Capital,
+		Sea,
+		SEA = Sea,
+		Port,
+		PORT = Port,
+		IronPort,
+		DefensePort,
 	}
 }
