@@ -127,7 +127,7 @@ namespace iron.match.entities
                 if(eventData.pointerCurrentRaycast.gameObject != null)
                 {
                     var target = eventData.pointerCurrentRaycast.gameObject.GetComponentInParent<SubscriptionProvider>();
-                    EntityComponent entity;
+                    solnerex.core.match.EntityComponent entity;
                     // The extra true argument to IsSelectable marks this as the drop-target check,
                     // which is separate from the drag-source check in StartDrag.
                     if (target != null 
