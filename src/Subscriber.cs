@@ -15,8 +15,8 @@ public abstract class Subscriber<T> : MonoBehaviour where T : DataComponent
 
 	private void Start()
 	{
-		resolve();
 		start();
+		resolve();
 	}
 
 	private void OnEnable()
