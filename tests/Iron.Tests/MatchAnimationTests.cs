@@ -1,4 +1,11 @@
 using System;
+using System.Collections.Generic;
+using System.Reflection;
+using Canis.messages.effect;
+using iron.match.animation;
+using iron.match.renderers.combat;
+using iron.match.ui;
+using IronCanis.networking.messages.effect;
 using System.Linq;
 using Canis.attributes;
 using Canis.messages;
@@ -14,6 +21,11 @@ using IronCanis.data;
 using IronCanis.data.attributes;
 using IronCanis.match;
 using iron.match.waypoints;
+using iron.client.prompt;
+using TMPro;
+using UnityEngine.EventSystems;
+using UnityEngine.UI;
+using Canis.utils.localization;
 using solnerex.core.animation;
 using UnityEngine;
 using Xunit;
@@ -48,9 +60,12 @@ namespace Iron.Tests
         }
 
         // As the rules engine announces a new entity: added under its parent, then introduced.
-        internal static EntityID add(IronMatch engine, int id, EntityID parent, string name, params IAttribute[] values)
+        internal static EntityID add(IronMatch engine, int id, EntityID parent, string name, params IAttribute[] values) =>
+            add(engine, id, parent, null, name, values);
+
+        internal static EntityID add(IronMatch engine, int id, EntityID parent, AccountID owner, string name, params IAttribute[] values)
         {
-            engine.Send(new EntityAdded { EntityID = new EntityID(id), ParentEntityID = parent });
+            engine.Send(new EntityAdded { EntityID = new EntityID(id), OwningPlayerID = owner, ParentEntityID = parent });
             engine.Send(new EntityIntroduced { EntityID = new EntityID(id), EntityName = name, AttributeMap = attributes(values) });
             return new EntityID(id);
         }
@@ -142,6 +157,132 @@ namespace Iron.Tests
             Engine.Step();
             Assert.True(figure == null);
             Assert.Null(areas.GetUnitTransform(tree[footman]));
+        }
+
+        // Issue 10 job 5: in the activation step of the operations phase (as the rules engine set it), the
+        // player clicks an own unit standing where a Rally order is: the match shows the wait prompt.
+        [Fact]
+        public void ClickingOwnUnitUnderARallyOrderInActivationShowsTheWaitPrompt()
+        {
+            IronMatch engine = startMatch();
+            GenericPrompter prompter = Prompter();
+            EntityID playmat = engine.Playmat.EntityID;
+            engine.Send(new AttributeModified { EntityID = playmat, Attribute = IronAttributes.Phase.Factory((int?)(int)TurnCycle.ActionPhase_Operations_Main) });
+            engine.Send(new AttributeModified { EntityID = playmat, Attribute = IronAttributes.ActionSubPhase.Factory((int?)(int)OperationsTurnSubPhase.Activation) });
+            EntityID region = add(engine, 101, playmat, "Winterfell");
+            add(engine, 102, region, "Area", IronAttributes.IronType.Factory((IronTypes?)IronTypes.Area),
+                IronAttributes.OrderType.Factory(new List<OrderTypes> { OrderTypes.Rally }));
+            add(engine, 103, region, new AccountID(1), "Unit", IronAttributes.IronType.Factory((IronTypes?)IronTypes.Unit));
+            var tree = solnerex.core.Finder.FindOrThrow<IronBaseMatch>().MatchData.AnimationEntities;
+            Assert.True(Engine.RunUntil(() => tree.All.ContainsKey(new EntityID(103)), 20));
+            var input = new GameObject("Playmat").AddComponent<PlaymatPhysicsInput>();
+            var figure = new GameObject("Unit");
+            figure.AddComponent<SubscriptionProvider>().Data = tree[new EntityID(103)];
+            Engine.Step();
+
+            input.OnPointerClick(new PointerEventData(null) { rawPointerPress = figure });
+            Assert.True(Engine.RunUntil(() => Shown<TMP_Text>(prompter)?.text == "prompts.units.waitForAction", 20));
+        }
+
+        // The playmat scene's combat panel: its sides, cards, supports, casualties and breakdowns, the
+        // strength labels, the panel's animator (hidden until a combat) and its animation events.
+        internal static CombatPresentation combatPanel()
+        {
+            var panel = new GameObject("Combat");
+            panel.SetActive(false);
+            var presentation = panel.AddComponent<CombatPresentation>();
+            foreach (var field in typeof(CombatPresentation).GetFields(BindingFlags.Instance | BindingFlags.NonPublic))
+            {
+                var part = new GameObject(field.Name);
+                part.transform.SetParent(panel.transform);
+                if (field.FieldType == typeof(SubscriptionProvider))
+                {
+                    field.SetValue(presentation, part.AddComponent<SubscriptionProvider>());
+                    Set(part.AddComponent<CombatStrengthBreakdownRenderer>(), "breakdownRoot", part.transform);
+                    Set(part.GetComponent<CombatStrengthBreakdownRenderer>(), "rowPrefab", new GameObject("Row").AddComponent<SubscriptionProvider>());
+                }
+                else if (field.FieldType == typeof(TMP_Text))
+                {
+                    field.SetValue(presentation, part.AddComponent<TextMeshProUGUI>());
+                }
+            }
+            var animator = new GameObject("Panel").AddComponent<Animator>();
+            animator.gameObject.SetActive(false);
+            Set(presentation, "combatAnimator", animator);
+            Set(presentation, "combatPresentationEvents", panel.AddComponent<CombatPresentationEvents>());
+            new GameObject("Areas").AddComponent<AreaEntities>();
+            panel.SetActive(true);
+            return presentation;
+        }
+
+        internal static T field<T>(object target, string name) =>
+            (T)target.GetType().GetField(name, BindingFlags.Instance | BindingFlags.NonPublic).GetValue(target);
+
+        // Issue 10 job 2: a combat the rules engine plays out step by step through the dispatcher: the panel
+        // opens on the zone, support arrives, the house cards are revealed, the attacker wins and the
+        // player's click dismisses the panel.
+        [Fact]
+        public void CombatEffectsFromTheRulesEngineDriveTheCombatPanel()
+        {
+            IronMatch engine = SelectionTests.startMatch(new IronPlayerMatchInitData("Me", new AccountID(1)) { StartingHouse = FamilyHouses.Stark },
+                new IronPlayerMatchInitData(1, new AccountID(2)) { StartingHouse = FamilyHouses.Lannister }).Match;
+            EntityID playmat = engine.Playmat.EntityID;
+            var strength = (Func<int, IAttribute>)(value => IronAttributes.Strength.Factory((int?)value));
+            var name = (Func<string, IAttribute>)(text => TCAttributes.Name.Factory(new LocalizableText(text)));
+            var footman = IronAttributes.IronType.Factory((IronTypes?)IronTypes.Footman);
+            EntityID zone = add(engine, 101, playmat, "Winterfell", name("Winterfell"), IronAttributes.Index.Factory((IronNodeIndex?)(IronNodeIndex)4));
+            add(engine, 102, zone, new AccountID(1), "Footman", footman, strength(1));
+            add(engine, 103, zone, new AccountID(2), "Footman", footman, strength(1));
+            add(engine, 104, playmat, "CastleBlack");
+            add(engine, 105, playmat, new AccountID(1), "Karhold", name("Karhold"));
+            add(engine, 106, playmat, "AttackerCard", name("Eddard Stark"), strength(3));
+            add(engine, 107, playmat, "DefenderCard", name("Cersei Lannister"), strength(1));
+            cameraRig();
+            CombatPresentation panel = combatPanel();
+            var events = panel.GetComponent<CombatPresentationEvents>();
+            var animator = field<Animator>(panel, "combatAnimator");
+            TMP_Text attacker = field<TMP_Text>(panel, "attackerStrength"), defender = field<TMP_Text>(panel, "defenderStrength");
+            var remaining = LandingTests.Add<RemainingActions>("RemainingActions", null, r =>
+            {
+                Set(r, "remainingActionText", r.gameObject.AddComponent<TextMeshProUGUI>());
+                Set(r, "remainingActionsButton", new GameObject("Actions").AddComponent<Button>());
+                var confirm = LandingTests.Add<ConfirmSelectionButton>("Confirm", null, c => Set(c, "anim", c.gameObject.AddComponent<Animator>()));
+                confirm.gameObject.SetActive(false);
+                Set(r, "confirmSelection", confirm);
+            });
+            var combat = new CombatInfo
+            {
+                Attacker = new AccountID(1), Defender = new AccountID(2), combatZone = zone, AttackingFromLocation = new EntityID(104),
+                AttackingCard = new EntityID(106), DefendingCard = new EntityID(107), InitialAttackingStrength = 1, InitialDefendingStrength = 1,
+                AttackingSupport = { new SupportInfo { player = new AccountID(1), location = new EntityID(105), supportAmt = 2 } },
+            };
+            engine.Send(new AttributeModified { EntityID = playmat, Attribute = IronAttributes.CombatInfo.Factory(combat) });
+            void effect(object message) => engine.Send(new EffectPlayed { EffectMessage = message });
+
+            effect(new CombatInitiatedEffect());
+            effect(new CombatStartedEffect());
+            effect(new CombatPostSupportEffect { EligibleSupporters = new List<AccountID> { new AccountID(1) } });
+            Assert.True(Engine.RunUntil(() => animator.GetBool("SupportL"), 600));
+            Assert.True(animator.gameObject.activeSelf && panel.combatActive);
+            Assert.Equal(("1", "1", "Winterfell"), (attacker.text, defender.text, field<TMP_Text>(panel, "regionText").text));
+            // The support token lands on the medallion.
+            events.Event_IncrementAttackerSupport();
+            Assert.True(Engine.RunUntil(() => attacker.text == "3", 20));
+
+            effect(new CombatPostCardsEffect());
+            Assert.True(Engine.RunUntil(() => animator.GetBool("HouseCardRevealBuffL"), 20));
+            events.Event_UpdateHouseCardStrength();
+            Assert.True(Engine.RunUntil(() => attacker.text == "6", 20));
+            Assert.Equal("2", defender.text);
+
+            effect(new CombatResolutionEffect { winner = new AccountID(1), attackerScore = 6, defenderScore = 2 });
+            effect(new CombatDismissEffect());
+            Assert.True(Engine.RunUntil(() => animator.GetBool("LeftVictory") && field<TMP_Text>(remaining, "remainingActionText").text != "", 20));
+            Assert.False(animator.GetBool("RightVictory"));
+            Input.SetKey(KeyCode.Space, true);
+            Assert.True(Engine.RunUntil(() => !panel.combatActive, 20));
+            Input.SetKey(KeyCode.Space, false);
+            Assert.False(animator.gameObject.activeSelf);
         }
 
         [Fact]
