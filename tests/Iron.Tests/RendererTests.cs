@@ -4,8 +4,18 @@ using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 using Canis.attributes;
+using iron.match.renderers.combat;
+using iron.match.input;
+using iron.match.entities;
+using iron.match.animation;
+using iron.camera;
+using IronCanis.networking.messages.effect;
+using IronCanis.match;
+using Canis.messages.effect;
+using Canis.messages;
 using Canis.entities;
 using Canis.utils.ids;
+using Canis.utils.localization;
 using iron.bundles;
 using iron.match;
 using iron.match.components;
@@ -19,6 +29,7 @@ using IronCanis.data;
 using IronCanis.data.attributes;
 using solnerex.core;
 using solnerex.core.match;
+using solnerex.core.match.selection.filtering;
 using solnerex.core.prefabs.implementations.byflavor;
 using TMPro;
 using UnityEngine;
@@ -337,6 +348,7 @@ namespace Iron.Tests
         private static IronBaseMatch startMatch()
         {
             new MatchTests().StartedOfflineMatchPlaysOnThePlaymatWithBothTreesBuiltFromTheFirstState();
+            new GameObject("Filter").AddComponent<IronSelectionFilter>();
             return Finder.FindOrThrow<IronBaseMatch>();
         }
 
@@ -344,12 +356,14 @@ namespace Iron.Tests
         public void IronThroneTrackSortsPlayersIntoSlotsByTheirSpotAndCollapsesToTheLocalPlayer()
         {
             IronBaseMatch match = startMatch();
-            IronEntities entities = match.MatchData.AnimationEntities;
             EntityComponent stark = match.GetLocalPlayerEntity();
-            EntityComponent lannister = entities.GetPlayerByAccount(new AccountID(8));
-            entities.ModifyAttribute(stark.EntityID, IronAttributes.IronThroneSpot.Factory(2));
-            entities.ModifyAttribute(lannister.EntityID, IronAttributes.IronThroneSpot.Factory(1));
-            entities.ModifyAttribute(stark.EntityID, IronAttributes.HiddenElements.Factory(new List<VisualElements> { VisualElements.PowerTrackKingsCourt }));
+            EntityComponent lannister = match.MatchData.AnimationEntities.GetPlayerByAccount(new AccountID(8));
+            void modify(EntityComponent player, IAttribute attribute) =>
+                match.Match.Send(new AttributeModified { EntityID = player.EntityID, Attribute = attribute });
+            modify(stark, IronAttributes.IronThroneSpot.Factory(2));
+            modify(lannister, IronAttributes.IronThroneSpot.Factory(1));
+            modify(stark, IronAttributes.HiddenElements.Factory(new List<VisualElements> { VisualElements.PowerTrackKingsCourt }));
+            Engine.RunUntil(() => false, 4);
             var local = new GameObject("LocalPlayer").AddComponent<SubscriptionProvider>();
             local.Data = stark;
             var slots = Enumerable.Range(0, 3).Select(i => new GameObject("Slot" + i, typeof(Animator)).AddComponent<SubscriptionProvider>()).ToArray();
@@ -373,9 +387,9 @@ namespace Iron.Tests
             Assert.True(animator.GetBool("KingsCourtTrackOff"));
             Assert.False(animator.GetBool("IronThroneTrackOff"));
 
-            entities.ModifyAttribute(stark.EntityID, IronAttributes.IronThroneSpot.Factory(1));
-            entities.ModifyAttribute(lannister.EntityID, IronAttributes.IronThroneSpot.Factory(2));
-            Engine.Step();
+            modify(stark, IronAttributes.IronThroneSpot.Factory(1));
+            modify(lannister, IronAttributes.IronThroneSpot.Factory(2));
+            Engine.RunUntil(() => false, 4);
             Assert.Equal(new[] { stark, lannister }, slots.Take(2).Select(p => p.Data.GetOne<EntityComponent>()));
             Assert.True(animator.GetBool("IronThrone_TopTrack"));
 
@@ -383,6 +397,89 @@ namespace Iron.Tests
             all.Event_SetCollapsed();
             Assert.Equal(new[] { true, false, false }, slots.Select(p => p.gameObject.activeSelf));
             Assert.True(slots[0].GetComponent<Animator>().GetBool("LocalPlayerHighlighted"));
+        }
+
+        // Adds an entity to the match as the rules engine does: added under its parent, then introduced.
+        private static EntityID place(IronMatch rules, long id, EntityID parent, AccountID owner, string name, params IAttribute[] attributes)
+        {
+            var map = new MutableAttributes();
+            map.Set(TCAttributes.Name.Factory(new LocalizableText(name)));
+            foreach (IAttribute attribute in attributes)
+            {
+                map.Set(attribute);
+            }
+            rules.Send(new EntityAdded { EntityID = new EntityID(id), OwningPlayerID = owner, ParentEntityID = parent });
+            rules.Send(new EntityIntroduced { EntityID = new EntityID(id), EntityName = name, AttributeMap = map });
+            return new EntityID(id);
+        }
+
+        private static IAttribute unit(IronTypes type) => IronAttributes.IronType.Factory(type);
+
+        [Fact]
+        public void CombatPanelBreaksEachSidesStrengthDownFromThePlaymatsCombatInfoOnceCombatStarts()
+        {
+            IronMatch rules = startMatch().Match;
+            AccountID stark = new AccountID(7), lannister = new AccountID(8);
+            EntityID zone = place(rules, 100, rules.Playmat.EntityID, null, "Winterfell", unit(IronTypes.Land));
+            place(rules, 101, zone, stark, "Footman", unit(IronTypes.Footman), IronAttributes.Strength.Factory(1));
+            place(rules, 102, zone, stark, "Footman", unit(IronTypes.Footman), IronAttributes.Strength.Factory(1));
+            place(rules, 103, zone, lannister, "Knight", unit(IronTypes.Knight), IronAttributes.Strength.Factory(2));
+            EntityID from = place(rules, 104, rules.Playmat.EntityID, null, "TheNeck", unit(IronTypes.Land));
+            place(rules, 105, from, stark, "March", unit(IronTypes.Order), IronAttributes.Strength.Factory(1),
+                IronAttributes.OrderType.Factory(new List<OrderTypes> { OrderTypes.Movement }));
+            EntityID riverrun = place(rules, 106, rules.Playmat.EntityID, null, "Riverrun", unit(IronTypes.Land));
+            var combat = new CombatInfo { Attacker = stark, Defender = lannister, combatZone = zone, AttackingFromLocation = from };
+            rules.Send(new AttributeModified { EntityID = rules.Playmat.EntityID, Attribute = IronAttributes.CombatInfo.Factory(combat) });
+
+            // The playmat scene's camera rig and board, and the combat panel with a breakdown for each side.
+            new GameObject("Playmat").AddComponent<PlaymatPhysicsInput>().enabled = false;
+            var rig = new GameObject("Rig");
+            rig.SetActive(false);
+            Set(rig.AddComponent<CameraControlProvider>(), "targetCamera", new GameObject("Camera").AddComponent<Camera>());
+            Set(rig.GetComponent<CameraControlProvider>(), "zoomLevels", new[] { 0.5f, 0.5f });
+            rig.SetActive(true);
+            new GameObject("Board").AddComponent<AreaEntities>();
+            var row = new GameObject("Row", typeof(SubscriptionProvider), typeof(Image));
+            row.SetActive(false);
+            TMP_Text text(string name)
+            {
+                var t = new GameObject(name).AddComponent<TextMeshProUGUI>();
+                t.transform.SetParent(row.transform, false);
+                return t;
+            }
+            var rowRenderer = row.AddComponent<CombatStrengthBreakdownRow>();
+            Set(rowRenderer, "icon", row.GetComponent<Image>());
+            Set(rowRenderer, "description", text("Description"));
+            Set(rowRenderer, "strength", text("Strength"));
+            SubscriptionProvider breakdown(string name)
+            {
+                var side = new GameObject(name, typeof(SubscriptionProvider));
+                Set(side.AddComponent<CombatStrengthBreakdownRenderer>(), "rowPrefab", row.GetComponent<SubscriptionProvider>());
+                Set(side.GetComponent<CombatStrengthBreakdownRenderer>(), "breakdownRoot", side.transform);
+                return side.GetComponent<SubscriptionProvider>();
+            }
+            var panel = new GameObject("Combat", typeof(Animator), typeof(CombatPresentationEvents));
+            panel.SetActive(false);
+            var presentation = panel.AddComponent<CombatPresentation>();
+            Set(presentation, "combatAnimator", panel.GetComponent<Animator>());
+            Set(presentation, "combatPresentationEvents", panel.GetComponent<CombatPresentationEvents>());
+            SubscriptionProvider attacker = breakdown("Attacker"), defender = breakdown("Defender");
+            Set(presentation, "breakdownAttacker", attacker);
+            Set(presentation, "breakdownDefender", defender);
+            panel.SetActive(true);
+            Engine.Step();
+
+            rules.Send(new EffectPlayed { EffectMessage = new CombatStartedEffect() });
+            Assert.True(Engine.RunUntil(() => presentation.combatActive, 30));
+            // Lannister's support arrives with the next change of the combat info.
+            combat.DefendingSupport.Add(new SupportInfo { player = lannister, location = riverrun, supportAmt = 1 });
+            rules.Send(new AttributeModified { EntityID = rules.Playmat.EntityID, Attribute = IronAttributes.CombatInfo.Factory(combat) });
+            Engine.RunUntil(() => false, 4);
+
+            string[] rows(SubscriptionProvider side) => side.transform.Cast<Transform>()
+                .Select(r => r.Find("Description").GetComponent<TMP_Text>().text + "=" + r.Find("Strength").GetComponent<TMP_Text>().text).ToArray();
+            Assert.Equal(new[] { "tooltip.combat.info.UnitFootman=2", "tooltip.combat.info.MarchOrder=1" }, rows(attacker));
+            Assert.Equal(new[] { "tooltip.combat.info.UnitKnight=2", "tooltip.combat.info.Support=1" }, rows(defender));
         }
     }
 }
