@@ -12,7 +12,7 @@ namespace UnityEngine
         internal static readonly List<Component> components = new List<Component>();
         internal static bool inStep;
 
-        // One frame: Starts, Updates, coroutines, LateUpdates, then time advances.
+        // One frame: Starts, trigger messages, Updates, coroutines, LateUpdates, then time advances.
         public static void Step()
         {
             inStep = true;
@@ -41,6 +41,7 @@ namespace UnityEngine
                     }
                 }
             }
+            Triggers.EngineStep();
             foreach (var behaviour in behaviours)
             {
                 if (behaviour.started && behaviour.isActiveAndEnabled)
@@ -95,6 +96,7 @@ namespace UnityEngine
             Screen.EngineReset();
             QualitySettings.EngineReset();
             Resources.EngineReset();
+            Triggers.EngineReset();
         }
     }
 

@@ -201,6 +201,120 @@ namespace Iron.Tests
         }
 
         [Fact]
+        public void HouseCardDraggedIntoTheDropAreaIsSentToTheRulesEngine()
+        {
+            EntityID player = null, card = null;
+            var match = startMatch(board =>
+            {
+                player = board.Playmat.Children.First(p => p.OwningPlayerID != null).EntityID;
+                card = piece(board, 50, player, IronCanis.data.IronTypes.Commander, new AccountID(1));
+            }, new IronPlayerMatchInitData("Stark", new AccountID(1)) { StartingHouse = IronCanis.data.FamilyHouses.Stark });
+            var camera = new GameObject("Camera") { tag = "MainCamera" }.AddComponent<Camera>();
+            var dropArea = new GameObject("DropArea").AddComponent<BoxCollider>();
+            dropArea.transform.position = new Vector3(0, -3, 10);
+            dropArea.size = new Vector3(4, 2, 2);
+            iron.match.input.DraggableCard draggable = null;
+            var cards = dialog<HouseCardChoiceDialog>(d =>
+            {
+                var cardList = new GameObject("Cards").transform;
+                cardList.SetParent(d.transform);
+                cardList.position = new Vector3(0, 2, 10);
+                var shown = LandingTests.Add<SubscriptionProvider>("Card", cardList);
+                shown.gameObject.AddComponent<Animator>();
+                shown.gameObject.AddComponent<BoxCollider>();
+                draggable = shown.gameObject.AddComponent<iron.match.input.DraggableCard>();
+                PromptTests.Set(draggable, "dropCollider", dropArea);
+                var fan = d.gameObject.AddComponent<iron.match.renderers.cards.FanViewRenderer>();
+                PromptTests.Set(fan, "container", cardList);
+                PromptTests.Set(d, "fanView", fan);
+                PromptTests.Set(d, "cardList", cardList);
+                PromptTests.Set(d, "cards", new[] { shown });
+            });
+            scene("houseCardChoiceDialog", cards);
+
+            match.Match.Send(new SelectionWithTargetsRequired
+            {
+                GameID = match.Match.GameID, Counter = 8, TargetType = "CombatCardAssignments", Forced = true, IgnoreFirst = true,
+                TargetMap = { [player] = new Networking.selection.targetinformation.TargetInformation[]
+                {
+                    new Networking.selection.targetinformation.RevealEntityListTargetInformation
+                    {
+                        ValidTargets = new[] { card }, Forced = true, MinimumToSelect = 1, NumberToSelect = 1,
+                        RevealEntities = new Dictionary<EntityID, Canis.attributes.ReadOnlyAttributes> { [card] = new Canis.attributes.MutableAttributes() },
+                    },
+                } },
+            });
+            Engine.RunUntil(() => draggable.gameObject.activeInHierarchy, 20);
+            Engine.Step();
+            var drag = new UnityEngine.EventSystems.PointerEventData(null) { pressEventCamera = camera, position = new Vector2(Screen.width * 0.5f, Screen.height * 0.2f) };
+            draggable.OnBeginDrag(drag);
+            draggable.OnDrag(drag);
+            Engine.Step();
+            draggable.OnEndDrag(drag);
+            Engine.Step();
+
+            var answer = Assert.IsType<SelectionWithTargets>(match.Match.Written.Last());
+            Assert.Equal((player, 8), (answer.Selection, answer.Counter));
+            Assert.Equal(new[] { card }, Assert.IsType<Networking.selection.targetresponse.EntityListTargetResponse>(answer.Responses.Single()).Selections);
+        }
+
+        [Fact]
+        public void BidSetOnTheSliderIsSubmittedToTheRulesEngine()
+        {
+            var match = startMatch(board =>
+            {
+                board.ModifyAttribute(board.Playmat.EntityID, IronCanis.data.attributes.IronAttributes.SelectionPhase.Factory(1));
+                board.ModifyAttribute(board.Playmat.EntityID, IronCanis.data.attributes.IronAttributes.CurrentlyBiddingOnTrack.Factory(IronCanis.data.Tracks.IronThrone));
+                board.ModifyAttribute(board.Playmat.Children.First(p => p.OwningPlayerID != null).EntityID,
+                    IronCanis.data.attributes.IronAttributes.HiddenElements.Factory(new List<IronCanis.data.VisualElements>()));
+            }, new IronPlayerMatchInitData("Stark", new AccountID(1)) { StartingHouse = IronCanis.data.FamilyHouses.Stark });
+            var bid = UnityEngine.Object.Instantiate(Resources.Load<GameObject>("Tests/BidOnTrackDialog")).GetComponent<BidOnTrackDialog>();
+            scene("bidOnTrackDialog", bid);
+
+            match.Match.Send(new IntChoiceRequired { GameID = match.Match.GameID, Counter = 5, Kind = "BidOnTrackIronThrone", MinAmount = 0, MaxAmount = 4, Forced = true });
+            Engine.RunUntil(() => bid.GetComponent<Slider>().maxValue == 4, 20);
+            Assert.Equal("bid.ironthrone", bid.GetComponent<TMP_Text>().text);
+            bid.GetComponent<Slider>().value = 3;
+            bid.Event_SubmitBid();
+
+            var answer = Assert.IsType<IntChoice>(match.Match.Written.Last());
+            Assert.Equal((3, 5), (answer.Choice, answer.Counter));
+            Assert.True(bid.GetComponent<Animator>().GetBool("BidPlaced"));
+        }
+
+        [Fact]
+        public void WildlingBidIsSubmittedAndTheResolutionShowsTheNightsWatchTotal()
+        {
+            EntityID card = null;
+            var match = startMatch(board =>
+            {
+                board.ModifyAttribute(board.Playmat.EntityID, IronCanis.data.attributes.IronAttributes.SelectionPhase.Factory(2));
+                card = piece(board, 50, board.Playmat.EntityID, IronCanis.data.IronTypes.Wildlings);
+            }, new IronPlayerMatchInitData("Stark", new AccountID(1)) { StartingHouse = IronCanis.data.FamilyHouses.Stark });
+            new GameObject("Hud").AddComponent<iron.match.ui.PlayerHudController>();
+            UnityEngine.Object.Instantiate(Resources.Load<GameObject>("Tests/PresentOverlord"));
+            var bid = UnityEngine.Object.Instantiate(Resources.Load<GameObject>("Tests/WildlingBidDialog")).GetComponent<WildlingBidDialog>();
+            var nightsWatch = new GameObject("NightsWatch").AddComponent<TextMeshProUGUI>();
+            PromptTests.Set(bid, "nightsWatchScore", nightsWatch);
+            scene("wildlingBidDialog", bid);
+
+            match.Match.Send(new IntChoiceRequired { GameID = match.Match.GameID, Counter = 7, Kind = "BidOnTrackWildling", MinAmount = 0, MaxAmount = 5, Forced = true });
+            Engine.RunUntil(() => bid.GetComponent<Slider>().maxValue == 5, 20);
+            bid.GetComponent<Slider>().value = 2;
+            bid.Event_SubmitBid();
+
+            var answer = Assert.IsType<IntChoice>(match.Match.Written.Last());
+            Assert.Equal((2, 7), (answer.Choice, answer.Counter));
+            match.Match.Send(new Canis.messages.effect.EffectPlayed { GameID = match.Match.GameID, EffectMessage = new IronCanis.networking.messages.effect.WildlingResolutionEffect
+            {
+                wildlingCard = card,
+                playerScores = new Dictionary<AccountID, int> { [new AccountID(1)] = 2, [new AccountID(2)] = 3 },
+            } });
+            Engine.RunUntil(() => nightsWatch.text == "5", 10);
+            Assert.Equal("5", nightsWatch.text);
+        }
+
+        [Fact]
         public void CustomChoicePickedInItsDialogIsAnsweredToTheRulesEngine()
         {
             var match = startMatch();
