@@ -252,14 +252,14 @@ namespace Iron.Tests
         }
 
         // A friend invites this player to a three-seat game with an AI; the invitation prompt is shown.
-        private GameDetails invited()
+        private GameDetails invited(IronGameConfiguration.Types.Expansions expansion = IronGameConfiguration.Types.Expansions.Base)
         {
             Boot();
             prompter = Prompter();
             server = CoreApplication.Instance.ScalableServerManager.Server;
             Add<GameInvitationListener>("Invitations", null, l => Set(l, "productAnimator", l.gameObject.AddComponent<Animator>()));
             Player friend = server.Connect(77, "Ann");
-            var iron = new IronGameConfiguration { IsFriendGame = true };
+            var iron = new IronGameConfiguration { IsFriendGame = true, ExpansionFlags = expansion };
             iron.AiPlayers.Add(new IronAIPlayer { Difficulty = 2 });
             var configuration = new GameConfiguration { Name = "Friends", FirstPlayer = 1, MaxPlayers = 3, Data = iron.ToByteString() };
             GameDetails game = server.EngageGameWithFriends(friend, configuration, new List<int> { me.WWWId, 0 });
@@ -276,6 +276,20 @@ namespace Iron.Tests
 
             Assert.True(Engine.RunUntil(() => server.Find(game.GameId).Status == GameStatus.StatusPlaying, 100));
             Assert.Equal(game.GameId, CoreApplication.Instance.ScalableServerManager.ServerConnection.SwitchedToGameId);
+        }
+
+        [Fact]
+        public void InvitationToAFeastForCrowsGameNotOwnedShowsTheProductAndStaysUnanswered()
+        {
+            GameDetails game = invited(IronGameConfiguration.Types.Expansions.FeastForCrows);
+            StoreTests.createStore();
+
+            Shown<FriendMatchInvitePromptBehaviour>(prompter).Event_Resolve(2);
+            Engine.RunUntil(() => false, 10);
+
+            var product = Finder.FindOrThrow<GameInvitationListener>().GetComponent<Animator>();
+            Assert.True(product.GetBool("On") && product.GetBool("AFFC"));
+            Assert.NotNull(server.Find(game.GameId).Invitation);
         }
 
         [Fact]

@@ -218,7 +218,7 @@ namespace Iron.Tests
         }
 
         [Fact]
-        public void SkirmishStartsWithTheSeatsAILevelsHouseAndExpansionChosen()
+        public void SkirmishStartsWithTheSeatsAILevelsHouseAndTidesOfBattleChosen()
         {
             createScreen(online: false, skirmish: true);
             list.RemoveSlot(5);
