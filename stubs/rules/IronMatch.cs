@@ -195,7 +195,7 @@ namespace IronCanis.match
                     entities.Introduce(msg.EntityID, msg.EntityName, msg.AttributeMap);
                     break;
                 case EntityMoved msg:
-                    entities[msg.DestinationID].AddChild(entities[msg.EntityID]);
+                    entities[msg.DestinationID].AddChild(entities[msg.EntityID], msg.PositionInParent);
                     break;
                 case EntityDestroyed msg:
                     entities.Remove(msg.EntityID);

@@ -137,10 +137,11 @@ namespace Iron.Tests
             Transform figure = areas.GetUnitTransform(tree[footman]);
             Assert.Equal(Vector3.zero, figure.position);
 
-            engine.Send(new EntityMoved { EntityID = footman, DestinationID = castleBlack });
+            add(engine, 105, castleBlack, "Garrison", IronAttributes.IronType.Factory((IronTypes?)IronTypes.Garrison));
+            engine.Send(new EntityMoved { EntityID = footman, DestinationID = castleBlack, PositionInParent = 0 });
             engine.Send(new AttributeModified { EntityID = castleBlack, Attribute = IronAttributes.Power.Factory((int?)2) });
             Assert.True(Engine.RunUntil(() => tree[castleBlack].GetAttribute(IronAttributes.Power).Value == 2, 600));
-            Assert.Same(tree[castleBlack], tree[footman].Parent);
+            Assert.Same(tree[footman], tree[castleBlack].Children[0]);
             Assert.Equal(new Vector3(1f, 0f, 1f), figure.position);
             Assert.Same(figure, areas.GetUnitTransform(tree[footman]));
 
@@ -283,6 +284,38 @@ namespace Iron.Tests
             Assert.True(Engine.RunUntil(() => !panel.combatActive, 20));
             Input.SetKey(KeyCode.Space, false);
             Assert.False(animator.gameObject.activeSelf);
+        }
+
+        // RemoveSupport and StealSupport weigh the support totals (strengths, not supporters) before and after
+        // their combat info change: a removal shows what the side lost, a steal what the attacker lost.
+        [Fact]
+        public void SupportSequencesShowTheStrengthTheCombatInfoChangeTookFromASide()
+        {
+            IronMatch engine = startMatch();
+            cameraRig();
+            CombatPresentation panel = combatPanel();
+            var animator = field<Animator>(panel, "combatAnimator");
+            TMP_Text adjustment = field<TMP_Text>(panel, "combatTotalAdjustment");
+            EntityID playmat = engine.Playmat.EntityID;
+            void combat(params int[] attacking) => engine.Send(new AttributeModified { EntityID = playmat, Attribute = IronAttributes.CombatInfo.Factory(
+                new CombatInfo { AttackingSupport = attacking.Select(amount => new SupportInfo { supportAmt = amount }).ToList() }) });
+            void sequence(int id, string name, params int[] attacking)
+            {
+                engine.Send(new SequenceStarted { SequenceID = new SequenceID(id), Name = name });
+                combat(attacking);
+                engine.Send(new SequenceEnded { SequenceID = new SequenceID(id) });
+            }
+            combat(2, 1);
+
+            sequence(1, "RemoveSupport", 1);
+            Assert.True(Engine.RunUntil(() => animator.GetBool("AbilityDebuffSupportL"), 20));
+            Assert.Equal("2", adjustment.text);
+            Assert.False(animator.GetBool("AbilityDebuffSupportR"));
+
+            combat(2, 1);
+            sequence(2, "StealSupport");
+            Assert.True(Engine.RunUntil(() => animator.GetBool("AbilityDebuffSupportStealL"), 20));
+            Assert.Equal("3", adjustment.text);
         }
 
         [Fact]
