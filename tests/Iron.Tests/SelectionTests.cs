@@ -97,15 +97,18 @@ namespace Iron.Tests
 
         private record PlaymatPhysicsInputScene(iron.match.input.PlaymatPhysicsInput Input, SelectionDialogs Dialogs)
         {
-            // A click on the board object that shows the entity.
-            public GameObject Click(EntityComponent entity)
+            // The board object that shows the entity.
+            public GameObject Show(EntityComponent entity)
             {
                 var shown = new GameObject(entity.EntityName).AddComponent<SubscriptionProvider>();
                 shown.transform.SetParent(Input.transform);
                 shown.Data = entity;
-                Input.OnPointerClick(new UnityEngine.EventSystems.PointerEventData(null) { rawPointerPress = shown.gameObject });
                 return shown.gameObject;
             }
+
+            public void Click(GameObject shown) => Input.OnPointerClick(new UnityEngine.EventSystems.PointerEventData(null) { rawPointerPress = shown });
+
+            public void Click(EntityComponent entity) => Click(Show(entity));
         }
 
         private static T dialog<T>(Action<T> wire = null) where T : SelectionDialog
@@ -312,6 +315,47 @@ namespace Iron.Tests
             } });
             Engine.RunUntil(() => nightsWatch.text == "5", 10);
             Assert.Equal("5", nightsWatch.text);
+        }
+
+        [Fact]
+        public void ClickOnNothingBacksOutOfThePickAndTheHintedAreaIsPickedInstead()
+        {
+            EntityID first = null, second = null, target = null, elsewhere = null;
+            var match = startMatch(board =>
+            {
+                first = piece(board, 50, board.Playmat.EntityID, IronCanis.data.IronTypes.Land);
+                second = piece(board, 51, board.Playmat.EntityID, IronCanis.data.IronTypes.Land);
+                target = piece(board, 52, board.Playmat.EntityID, IronCanis.data.IronTypes.Land);
+                elsewhere = piece(board, 53, board.Playmat.EntityID, IronCanis.data.IronTypes.Land);
+            }, new IronPlayerMatchInitData("Stark", new AccountID(1)) { StartingHouse = IronCanis.data.FamilyHouses.Stark });
+            var board = scene();
+            var entities = match.MatchData.AnimationEntities;
+            var secondShown = board.Show(entities[second]);
+            var hint = secondShown.AddComponent<Animator>();
+            PromptTests.Set(secondShown.AddComponent<SelectionEntity>(), "hintAnimator", hint);
+            Networking.selection.targetinformation.TargetInformation[] toTarget() => new[]
+            {
+                new Networking.selection.targetinformation.EntityListTargetInformation { ValidTargets = new[] { target }, MinimumToSelect = 1, NumberToSelect = 1 },
+            };
+
+            match.Match.Send(new SelectionWithTargetsRequired
+            {
+                GameID = match.Match.GameID, Counter = 2, TargetType = "Raid", TargetMap = { [first] = toTarget(), [second] = toTarget() },
+            });
+            var provider = solnerex.core.Finder.FindOrThrow<SelectionProvider>();
+            Engine.RunUntil(() => provider.CurrentChoice != null, 20);
+            Engine.Step();
+            Assert.True(hint.GetBool("IsHinted"));
+            board.Click(entities[first]);
+            Assert.IsType<iron.match.selection.nodes.EntityListTargetInformationNode>(provider.CurrentChoice);
+            board.Click(entities[elsewhere]);
+            Assert.Same(provider.CurrentOffer, provider.CurrentChoice);
+            board.Click(secondShown);
+            board.Click(entities[target]);
+
+            var answer = Assert.IsType<SelectionWithTargets>(match.Match.Written.Single());
+            Assert.Equal(second, answer.Selection);
+            Assert.Equal(new[] { target }, Assert.IsType<Networking.selection.targetresponse.EntityListTargetResponse>(answer.Responses.Single()).Selections);
         }
 
         [Fact]

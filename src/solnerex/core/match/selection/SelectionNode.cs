@@ -36,12 +36,13 @@ namespace solnerex.core.match.selection
 
 		protected abstract void clearState();
 
+		/// <summary>
+		/// Entering always clears, so a node's Version is 1 when it is first seen and views that
+		/// cache the version recompute on each entry.
+		/// </summary>
 		public virtual void Enter(bool fromCancel)
 		{
-			if (hasClearableState)
-			{
-				clearState();
-			}
+			clearState();
 			enter(fromCancel);
 		}
 
