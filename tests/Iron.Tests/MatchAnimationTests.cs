@@ -27,6 +27,7 @@ using UnityEngine.EventSystems;
 using UnityEngine.UI;
 using Canis.utils.localization;
 using solnerex.core.animation;
+using solnerex.core.prefabs.implementations.byflavor;
 using UnityEngine;
 using Xunit;
 using static Iron.Tests.PromptTests;
@@ -316,6 +317,31 @@ namespace Iron.Tests
             sequence(2, "StealSupport");
             Assert.True(Engine.RunUntil(() => animator.GetBool("AbilityDebuffSupportStealL"), 20));
             Assert.Equal("3", adjustment.text);
+        }
+
+        // An area's power transition plays the lasting house-control effect before the power change only while
+        // the area is in net power; a lost power's change effect goes once it has played.
+        [Fact]
+        public void PowerTransitionShowsTheHouseControlEffectOnlyForAnAreaInNetPower()
+        {
+            IronMatch engine = startMatch();
+            EntityID gained = add(engine, 101, engine.Playmat.EntityID, "Winterfell", IronAttributes.IsInNetPower.Factory((bool?)true));
+            EntityID lost = add(engine, 102, engine.Playmat.EntityID, "Karhold", IronAttributes.IsInNetPower.Factory((bool?)false));
+            var effects = new GameObject("Effects");
+            effects.SetActive(false);
+            Set(effects.AddComponent<PrefabByFlavorLoader>(), "resourceFolder", "FX");
+            Set(effects.AddComponent<EffectLookup>(), "loader", effects.GetComponent<PrefabByFlavorLoader>());
+            effects.SetActive(true);
+            var areas = new GameObject("Areas").AddComponent<AreaEntities>();
+            foreach (var (id, area) in new[] { (1, lost), (2, gained) })
+            {
+                engine.Send(new SequenceStarted { SequenceID = new SequenceID(id), Name = "ShowAreaPowerTransition", Attributes = attributes(IronAttributes.EntityIDAttribute.Factory(area)) });
+                engine.Send(new SequenceEnded { SequenceID = new SequenceID(id) });
+            }
+            Engine.RunUntil(() => false, 20);
+
+            Assert.Equal(new[] { "HouseControl(Clone) +1", "PowerChange(Clone) +1" },
+                areas.GetComponentsInChildren<PowerChangeRenderer>().Select(fx => fx.name + " " + fx.GetComponent<TMP_Text>().text));
         }
 
         [Fact]
