@@ -16,6 +16,8 @@ using iron.match.create;
 using IronCanis.match;
 using Canis.utils.ids;
 using solnerex.core;
+using solnerex.core.device;
+using iron.util;
 using IronCanis.data;
 using IronCanis.networking.protobuf;
 using solnerex.core.animation;
@@ -232,6 +234,26 @@ namespace Iron.Tests
             Assert.Equal(new[] { (new AccountID(me.WWWId), FamilyHouses.Stark), (new AccountID(), FamilyHouses.Lannister) }, started.ironPlayers.Select(p => (p.accountID, p.StartingHouse)));
             Assert.Equal(started.gameID._ID, started.randomSeed);
             Assert.Null(template.ironPlayers[0].accountID);
+        }
+
+        [Fact]
+        public void SavedCampaignResumesWithTheSavedGameAndTheSavedAIAccountsOnTheirHouses()
+        {
+            new GameObject("CoreApplication").AddComponent<SOLNEREXCoreApplication>();
+            var saved = new IronGameState { GameId = 55, Configuration = new IronGameConfiguration() };
+            saved.Configuration.AiPlayers.Add(new IronAIPlayer { AccountId = 9, House = House.Lannister });
+            Directory.CreateDirectory(Path.GetDirectoryName(IronPaths.GetGamePath("Campaign02")));
+            File.WriteAllBytes(IronPaths.GetGamePath("Campaign02"), saved.ToByteArray());
+            var template = new IronMatchInitData(new GameID(0)) { scenarioID = "Campaign02" };
+            template.AddIronPlayer(new IronPlayerMatchInitData("Me", null) { StartingHouse = FamilyHouses.Stark });
+            template.AddIronPlayer(new IronPlayerMatchInitData(1) { StartingHouse = FamilyHouses.Lannister });
+            Add<IronMatchProvider>("Matches", null, p => { p.matches = new List<IronMatchInitData>(); p.campaigns = new List<IronMatchInitData> { template }; });
+            Engine.Step();
+
+            IronMatchInitData started = Played(() => Add<CreatePreludeMatchController>("Prelude").StartPreludeMatch("Campaign02"));
+
+            Assert.Equal((55L, 55, true, "True"), (started.gameID._ID, started.randomSeed, started.IsReconnect, started.ValueForOption("isCampaign", "")));
+            Assert.Equal(new[] { new AccountID(DeviceUniqueIdentifier.ID.GetHashCode()), new AccountID(9) }, started.ironPlayers.Select(p => p.accountID));
         }
 
         [Fact]
