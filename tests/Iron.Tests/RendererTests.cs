@@ -23,6 +23,8 @@ using iron.match.renderers.area;
 using iron.match.renderers.cards;
 using iron.match.renderers.endgame;
 using iron.match.renderers.player;
+using iron.moz;
+using iron.match.renderers.phase;
 using iron.match.renderers.strategicview;
 using iron.match.renderers.tracks;
 using IronCanis.data;
@@ -480,6 +482,52 @@ namespace Iron.Tests
                 .Select(r => r.Find("Description").GetComponent<TMP_Text>().text + "=" + r.Find("Strength").GetComponent<TMP_Text>().text).ToArray();
             Assert.Equal(new[] { "tooltip.combat.info.UnitFootman=2", "tooltip.combat.info.MarchOrder=1" }, rows(attacker));
             Assert.Equal(new[] { "tooltip.combat.info.UnitKnight=2", "tooltip.combat.info.Support=1" }, rows(defender));
+        }
+
+        [Fact]
+        public void PhaseStingerAndSubPhaseIconsFollowThePlaymatsPhase()
+        {
+            IronBaseMatch match = startMatch();
+            EntityComponent playmat = match.MatchData.AnimationEntities.Playmat;
+            var starkSprite = new Sprite();
+            var stinger = new GameObject("Phase", typeof(Animator), typeof(TextMeshProUGUI));
+            var label = new GameObject("Label").AddComponent<TextMeshProUGUI>();
+            Image[] icons = Enumerable.Range(0, 3).Select(i => new GameObject("Icon" + i).AddComponent<Image>()).ToArray();
+            ActionSubPhaseRenderer subPhases = draw<ActionSubPhaseRenderer>(playmat, r =>
+            {
+                Set(r, "animator", r.gameObject.AddComponent<Animator>());
+                Set(r, "spritePairs", new[] { new HouseSpritePair { House = FamilyHouses.Stark, HouseSprite = starkSprite } });
+                Set(r, "subPhaseIcons", icons.ToList());
+                Set(r, "planningSubPhaseSprites", new List<Sprite> { new Sprite(), new Sprite() });
+                Set(r, "tooltips", icons.Select(i => i.gameObject.AddComponent<TextMoz>()).ToList());
+            });
+            PhaseRenderer phase = draw<PhaseRenderer>(playmat, r =>
+            {
+                Set(r, "phaseLocKeys", new[] { "phase.westeros", "phase.planning", "phase.action" });
+                Set(r, "tmpText", label);
+                Set(r, "stingerText", stinger.GetComponent<TMP_Text>());
+                Set(r, "phaseAnimator", stinger.GetComponent<Animator>());
+                Set(r, "subPhaseRenderer", subPhases);
+            });
+            Engine.Step();
+
+            void modify(IAttribute attribute) => match.Match.Send(new AttributeModified { EntityID = playmat.EntityID, Attribute = attribute });
+            modify(IronAttributes.Phase.Factory(1));
+            modify(IronAttributes.ActionSubPhase.Factory(0));
+            Engine.RunUntil(() => false, 4);
+
+            Animator animator = stinger.GetComponent<Animator>();
+            Assert.Equal("phase.planning", stinger.GetComponent<TMP_Text>().text);
+            Assert.True(animator.GetBool("PlanningPhase"));
+            Assert.False(animator.GetBool("WesterosPhase"));
+            Assert.Equal(2, subPhases.GetComponent<Animator>().GetInteger("SubPhaseIcons"));
+            Assert.Equal(1, subPhases.GetComponent<Animator>().GetInteger("SubPhaseGlow"));
+            // The stinger's animation puts its text on the label and the planning icons in the lineup, the local house first.
+            phase.Event_UpdatePhaseText();
+            phase.Event_SetSubPhaseIcons(1);
+            Assert.Equal("phase.planning", label.text);
+            Assert.Same(starkSprite, icons[0].sprite);
+            Assert.Equal("tooltip.phases.planning.raven", icons[2].GetComponent<TextMoz>().Tooltip);
         }
     }
 }
