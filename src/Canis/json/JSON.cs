@@ -1,12 +1,30 @@
+using System.Linq;
 using System.Text.Json;
+using Canis.attributes;
 
 namespace Canis.json
 {
 	public static class JSON
 	{
+		/// <summary>
+		/// Ids are written as their number and localizable texts as their key and values.
+		/// </summary>
+		internal static readonly JsonSerializerOptions Options = new JsonSerializerOptions
+		{
+			Converters = { new TypedIDConverter(), new LocalizableTextConverter() },
+		};
+
+		/// <summary>
+		/// A set of attributes is written as its values by their definitions' keys (the form
+		/// SerializableAttributes reads back).
+		/// </summary>
 		public static string ToJSON(object value)
 		{
-			return JsonSerializer.Serialize(value);
+			if (value is ReadOnlyAttributes attributes)
+			{
+				value = attributes.ToDictionary(attribute => attribute.Name, attribute => attribute.Value);
+			}
+			return JsonSerializer.Serialize(value, Options);
 		}
 
 		/// <summary>
@@ -16,7 +34,7 @@ namespace Canis.json
 		{
 			try
 			{
-				value = JsonSerializer.Deserialize<T>(json);
+				value = JsonSerializer.Deserialize<T>(json, Options);
 			}
 			catch (JsonException)
 			{

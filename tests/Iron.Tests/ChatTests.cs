@@ -1,0 +1,396 @@
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using AsmodeeNet.Foundation;
+using AsmodeeNet.Network.ScalableServer.Chat;
+using Canis.attributes;
+using Canis.json;
+using Canis.messages.effect;
+using Canis.messages.sequence;
+using Canis.utils.ids;
+using com.daysofwonder;
+using com.daysofwonder.async;
+using Google.Protobuf;
+using iron.asmodee;
+using iron.camera;
+using iron.chat;
+using iron.chat.buttons;
+using iron.chat.renderers;
+using iron.match;
+using iron.match.commands;
+using iron.match.entities;
+using iron.match.input;
+using iron.match.renderers.player;
+using IronCanis.data;
+using IronCanis.data.attributes;
+using IronCanis.match;
+using IronCanis.networking.messages;
+using IronCanis.networking.messages.effect;
+using IronCanis.networking.protobuf;
+using solnerex.core;
+using solnerex.core.commands;
+using TMPro;
+using UnityEngine;
+using UnityEngine.UI;
+using Xunit;
+using static Iron.Tests.PromptTests;
+
+namespace Iron.Tests
+{
+    public class ChatTests : IDisposable
+    {
+        private static readonly AccountID me = new AccountID(7);
+        private static readonly AccountID ai = new AccountID(8);
+        private MainChatFeed chatFeed;
+        private HistoryLogFeed historyFeed;
+        private AllianceLogFeed allianceFeed;
+
+        public ChatTests()
+        {
+            Engine.Reset();
+            Application.persistentDataPath = Path.Combine(Path.GetTempPath(), "iron-tests-" + Guid.NewGuid().ToString("N"));
+            // As the game's init does, so game logs read from JSON know their attributes.
+            AttributeDefinitions.Initialize(IronAttributes.Definitions);
+        }
+
+        public void Dispose()
+        {
+            Engine.Reset();
+            // As the end of a match does.
+            AllianceMessenger.Cleanup();
+        }
+
+        private static IronBaseMatch startCampaign()
+        {
+            MatchTests.boot();
+            var initData = new IronMatchInitData(new GameID(3)) { scenarioID = "Campaign01" };
+            initData.AddIronPlayer(new IronPlayerMatchInitData("Me", me) { StartingHouse = FamilyHouses.Stark });
+            initData.AddIronPlayer(new IronPlayerMatchInitData(1, ai) { StartingHouse = FamilyHouses.Lannister });
+            CommandUtil.Execute(new StartOfflineMatch(initData, me));
+            return MatchTests.playmat();
+        }
+
+        private static GameObject inactive(string name)
+        {
+            var go = new GameObject(name);
+            go.SetActive(false);
+            return go;
+        }
+
+        // The chat feed: each message a copy of an item showing name, time and text.
+        private static MainChatFeed mainFeed(int limit)
+        {
+            var item = inactive("Item").AddComponent<AsmodeeChatItem>();
+            foreach (var field in new[] { "usernameText", "timestampText", "messageText" })
+            {
+                var text = new GameObject(field).AddComponent<TextMeshProUGUI>();
+                text.transform.SetParent(item.transform);
+                Set(item, field, text);
+            }
+            var feed = new GameObject("ChatFeed").AddComponent<MainChatFeed>();
+            Set(feed, "chatTemplate", item);
+            Set(feed, "contentRoot", feed.transform);
+            Set(feed, "chatLimit", limit);
+            return feed;
+        }
+
+        // The shared parts of a chat menu, set before it is enabled.
+        private static T menu<T>(MainChatFeed feed) where T : ChatMenu
+        {
+            var go = inactive("Chat");
+            var menu = go.AddComponent<T>();
+            Set(menu, "mainChatFeed", feed);
+            Set(menu, "chatInput", go.AddComponent<TMP_InputField>());
+            Set(menu, "sendMessageButton", go.AddComponent<Button>());
+            Set(menu, "chatInterpreters", go.GetComponents<Interpreter>());
+            return menu;
+        }
+
+        // A log entry: a provider whose GameLogRenderer shows the entry's text.
+        private static SubscriptionProvider logEntry()
+        {
+            var go = inactive("Entry");
+            Set(go.AddComponent<GameLogRenderer>(), "logText", go.AddComponent<TextMeshProUGUI>());
+            return go.AddComponent<SubscriptionProvider>();
+        }
+
+        // The playmat's chat panel as the scene holds it.
+        private PlaymatChatMenu chatPanel()
+        {
+            var panel = menu<PlaymatChatMenu>(chatFeed = mainFeed(50));
+            Set(panel, "animator", panel.gameObject.AddComponent<Animator>());
+            Set(panel, "allianceToggle", panel.gameObject.AddComponent<Toggle>());
+            historyFeed = new GameObject("History").AddComponent<HistoryLogFeed>();
+            Set(historyFeed, "contentRoot", historyFeed.transform);
+            Set(historyFeed, "logPrefab", logEntry());
+            allianceFeed = new GameObject("Alliance").AddComponent<AllianceLogFeed>();
+            Set(allianceFeed, "contentRoot", allianceFeed.transform);
+            var entry = logEntry();
+            foreach (var field in new[] { "localNotificationPrefab", "warnOfThreatHousePrefab", "warnOfThreatRegionPrefab", "pactFormedPrefab", "pactBrokenPrefab", "allianceRequestPrefab", "supportRequestPrefab", "allianceResponsePrefab" })
+            {
+                Set(allianceFeed, field, entry);
+            }
+            Set(panel, "historyLogFeed", historyFeed);
+            Set(panel, "allianceLogFeed", allianceFeed);
+            Set(panel, "allianceActionHandlers", new List<AllianceActionHandler>());
+            panel.gameObject.SetActive(true);
+            return panel;
+        }
+
+        // What a feed shows once its entries have drawn (on the next frame).
+        private static string[] texts(Component feed)
+        {
+            Engine.Step();
+            return feed.GetComponentsInChildren<TMP_Text>().Select(t => t.text).ToArray();
+        }
+
+        private static GameLogMessage log(string text, LogTypes type, AccountID requester, AccountID receiver, string flavor = null, int version = 0) =>
+            new GameLogMessage().WithLogText(text).WithLogType(type).WithRequester(requester).WithReceiver(receiver).WithFlavor(flavor).WithVersion(version).WithID(5);
+
+        // The rules engine sends game log effects in a sequence, as the server would.
+        private static void serverLogs(IronBaseMatch match, params GameLogMessage[] logs)
+        {
+            match.Match.Send(new SequenceStarted { SequenceID = new SequenceID(9), Name = "GameLog", Attributes = new MutableAttributes() });
+            foreach (var message in logs)
+            {
+                match.Match.Send(new EffectPlayed { EffectMessage = new GameLogEffectMessage { message = message } });
+            }
+            match.Match.Send(new SequenceEnded { SequenceID = new SequenceID(9) });
+        }
+
+        private static string[] written(IronBaseMatch match) =>
+            match.Match.Written.OfType<IronGameLogMessage>().Select(w => w.message.GetFlavor() ?? w.message.GetText()).ToArray();
+
+        // Issue 8 job 1: the lobby chat shows what arrives (name cut, time, text), pins the welcome message,
+        // drops game logs and playmat chat, reuses its oldest item past the limit.
+        [Fact]
+        public void LobbyChatShowsArrivingMessagesPinsTheWelcomeAndReusesItemsPastTheLimit()
+        {
+            new GameObject("CoreApplication").AddComponent<SOLNEREXCoreApplication>();
+            var feed = mainFeed(1);
+            menu<LobbyChatMenu>(feed).gameObject.SetActive(true);
+            var chat = CoreApplication.Instance.ScalableServerManager.ChatWorkflow;
+
+            chat.Post(new ChatEntryRaw { Text = "hi", PlayerName = "AVeryLongPlayerNameIndeed", GlobalPlayerID = 41 });
+            chat.Post(new ChatEntryRaw { Text = "Welcome", PlayerName = "Server", CodeSystem = 1 });
+            chat.Post(new ChatEntryRaw { Text = "log", PlayerName = "Bo", CodeSystem = 303 });
+            chat.Post(new ChatEntryRaw { Text = "playmat", PlayerName = "Bo", CodeSystem = 304 });
+            chat.Post(new ChatEntryRaw { Text = "Welcome again", PlayerName = "Server", CodeSystem = 9 });
+            Assert.Equal(new[] { "Server", DateTime.Now.ToString("HH:mm"), "Welcome", "AVeryLongPlayerNa...", DateTime.Now.ToString("HH:mm"), "hi" }, texts(feed));
+
+            chat.Post(new ChatEntryRaw { Text = "again", PlayerName = "Bo", GlobalPlayerID = 42 });
+            Assert.Equal(new[] { "Welcome", "again" }, feed.GetComponentsInChildren<AsmodeeChatItem>().Select(i => i.GetComponentsInChildren<TMP_Text>()[2].text));
+        }
+
+        // Issue 8 job 2: opening the panel plays its animation and takes the camera keys; feeds switch;
+        // players' chat reaches the chat feed and raises a new message, game logs (303) are routed.
+        [Fact]
+        public void PlaymatChatPanelOpensOverTheCameraAndTakesPlayerChatAndGameLogs()
+        {
+            var match = startCampaign();
+            CoreApplication.Instance.OAuthGate.SignIn(new AsmodeeNet.Network.User { UserId = 40, LoginName = "Me" });
+            new GameObject("CutScenes").AddComponent<cutscenes.CutSceneManager>();
+            new GameObject("Camera").AddComponent<Camera>();
+            var rig = inactive("Rig");
+            var camera = rig.AddComponent<CameraControlProvider>();
+            Set(camera, "targetCamera", Finder.FindOrThrow<Camera>());
+            Set(camera, "zoomLevels", new[] { 0.5f });
+            Set(camera, "startingZoomLevel", 0);
+            new GameObject("Playmat").AddComponent<PlaymatPhysicsInput>();
+            rig.SetActive(true);
+            var panel = chatPanel();
+            var raised = new List<PlaymatChatMenu.MessageType>();
+            panel.OnNewMessageReceived += (type, message) => raised.Add(type);
+
+            panel.ToggleVisibility();
+            Assert.True(panel.IsVisible);
+            Assert.True(camera.BlockKeyAndZoom);
+            panel.Event_SetActiveFeedHistory(true);
+            Assert.Equal(PlaymatChatMenu.Feed.History, panel.ActiveFeed);
+
+            var chat = CoreApplication.Instance.ScalableServerManager.ChatWorkflow;
+            chat.Post(new ChatEntryRaw { Text = "hello", PlayerName = "Bo", GlobalPlayerID = 41, CodeSystem = 304, GameID = 3 });
+            chat.Post(new ChatEntryRaw { Text = JSON.ToJSON(log("Bo warns you", LogTypes.Private, ai, me)), GlobalPlayerID = 41, CodeSystem = 303, GameID = 3 });
+            Assert.Equal("hello", texts(chatFeed)[2]);
+            Assert.Equal(new[] { "Bo warns you" }, texts(allianceFeed));
+            Assert.Equal(new[] { PlaymatChatMenu.MessageType.Chat, PlaymatChatMenu.MessageType.Alliance }, raised);
+
+            panel.ToggleVisibility();
+            Assert.False(panel.IsVisible);
+            Assert.False(camera.BlockKeyAndZoom);
+        }
+
+        // Issue 8 job 2: joining an online game restores its chat and replays its game logs in version order.
+        [Fact]
+        public void JoiningAnOnlineGameRestoresItsChatAndReplaysItsGameLogsInVersionOrder()
+        {
+            MatchTests.boot();
+            var server = CoreApplication.Instance.ScalableServerManager;
+            server.AuthenticationWorkflow.SignIn(new AsmodeeNet.Network.User { UserId = 40, LoginName = "Me" });
+            var players = new List<Player> { new Player { Id = 1, WWWId = 41, Name = "Host" }, new Player { Id = 2, WWWId = 40, Name = "Me" } };
+            CommandUtil.Execute(new StartOnlineMatch(77, players, false, new GameConfiguration { FirstPlayer = 1, Data = new IronGameConfiguration().ToByteString() }));
+            var match = MatchTests.playmat();
+            var local = match.GetLocalPlayerEntity().OwningPlayerID;
+            var host = new AccountID(1);
+            server.ChatWorkflow.Post(new ChatEntryRaw { Text = JSON.ToJSON(log("Host and Me are allied", LogTypes.Public, host, local, "AlliancePactFormed", 3)), CodeSystem = 303, GameID = 77 });
+            server.ChatWorkflow.Post(new ChatEntryRaw { Text = "hello", PlayerName = "Host", GlobalPlayerID = 41, CodeSystem = 304, GameID = 77 });
+            server.ChatWorkflow.Post(new ChatEntryRaw { Text = JSON.ToJSON(log("Host asks for an alliance", LogTypes.Private, host, local, "RequestAlliance", 2)), CodeSystem = 303, GameID = 77 });
+
+            chatPanel();
+            Engine.RunUntil(() => texts(allianceFeed).Length == 2, 30);
+
+            Assert.Equal("hello", texts(chatFeed)[2]);
+            Assert.Equal(new[] { "Host asks for an alliance", "Host and Me are allied" }, texts(allianceFeed));
+            Assert.Equal(new[] { "RequestAlliance", "AlliancePactFormed" }, written(match));
+            Assert.True(AllianceMessenger.IsInPact(local, host, AllianceMessenger.PactType.Alliance));
+        }
+
+        // Issue 8 job 3 / issue 10 job 4: game log effects from the rules engine are routed by the chat menu:
+        // announcements to the history feed with house icons, public logs and one's own private ones to the
+        // alliance feed; an AI accepting an alliance forms the pact through the rules engine.
+        [Fact]
+        public void GameLogEffectsReachTheFeedsOfTheirReadersAndAnAIAcceptanceFormsThePact()
+        {
+            var match = startCampaign();
+            chatPanel();
+            var announcement = log($"{FamilyHouses.Stark} takes Winterfell", LogTypes.PublicAnnouncement, null, null);
+            announcement.Has(IronAttributes.GameLogPlayers, new List<FamilyHouses> { FamilyHouses.Stark });
+
+            serverLogs(match, announcement, log("Lannister accepts", LogTypes.Private, ai, me, "AcceptAlliance"), log("to the AI", LogTypes.Private, me, ai));
+            Engine.RunUntil(() => written(match).Length == 1, 30);
+
+            Assert.Equal(new[] { $"<sprite=9>{FamilyHouses.Stark} takes Winterfell" }, texts(historyFeed));
+            Assert.Equal(new[] { "Lannister accepts" }, texts(allianceFeed));
+            Assert.Equal(new[] { "AlliancePactFormed" }, written(match));
+        }
+
+        // Issue 8 job 4: proposing an alliance picks an opponent on the player HUD and sends the request; a
+        // request that arrives is pending until answered from its context menu, whose answer forms the pact.
+        [Fact]
+        public void AllianceIsProposedToAPickedOpponentAndAnArrivingRequestIsAnsweredFromItsContextMenu()
+        {
+            var match = startCampaign();
+            new GameObject("Playmat").AddComponent<PlaymatPhysicsInput>();
+            new GameObject("Areas").AddComponent<AreaEntities>();
+            var panel = chatPanel();
+            var list = inactive("Players").AddComponent<PlayerList>();
+            var localRow = new GameObject("Me").AddComponent<SubscriptionProvider>();
+            localRow.Data = match.GetLocalPlayerEntity();
+            var row = new GameObject("Opponent").AddComponent<ButtonClickInterceptor>();
+            Set(list, "localPlayerProvider", localRow);
+            Set(list, "playerRenderers", new[] { row.gameObject.AddComponent<SubscriptionProvider>() });
+            list.gameObject.SetActive(true);
+            var go = inactive("Propose");
+            var propose = go.AddComponent<RequestAllianceAction>();
+            Set(propose, "toggle", go.AddComponent<Toggle>());
+            Set(propose, "pactType", AllianceMessenger.PactType.Alliance);
+            Set(propose, "prompt", go.AddComponent<TextMeshProUGUI>());
+            Set(propose, "promptAnimator", go.AddComponent<Animator>());
+            go.SetActive(true);
+            Engine.Step();
+
+            propose.Event_WaitForSelection(true);
+            Engine.RunUntil(() => row.Intercepted != null, 10);
+            Assert.Equal(PlaymatChatMenu.Feed.Alliance, panel.ActiveFeed);
+            row.Event_OnClick();
+            Engine.RunUntil(() => written(match).Length == 2, 10);
+            Assert.Equal(new[] { "AllianceRequestSent", "RequestAlliance" }, written(match));
+
+            serverLogs(match, log("Lannister asks", LogTypes.Private, ai, me, "RequestAlliance"));
+            Engine.RunUntil(() => texts(allianceFeed).Length == 1, 30);
+            Assert.True(AllianceMessenger.HasPendingPactRequest(me, ai, AllianceMessenger.PactType.Alliance));
+            var context = new GameObject("Context");
+            context.transform.SetParent(new GameObject("Canvas").AddComponent<CanvasScaler>().transform);
+            var contextMenu = context.AddComponent<AllianceContextMenu>();
+            contextMenu.Event_SetContextData(allianceFeed.GetComponentsInChildren<SubscriptionProvider>().Single());
+            contextMenu.Event_SetChoice(0);
+            Assert.Equal(new[] { "AcceptAlliance", "AllianceRequestAccepted", "AlliancePactFormed" }, written(match).Skip(2));
+        }
+
+        // Issue 8 job 5: with the panel closed, an alliance message lights the chat button's alliance icon
+        // (acknowledging it opens the alliance feed); with the panel open on another feed it lights the tab.
+        [Fact]
+        public void AllianceMessagesLightTheChatButtonWhenClosedAndTheAllianceTabWhenOpenElsewhere()
+        {
+            var match = startCampaign();
+            var panel = chatPanel();
+            var button = inactive("ChatButton").AddComponent<ChatButtonNotificationRenderer>();
+            var buttonAnimator = button.gameObject.AddComponent<Animator>();
+            Set(button, "animator", buttonAnimator);
+            Set(button, "chatNotification", inactive("ChatIcon"));
+            var allianceIcon = new GameObject("AllianceIcon");
+            allianceIcon.SetActive(false);
+            Set(button, "allianceNotification", allianceIcon);
+            button.gameObject.SetActive(true);
+            var tab = inactive("Tab").AddComponent<AllianceTabNotificationRenderer>();
+            var tabAnimator = tab.gameObject.AddComponent<Animator>();
+            Set(tab, "animator", tabAnimator);
+            tab.gameObject.SetActive(true);
+
+            serverLogs(match, log("Lannister asks", LogTypes.Private, ai, me, "RequestAlliance"));
+            Engine.RunUntil(() => buttonAnimator.GetBool("CTA"), 30);
+            Assert.True(allianceIcon.activeSelf);
+            Assert.False(tabAnimator.GetBool("CTA"));
+            button.Event_NotificationAcknowledged();
+            Assert.False(buttonAnimator.GetBool("CTA") || allianceIcon.activeSelf);
+            panel.Event_PlaymatChatOpened();
+            Assert.Equal(PlaymatChatMenu.Feed.Alliance, panel.ActiveFeed);
+
+            panel.GetComponent<Animator>().SetBool("ChatOn", true);
+            panel.ChangeFeed(PlaymatChatMenu.Feed.Chat);
+            serverLogs(match, log("Lannister asks again", LogTypes.Private, ai, me, "RequestAlliance").WithID(6));
+            Engine.RunUntil(() => tabAnimator.GetBool("CTA"), 30);
+            tab.Event_NotificationAcknowledged();
+            Assert.False(tabAnimator.GetBool("CTA"));
+        }
+
+        // Issue 8 job 6: offline, the chat is hidden and the history feed shown.
+        [Fact]
+        public void OfflineMatchHidesTheChatAndShowsTheHistoryFeed()
+        {
+            startCampaign();
+            var go = inactive("ChatLayout");
+            var init = go.AddComponent<MatchTypeChatInitializer>();
+            var chatToggle = new GameObject("ChatToggle").AddComponent<Toggle>();
+            var historyToggle = new GameObject("HistoryToggle").AddComponent<Toggle>();
+            var chatScroll = new GameObject("ChatScroll");
+            var historyScroll = inactive("HistoryScroll");
+            var input = new GameObject("Input");
+            Set(init, "chatButtonToggle", chatToggle);
+            Set(init, "historyButtonToggle", historyToggle);
+            Set(init, "chatScrollRect", chatScroll);
+            Set(init, "historyScrollRect", historyScroll);
+            Set(init, "chatInput", input);
+            go.SetActive(true);
+            Engine.Step();
+
+            Assert.False(chatToggle.gameObject.activeSelf || chatScroll.activeSelf || input.activeSelf);
+            Assert.True(historyToggle.isOn && historyScroll.activeSelf);
+        }
+
+        // Issue 10 job 4: restoring a game replays its AI pacts into the alliance messenger: formed, then broken.
+        [Fact]
+        public void RestoreAIAlliancesSequenceFormsAndBreaksTheStoredPacts()
+        {
+            var match = startCampaign();
+            chatPanel();
+            var logs = new List<GameLogMessage>
+            {
+                log("allied", LogTypes.Public, ai, me, "AlliancePactFormed"),
+                log("support", LogTypes.Public, ai, me, "SupportPactFormed").WithID(6),
+                log("broken", LogTypes.Public, me, ai, "AlliancePactBroken").WithID(7),
+            };
+            var attributes = new MutableAttributes();
+            attributes.Has(IronAttributes.GameLogs, logs);
+
+            match.Match.Send(new SequenceStarted { SequenceID = new SequenceID(4), Name = "RestoreAIAlliances", Attributes = attributes });
+            match.Match.Send(new SequenceEnded { SequenceID = new SequenceID(4) });
+            Engine.RunUntil(() => texts(allianceFeed).Length == 3, 30);
+
+            Assert.False(AllianceMessenger.IsInPact(me, ai, AllianceMessenger.PactType.Alliance));
+            Assert.True(AllianceMessenger.IsInPact(ai, me, AllianceMessenger.PactType.Support));
+            Assert.Contains(ai, AllianceMessenger.GetPlayerPactForType(me, AllianceMessenger.PactType.Alliance).Broken);
+        }
+    }
+}
