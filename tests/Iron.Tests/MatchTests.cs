@@ -105,12 +105,13 @@ namespace Iron.Tests
             return new GameObject("Settings").AddComponent<IronSettingsMenu>();
         }
 
-        private static IronBaseMatch startCampaign()
+        internal static IronBaseMatch startCampaign(Action<IronMatchInitData> setUp = null)
         {
             boot();
             var initData = new IronMatchInitData(new GameID(3)) { scenarioID = "Campaign01" };
             initData.AddIronPlayer(new IronPlayerMatchInitData("Me", local) { StartingHouse = FamilyHouses.Stark });
             initData.AddIronPlayer(new IronPlayerMatchInitData(1, new AccountID(8)) { StartingHouse = FamilyHouses.Lannister });
+            setUp?.Invoke(initData);
             CommandUtil.Execute(new StartOfflineMatch(initData, local));
             return playmat();
         }

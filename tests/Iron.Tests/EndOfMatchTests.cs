@@ -1,0 +1,189 @@
+using System;
+using System.Collections;
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using AsmodeeNet.Foundation;
+using Canis.attributes;
+using Canis.messages;
+using Canis.messages.effect;
+using Canis.utils.ids;
+using iron.camera;
+using iron.match;
+using iron.match.entities;
+using iron.match.input;
+using iron.match.renderers.endgame;
+using iron.match.ui;
+using iron.moz;
+using IronCanis.data;
+using IronCanis.data.attributes;
+using IronCanis.match;
+using IronCanis.networking.messages;
+using IronCanis.networking.messages.effect;
+using solnerex.core;
+using TMPro;
+using UnityEngine;
+using UnityEngine.UI;
+using Xunit;
+using static Iron.Tests.LandingTests;
+using static Iron.Tests.PromptTests;
+
+namespace Iron.Tests
+{
+    public class EndOfMatchTests : IDisposable
+    {
+        private static readonly AccountID me = new AccountID(7);
+        private static readonly AccountID them = new AccountID(8);
+
+        public EndOfMatchTests()
+        {
+            Engine.Reset();
+            Application.persistentDataPath = Path.Combine(Path.GetTempPath(), "iron-tests-" + Guid.NewGuid().ToString("N"));
+        }
+
+        public void Dispose()
+        {
+            Engine.Reset();
+        }
+
+        // An area's victory effect, as the area's renderers play it.
+        public class Sweep : MonoBehaviour, IVictoryRenderer
+        {
+            public int Played;
+
+            public IEnumerator Play()
+            {
+                Played++;
+                yield return null;
+            }
+        }
+
+        private static PlayerResults result(AccountID account, int castles, int land = 0, bool won = false) =>
+            new PlayerResults { accountID = account, castles = castles, totalLand = land, didWin = won };
+
+        private static void send(IronBaseMatch match, object effect) =>
+            match.Match.Send(new EffectPlayed { GameID = match.Match.GameID, EffectMessage = effect });
+
+        // The end-game prompt as the playmat scene holds it: four player panels, the list and its row prefab.
+        private static EndGamePrompt endGamePrompt(out Transform list, out List<SubscriptionProvider> panels)
+        {
+            new GameObject("Moz").tag = "MozParent2D";
+            var prefabs = new GameObject("Prefabs");
+            prefabs.SetActive(false);
+            var row = Add<SubscriptionProvider>("Row", prefabs.transform);
+            var renderer = row.gameObject.AddComponent<EndGamePlayerRenderer>();
+            foreach (string field in new[] { "playerName", "place", "castles", "regions", "supplies", "throne" })
+            {
+                var text = new GameObject(field).AddComponent<TextMeshProUGUI>();
+                text.transform.SetParent(row.transform);
+                Set(renderer, field, text);
+            }
+            Set(renderer, "house", row.gameObject.AddComponent<Image>());
+            Set(renderer, "houseTooltip", row.gameObject.AddComponent<TextMoz>());
+            var players = panels = Enumerable.Range(0, 4).Select(i => new GameObject("Panel" + i, typeof(Animator)).AddComponent<SubscriptionProvider>()).ToList();
+            Transform root = list = new GameObject("List").transform;
+            return Add<EndGamePrompt>("EndGame", null, p =>
+            {
+                Set(p, "animator", p.gameObject.AddComponent<Animator>());
+                Set(p, "playerProviders", players);
+                Set(p, "endGameProvider", p.gameObject.AddComponent<SubscriptionProvider>());
+                Set(p, "listRoot", root);
+                Set(p, "playerItemPrefab", row);
+            });
+        }
+
+        // Issue 10 job 3: the rules engine's game-over effect names the winner in the prompt line and ends the match.
+        [Fact]
+        public void GameOverEffectShowsTheWinnerAndEndsTheMatch()
+        {
+            var match = MatchTests.startCampaign();
+            var winnerText = new GameObject("Prompt").AddComponent<TextMeshProUGUI>();
+            Add<RemainingActions>("RemainingActions", null, r => { Set(r, "remainingActionText", winnerText); r.enabled = false; });
+
+            send(match, new GameOverEffect { winner = them });
+            Assert.True(Engine.RunUntil(() => winnerText.text != "", 10));
+
+            var name = match.MatchData.AnimationEntities.GetPlayerByAccount(them).GetAttribute(Canis.attributes.TCAttributes.Name).Value;
+            Assert.Equal(name.DisplayText + " wins!", winnerText.text);
+            Assert.True(match.MatchData.GameOver);
+        }
+
+        // Issue 10 job 3: the match results of an offline match play the victory sweep over the winner's areas, open
+        // the end-game prompt and, once it is continued, drop the curtain; the local player's place (second: 10
+        // points) is added to the weekly leaderboard score that the server keeps.
+        [Fact]
+        public void MatchResultsPlayTheVictorySweepOpenTheEndGamePromptAndPublishTheOfflineScore()
+        {
+            var match = MatchTests.startCampaign();
+            var curtain = new GameObject("Curtain").AddComponent<Animator>();
+            Set(curtain.gameObject.AddComponent<iron.match.animation.PlaymatCurtain>(), "anim", curtain);
+            var rest = CoreApplication.Instance.RestServer;
+            var user = rest.Account("LocalPlayer");
+            CoreApplication.Instance.OAuthGate.SignIn(user);
+            rest.Leaderboards["gotdbg/gotdbg-live/WEEKLY"] = new Dictionary<int, int> { [user.UserId] = 30 };
+            var camera = new GameObject("Camera").AddComponent<Camera>();
+            camera.tag = "MainCamera";
+            new GameObject("Input").AddComponent<PlaymatPhysicsInput>().enabled = false;
+            Add<CameraControlProvider>("Rig", null, c => { Set(c, "targetCamera", camera); Set(c, "zoomLevels", new[] { 0.2f, 0.5f }); });
+            var board = new GameObject("Board");
+            board.SetActive(false);
+            var area = Add<AreaEntity>("Riverrun", board.transform, a => { Set(a, "nodeLocation", (IronNodeIndex)5); a.enabled = false; });
+            var sweep = Add<Sweep>("Castle", area.transform);
+            board.AddComponent<AreaEntities>();
+            board.SetActive(true);
+            var attributes = new MutableAttributes();
+            attributes.Set(IronAttributes.IronType.Factory((IronTypes?)IronTypes.Land));
+            attributes.Set(IronAttributes.House.Factory((FamilyHouses?)FamilyHouses.Lannister));
+            attributes.Set(IronAttributes.Index.Factory((IronNodeIndex?)(IronNodeIndex)5));
+            var prompt = endGamePrompt(out Transform list, out _);
+            var promptAnimator = prompt.GetComponent<Animator>();
+
+            match.Match.Send(new EntityAdded { GameID = match.Match.GameID, EntityID = new EntityID(100), ParentEntityID = match.Match.Playmat.EntityID });
+            match.Match.Send(new EntityIntroduced { GameID = match.Match.GameID, EntityID = new EntityID(100), EntityName = "Riverrun", AttributeMap = attributes });
+            send(match, new MatchResults { players = { result(them, 7, won: true), result(me, 3) } });
+            Assert.True(Engine.RunUntil(() => promptAnimator.GetBool("PromptOn"), 600));
+
+            Assert.Equal(1, sweep.Played);
+            Assert.Equal(2, list.childCount);
+            Engine.RunUntil(() => false, 10);
+            Assert.False(curtain.GetBool("On"));
+
+            prompt.ContinueToGameOver();
+            Assert.True(Engine.RunUntil(() => curtain.GetBool("On"), 10));
+            Assert.Equal(40, rest.Leaderboards["gotdbg/gotdbg-live/WEEKLY"][user.UserId]);
+        }
+    
+        private static string[] texts(Transform row) => row.GetComponentsInChildren<TMP_Text>().Select(t => t.text).ToArray();
+
+        private static string name(IronBaseMatch match, AccountID account) =>
+            match.MatchData.AnimationEntities.GetPlayerByAccount(account).GetAttribute(Canis.attributes.TCAttributes.Name).Value.DisplayText;
+
+        // Issue 14 job 7 / issue 15 job 3: the end-game prompt opened by the results of a match won on another
+        // castle count (no sweep): a row per player in the results' order, and the panels' tie-break knocks out,
+        // stat by stat, each player behind the winner until the winner stands alone.
+        [Fact]
+        public void EndGamePromptListsTheResultsAndItsTieBreakKnocksOutThePlayersBehindTheWinner()
+        {
+            var other = new AccountID(9);
+            var match = MatchTests.startCampaign(data =>
+            {
+                data.CastlesToWin = 5;
+                data.AddIronPlayer(new IronPlayerMatchInitData(1, other) { StartingHouse = FamilyHouses.Greyjoy });
+            });
+            var prompt = endGamePrompt(out Transform list, out var panels);
+            Set(prompt, "m_AnimWaitTime", 0.1f);
+            var animator = prompt.GetComponent<Animator>();
+
+            send(match, new MatchResults { players = { result(them, 7, land: 4, won: true), result(me, 7, land: 2), result(other, 5) } });
+            Assert.True(Engine.RunUntil(() => animator.GetBool("ScoreEnd"), 200));
+
+            Assert.Equal(new[] { name(match, them), "matchend.place.0", "7", "4", "0", "0" }, texts(list.GetChild(0)));
+            Assert.Equal(new[] { name(match, other), "matchend.place.2", "5", "0", "0", "0" }, texts(list.GetChild(2)));
+            bool dead(AccountID account) => panels.Single(p => p.gameObject.activeSelf && p.Data.GetOne<iron.match.components.EndGamePlayerDataComponent>().AccountID == account)
+                .GetComponent<Animator>().GetBool("Death");
+            Assert.Equal((false, true, true), (dead(them), dead(me), dead(other)));
+            Assert.Equal((true, false), (animator.GetBool("Stats2"), animator.GetBool("Stats3")));
+            Assert.False(panels[3].gameObject.activeSelf);
+        }
+    }
+}
