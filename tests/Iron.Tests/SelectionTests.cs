@@ -359,6 +359,27 @@ namespace Iron.Tests
         }
 
         [Fact]
+        public void MusterAreaClickedOnTheMapIsTheChoiceSentToTheRulesEngine()
+        {
+            EntityID castle = null;
+            var match = startMatch(board => castle = piece(board, 50, board.Playmat.EntityID, IronCanis.data.IronTypes.Land),
+                new IronPlayerMatchInitData("Stark", new AccountID(1)) { StartingHouse = IronCanis.data.FamilyHouses.Stark });
+            var board = scene();
+
+            match.Match.Send(new CustomChoiceRequired
+            {
+                GameID = match.Match.GameID, Counter = 3, Kind = "Muster", Forced = true,
+                Choices = new List<LocalizableText> { new LocalizableText(castle.ToString()) },
+            });
+            var provider = solnerex.core.Finder.FindOrThrow<SelectionProvider>();
+            Engine.RunUntil(() => provider.CurrentChoice != null, 20);
+            board.Click(match.MatchData.AnimationEntities[castle]);
+
+            var answer = Assert.IsType<CustomChoice>(match.Match.Written.Single());
+            Assert.Equal((castle.ToString(), 3), (answer.Choice, answer.Counter));
+        }
+
+        [Fact]
         public void CustomChoicePickedInItsDialogIsAnsweredToTheRulesEngine()
         {
             var match = startMatch();
