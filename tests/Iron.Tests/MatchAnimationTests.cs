@@ -344,6 +344,38 @@ namespace Iron.Tests
                 areas.GetComponentsInChildren<PowerChangeRenderer>().Select(fx => fx.name + " " + fx.GetComponent<TMP_Text>().text));
         }
 
+        // A match resumed while its combat was choosing house cards replays what the client missed before it
+        // takes messages: the panel opens on the zone with the initial strengths and the combat starts.
+        [Fact]
+        public void AMatchResumedDuringACombatReplaysItsPanelBeforeTakingMessages()
+        {
+            CombatPresentation panel = null;
+            int trees = 0;
+            var combat = new CombatInfo
+            {
+                combatPhase = CombatPhases.ChooseHouseCards, Attacker = new AccountID(1), combatZone = new EntityID(101),
+                InitialAttackingStrength = 4, InitialDefendingStrength = 2,
+            };
+            SelectionTests.startMatch(board =>
+            {
+                board.Add(new EntityID(101), null, board.Playmat.EntityID);
+                board.Introduce(new EntityID(101), "Winterfell", attributes(TCAttributes.Name.Factory(new LocalizableText("Winterfell"))));
+                board.ModifyAttribute(board.Playmat.EntityID, IronAttributes.CombatInfo.Factory(combat));
+                if (++trees == 3)
+                {
+                    cameraRig();
+                    panel = combatPanel();
+                    Engine.Step();
+                }
+            }, new IronPlayerMatchInitData("Me", new AccountID(1)) { StartingHouse = FamilyHouses.Stark });
+
+            Assert.True(Engine.RunUntil(() => panel.combatActive, 600));
+            var animator = field<Animator>(panel, "combatAnimator");
+            Assert.True(animator.gameObject.activeSelf && animator.GetBool("BattleStart"));
+            Assert.Equal(("4", "2", "Winterfell"), (field<TMP_Text>(panel, "attackerStrength").text, field<TMP_Text>(panel, "defenderStrength").text,
+                field<TMP_Text>(panel, "regionText").text));
+        }
+
         [Fact]
         public void ShipMarchingRegistryFindsAStoredRouteInEitherDirection()
         {
