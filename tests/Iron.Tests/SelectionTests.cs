@@ -380,6 +380,68 @@ namespace Iron.Tests
         }
 
         [Fact]
+        public void WesterosCardClickedInItsDeckIsSentToTheRulesEngine()
+        {
+            EntityID player = null, winter = null, summer = null;
+            var match = startMatch(board =>
+            {
+                player = board.Playmat.Children.First(p => p.OwningPlayerID != null).EntityID;
+                winter = piece(board, 50, board.Playmat.EntityID, IronCanis.data.IronTypes.None);
+                summer = piece(board, 51, board.Playmat.EntityID, IronCanis.data.IronTypes.None);
+            }, new IronPlayerMatchInitData("Stark", new AccountID(1)) { StartingHouse = IronCanis.data.FamilyHouses.Stark });
+            var shown = new List<SubscriptionProvider>();
+            var westeros = dialog<WesterosCardChoiceDialog>(d =>
+            {
+                var cardList = new GameObject("Cards").transform;
+                cardList.SetParent(d.transform);
+                foreach (var slot in new[] { "Card0", "Card1" })
+                {
+                    var holder = new GameObject("Holder").transform;
+                    holder.SetParent(cardList);
+                    var card = LandingTests.Add<SubscriptionProvider>(slot, holder);
+                    card.gameObject.AddComponent<iron.match.input.ClickableCard>();
+                    shown.Add(card);
+                }
+                PromptTests.Set(d, "animator", d.gameObject.AddComponent<Animator>());
+                foreach (var button in new[] { "buttonNext", "buttonPrev", "buttonBacker" })
+                {
+                    PromptTests.Set(d, button, new GameObject(button));
+                }
+                PromptTests.Set(d, "cardList", cardList);
+                PromptTests.Set(d, "cards", shown.ToArray());
+            });
+            scene("westerosCardChoiceDialog", westeros);
+            Canis.attributes.ReadOnlyAttributes card(string name)
+            {
+                var attributes = new Canis.attributes.MutableAttributes();
+                attributes.Set(IronCanis.data.attributes.IronAttributes.Phase.Factory(1));
+                attributes.Set(Canis.attributes.TCAttributes.Name.Factory(new LocalizableText(name)));
+                return attributes;
+            }
+
+            match.Match.Send(new SelectionWithTargetsRequired
+            {
+                GameID = match.Match.GameID, Counter = 4, TargetType = "WesterosCardAssignment", Forced = true, IgnoreFirst = true,
+                TargetMap = { [player] = new Networking.selection.targetinformation.TargetInformation[]
+                {
+                    new Networking.selection.targetinformation.RevealEntityListTargetInformation
+                    {
+                        ValidTargets = new[] { winter, summer }, Forced = true, MinimumToSelect = 1, NumberToSelect = 1,
+                        RevealEntities = new Dictionary<EntityID, Canis.attributes.ReadOnlyAttributes> { [winter] = card("winter"), [summer] = card("summer") },
+                    },
+                } },
+            });
+            Engine.RunUntil(() => westeros.gameObject.activeSelf, 20);
+            var picked = shown.Single(c => c.Data.GetOne<EntityComponent>().EntityID == winter);
+            picked.GetComponent<iron.match.input.ClickableCard>().OnPointerClick(new UnityEngine.EventSystems.PointerEventData(null));
+            Engine.Step();
+
+            var answer = Assert.IsType<SelectionWithTargets>(match.Match.Written.Last());
+            Assert.Equal(new[] { winter }, Assert.IsType<Networking.selection.targetresponse.EntityListTargetResponse>(answer.Responses.Single()).Selections);
+            Assert.False(westeros.gameObject.activeSelf);
+        }
+
+        [Fact]
         public void CustomChoicePickedInItsDialogIsAnsweredToTheRulesEngine()
         {
             var match = startMatch();
@@ -390,6 +452,7 @@ namespace Iron.Tests
             new GameObject("Label").AddComponent<TextMeshProUGUI>().transform.SetParent(template.transform);
             PromptTests.Set(dialog, "buttonTemplate", template);
             PromptTests.Set(dialog, "buttonParent", dialogObject.transform);
+            scene("customChoiceDialog", dialog);
 
             match.Match.Send(new CustomChoiceRequired
             {
@@ -397,8 +460,7 @@ namespace Iron.Tests
                 Choices = new List<LocalizableText> { new LocalizableText("choice.a"), new LocalizableText("choice.b") },
             });
             var provider = solnerex.core.Finder.FindOrThrow<SelectionProvider>();
-            Engine.RunUntil(() => provider.CurrentChoice != null, 20);
-            dialog.SetSelection(provider.CurrentChoice, match.MatchData);
+            Engine.RunUntil(() => dialogObject.activeSelf, 20);
 
             var buttons = dialogObject.GetComponentsInChildren<Button>().ToList();
             Assert.Equal("choice.b", buttons[1].GetComponentInChildren<TMP_Text>().text);
@@ -421,6 +483,7 @@ namespace Iron.Tests
             var tokens = new[] { new GameObject("Token0"), new GameObject("Token1") }
                 .Select(token => { token.transform.SetParent(dialogObject.transform); return token.AddComponent<SubscriptionProvider>(); }).ToArray();
             PromptTests.Set(dialog, "houseTokens", tokens);
+            scene("selectWinnerOrLoserDialog", dialog);
             var players = match.MatchData.AnimationEntities.AllPlayers().Select(player => player.EntityID).ToList();
 
             match.Match.Send(new ReorderTargetsRequired
@@ -429,8 +492,7 @@ namespace Iron.Tests
                 targetList = new List<List<EntityID>> { players },
             });
             var provider = solnerex.core.Finder.FindOrThrow<SelectionProvider>();
-            Engine.RunUntil(() => provider.CurrentChoice != null, 20);
-            dialog.SetSelection(provider.CurrentChoice, match.MatchData);
+            Engine.RunUntil(() => dialogObject.activeSelf, 20);
             EntityID second = tokens[1].Data.GetOne<solnerex.core.match.EntityComponent>().EntityID;
             dialog.OnPointerClick(new UnityEngine.EventSystems.PointerEventData(null) { rawPointerPress = tokens[1].gameObject });
 
