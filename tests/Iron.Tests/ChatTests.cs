@@ -6,6 +6,7 @@ using AsmodeeNet.Foundation;
 using AsmodeeNet.Network.ScalableServer.Chat;
 using Canis.attributes;
 using Canis.json;
+using Canis.messages;
 using Canis.messages.effect;
 using Canis.messages.sequence;
 using Canis.utils.ids;
@@ -369,28 +370,51 @@ namespace Iron.Tests
             Assert.True(historyToggle.isOn && historyScroll.activeSelf);
         }
 
+        // The rules engine restores a game's stored logs through the RestoreAIAlliances sequence.
+        private void restoreLogs(IronBaseMatch match, params GameLogMessage[] logs)
+        {
+            var attributes = new MutableAttributes();
+            attributes.Has(IronAttributes.GameLogs, logs.ToList());
+            match.Match.Send(new SequenceStarted { SequenceID = new SequenceID(4), Name = "RestoreAIAlliances", Attributes = attributes });
+            match.Match.Send(new SequenceEnded { SequenceID = new SequenceID(4) });
+            Engine.RunUntil(() => texts(allianceFeed).Length == logs.Length, 30);
+        }
+
         // Issue 10 job 4: restoring a game replays its AI pacts into the alliance messenger: formed, then broken.
         [Fact]
         public void RestoreAIAlliancesSequenceFormsAndBreaksTheStoredPacts()
         {
             var match = startCampaign();
             chatPanel();
-            var logs = new List<GameLogMessage>
-            {
-                log("allied", LogTypes.Public, ai, me, "AlliancePactFormed"),
-                log("support", LogTypes.Public, ai, me, "SupportPactFormed").WithID(6),
-                log("broken", LogTypes.Public, me, ai, "AlliancePactBroken").WithID(7),
-            };
-            var attributes = new MutableAttributes();
-            attributes.Has(IronAttributes.GameLogs, logs);
 
-            match.Match.Send(new SequenceStarted { SequenceID = new SequenceID(4), Name = "RestoreAIAlliances", Attributes = attributes });
-            match.Match.Send(new SequenceEnded { SequenceID = new SequenceID(4) });
-            Engine.RunUntil(() => texts(allianceFeed).Length == 3, 30);
+            restoreLogs(match, log("allied", LogTypes.Public, ai, me, "AlliancePactFormed"),
+                log("support", LogTypes.Public, ai, me, "SupportPactFormed").WithID(6),
+                log("broken", LogTypes.Public, me, ai, "AlliancePactBroken").WithID(7));
 
             Assert.False(AllianceMessenger.IsInPact(me, ai, AllianceMessenger.PactType.Alliance));
             Assert.True(AllianceMessenger.IsInPact(ai, me, AllianceMessenger.PactType.Support));
             Assert.Contains(ai, AllianceMessenger.GetPlayerPactForType(me, AllianceMessenger.PactType.Alliance).Broken);
+        }
+
+        // Issue 8 job 4: a new round (the playmat's turn sent by the rules engine) ends support pacts;
+        // alliances stay.
+        [Fact]
+        public void NewRoundEndsSupportPactsButAlliancesStay()
+        {
+            var match = startCampaign();
+            chatPanel();
+            var playmat = match.MatchData.AnimationEntities.Playmat;
+            var board = new GameObject("Board").AddComponent<SubscriptionProvider>();
+            board.Data = playmat;
+            board.gameObject.AddComponent<AllianceMessageRebuilder>();
+            restoreLogs(match, log("allied", LogTypes.Public, ai, me, "AlliancePactFormed"),
+                log("support", LogTypes.Public, ai, me, "SupportPactFormed").WithID(6));
+
+            match.Match.Send(new AttributeModified { EntityID = playmat.EntityID, Attribute = TCAttributes.OnTurn.Factory((int?)2) });
+            Engine.RunUntil(() => !AllianceMessenger.IsInPact(me, ai, AllianceMessenger.PactType.Support), 30);
+
+            Assert.Null(AllianceMessenger.GetPlayerPactForType(me, AllianceMessenger.PactType.Support));
+            Assert.True(AllianceMessenger.IsInPact(me, ai, AllianceMessenger.PactType.Alliance));
         }
     }
 }
