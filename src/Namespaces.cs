@@ -225,3 +225,4 @@ namespace iron.match.presentation {}
 namespace iron.pipes {}
 namespace solnerex.netcode.match.entities {}
 namespace iron.match.renderers.narration.sections {}
+namespace match.scenario {}

@@ -9,10 +9,21 @@ using Canis.utils.ids;
 using cutscenes;
 using iron.asmodee;
 using iron.asmodee.analytics;
+using iron.match.entities;
+using iron.match.renderers;
+using iron.match.renderers.area;
 using iron.match.scenario.cutscene;
+using iron.match.selection;
+using iron.match.selection.dialog;
+using iron.match.selection.nodes;
 using iron.match.selection.hinting;
+using IronCanis.data;
+using IronCanis.match;
+using Networking.selection.messages;
+using solnerex.core;
 using solnerex.core.commands;
 using UnityEngine;
+using UnityEngine.UI;
 using Xunit;
 
 namespace Iron.Tests
@@ -142,6 +153,50 @@ namespace Iron.Tests
             arrive(new ShowCutScene { CutSceneKey = "C" });
             Engine.RunUntil(() => false, 60);
             Assert.Equal(1, PlayerPrefs.GetInt("C"));
+        }
+            // The highlight and wait steps: the region's order token is highlighted, then the cutscene waits
+        // for the player's selection to be sent and for the click on the player-details hint.
+        [Fact]
+        public void CutsceneHighlightsTheRegionsOrderThenWaitsForTheSelectionAndThePlayerDetailsClick()
+        {
+            var match = SelectionTests.startMatch(new IronPlayerMatchInitData("Me", new AccountID(1)) { StartingHouse = FamilyHouses.Stark });
+            var manager = new GameObject("CutScenes").AddComponent<CutSceneManager>();
+            var areas = new GameObject("Areas");
+            var token = LandingTests.Add<AreaOrderTokenRenderer>("Token", areas.transform, r =>
+                set(r, "cameraPositionEffect", r.gameObject.AddComponent<PlayEffectOnCameraPosition>())).gameObject.AddComponent<Animator>();
+            areas.AddComponent<AreaEntities>();
+            var details = LandingTests.Add<Gesturable>("PlayerDetails", null, g => set(g, "key", GestureKey.PlayerDetails)).gameObject.AddComponent<Button>();
+            LandingTests.Add<SelectionDialogs>("SelectionDialogs", null, d =>
+            {
+                d.tag = "SelectionDialogs";
+                set(d, "houseCardChoiceDialog", new GameObject("HouseCards").AddComponent<HouseCardChoiceDialog>());
+            });
+            var holder = new GameObject("CutScene");
+            holder.AddComponent<CutScene>().key = "OrdersIntro";
+            step<CutsceneHighlightRegionOrder>(holder, ("node", (IronNodeIndex)4));
+            step<CutSceneWaitForSelectionCommit>(holder, ("signal", "sent"));
+            step<CutsceneShowGesturesOn>(holder, ("key", GestureKey.PlayerDetails));
+            step<CutsceneWaitForPlayerDetailsInput>(holder, ("onInputSignal", "details"));
+            Engine.Step();
+            bool sent = false, clicked = false;
+            CommandUtil.Execute(manager.WaitForSignal("sent", () => sent = true));
+            CommandUtil.Execute(manager.WaitForSignal("details", () => clicked = true));
+
+            match.Match.Send(new ShowCutScene { CutSceneKey = "OrdersIntro" });
+            Assert.True(Engine.RunUntil(() => token.GetBool("CTA"), 20));
+            match.Match.Send(new IntChoiceRequired { GameID = match.Match.GameID, Counter = 5, Kind = "Bid", MinAmount = 0, MaxAmount = 4, Forced = true });
+            var provider = Finder.FindOrThrow<SelectionProvider>();
+            Assert.True(Engine.RunUntil(() => provider.CurrentChoice is IntChoiceRequiredNode, 20));
+            Engine.Step();
+            Assert.False(sent);
+            ((IntChoiceRequiredNode)provider.CurrentChoice).Select(1);
+            provider.CurrentChoice.Root.Advance();
+            Assert.True(Engine.RunUntil(() => sent, 20));
+            Engine.RunUntil(() => false, 10);
+            Assert.False(clicked);
+
+            details.onClick.Invoke();
+            Assert.True(Engine.RunUntil(() => clicked, 20));
         }
     }
 }
