@@ -21,6 +21,8 @@ using IronCanis.match;
 using IronCanis.networking.messages;
 using IronCanis.networking.messages.effect;
 using solnerex.core;
+using iron.match.selection;
+using solnerex.core.match.selection.filtering;
 using TMPro;
 using UnityEngine;
 using UnityEngine.UI;
@@ -184,6 +186,77 @@ namespace Iron.Tests
             Assert.Equal((false, true, true), (dead(them), dead(me), dead(other)));
             Assert.Equal((true, false), (animator.GetBool("Stats2"), animator.GetBool("Stats3")));
             Assert.False(panels[3].gameObject.activeSelf);
+        }
+    
+        private static void set<T>(IronBaseMatch match, AccountID player, Canis.attributes.AttributeDefinition<T> definition, T value) =>
+            match.Match.Send(new AttributeModified { GameID = match.Match.GameID, EntityID = match.Match.GetPlayerEntity(player).EntityID, Attribute = definition.Factory(value) });
+
+        // Issue 14 job 7 / issue 15 job 3: the standings button shows a row per player, ranked by score, then regions.
+        [Fact]
+        public void StatsPromptShowsARowPerPlayerRankedByScoreThenRegions()
+        {
+            var match = MatchTests.startCampaign();
+            var prefabs = new GameObject("Prefabs");
+            prefabs.SetActive(false);
+            var row = Add<SubscriptionProvider>("Row", prefabs.transform);
+            var renderer = row.gameObject.AddComponent<iron.match.renderers.stats.PlayerStatsRenderer>();
+            foreach (string field in new[] { "playerName", "place", "score", "regions", "supplies", "throne" })
+            {
+                var text = new GameObject(field).AddComponent<TextMeshProUGUI>();
+                text.transform.SetParent(row.transform);
+                Set(renderer, field, text);
+            }
+            var list = new GameObject("List").transform;
+            var stats = Add<StatsPrompt>("Stats", null, p =>
+            {
+                Set(p, "animator", p.gameObject.AddComponent<Animator>());
+                Set(p, "playerItemPrefab", row);
+                Set(p, "listRoot", list);
+            });
+            Finder.FindOrThrow<SelectionProvider>().gameObject.AddComponent<IronSelectionFilter>();
+            set(match, me, IronAttributes.Score, (int?)3);
+            set(match, them, IronAttributes.Score, (int?)3);
+            set(match, them, IronAttributes.TotalLandAreaControlled, (int?)4);
+            var shown = match.MatchData.AnimationEntities;
+            Assert.True(Engine.RunUntil(() => shown.GetPlayerByAccount(them).GetAttributeValue(IronAttributes.TotalLandAreaControlled, 0) == 4, 300));
+
+            stats.Event_ShowPrompt();
+            Engine.Step();
+            Assert.True(stats.GetComponent<Animator>().GetBool("PromptOn"));
+            Assert.Equal(new[] { name(match, them), "matchend.place.0", "3", "4", "0", "0" }, texts(list.GetChild(0)));
+            Assert.Equal(new[] { name(match, me), "matchend.place.1", "3", "0", "0", "0" }, texts(list.GetChild(1)));
+        }
+    
+        // Issue 14 job 7 / issue 15 job 3: a lost campaign's results open the campaign prompt with the scenario's own
+        // defeat text; continuing drops the curtain and sends the menu back to the campaigns, with no progress saved.
+        [Fact]
+        public void LostCampaignOpensTheCampaignPromptWithItsDefeatTextAndContinuesToTheCampaignMenu()
+        {
+            var match = MatchTests.startCampaign(data =>
+            {
+                data.scenarioID = "Campaign03";
+                data.AddOption("isCampaign", "True");
+                data.CastlesToWin = 0;
+            });
+            var curtain = new GameObject("Curtain").AddComponent<Animator>();
+            Set(curtain.gameObject.AddComponent<iron.match.animation.PlaymatCurtain>(), "anim", curtain);
+            var failed = new GameObject("Failed").AddComponent<TextMeshProUGUI>();
+            var prompt = Add<TutorialCampaignEndGamePrompt>("CampaignEnd", null, p =>
+            {
+                Set(p, "animator", p.gameObject.AddComponent<Animator>());
+                Set(p, "failedText", failed);
+            });
+            var animator = prompt.GetComponent<Animator>();
+
+            send(match, new MatchResults { players = { result(them, 7, won: true), result(me, 3) } });
+            Assert.True(Engine.RunUntil(() => animator.GetBool("PromptOn"), 100));
+
+            Assert.True(animator.GetBool("Defeat"));
+            Assert.Equal("campaign03.defeat", failed.text);
+            prompt.Event_ContinueToGameOver();
+            Assert.True(Engine.RunUntil(() => curtain.GetBool("On"), 10));
+            Assert.Equal("CampaignOn", iron.prefs.Prefs.LastMenuAnimatorState.Get().Get());
+            Assert.Equal(0, iron.prefs.Prefs.LannisterCampaignProgress.Get().Get());
         }
     }
 }
