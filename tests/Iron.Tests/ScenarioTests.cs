@@ -1,11 +1,17 @@
 using System;
 using System.Collections.Generic;
+using System.Linq;
+using Canis.attributes;
+using Canis.messages.sequence;
 using Canis.actions;
 using Canis.utils.ids;
 using cutscenes;
+using IronCanis.data;
+using IronCanis.data.attributes;
 using IronCanis.match;
 using IronCanis.match.actions.Campaign;
 using iron.match.scenario;
+using solnerex.core;
 using solnerex.core.loader;
 using UnityEngine;
 using Xunit;
@@ -72,6 +78,35 @@ namespace Iron.Tests
 
             root.disable = true;
             Assert.Empty(Assert.IsType<ChainedAction>(configure(root).Scenario).Actions);
+        }
+
+        // Issue 13 job 4: the rules engine's "RestoreGameToFixed" sequence leaves the second tutorial and starts it
+        // again from the fixed state shipped as Tutorial02ReloadGame: its game id and its seats.
+        [Fact]
+        public void RestoreGameToFixedRestartsTheSecondTutorialFromItsShippedState()
+        {
+            var match = MatchTests.startCampaign(data =>
+            {
+                data.scenarioID = "Tutorial02";
+                data.AddOption("isTutorial", "True");
+            });
+            var tutorial = new IronMatchInitData(new GameID(1)) { scenarioID = "Tutorial02" };
+            tutorial.AddIronPlayer(new IronPlayerMatchInitData("Me", null));
+            var matches = new GameObject("Matches").AddComponent<iron.match.IronMatchProvider>();
+            matches.matches = new List<IronMatchInitData> { tutorial };
+            matches.campaigns = new List<IronMatchInitData>();
+            UnityEngine.Object.DontDestroyOnLoad(matches.gameObject);
+            Engine.Step();
+
+            match.Match.Send(new SequenceStarted { GameID = match.Match.GameID, SequenceID = new SequenceID(9), Name = "RestoreGameToFixed", Attributes = new MutableAttributes() });
+            match.Match.Send(new SequenceEnded { GameID = match.Match.GameID, SequenceID = new SequenceID(9) });
+            Assert.True(Engine.RunUntil(() => Finder.TryFind<iron.match.IronBaseMatch>() is { } other && other != match && other.MatchData.Initialized, 600));
+
+            var restarted = Finder.FindOrThrow<iron.match.IronBaseMatch>().Match;
+            Assert.True(match.LeavingPlaymat);
+            Assert.Equal((2002L, true, true), (restarted.GameID._ID, restarted.IsTutorial, restarted.IsReconnect));
+            Assert.Equal(new[] { FamilyHouses.Stark, FamilyHouses.Lannister, FamilyHouses.Baratheon },
+                restarted.TurnOrderedPlayers.Select(p => p.GetAttributeValue(IronAttributes.House, FamilyHouses.None)));
         }
     }
 }
