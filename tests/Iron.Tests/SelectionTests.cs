@@ -442,6 +442,42 @@ namespace Iron.Tests
         }
 
         [Fact]
+        public void AeronDamphairDialogShowsBothCombatScoresAndSendsTheStrengthPicked()
+        {
+            var match = startMatch(board =>
+            {
+                var attacking = piece(board, 50, board.Playmat.EntityID, IronCanis.data.IronTypes.Commander, null, IronCanis.data.attributes.IronAttributes.Strength.Factory(2));
+                var defending = piece(board, 51, board.Playmat.EntityID, IronCanis.data.IronTypes.Commander, null, IronCanis.data.attributes.IronAttributes.Strength.Factory(3));
+                board.ModifyAttribute(board.Playmat.EntityID, IronCanis.data.attributes.IronAttributes.CombatInfo.Factory(new IronCanis.data.CombatInfo
+                {
+                    Attacker = new AccountID(1), Defender = new AccountID(2), InitialAttackingStrength = 3, InitialDefendingStrength = 4,
+                    AttackingCard = attacking, DefendingCard = defending,
+                }));
+            }, new IronPlayerMatchInitData("Stark", new AccountID(1)) { StartingHouse = IronCanis.data.FamilyHouses.Stark },
+               new IronPlayerMatchInitData("Lannister", new AccountID(2)) { StartingHouse = IronCanis.data.FamilyHouses.Lannister });
+            var texts = new Dictionary<string, TMP_Text>();
+            var aeron = dialog<ADWDAeronDamphairDialog>(d =>
+            {
+                PromptTests.Set(d, "expandAnimator", d.gameObject.AddComponent<Animator>());
+                PromptTests.Set(d, "strengthSlider", d.gameObject.AddComponent<Slider>());
+                foreach (var field in new[] { "attackerName", "attackerStrength", "defenderName", "defenderStrength" })
+                {
+                    PromptTests.Set(d, field, texts[field] = new GameObject(field).AddComponent<TextMeshProUGUI>());
+                }
+            });
+            scene("adwdAeronDamphairDialog", aeron);
+
+            match.Match.Send(new IntChoiceRequired { GameID = match.Match.GameID, Counter = 2, Kind = "ADWD_AeronDamphairAbility", MinAmount = 0, MaxAmount = 3, Forced = true });
+            Engine.RunUntil(() => aeron.GetComponent<Slider>().maxValue == 3, 20);
+            Assert.Equal(("Stark", "5", "Lannister", "7"), (texts["attackerName"].text, texts["attackerStrength"].text, texts["defenderName"].text, texts["defenderStrength"].text));
+            aeron.GetComponent<Slider>().value = 2;
+            aeron.Event_SubmitStrength();
+
+            var answer = Assert.IsType<IntChoice>(match.Match.Written.Last());
+            Assert.Equal((2, 2), (answer.Choice, answer.Counter));
+        }
+
+        [Fact]
         public void CustomChoicePickedInItsDialogIsAnsweredToTheRulesEngine()
         {
             var match = startMatch();
