@@ -217,6 +217,19 @@ namespace Iron.Tests
             return presentation;
         }
 
+        // The HUD's remaining-actions line, which asks for the click that continues; its text.
+        internal static TMP_Text remainingActions()
+        {
+            return LandingTests.Add<RemainingActions>("RemainingActions", null, r =>
+            {
+                Set(r, "remainingActionText", r.gameObject.AddComponent<TextMeshProUGUI>());
+                Set(r, "remainingActionsButton", new GameObject("Actions").AddComponent<Button>());
+                var confirm = LandingTests.Add<ConfirmSelectionButton>("Confirm", null, c => Set(c, "anim", c.gameObject.AddComponent<Animator>()));
+                confirm.gameObject.SetActive(false);
+                Set(r, "confirmSelection", confirm);
+            }).GetComponent<TMP_Text>();
+        }
+
         internal static T field<T>(object target, string name) =>
             (T)target.GetType().GetField(name, BindingFlags.Instance | BindingFlags.NonPublic).GetValue(target);
 
@@ -244,14 +257,7 @@ namespace Iron.Tests
             var events = panel.GetComponent<CombatPresentationEvents>();
             var animator = field<Animator>(panel, "combatAnimator");
             TMP_Text attacker = field<TMP_Text>(panel, "attackerStrength"), defender = field<TMP_Text>(panel, "defenderStrength");
-            var remaining = LandingTests.Add<RemainingActions>("RemainingActions", null, r =>
-            {
-                Set(r, "remainingActionText", r.gameObject.AddComponent<TextMeshProUGUI>());
-                Set(r, "remainingActionsButton", new GameObject("Actions").AddComponent<Button>());
-                var confirm = LandingTests.Add<ConfirmSelectionButton>("Confirm", null, c => Set(c, "anim", c.gameObject.AddComponent<Animator>()));
-                confirm.gameObject.SetActive(false);
-                Set(r, "confirmSelection", confirm);
-            });
+            TMP_Text remaining = remainingActions();
             var combat = new CombatInfo
             {
                 Attacker = new AccountID(1), Defender = new AccountID(2), combatZone = zone, AttackingFromLocation = new EntityID(104),
@@ -279,7 +285,7 @@ namespace Iron.Tests
 
             effect(new CombatResolutionEffect { winner = new AccountID(1), attackerScore = 6, defenderScore = 2 });
             effect(new CombatDismissEffect());
-            Assert.True(Engine.RunUntil(() => animator.GetBool("LeftVictory") && field<TMP_Text>(remaining, "remainingActionText").text != "", 20));
+            Assert.True(Engine.RunUntil(() => animator.GetBool("LeftVictory") && remaining.text != "", 20));
             Assert.False(animator.GetBool("RightVictory"));
             Input.SetKey(KeyCode.Space, true);
             Assert.True(Engine.RunUntil(() => !panel.combatActive, 20));
@@ -374,6 +380,51 @@ namespace Iron.Tests
             Assert.True(animator.gameObject.activeSelf && animator.GetBool("BattleStart"));
             Assert.Equal(("4", "2", "Winterfell"), (field<TMP_Text>(panel, "attackerStrength").text, field<TMP_Text>(panel, "defenderStrength").text,
                 field<TMP_Text>(panel, "regionText").text));
+        }
+
+        // A Westeros card drawn: the round's three cards show, the one the sequence made active is presented,
+        // and the messages after it wait for the player's click.
+        [Fact]
+        public void AWesterosCardPresentedHoldsTheNextMessagesUntilTheClick()
+        {
+            IronMatch engine = startMatch();
+            EntityID playmat = engine.Playmat.EntityID;
+            var phases = new[] { IronAttributes.WesterosCardPhaseOne, IronAttributes.WesterosCardPhaseTwo, IronAttributes.WesterosCardPhaseThree };
+            for (int i = 0; i < 3; i++)
+            {
+                engine.Send(new AttributeModified { EntityID = playmat, Attribute = phases[i].Factory(add(engine, 101 + i, playmat, "WesterosCard")) });
+            }
+            var tree = solnerex.core.Finder.FindOrThrow<IronBaseMatch>().MatchData.AnimationEntities;
+            Engine.RunUntil(() => tree.Playmat.GetAttribute(IronAttributes.WesterosCardPhaseThree).Value != null, 20);
+            cameraRig();
+            combatPanel();
+            TMP_Text remaining = remainingActions();
+            var holder = new GameObject("Westeros");
+            holder.AddComponent<SubscriptionProvider>().Data = tree.Playmat;
+            var slots = new[] { new GameObject("1"), new GameObject("2"), new GameObject("3") }.Select(g => g.AddComponent<SubscriptionProvider>()).ToArray();
+            var animator = new GameObject("Cards").AddComponent<Animator>();
+            var cards = LandingTests.Add<WesterosCards>("Cards", holder.transform, w =>
+            {
+                Set(w, "cardProviders", slots);
+                Set(w, "allCardsAnimator", animator);
+            });
+            Engine.Step();
+
+            engine.Send(new SequenceStarted { SequenceID = new SequenceID(1), Name = "WesterosCardPresent" });
+            engine.Send(new AttributeModified { EntityID = playmat, Attribute = IronAttributes.ActiveWesterosCard.Factory((int?)2) });
+            engine.Send(new SequenceEnded { SequenceID = new SequenceID(1) });
+            engine.Send(new AttributeModified { EntityID = playmat, Attribute = IronAttributes.Phase.Factory((int?)3) });
+            Assert.True(Engine.RunUntil(() => animator.GetBool("DrawCards"), 20));
+            Assert.Equal(2, animator.GetInteger("Present"));
+            Assert.Same(tree[new EntityID(102)], slots[1].Data.GetOne<solnerex.core.match.EntityComponent>());
+            cards.Event_AnimatingInComplete();
+            Assert.True(Engine.RunUntil(() => remaining.text != "", 20));
+            Engine.RunUntil(() => false, 10);
+            Assert.Null(tree.Playmat.GetAttribute(IronAttributes.Phase).Value);
+
+            Input.SetKey(KeyCode.Space, true);
+            Assert.True(Engine.RunUntil(() => tree.Playmat.GetAttribute(IronAttributes.Phase).Value == 3, 20));
+            Input.SetKey(KeyCode.Space, false);
         }
 
         [Fact]
