@@ -10,6 +10,11 @@ using IronCanis.data;
 using IronCanis.data.attributes;
 using IronCanis.match;
 using IronCanis.match.actions.Campaign;
+using IronCanis.scenario;
+using iron.match.renderers;
+using iron.match.ui;
+using Canis.messages;
+using Canis.utils.localization;
 using iron.match.scenario;
 using solnerex.core;
 using solnerex.core.loader;
@@ -107,6 +112,57 @@ namespace Iron.Tests
             Assert.Equal((2002L, true, true), (restarted.GameID._ID, restarted.IsTutorial, restarted.IsReconnect));
             Assert.Equal(new[] { FamilyHouses.Stark, FamilyHouses.Lannister, FamilyHouses.Baratheon },
                 restarted.TurnOrderedPlayers.Select(p => p.GetAttributeValue(IronAttributes.House, FamilyHouses.None)));
+        }
+
+        // Issue 13 job 5: the scenario goals the rules engine sets on the playmat show in the goal dialog, a row
+        // each: the objective with its progress, the win condition, the special rule with its tooltip;
+        // a completed objective is ticked when the rows are rebuilt.
+        [Fact]
+        public void ScenarioGoalDialogShowsTheObjectiveTheWinConditionAndTheSpecialRule()
+        {
+            var match = MatchTests.startCampaign();
+            Finder.FindOrThrow<iron.match.selection.SelectionProvider>().gameObject.AddComponent<solnerex.core.match.selection.filtering.IronSelectionFilter>();
+            var prefabs = new GameObject("Prefabs");
+            prefabs.SetActive(false);
+            var row = LandingTests.Add<ScenarioGoalRenderer>("Goal", prefabs.transform, r =>
+            {
+                PromptTests.Set(r, "label", r.gameObject.AddComponent<TMPro.TextMeshProUGUI>());
+                var check = new GameObject("Check").AddComponent<UnityEngine.UI.Toggle>();
+                check.transform.SetParent(r.transform);
+                PromptTests.Set(r, "checkMark", check);
+                PromptTests.Set(r, "tooltip", r.gameObject.AddComponent<iron.moz.TextMoz>());
+                PromptTests.Set(r, "animator", r.gameObject.AddComponent<Animator>());
+                PromptTests.Set(r, "panIcon", new GameObject("Pan"));
+                PromptTests.Set(r, "tooltipIcon", new GameObject("Info"));
+            });
+            var list = (RectTransform)new GameObject("Goals").transform;
+            var provider = new GameObject("Playmat").AddComponent<SubscriptionProvider>();
+            provider.Data = match.MatchData.AnimationEntities.Playmat;
+            var dialog = LandingTests.Add<ScenarioGoalDialog>("Dialog", provider.transform, d =>
+            {
+                PromptTests.Set(d, "anim", d.gameObject.AddComponent<Animator>());
+                PromptTests.Set(d, "listRoot", list);
+                PromptTests.Set(d, "rendererPrefab", row);
+            });
+            void set<T>(AttributeDefinition<T> definition, T value) => match.Match.Send(new AttributeModified
+                { GameID = match.Match.GameID, EntityID = match.Match.Playmat.EntityID, Attribute = definition.Factory(value) });
+            List<LocalizableText> texts(string key) => new List<LocalizableText> { new LocalizableText(key) };
+
+            set(IronAttributes.Objectives, new[] { new Objective { id = 4, locStr = "generic.rank", current = 1, max = 3, area = (IronNodeIndex)5 } });
+            set(IronAttributes.WinConditionDescription, texts("generic.yes"));
+            set(IronAttributes.SpecialRulesTitle, texts("generic.no"));
+            set(IronAttributes.SpecialRules, texts("generic.ok"));
+            Assert.True(Engine.RunUntil(() => list.childCount == 3, 300));
+
+            Assert.True(dialog.GetComponent<Animator>().GetBool("On"));
+            var rows = list.GetComponentsInChildren<ScenarioGoalRenderer>();
+            Assert.Equal(new[] { "generic.rank", "generic.yes", "generic.no" }, rows.Select(r => r.GetComponent<TMPro.TMP_Text>().text));
+            Assert.Equal((4, 1, false), (rows[0].ObjectiveId, rows[0].Progress, rows[0].GetComponentInChildren<UnityEngine.UI.Toggle>().isOn));
+            Assert.Null(rows[1].GetComponentInChildren<UnityEngine.UI.Toggle>());
+            Assert.Equal("generic.ok", rows[2].GetComponent<iron.moz.TextMoz>().Tooltip);
+
+            set(IronAttributes.CompletedObjectives, new[] { 4 });
+            Assert.True(Engine.RunUntil(() => list.GetComponentInChildren<UnityEngine.UI.Toggle>().isOn, 300));
         }
     }
 }
