@@ -47,7 +47,7 @@ namespace Iron.Tests
 
         // A game the server started from a lobby table of a host and me (seat 2) with an AI seat (WWWId 0 in the
         // server's list), joined and played as the lobby starts it.
-        private IronOnlineMatch startOnline()
+        internal IronOnlineMatch startOnline()
         {
             boot();
             var manager = CoreApplication.Instance.ScalableServerManager;

@@ -3,6 +3,11 @@ using System.Collections;
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
+using iron.match.online;
+using iron.match.renderers.timers;
+using AsmodeeNet.Foundation;
+using AsmodeeNet.Network.ScalableServer;
+using com.daysofwonder.async;
 using Canis.attributes;
 using iron.match.renderers.combat;
 using iron.match.input;
@@ -528,6 +533,65 @@ namespace Iron.Tests
             Assert.Equal("phase.planning", label.text);
             Assert.Same(starkSprite, icons[0].sprite);
             Assert.Equal("tooltip.phases.planning.raven", icons[2].GetComponent<TextMoz>().Tooltip);
+        }
+
+        // An online game of a host (seat 1, account 41), me (seat 2, account 40) and an AI seat; the host's panel.
+        private static (IronOnlineMatch match, GameServer server, EntityComponent host) startOnline()
+        {
+            IronOnlineMatch match = new OnlineMatchTests().startOnline();
+            return (match, CoreApplication.Instance.ScalableServerManager.Server, match.MatchData.AnimationEntities.GetPlayerByAccount(new AccountID(1)));
+        }
+
+        [Fact]
+        public void OnlineOpponentsPanelShowsTheBotPlayingForHimAndIgnoresHimOnTheServer()
+        {
+            var (match, server, host) = startOnline();
+            long game = match.GameID._ID;
+            var bot = new GameObject("Bot");
+            draw<ReplacedByBotRenderer>(host, r => Set(r, "botIcon", bot));
+            GameObject ignore = new GameObject("Ignore"), unignore = new GameObject("Unignore");
+            IgnorePlayerButtonRenderer buttons = draw<IgnorePlayerButtonRenderer>(host, r =>
+            {
+                Set(r, "ignoreButton", ignore);
+                Set(r, "unignoreButton", unignore);
+            });
+            Engine.RunUntil(() => false, 5);
+            Assert.False(bot.activeSelf);
+
+            // A bot takes the host's seat until he looks at the game again.
+            server.ReplaceByRobot(game, 1, PlayerTimeoutRequest.Types.PlayerStatus.ByAI);
+            Engine.RunUntil(() => false, 5);
+            Assert.True(bot.activeSelf);
+            server.Watch(server.Player(41), game);
+            Engine.RunUntil(() => false, 5);
+            Assert.False(bot.activeSelf);
+
+            // The buttons follow the ignore list the server holds once the host's panel redraws.
+            match.Match.Send(new AttributeModified { EntityID = host.EntityID, Attribute = IronAttributes.Score.Factory(1) });
+            Engine.RunUntil(() => false, 5);
+            Assert.True(ignore.activeSelf);
+            Assert.False(unignore.activeSelf);
+            buttons.Event_IgnorePlayer();
+            Engine.RunUntil(() => false, 5);
+            Assert.Contains(41, server.Ignored[40]);
+            Assert.True(unignore.activeSelf);
+        }
+
+        [Fact]
+        public void OnlineOpponentsClockShowsHisTimeLeftAndGoesWhenItRunsOut()
+        {
+            var (match, server, host) = startOnline();
+            GameServer.Game game = server.Find(match.GameID._ID);
+            game.Clocks.Add(new StatusReport.Types.PlayerClock { PlayerId = 1, Clock = new Clock { Remaining = 90500, Armed = true } });
+            PlayerClock clock = draw<PlayerClock>(host, r => Set(r, "clock", r.gameObject.AddComponent<TextMeshProUGUI>()));
+            Engine.RunUntil(() => false, 5);
+            Assert.Equal(L.LT("lobby.timerdisplay.minsformat", 2), clock.GetComponent<TMP_Text>().text);
+
+            // The clock asks again when the minute shown changes, 30.5 seconds later.
+            game.Clocks[0].Clock.Remaining = 0;
+            Engine.RunUntil(() => false, 60 * 30);
+            Assert.True(clock.gameObject.activeSelf);
+            Assert.True(Engine.RunUntil(() => !clock.gameObject.activeSelf, 60));
         }
     }
 }

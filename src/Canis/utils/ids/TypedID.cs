@@ -40,6 +40,8 @@ namespace Canis.utils.ids
 			return _ID.ToString(CultureInfo.InvariantCulture);
 		}
 
+		public static explicit operator long(TypedID id) => id._ID;
+
 		public static bool operator ==(TypedID left, TypedID right)
 		{
 			return left is null ? right is null : left.Equals(right);

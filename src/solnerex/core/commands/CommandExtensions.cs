@@ -40,6 +40,14 @@ namespace solnerex.core.commands
 			return new EnumeratorCommand(first, actionStep(next));
 		}
 
+		/// <summary>
+		/// Runs the enumerator, then the action given it.
+		/// </summary>
+		public static IEnumerator Then<T>(this T first, System.Action<T> next) where T : IEnumerator
+		{
+			return first.Then(() => next(first));
+		}
+
 		private static IEnumerator actionStep(System.Action action)
 		{
 			action();

@@ -29,6 +29,12 @@ namespace AsmodeeNet.Network.ScalableServer
             /// </summary>
             public InvitationDetails Invitation;
             public readonly List<int> Forfeiters = new List<int>();
+            public readonly List<int> Left = new List<int>();
+
+            /// <summary>
+            /// Each seat's clock, where the game has clocks.
+            /// </summary>
+            public readonly List<StatusReport.Types.PlayerClock> Clocks = new List<StatusReport.Types.PlayerClock>();
 
             /// <summary>
             /// The game's own state as a client last stored it; the server does not read it.
@@ -49,6 +55,11 @@ namespace AsmodeeNet.Network.ScalableServer
         /// The accounts each account ignores, by account id.
         /// </summary>
         public readonly Dictionary<int, HashSet<int>> Ignored = new Dictionary<int, HashSet<int>>();
+
+        /// <summary>
+        /// The game each online account looks at, by account id.
+        /// </summary>
+        public readonly Dictionary<int, long> Watching = new Dictionary<int, long>();
 
         /// <summary>
         /// The lobby's tables or players changed.
@@ -75,6 +86,11 @@ namespace AsmodeeNet.Network.ScalableServer
         /// </summary>
         public event Action<int, PlayerReplacedRequest> PlayerReplaced;
 
+        /// <summary>
+        /// A seated player came, went, or looks at the game or away: sent to each account id seated in the game.
+        /// </summary>
+        public event Action<int, PlayerPresenceUpdateRequest> PresenceUpdated;
+
         private long lastGameId;
 
         public Player Player(int wwwId, string name = null)
@@ -92,6 +108,7 @@ namespace AsmodeeNet.Network.ScalableServer
             if (!Online.Contains(player))
             {
                 Online.Add(player);
+                presence(player);
             }
             return player;
         }
@@ -99,7 +116,38 @@ namespace AsmodeeNet.Network.ScalableServer
         public void Disconnect(Player player)
         {
             Online.Remove(player);
+            Watching.Remove(player.WWWId);
             LeaveLobby(player);
+            presence(player);
+        }
+
+        /// <summary>
+        /// The account looks at the game (0: at none).
+        /// </summary>
+        public void Watch(Player player, long gameId)
+        {
+            Watching[player.WWWId] = gameId;
+            presence(player);
+        }
+
+        private void presence(Player player)
+        {
+            foreach (Game game in Games.Where(g => g.Status != null && seatOf(g, player) != null))
+            {
+                var request = new PlayerPresenceUpdateRequest { GameId = game.Details.GameId };
+                foreach (Player seated in game.Details.Players.Where(p => Online.Any(o => o.WWWId == p.WWWId)))
+                {
+                    request.Present.Add(seated.Id);
+                    if (Watching.TryGetValue(seated.WWWId, out long watched) && watched == game.Details.GameId)
+                    {
+                        request.InGame.Add(seated.Id);
+                    }
+                }
+                foreach (Player seated in game.Details.Players)
+                {
+                    PresenceUpdated?.Invoke(seated.WWWId, request);
+                }
+            }
         }
 
         public void EnterLobby(Player player)
@@ -274,6 +322,14 @@ namespace AsmodeeNet.Network.ScalableServer
             ignored.Add(wwwId);
         }
 
+        public void Unignore(Player player, int wwwId)
+        {
+            if (Ignored.TryGetValue(player.WWWId, out HashSet<int> ignored))
+            {
+                ignored.Remove(wwwId);
+            }
+        }
+
         /// <summary>
         /// The player gives up a game; a table not started yet closes.
         /// </summary>
@@ -305,6 +361,10 @@ namespace AsmodeeNet.Network.ScalableServer
         {
             Game game = Find(gameId);
             var request = new PlayerReplacedRequest { GameId = gameId, PlayerId = playerId, BecomeRobot = true, Status = status };
+            if (status == PlayerTimeoutRequest.Types.PlayerStatus.StatusLeft)
+            {
+                game.Left.Add(playerId);
+            }
             foreach (Player player in game.Details.Players)
             {
                 PlayerReplaced?.Invoke(player.WWWId, request);
@@ -322,6 +382,7 @@ namespace AsmodeeNet.Network.ScalableServer
             Players = g.Details.Players.ToList(),
             ActivePlayer = g.ActivePlayer,
             Forfeiters = g.Forfeiters.ToList(),
+            LeftPlayers = g.Left.ToList(),
             UserData = g.Details.UserData.ToList(),
             Invitation = g.Invitation,
             Data = g.Data

@@ -50,7 +50,7 @@ namespace AsmodeeNet.Network.ScalableServer
         /// <summary>
         /// The state of one of this player's started games, with the game's own data as last stored on the server.
         /// </summary>
-        public void GetGameInformation(Action<ErrorCode?, StatusReport> onReceived, long gameId)
+        public void GetGameInformation(Action<ErrorCode?, StatusReport> onReceived, long gameId, bool full = true)
         {
             StatusReport report = server.CurrentGames(authentication.AuthenticatedPlayer).Find(r => r.GameId == gameId);
             connection.Deliver(() => onReceived(report == null ? ErrorCode.ErrorGameNotFound : (ErrorCode?)null, report));

@@ -3,6 +3,7 @@
 using System;
 using System.Collections;
 using System.Collections.Generic;
+using System.Linq;
 using AsmodeeNet.Network.RestApi;
 using com.daysofwonder;
 using com.daysofwonder.async;
@@ -37,6 +38,11 @@ namespace AsmodeeNet.Network.ScalableServer
         public event Action<PlayerReplacedRequest, long> PlayerReplacedRequestReceived;
         public event Action<AsyncBuddyAddedRequest, long> AsyncBuddyAddedRequestReceived;
         public event Action<AsyncBuddyRemovedRequest, long> AsyncBuddyRemovedRequestReceived;
+        public event Action<AsyncIgnoreAddedRequest, long> AsyncIgnoreAddedRequestReceived;
+        public event Action<AsyncIgnoreRemovedRequest, long> AsyncIgnoreRemovedRequestReceived;
+        public event Action<AsyncIgnoreListContentRequest, long> AsyncIgnoreListContentRequestReceived;
+        public event Action<PlayerPresenceUpdateRequest, long> PlayerPresenceUpdateRequestReceived;
+        public event Action<ClocksStatusRequest, long> ClocksStatusRequestReceived;
 
         /// <summary>
         /// The game this client last said it looks at.
@@ -50,6 +56,7 @@ namespace AsmodeeNet.Network.ScalableServer
             server.GameCreated += (wwwId, request) => deliverTo(wwwId, () => GameCreatedRequestReceived?.Invoke(request, ++packetId));
             server.InvitationAnswered += (wwwId, answer) => deliverTo(wwwId, () => InvitationAnsweredRequestReceived?.Invoke(answer, ++packetId));
             server.PlayerReplaced += (wwwId, request) => deliverTo(wwwId, () => PlayerReplacedRequestReceived?.Invoke(request, ++packetId));
+            server.PresenceUpdated += (wwwId, request) => deliverTo(wwwId, () => PlayerPresenceUpdateRequestReceived?.Invoke(request, ++packetId));
             restServer.BuddyChanged += (userId, buddyId, added) => deliverTo(userId, () =>
             {
                 if (added)
@@ -80,6 +87,10 @@ namespace AsmodeeNet.Network.ScalableServer
         public void SendSwitchedToGameRequest(long gameId)
         {
             SwitchedToGameId = gameId;
+            if (authentication.AuthenticatedPlayer != null)
+            {
+                server.Watch(authentication.AuthenticatedPlayer, gameId);
+            }
         }
 
         public void SendAnswerInvitationRequest(long gameId, bool accepted, byte[] userData = null)
@@ -106,6 +117,40 @@ namespace AsmodeeNet.Network.ScalableServer
             {
                 Deliver(() => ErrorRequestReceived?.Invoke(new ErrorRequest { Code = ErrorCode.AA_INIT_WITH_ERROR }, ++packetId));
             }
+        }
+
+        public void SendAsyncIgnoreListRequest()
+        {
+            var request = new AsyncIgnoreListContentRequest();
+            if (server.Ignored.TryGetValue(authentication.AuthenticatedPlayer.WWWId, out HashSet<int> ignored))
+            {
+                request.Ignores.Ignore.AddRange(ignored.Select(id => new AsyncIgnore { PlayerId = id }));
+            }
+            Deliver(() => AsyncIgnoreListContentRequestReceived?.Invoke(request, ++packetId));
+        }
+
+        public void SendAsyncIgnoreManagementRequest(AsyncIgnoreManagementRequest.Types.Operation operation, AsyncIgnore ignore)
+        {
+            if (operation == AsyncIgnoreManagementRequest.Types.Operation.Add)
+            {
+                server.Ignore(authentication.AuthenticatedPlayer, ignore.PlayerId);
+                Deliver(() => AsyncIgnoreAddedRequestReceived?.Invoke(new AsyncIgnoreAddedRequest { PlayerId = ignore.PlayerId }, ++packetId));
+            }
+            else
+            {
+                server.Unignore(authentication.AuthenticatedPlayer, ignore.PlayerId);
+                Deliver(() => AsyncIgnoreRemovedRequestReceived?.Invoke(new AsyncIgnoreRemovedRequest { PlayerId = ignore.PlayerId }, ++packetId));
+            }
+        }
+
+        /// <summary>
+        /// Asks for the clocks of a game's seats.
+        /// </summary>
+        public void SendGetClocksRequest(long gameId)
+        {
+            var request = new ClocksStatusRequest();
+            request.Clock.AddRange(server.Find(gameId)?.Clocks ?? new List<StatusReport.Types.PlayerClock>());
+            Deliver(() => ClocksStatusRequestReceived?.Invoke(request, ++packetId));
         }
 
         /// <summary>

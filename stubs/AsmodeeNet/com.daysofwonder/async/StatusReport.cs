@@ -22,6 +22,7 @@ namespace com.daysofwonder.async
         public int ActivePlayer;
         public List<int> Forfeiters = new List<int>();
         public List<int> TimedOutPlayers = new List<int>();
+        public List<int> LeftPlayers = new List<int>();
         public List<int> PlayerUserDataRequired = new List<int>();
         public List<int> PlayerUserDataUpdated = new List<int>();
         public List<PlayerPregameData> UserData = new List<PlayerPregameData>();
@@ -35,6 +36,15 @@ namespace com.daysofwonder.async
         /// The game's own state, packed; the server does not read it.
         /// </summary>
         public ByteString Data = ByteString.Empty;
+
+        public static class Types
+        {
+            public class PlayerClock
+            {
+                public int PlayerId;
+                public Clock Clock = new Clock();
+            }
+        }
     }
 
     public class InvitationDetails
