@@ -30,7 +30,7 @@ namespace Iron.Tests
         }
 
         // As the boot does it.
-        private static void load(TextLocalization.Locale locale)
+        internal static void load(TextLocalization.Locale locale)
         {
             Canis.ReflectionTypeInitializer.Initialize();
             Command init = new InitLocalization(locale);

@@ -117,13 +117,14 @@ namespace Iron.Tests
         public void AnotherPlayerReplacedByABotIsToldButNotMyOwnSeat()
         {
             startOnline();
+            LocalizationTests.load(localization.TextLocalization.Locale.English);
             var prompter = Prompter();
 
             server.ReplaceByRobot(gameId, 2, PlayerTimeoutRequest.Types.PlayerStatus.ByAI);
             Engine.RunUntil(() => false, 5);
             Assert.Null(Shown<GenericPromptBehaviour>(prompter));
             server.ReplaceByRobot(gameId, 1, PlayerTimeoutRequest.Types.PlayerStatus.ByAI);
-            Assert.True(Engine.RunUntil(() => shown(prompter) == "match.prompt.playerReplaced", 5));
+            Assert.True(Engine.RunUntil(() => shown(prompter) == "Host has been replaced by the AI.", 5));
         }
 
         [Fact]

@@ -21,9 +21,12 @@ namespace Canis.utils.localization
 		/// </summary>
 		public virtual string DisplayText => L.LT(Key);
 
+		/// <summary>
+		/// A plain text gives its key; a text with values gives its shown text, so the values are kept.
+		/// </summary>
 		public static implicit operator string(LocalizableText text)
 		{
-			return text?.Key;
+			return text is LocalizableTextVariables variables ? variables.DisplayText : text?.Key;
 		}
 
 		public override string ToString()
