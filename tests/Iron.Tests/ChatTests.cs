@@ -416,5 +416,18 @@ namespace Iron.Tests
             Assert.Null(AllianceMessenger.GetPlayerPactForType(me, AllianceMessenger.PactType.Support));
             Assert.True(AllianceMessenger.IsInPact(me, ai, AllianceMessenger.PactType.Alliance));
         }
+
+        // IronAttributeUtil: a game log's JSON comes back the same; a changed attribute loses its
+        // original value and keeps its value.
+        [Fact]
+        public void StrippingOriginalValuesKeepsTheGameLog()
+        {
+            var json = JSON.ToJSON(log("Bo marches", LogTypes.Public, ai, me, "March", 2).WithRound(3));
+            Assert.Equal(json, iron.util.IronAttributeUtil.StripAttributeOriginalValues(json));
+
+            var message = iron.util.IronAttributeUtil.StripAttributeOriginalValues(log("Bo marches", LogTypes.Public, ai, me).WithRound(3).WithRound(4));
+            var round = (MutableAttribute<int?>)message.GetAttribute(IronAttributes.Round);
+            Assert.Equal((null, (int?)4), (round.OriginalValue, round.Value));
+        }
     }
 }

@@ -16,15 +16,16 @@ namespace Canis.json
 
 		/// <summary>
 		/// A set of attributes is written as its values by their definitions' keys (the form
-		/// SerializableAttributes reads back).
+		/// SerializableAttributes reads back), those holding no value left out (they read back as
+		/// unset); pretty writes it indented.
 		/// </summary>
-		public static string ToJSON(object value)
+		public static string ToJSON(object value, bool pretty = false)
 		{
 			if (value is ReadOnlyAttributes attributes)
 			{
-				value = attributes.ToDictionary(attribute => attribute.Name, attribute => attribute.Value);
+				value = attributes.Where(attribute => attribute.Value != null).ToDictionary(attribute => attribute.Name, attribute => attribute.Value);
 			}
-			return JsonSerializer.Serialize(value, Options);
+			return JsonSerializer.Serialize(value, pretty ? new JsonSerializerOptions(Options) { WriteIndented = true } : Options);
 		}
 
 		/// <summary>
