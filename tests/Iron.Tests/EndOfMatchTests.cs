@@ -13,6 +13,7 @@ using iron.match;
 using iron.match.entities;
 using iron.match.input;
 using iron.match.renderers.endgame;
+using iron.match.renderers.player;
 using iron.match.ui;
 using iron.moz;
 using IronCanis.data;
@@ -161,8 +162,8 @@ namespace Iron.Tests
             match.MatchData.AnimationEntities.GetPlayerByAccount(account).GetAttribute(Canis.attributes.TCAttributes.Name).Value.DisplayText;
 
         // Issue 14 job 7 / issue 15 job 3: the end-game prompt opened by the results of a match won on another
-        // castle count (no sweep): a row per player in the results' order, and the panels' tie-break knocks out,
-        // stat by stat, each player behind the winner until the winner stands alone.
+        // castle count (no sweep): the winner's house, a row per player in the results' order, and the panels'
+        // tie-break knocking out, stat by stat, each player behind the winner until the winner stands alone.
         [Fact]
         public void EndGamePromptListsTheResultsAndItsTieBreakKnocksOutThePlayersBehindTheWinner()
         {
@@ -175,8 +176,16 @@ namespace Iron.Tests
             var prompt = endGamePrompt(out Transform list, out var panels);
             Set(prompt, "m_AnimWaitTime", 0.1f);
             var animator = prompt.GetComponent<Animator>();
+            var lannister = new Sprite();
+            var winnerHouse = Add<WinnerHouseImageRenderer>("WinnerHouse", prompt.transform, r =>
+            {
+                Set(r, "houseImage", r.gameObject.AddComponent<Image>());
+                Set(r, "houseSprites", new[] { new HouseSpritePair { House = FamilyHouses.Stark, HouseSprite = new Sprite() }, new HouseSpritePair { House = FamilyHouses.Lannister, HouseSprite = lannister } });
+            });
+            var winner = result(them, 7, land: 4, won: true);
+            winner.house = FamilyHouses.Lannister;
 
-            send(match, new MatchResults { players = { result(them, 7, land: 4, won: true), result(me, 7, land: 2), result(other, 5) } });
+            send(match, new MatchResults { players = { winner, result(me, 7, land: 2), result(other, 5) } });
             Assert.True(Engine.RunUntil(() => animator.GetBool("ScoreEnd"), 200));
 
             Assert.Equal(new[] { name(match, them), "matchend.place.0", "7", "4", "0", "0" }, texts(list.GetChild(0)));
@@ -186,6 +195,7 @@ namespace Iron.Tests
             Assert.Equal((false, true, true), (dead(them), dead(me), dead(other)));
             Assert.Equal((true, false), (animator.GetBool("Stats2"), animator.GetBool("Stats3")));
             Assert.False(panels[3].gameObject.activeSelf);
+            Assert.Same(lannister, winnerHouse.GetComponent<Image>().sprite);
         }
     
         private static void set<T>(IronBaseMatch match, AccountID player, Canis.attributes.AttributeDefinition<T> definition, T value) =>
