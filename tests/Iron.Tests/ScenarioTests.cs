@@ -156,7 +156,7 @@ namespace Iron.Tests
 
             Assert.True(dialog.GetComponent<Animator>().GetBool("On"));
             var rows = list.GetComponentsInChildren<ScenarioGoalRenderer>();
-            Assert.Equal(new[] { "generic.rank", "generic.yes", "generic.no" }, rows.Select(r => r.GetComponent<TMPro.TMP_Text>().text));
+            Assert.Equal(new[] { L.LT("generic.rank", 1, 3), "generic.yes", "generic.no" }, rows.Select(r => r.GetComponent<TMPro.TMP_Text>().text));
             Assert.Equal((4, 1, false), (rows[0].ObjectiveId, rows[0].Progress, rows[0].GetComponentInChildren<UnityEngine.UI.Toggle>().isOn));
             Assert.Null(rows[1].GetComponentInChildren<UnityEngine.UI.Toggle>());
             Assert.Equal("generic.ok", rows[2].GetComponent<iron.moz.TextMoz>().Tooltip);
