@@ -49,11 +49,11 @@ namespace solnerex.core.localization
 		}
 
 		/// <summary>
-		/// The string for the key, or null when the locale has none.
+		/// The string for the key, or null when the locale has none (or its repository is gone).
 		/// </summary>
 		public string Lookup(string key)
 		{
-			return repository?.Lookup(key);
+			return repository != null ? repository.Lookup(key) : null;
 		}
 	}
 }
