@@ -593,5 +593,56 @@ namespace Iron.Tests
             Assert.True(clock.gameObject.activeSelf);
             Assert.True(Engine.RunUntil(() => !clock.gameObject.activeSelf, 60));
         }
+
+        [Fact]
+        public void OrderTokenStandsOverTheAreasUnitsAndShowsOnlyToThoseAllowedToSeeIt()
+        {
+            IronMatch rules = startMatch().Match;
+            AccountID stark = new AccountID(7), lannister = new AccountID(8);
+            EntityID winterfell = place(rules, 100, rules.Playmat.EntityID, null, "Winterfell", unit(IronTypes.Land));
+            EntityID riverrun = place(rules, 101, rules.Playmat.EntityID, null, "Riverrun", unit(IronTypes.Land));
+            Engine.RunUntil(() => false, 4);
+            (AreaOrderTokenRenderer renderer, Animator animator) token(EntityID area)
+            {
+                EntityComponent entity = Finder.FindOrThrow<IronBaseMatch>().MatchData.AnimationEntities[area];
+                var units = draw<AreaUnitRenderer>(entity, r =>
+                {
+                    Set(r, "unitAnchors", new[] { new Vector3(3, 0, 3) });
+                    Set(r, "unitRotations", new[] { Quaternion.identity });
+                    Set(r, "footmanPrefab", new GameObject("Footman", typeof(SubscriptionProvider)));
+                });
+                var tokenProvider = new GameObject("Token").AddComponent<SubscriptionProvider>();
+                AreaOrderTokenRenderer renderer = draw<AreaOrderTokenRenderer>(entity, r =>
+                {
+                    r.gameObject.AddComponent<Animator>();
+                    Set(r, "orderTokenProvider", tokenProvider);
+                    Set(r, "areaUnitRenderer", units);
+                    Set(r, "cameraPositionEffect", r.gameObject.AddComponent<iron.match.renderers.PlayEffectOnCameraPosition>());
+                });
+                renderer.transform.position = new Vector3(0, 1, 0);
+                return (renderer, renderer.GetComponent<Animator>());
+            }
+            var mine = token(winterfell);
+            var theirs = token(riverrun);
+            Engine.Step();
+
+            place(rules, 102, winterfell, stark, "Footman", unit(IronTypes.Footman));
+            place(rules, 103, winterfell, stark, "Order", unit(IronTypes.OrderToken), IronAttributes.VisibleToAccounts.Factory(new List<AccountID> { stark }));
+            place(rules, 104, riverrun, lannister, "Footman", unit(IronTypes.Footman));
+            place(rules, 105, riverrun, lannister, "Order", unit(IronTypes.OrderToken), IronAttributes.VisibleToAccounts.Factory(new List<AccountID> { lannister }));
+            Engine.RunUntil(() => false, 6);
+
+            // Stark's own order stands face up over his footman, at the token's height; Lannister's stays face down.
+            Assert.True(mine.animator.GetBool("IsPlaced") && mine.animator.GetBool("IsShown"));
+            Assert.Equal(new Vector3(3, 1, 3), mine.renderer.transform.position);
+            Assert.True(theirs.animator.GetBool("IsPlaced"));
+            Assert.False(theirs.animator.GetBool("IsShown"));
+
+            // Revealed to all in the action phase, it turns face up.
+            rules.Send(new AttributeModified { EntityID = rules.Playmat.EntityID, Attribute = IronAttributes.Phase.Factory(2) });
+            rules.Send(new AttributeModified { EntityID = new EntityID(105), Attribute = IronAttributes.VisibleToAccounts.Factory(new List<AccountID>()) });
+            Engine.RunUntil(() => false, 4);
+            Assert.True(theirs.animator.GetBool("IsShown"));
+        }
     }
 }
