@@ -226,3 +226,5 @@ namespace iron.pipes {}
 namespace solnerex.netcode.match.entities {}
 namespace iron.match.renderers.narration.sections {}
 namespace match.scenario {}
+namespace iron.match.selection.token {}
+namespace IronCanis.messages.match.user {}
