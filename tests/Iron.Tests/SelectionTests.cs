@@ -262,16 +262,47 @@ namespace Iron.Tests
         }
 
         [Fact]
-        public void BidSetOnTheSliderIsSubmittedToTheRulesEngine()
+        public void BidSetOnTheSliderIsSubmittedToTheRulesEngineAndTheResultsAreShown()
         {
             var match = startMatch(board =>
             {
+                var opponent = board.Playmat.Children.First(p => p.OwningPlayerID == new AccountID(2)).EntityID;
+                board.Add(new EntityID(50), null, opponent);
+                board.Introduce(new EntityID(50), "PowerPool", new Canis.attributes.MutableAttributes());
+                foreach (var (player, amount) in new[] { (opponent, 1), (board.Playmat.Children.First(p => p.OwningPlayerID == new AccountID(1)).EntityID, 3) })
+                {
+                    board.ModifyAttribute(player, IronCanis.data.attributes.IronAttributes.BidAmount.Factory(amount));
+                }
                 board.ModifyAttribute(board.Playmat.EntityID, IronCanis.data.attributes.IronAttributes.SelectionPhase.Factory(1));
                 board.ModifyAttribute(board.Playmat.EntityID, IronCanis.data.attributes.IronAttributes.CurrentlyBiddingOnTrack.Factory(IronCanis.data.Tracks.IronThrone));
                 board.ModifyAttribute(board.Playmat.Children.First(p => p.OwningPlayerID != null).EntityID,
                     IronCanis.data.attributes.IronAttributes.HiddenElements.Factory(new List<IronCanis.data.VisualElements>()));
-            }, new IronPlayerMatchInitData("Stark", new AccountID(1)) { StartingHouse = IronCanis.data.FamilyHouses.Stark });
+            }, new IronPlayerMatchInitData("Stark", new AccountID(1)) { StartingHouse = IronCanis.data.FamilyHouses.Stark },
+               new IronPlayerMatchInitData("Lannister", new AccountID(2)) { StartingHouse = IronCanis.data.FamilyHouses.Lannister });
+            var remaining = new GameObject("RemainingText").AddComponent<TextMeshProUGUI>();
+            var confirm = LandingTests.Add<iron.match.ui.ConfirmSelectionButton>("Confirm", null, c => { PromptTests.Set(c, "anim", c.gameObject.AddComponent<Animator>()); c.enabled = false; });
+            LandingTests.Add<iron.match.ui.RemainingActions>("RemainingActions", null, r =>
+            {
+                PromptTests.Set(r, "remainingActionText", remaining);
+                PromptTests.Set(r, "confirmSelection", confirm);
+                r.enabled = false;
+            });
             var bid = UnityEngine.Object.Instantiate(Resources.Load<GameObject>("Tests/BidOnTrackDialog")).GetComponent<BidOnTrackDialog>();
+            var revealed = new GameObject("Revealed").AddComponent<TextMeshProUGUI>();
+            var lannister = LandingTests.Add<BidOnTrackPlayerRenderer>("Lannister", bid.transform, r =>
+            {
+                PromptTests.Set(r, "playerAnimator", r.gameObject.AddComponent<Animator>());
+                PromptTests.Set(r, "bidText", r.gameObject.AddComponent<TextMeshProUGUI>());
+                PromptTests.Set(r, "bidRevealText", revealed);
+                PromptTests.Set(r, "house", IronCanis.data.FamilyHouses.Lannister);
+            });
+            PromptTests.Set(bid, "playerRenderers", new[] { lannister });
+            PromptTests.Set(bid.GetComponent<BidOnTrackDialogTrackRenderer>(), "houseSprites", new[] { "Slot0", "Slot1" }.Select(slot =>
+                LandingTests.Add<SubscriptionProvider>(slot, bid.transform).gameObject.AddComponent<iron.match.renderers.player.HouseUISprite>()).ToArray());
+            foreach (var sprite in bid.GetComponentsInChildren<iron.match.renderers.player.HouseUISprite>())
+            {
+                PromptTests.Set(sprite, "houseImage", sprite.gameObject.AddComponent<Image>());
+            }
             scene("bidOnTrackDialog", bid);
 
             match.Match.Send(new IntChoiceRequired { GameID = match.Match.GameID, Counter = 5, Kind = "BidOnTrackIronThrone", MinAmount = 0, MaxAmount = 4, Forced = true });
@@ -283,6 +314,20 @@ namespace Iron.Tests
             var answer = Assert.IsType<IntChoice>(match.Match.Written.Last());
             Assert.Equal((3, 5), (answer.Choice, answer.Counter));
             Assert.True(bid.GetComponent<Animator>().GetBool("BidPlaced"));
+
+            match.Match.Send(new Canis.messages.effect.EffectPlayed { GameID = match.Match.GameID, EffectMessage = new IronCanis.networking.messages.effect.BiddingResolutionEffect
+            {
+                orderedHouses = new List<IronCanis.networking.messages.effect.HouseBid>
+                {
+                    new IronCanis.networking.messages.effect.HouseBid { FamilyHouse = IronCanis.data.FamilyHouses.Stark, Amount = 3 },
+                    new IronCanis.networking.messages.effect.HouseBid { FamilyHouse = IronCanis.data.FamilyHouses.Lannister, Amount = 1 },
+                },
+            } });
+            Engine.RunUntil(() => revealed.text == "1", 10);
+            Assert.Equal(("1", "3", "click.continue"), (revealed.text, bid.GetComponent<TMP_Text>().text, remaining.text));
+            Input.SetKey(KeyCode.Space, true);
+            Engine.Step();
+            Assert.Equal("", remaining.text);
         }
 
         [Fact]
