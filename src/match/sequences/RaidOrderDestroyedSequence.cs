@@ -12,8 +12,10 @@ using iron.match.commands;
 using iron.match.entities;
 using iron.match.renderers.area;
 using iron.match.selection;
+using ironSelection = iron.match.selection.Selection;
 using iron.match.selection.token;
 using IronCanis.messages.match.user;
+using IronSubscription = solnerex.core.match.subscriptions.Subscription;
 
 namespace iron.match.sequences
 {
