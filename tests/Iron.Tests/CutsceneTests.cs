@@ -154,14 +154,17 @@ namespace Iron.Tests
             Engine.RunUntil(() => false, 60);
             Assert.Equal(1, PlayerPrefs.GetInt("C"));
         }
-            // The highlight and wait steps: the region's order token is highlighted, then the cutscene waits
+            // The pan, highlight and wait steps: the camera pans to the region, its order token is highlighted, then the cutscene waits
         // for the player's selection to be sent and for the click on the player-details hint.
         [Fact]
         public void CutsceneHighlightsTheRegionsOrderThenWaitsForTheSelectionAndThePlayerDetailsClick()
         {
             var match = SelectionTests.startMatch(new IronPlayerMatchInitData("Me", new AccountID(1)) { StartingHouse = FamilyHouses.Stark });
             var manager = new GameObject("CutScenes").AddComponent<CutSceneManager>();
+            var rig = MatchAnimationTests.cameraRig();
+            Input.mousePosition = new Vector3(960f, 540f, 0f);
             var areas = new GameObject("Areas");
+            areas.transform.position = new Vector3(-6f, 0f, 4f);
             var token = LandingTests.Add<AreaOrderTokenRenderer>("Token", areas.transform, r =>
                 set(r, "cameraPositionEffect", r.gameObject.AddComponent<PlayEffectOnCameraPosition>())).gameObject.AddComponent<Animator>();
             areas.AddComponent<AreaEntities>();
@@ -173,6 +176,7 @@ namespace Iron.Tests
             });
             var holder = new GameObject("CutScene");
             holder.AddComponent<CutScene>().key = "OrdersIntro";
+            step<CutscenePanToRegion>(holder, ("node", (IronNodeIndex)4));
             step<CutsceneHighlightRegionOrder>(holder, ("node", (IronNodeIndex)4));
             step<CutSceneWaitForSelectionCommit>(holder, ("signal", "sent"));
             step<CutsceneShowGesturesOn>(holder, ("key", GestureKey.PlayerDetails));
@@ -183,7 +187,9 @@ namespace Iron.Tests
             CommandUtil.Execute(manager.WaitForSignal("details", () => clicked = true));
 
             match.Match.Send(new ShowCutScene { CutSceneKey = "OrdersIntro" });
-            Assert.True(Engine.RunUntil(() => token.GetBool("CTA"), 20));
+            Assert.True(Engine.RunUntil(() => token.GetBool("CTA"), 600));
+            // The highlight follows the camera's pan to the region.
+            Assert.InRange(rig.GetCameraCenterOnPlaymat().x, -6.2f, -5.8f);
             match.Match.Send(new IntChoiceRequired { GameID = match.Match.GameID, Counter = 5, Kind = "Bid", MinAmount = 0, MaxAmount = 4, Forced = true });
             var provider = Finder.FindOrThrow<SelectionProvider>();
             Assert.True(Engine.RunUntil(() => provider.CurrentChoice is IntChoiceRequiredNode, 20));
