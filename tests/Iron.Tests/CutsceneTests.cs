@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 using System.Reflection;
@@ -9,6 +10,8 @@ using Canis.utils.ids;
 using cutscenes;
 using iron.asmodee;
 using iron.asmodee.analytics;
+using iron.client.prompt.behaviours;
+using iron.client.prompt.commands;
 using iron.match.entities;
 using iron.match.renderers;
 using iron.match.renderers.area;
@@ -23,6 +26,7 @@ using Networking.selection.messages;
 using solnerex.core;
 using solnerex.core.commands;
 using UnityEngine;
+using TMPro;
 using UnityEngine.UI;
 using Xunit;
 
@@ -203,6 +207,35 @@ namespace Iron.Tests
 
             details.onClick.Invoke();
             Assert.True(Engine.RunUntil(() => clicked, 20));
+        }
+            // The dialog step: the tutorial dialog shows its line, Next shows the additional line, the next Next
+        // closes it, and the cutscene goes on once the close animation has resolved it.
+        [Fact]
+        public void CutsceneDialogShowsItsLinesAndTheCutsceneGoesOnOnceItIsDismissed()
+        {
+            new GameObject("CoreApplication").AddComponent<SOLNEREXCoreApplication>();
+            var prompter = PromptTests.Prompter();
+            var manager = new GameObject("CutScenes").AddComponent<CutSceneManager>();
+            var holder = new GameObject("CutScene");
+            holder.AddComponent<CutScene>().key = "Intro";
+            step<CutsceneShowPrompt>(holder, ("promptKey", "tutorial.intro"), ("additionalPrompts", new List<string> { "tutorial.intro2" }));
+            step<CutSceneEmitSignal>(holder).signal = "done";
+            Engine.Step();
+            bool done = false;
+            CommandUtil.Execute(manager.WaitForSignal("done", () => done = true));
+
+            MatchTests.matchStream()(new ShowCutScene { CutSceneKey = "Intro" });
+            Assert.True(Engine.RunUntil(() => PromptTests.Shown<TMP_Text>(prompter)?.text == "tutorial.intro", 20));
+            var dialog = PromptTests.Shown<CutscenePromptBehavior>(prompter);
+            dialog.Event_Next();
+            Assert.True(Engine.RunUntil(() => dialog.GetComponent<TMP_Text>().text == "tutorial.intro2", 5));
+            dialog.Event_Next();
+            Engine.RunUntil(() => false, 5);
+            Assert.True(dialog.GetComponent<Animator>().GetBool("PromptOff"));
+            Assert.False(done);
+
+            dialog.Trigger_Resolve();
+            Assert.True(Engine.RunUntil(() => done, 20));
         }
     }
 }
