@@ -6,6 +6,7 @@ using System.Collections.Generic;
 using System.Linq;
 using AsmodeeNet.Foundation;
 using AsmodeeNet.Network.ScalableServer;
+using Canis.utils.ids;
 using com.daysofwonder.async;
 using Google.Protobuf;
 using IronCanis.networking.protobuf;
@@ -26,14 +27,21 @@ namespace IronCanis.match
 
         public IronGameState CurrentGameState { get; private set; }
 
-        public long GameId { get; private set; }
+        public GameID GameID { get; private set; }
 
         public int LocalPlayerId { get; private set; }
+
+        public bool IsLocalPlayer(AccountID player) => player?._ID == LocalPlayerId;
+
+        // The local seat, to play, ran out of idle time on the game server since the last action committed.
+        public bool TimedOutPrevSelection { get; set; }
 
         // The online game's state: the saved one, else a new one holding the actions the client kept.
         public void Init(long gameId, int localPlayerId, IEnumerable<string> gameActions)
         {
-            GameId = gameId;
+            GameID = new GameID(gameId);
+            GameServer.Game game = CoreApplication.Instance.ScalableServerManager.Server.Find(gameId);
+            TimedOutPrevSelection = game?.TimedOut == true && game.ActivePlayer == localPlayerId;
             LocalPlayerId = localPlayerId;
             CurrentGameState ??= new IronGameState { GameId = gameId };
             if (gameActions != null && CurrentGameState.GameActions.Count == 0)
@@ -48,17 +56,13 @@ namespace IronCanis.match
         {
             state.GameActions.AddRange(CurrentGameState.GameActions);
             CurrentGameState = state;
-            GameServer.Game game = CoreApplication.Instance.ScalableServerManager.Server.Find(GameId);
-            if (game != null)
-            {
-                game.Data = state.ToByteString();
-            }
+            CoreApplication.Instance.ScalableServerManager.Server.UpdateState(GameID._ID, LocalPlayerId, state.ToByteString());
         }
 
         // The local player gives up the game on the game server.
         public void Forfeit()
         {
-            CoreApplication.Instance.ScalableServerManager.GameWorkflow.GameForfeit((error, forfeited) => { }, GameId);
+            CoreApplication.Instance.ScalableServerManager.GameWorkflow.GameForfeit((error, forfeited) => { }, GameID._ID);
         }
 
         public StatusReport Report { get; set; }

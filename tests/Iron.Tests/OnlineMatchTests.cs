@@ -46,8 +46,8 @@ namespace Iron.Tests
         }
 
         // A game the server started from a lobby table of a host and me (seat 2) with an AI seat (WWWId 0 in the
-        // server's list), joined and played as the lobby starts it.
-        internal IronOnlineMatch startOnline()
+        // server's list), joined and played as the lobby starts it; a live one with the live tables' 90 seconds idle time.
+        internal IronOnlineMatch startOnline(bool live = false)
         {
             boot();
             var manager = CoreApplication.Instance.ScalableServerManager;
@@ -58,6 +58,10 @@ namespace Iron.Tests
             var iron = new IronGameConfiguration();
             iron.AiPlayers.Add(new IronAIPlayer { Difficulty = 1 });
             var configuration = new GameConfiguration { FirstPlayer = 1, MaxPlayers = 2, Data = iron.ToByteString() };
+            if (live)
+            {
+                (configuration.GameMode, configuration.IdleTime) = (GameConfiguration.Types.GameMode.Live, 90);
+            }
             gameId = server.CreateGame(server.Connect(41, "Host"), configuration, null).GameId;
             server.JoinGame(manager.AuthenticationWorkflow.AuthenticatedPlayer, gameId, null, null);
             GameDetails details = server.StartGame(gameId);

@@ -536,9 +536,9 @@ namespace Iron.Tests
         }
 
         // An online game of a host (seat 1, account 41), me (seat 2, account 40) and an AI seat; the host's panel.
-        private static (IronOnlineMatch match, GameServer server, EntityComponent host) startOnline()
+        private static (IronOnlineMatch match, GameServer server, EntityComponent host) startOnline(bool live = false)
         {
-            IronOnlineMatch match = new OnlineMatchTests().startOnline();
+            IronOnlineMatch match = new OnlineMatchTests().startOnline(live);
             return (match, CoreApplication.Instance.ScalableServerManager.Server, match.MatchData.AnimationEntities.GetPlayerByAccount(new AccountID(1)));
         }
 
@@ -592,6 +592,27 @@ namespace Iron.Tests
             Engine.RunUntil(() => false, 60 * 30);
             Assert.True(clock.gameObject.activeSelf);
             Assert.True(Engine.RunUntil(() => !clock.gameObject.activeSelf, 60));
+        }
+
+        [Fact]
+        public void IdleOpponentsTimerCountsDownTheIdleTimeTheServerReportsAndStopsWhenAnActionIsCommitted()
+        {
+            var (match, server, host) = startOnline(live: true);
+            PlayerIdleTimerRenderer timer = draw<PlayerIdleTimerRenderer>(host, r =>
+            {
+                Set(r, "animator", r.gameObject.AddComponent<Animator>());
+                Set(r, "remainingTime", r.gameObject.AddComponent<TextMeshProUGUI>());
+            });
+            Animator animator = timer.GetComponent<Animator>();
+
+            // The server tells of the host's 90 seconds idle time half gone; after a 4 second delay, 40 seconds show.
+            Assert.True(Engine.RunUntil(() => animator.GetBool("On"), 60 * 60));
+            Assert.Equal("40", timer.GetComponent<TMP_Text>().text);
+            Engine.RunUntil(() => false, 60 * 3 + 30);
+            Assert.Equal("37", timer.GetComponent<TMP_Text>().text);
+
+            server.CommitAction(match.GameID._ID, 1);
+            Assert.True(Engine.RunUntil(() => !animator.GetBool("On"), 5));
         }
 
         [Fact]

@@ -40,6 +40,15 @@ namespace AsmodeeNet.Network.ScalableServer
             /// The game's own state as a client last stored it; the server does not read it.
             /// </summary>
             public ByteString Data = ByteString.Empty;
+
+            /// <summary>
+            /// Where the game has an idle time: since when (real seconds) the seat to play has not acted, and how far
+            /// (percent) through its idle time the seats were last told it is; whether it ran out of idle time since the
+            /// last action committed.
+            /// </summary>
+            public float? IdleSince;
+            public int IdleProgress;
+            public bool TimedOut;
         }
 
         /// <summary>
@@ -90,6 +99,21 @@ namespace AsmodeeNet.Network.ScalableServer
         /// A seated player came, went, or looks at the game or away: sent to each account id seated in the game.
         /// </summary>
         public event Action<int, PlayerPresenceUpdateRequest> PresenceUpdated;
+
+        /// <summary>
+        /// The seat to play is idle for half, three quarters or all of the game's idle time: sent to each account id seated in the game.
+        /// </summary>
+        public event Action<int, PlayerIdleProgressRequest> IdleProgressed;
+
+        /// <summary>
+        /// A seat committed an action: sent to each account id seated in the game.
+        /// </summary>
+        public event Action<int, ActionCommitedRequest> ActionCommitted;
+
+        /// <summary>
+        /// A seat (per-game id) stored the game's state: sent to each account id seated in the game.
+        /// </summary>
+        public event Action<int, Game, int> StateUpdated;
 
         private long lastGameId;
 
@@ -368,6 +392,53 @@ namespace AsmodeeNet.Network.ScalableServer
             foreach (Player player in game.Details.Players)
             {
                 PlayerReplaced?.Invoke(player.WWWId, request);
+            }
+        }
+
+        /// <summary>
+        /// The seat (per-game id) stores the game's state.
+        /// </summary>
+        public void UpdateState(long gameId, int playerId, ByteString data)
+        {
+            Game game = Find(gameId);
+            if (game != null)
+            {
+                game.Data = data;
+                game.Details.Players.ForEach(player => StateUpdated?.Invoke(player.WWWId, game, playerId));
+            }
+        }
+
+        /// <summary>
+        /// The seat (per-game id) commits an action: the idle time of the seat to play starts again.
+        /// </summary>
+        public void CommitAction(long gameId, int playerId)
+        {
+            Game game = Find(gameId);
+            (game.IdleSince, game.IdleProgress, game.TimedOut) = (null, 0, false);
+            game.Details.Players.ForEach(player => ActionCommitted?.Invoke(player.WWWId, new ActionCommitedRequest { GameId = gameId }));
+        }
+
+        /// <summary>
+        /// The idle timer, run at the time given (real seconds): tells the seats of each game played with an idle time
+        /// when its seat to play has been idle for half, three quarters and all of it; then its idle time starts again.
+        /// </summary>
+        public void CheckIdle(float now)
+        {
+            foreach (Game game in Games.Where(g => g.Status == GameStatus.StatusPlaying && g.Details.Configuration.IdleTime > 0))
+            {
+                int initial = game.Details.Configuration.IdleTime;
+                game.IdleSince ??= now;
+                int progress = new[] { 100, 75, 50, 0 }.First(p => now - game.IdleSince >= initial * p / 100f);
+                if (progress > game.IdleProgress)
+                {
+                    game.IdleProgress = progress;
+                    var request = new PlayerIdleProgressRequest { GameId = game.Details.GameId, PlayerIds = { game.ActivePlayer }, Initial = initial, Progress = progress };
+                    game.Details.Players.ForEach(player => IdleProgressed?.Invoke(player.WWWId, request));
+                    if (progress == 100)
+                    {
+                        (game.IdleSince, game.IdleProgress, game.TimedOut) = (now, 0, true);
+                    }
+                }
             }
         }
 

@@ -1,5 +1,7 @@
 // Stand-in for the publisher SDK (AsmodeeNet): the requests about one's games, and the news that a game was made.
 using System;
+using System.Collections.Generic;
+using System.Linq;
 using com.daysofwonder.async;
 
 namespace AsmodeeNet.Network.ScalableServer
@@ -15,6 +17,11 @@ namespace AsmodeeNet.Network.ScalableServer
         /// </summary>
         public event Action<int, int, GameDetails> gameCreatedListener;
 
+        /// <summary>
+        /// A seat stored a game's state: the game, the seat (per-game id), the turn (the server counts none: 0), the state, the seats' clocks.
+        /// </summary>
+        public event Action<long, int, int, byte[], List<StatusReport.Types.PlayerClock>> gameStateUpdatedListener;
+
         public GameWorkflow(GameServer server, ServerConnection connection, AuthenticationWorkflow authentication)
         {
             this.server = server;
@@ -25,6 +32,8 @@ namespace AsmodeeNet.Network.ScalableServer
                 int localId = request.Details.Players.Find(player => player.WWWId == authentication.AuthenticatedPlayer?.WWWId)?.Id ?? 0;
                 gameCreatedListener?.Invoke(request.InvitedBy, localId, request.Details);
             };
+            server.StateUpdated += (wwwId, game, playerId) => connection.deliverTo(wwwId, () =>
+                gameStateUpdatedListener?.Invoke(game.Details.GameId, playerId, 0, game.Data.ToByteArray(), game.Clocks.ToList()));
         }
 
         /// <summary>

@@ -43,6 +43,14 @@ namespace AsmodeeNet.Network.ScalableServer
         public event Action<AsyncIgnoreListContentRequest, long> AsyncIgnoreListContentRequestReceived;
         public event Action<PlayerPresenceUpdateRequest, long> PlayerPresenceUpdateRequestReceived;
         public event Action<ClocksStatusRequest, long> ClocksStatusRequestReceived;
+        public event Action<PlayerIdleProgressRequest, long> PlayerIdleProgressRequestReceived;
+        public event Action<ActionCommitedRequest, long> ActionCommitedRequestReceived;
+
+        /// <summary>
+        /// The in-process server takes no user data once a game is played, so these never come.
+        /// </summary>
+        public event Action<GameUserDataUpdatedRequest, long> GameUserDataUpdatedRequestReceived;
+        public event Action<UserDataUpdatedRequest, long> UserDataUpdatedRequestReceived;
 
         /// <summary>
         /// The game this client last said it looks at.
@@ -57,6 +65,8 @@ namespace AsmodeeNet.Network.ScalableServer
             server.InvitationAnswered += (wwwId, answer) => deliverTo(wwwId, () => InvitationAnsweredRequestReceived?.Invoke(answer, ++packetId));
             server.PlayerReplaced += (wwwId, request) => deliverTo(wwwId, () => PlayerReplacedRequestReceived?.Invoke(request, ++packetId));
             server.PresenceUpdated += (wwwId, request) => deliverTo(wwwId, () => PlayerPresenceUpdateRequestReceived?.Invoke(request, ++packetId));
+            server.IdleProgressed += (wwwId, request) => deliverTo(wwwId, () => PlayerIdleProgressRequestReceived?.Invoke(request, ++packetId));
+            server.ActionCommitted += (wwwId, request) => deliverTo(wwwId, () => ActionCommitedRequestReceived?.Invoke(request, ++packetId));
             restServer.BuddyChanged += (userId, buddyId, added) => deliverTo(userId, () =>
             {
                 if (added)
@@ -161,7 +171,7 @@ namespace AsmodeeNet.Network.ScalableServer
             inbox.Enqueue(message);
         }
 
-        private void deliverTo(int wwwId, Action message)
+        internal void deliverTo(int wwwId, Action message)
         {
             if (authentication.AuthenticatedPlayer?.WWWId == wwwId)
             {
@@ -181,6 +191,8 @@ namespace AsmodeeNet.Network.ScalableServer
                     nextBeat = Time.time + 5f;
                     Beat?.Invoke();
                 }
+                // The in-process server's idle timer runs on the host's frames.
+                server.CheckIdle(Time.unscaledTime);
                 if (ConnectionState != lastState)
                 {
                     lastState = ConnectionState;
