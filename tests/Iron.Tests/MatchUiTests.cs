@@ -72,6 +72,43 @@ namespace Iron.Tests
         }
 
         [Fact]
+        public void RemainingActionsShowsTheChoicesPromptAndHowManyCanActUntilThePlaymatSaysTheGameIsOver()
+        {
+            var match = twoPlayerMatch();
+            EntityID playmat = match.Match.Playmat.EntityID;
+            EntityID[] areas = new[] { 101, 102 }.Select(id => MatchAnimationTests.add(match.Match, id, playmat, "Area", IronAttributes.IronType.Factory((IronTypes?)IronTypes.LAND))).ToArray();
+            MatchAnimationTests.cameraRig();
+            MatchAnimationTests.combatPanel();
+            TMP_Text text = Add<TextMeshProUGUI>("Prompt");
+            TMP_Text count = Add<TextMeshProUGUI>("Count");
+            Button actions = Add<Button>("Actions");
+            Button cancel = Add<Button>("Cancel");
+            Add<RemainingActions>("RemainingActions", null, r =>
+            {
+                Set(r, "remainingActionText", text);
+                Set(r, "remainingActionCount", count);
+                Set(r, "remainingActionsButton", actions);
+                Set(r, "cancelButton", cancel);
+                Set(r, "confirmSelection", Add<ConfirmSelectionButton>("Confirm", null, c => { Set(c, "anim", c.gameObject.AddComponent<Animator>()); c.enabled = false; }));
+            });
+            Engine.Step();
+
+            var pick = new Networking.selection.targetinformation.EntityListTargetInformation { ValidTargets = areas, MinimumToSelect = 1, NumberToSelect = 1 };
+            match.Match.Send(new SelectionWithTargetsRequired
+            {
+                GameID = match.Match.GameID, Counter = 2, TargetType = "Test", Prompt = new LocalizableTextVariables("generic.yes"),
+                TargetMap = { [areas[0]] = new[] { pick }, [areas[1]] = new[] { pick } },
+            });
+            Assert.True(Engine.RunUntil(() => text.text == "Yes", 20));
+            Assert.Equal("2", count.text);
+            Assert.True(actions.gameObject.activeSelf);
+            Assert.False(cancel.gameObject.activeSelf);
+
+            match.Match.Send(new AttributeModified { GameID = match.Match.GameID, EntityID = playmat, Attribute = IronAttributes.GameOver.Factory(true) });
+            Assert.True(Engine.RunUntil(() => text.text == "", 20));
+        }
+
+        [Fact]
         public void CustomChoiceButtonAnswersItsChoiceAndKindWidgetShowsWhileThatChoiceIsOpen()
         {
             var match = SelectionTests.startMatch();

@@ -535,6 +535,30 @@ namespace Iron.Tests
             Assert.Equal("tooltip.phases.planning.raven", icons[2].GetComponent<TextMoz>().Tooltip);
         }
 
+        [Fact]
+        public void WildlingTrackShowsTheStrengthAtThePlaymatsWildlingIndexOutOfTwelve()
+        {
+            IronBaseMatch match = startMatch();
+            EntityID playmat = match.Match.Playmat.EntityID;
+            var strength = draw<iron.attributes.WildlingStrengthRenderer>(match.MatchData.AnimationEntities.Playmat, r =>
+            {
+                Set(r, "anim", r.gameObject.AddComponent<Animator>());
+                Set(r, "tmpText", r.gameObject.AddComponent<TextMeshProUGUI>());
+                Set(r, "showMax", true);
+            });
+            void modify(IAttribute attribute) => match.Match.Send(new AttributeModified { EntityID = playmat, Attribute = attribute });
+            modify(IronAttributes.WildlingData.Factory(new List<int> { 0, 2, 4, 6, 8, 10, 12 }));
+            modify(IronAttributes.WildlingIndex.Factory(2));
+            Engine.RunUntil(() => false, 4);
+            Assert.Equal("4/12", strength.GetComponent<TMP_Text>().text);
+            Assert.Equal(4, strength.GetComponent<Animator>().GetInteger("WildlingHeat"));
+
+            // An index past the track's end shows its last step.
+            modify(IronAttributes.WildlingIndex.Factory(9));
+            Engine.RunUntil(() => false, 4);
+            Assert.Equal("12/12", strength.GetComponent<TMP_Text>().text);
+        }
+
         // An online game of a host (seat 1, account 41), me (seat 2, account 40) and an AI seat; the host's panel.
         private static (IronOnlineMatch match, GameServer server, EntityComponent host) startOnline(bool live = false)
         {

@@ -34,5 +34,7 @@ namespace Canis.utils.localization
 				return text;
 			}
 		}
+
+		public override string ToString() => DisplayText;
 	}
 }
