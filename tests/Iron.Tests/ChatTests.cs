@@ -266,6 +266,33 @@ namespace Iron.Tests
             Assert.Equal(new[] { "AlliancePactFormed" }, written(match));
         }
 
+        // The player HUD: the local player's row and the opponent's, whose button an alliance action intercepts.
+        private static ButtonClickInterceptor opponentRow(IronBaseMatch match)
+        {
+            var list = inactive("Players").AddComponent<PlayerList>();
+            var localRow = new GameObject("Me").AddComponent<SubscriptionProvider>();
+            localRow.Data = match.GetLocalPlayerEntity();
+            var row = new GameObject("Opponent").AddComponent<ButtonClickInterceptor>();
+            Set(list, "localPlayerProvider", localRow);
+            Set(list, "playerRenderers", new[] { row.gameObject.AddComponent<SubscriptionProvider>() });
+            list.gameObject.SetActive(true);
+            return row;
+        }
+
+        // An alliance button of the chat panel with its toggle and prompt.
+        private static T allianceAction<T>(AllianceMessenger.PactType pactType) where T : AllianceActionHandler
+        {
+            var go = inactive(typeof(T).Name);
+            var action = go.AddComponent<T>();
+            Set(action, "toggle", go.AddComponent<Toggle>());
+            Set(action, "pactType", pactType);
+            Set(action, "prompt", go.AddComponent<TextMeshProUGUI>());
+            Set(action, "promptAnimator", go.AddComponent<Animator>());
+            go.SetActive(true);
+            Engine.Step();
+            return action;
+        }
+
         // Issue 8 job 4: proposing an alliance picks an opponent on the player HUD and sends the request; a
         // request that arrives is pending until answered from its context menu, whose answer forms the pact.
         [Fact]
@@ -275,21 +302,8 @@ namespace Iron.Tests
             new GameObject("Playmat").AddComponent<PlaymatPhysicsInput>();
             new GameObject("Areas").AddComponent<AreaEntities>();
             var panel = chatPanel();
-            var list = inactive("Players").AddComponent<PlayerList>();
-            var localRow = new GameObject("Me").AddComponent<SubscriptionProvider>();
-            localRow.Data = match.GetLocalPlayerEntity();
-            var row = new GameObject("Opponent").AddComponent<ButtonClickInterceptor>();
-            Set(list, "localPlayerProvider", localRow);
-            Set(list, "playerRenderers", new[] { row.gameObject.AddComponent<SubscriptionProvider>() });
-            list.gameObject.SetActive(true);
-            var go = inactive("Propose");
-            var propose = go.AddComponent<RequestAllianceAction>();
-            Set(propose, "toggle", go.AddComponent<Toggle>());
-            Set(propose, "pactType", AllianceMessenger.PactType.Alliance);
-            Set(propose, "prompt", go.AddComponent<TextMeshProUGUI>());
-            Set(propose, "promptAnimator", go.AddComponent<Animator>());
-            go.SetActive(true);
-            Engine.Step();
+            var row = opponentRow(match);
+            var propose = allianceAction<RequestAllianceAction>(AllianceMessenger.PactType.Alliance);
 
             propose.Event_WaitForSelection(true);
             Engine.RunUntil(() => row.Intercepted != null, 10);
@@ -307,6 +321,55 @@ namespace Iron.Tests
             contextMenu.Event_SetContextData(allianceFeed.GetComponentsInChildren<SubscriptionProvider>().Single());
             contextMenu.Event_SetChoice(0);
             Assert.Equal(new[] { "AcceptAlliance", "AllianceRequestAccepted", "AlliancePactFormed" }, written(match).Skip(2));
+        }
+
+        // Issue 8 jobs 3 and 4: warning of a threat (an opponent picked) and asking support (an opponent, then a
+        // port) send the picks to the rules engine; a region warning that arrives names its region and its
+        // entry pans the camera there.
+        [Fact]
+        public void ThreatWarningAndSupportRequestSendThePicksAndAnArrivingRegionWarningPansToItsRegion()
+        {
+            var match = startCampaign();
+            var rig = MatchAnimationTests.cameraRig();
+            var input = Finder.FindOrThrow<PlaymatPhysicsInput>();
+            new GameObject("Filter").AddComponent<solnerex.core.match.selection.filtering.IronSelectionFilter>();
+            var areas = new GameObject("Areas");
+            areas.transform.position = new Vector3(-6f, 0f, 4f);
+            areas.AddComponent<AreaEntities>();
+            chatPanel();
+            var row = opponentRow(match);
+            var tree = match.MatchData.AnimationEntities;
+            var land = MatchAnimationTests.add(match.Match, 100, tree.Playmat.EntityID, "Winterfell", IronAttributes.IronType.Factory((IronTypes?)IronTypes.ControlArea),
+                IronAttributes.Index.Factory((IronNodeIndex?)(IronNodeIndex)5), TCAttributes.Name.Factory(new Canis.utils.localization.LocalizableText("Winterfell")));
+            var port = MatchAnimationTests.add(match.Match, 101, land, "Port", IronAttributes.IronType.Factory((IronTypes?)IronTypes.Port), TCAttributes.Name.Factory(new Canis.utils.localization.LocalizableText("Port")));
+            Engine.RunUntil(() => tree.All.ContainsKey(port), 20);
+
+            foreach (var action in new AllianceActionHandler[] { allianceAction<WarnOfThreatAction>(AllianceMessenger.PactType.None), allianceAction<RequestSupportAction>(AllianceMessenger.PactType.Support) })
+            {
+                action.Event_WaitForSelection(true);
+                Engine.RunUntil(() => row.Intercepted != null, 10);
+                row.Event_OnClick();
+            }
+            Engine.RunUntil(() => input.InputInterceptor != null, 10);
+            var shownPort = new GameObject("Port");
+            shownPort.AddComponent<SubscriptionProvider>().Data = tree[port];
+            input.OnPointerClick(new UnityEngine.EventSystems.PointerEventData(null) { rawPointerPress = shownPort });
+            Engine.RunUntil(() => written(match).Length == 3, 10);
+            Assert.Equal(new[] { "WarnOfThreatHouse", "SupportRequestSent", "RequestSupport" }, written(match));
+            var sent = match.Match.Written.OfType<IronGameLogMessage>().Select(w => w.message).ToArray();
+            Assert.Equal((ai, ai, port), (sent[0].GetReceiver(), sent[2].GetReceiver(), sent[2].GetRegion()));
+
+            var entry = logEntry();
+            var regionText = new GameObject("Region").AddComponent<TextMeshProUGUI>();
+            regionText.transform.SetParent(entry.transform);
+            Set(entry.gameObject.AddComponent<RegionWarningRenderer>(), "regionText", regionText);
+            entry.gameObject.AddComponent<PanToRegionLocation>();
+            Set(allianceFeed, "warnOfThreatRegionPrefab", entry);
+            serverLogs(match, log("Lannister warns you", LogTypes.Public, ai, me, "WarnOfThreatRegion").WithRegion(land));
+            Engine.RunUntil(() => texts(allianceFeed).Length == 2, 30);
+            Assert.Equal(new[] { "Lannister warns you", "Winterfell" }, texts(allianceFeed));
+            allianceFeed.GetComponentInChildren<PanToRegionLocation>().Event_DoPan();
+            Assert.True(Engine.RunUntil(() => rig.GetCameraCenterOnPlaymat().x < -5.8f, 200));
         }
 
         // Issue 8 job 5: with the panel closed, an alliance message lights the chat button's alliance icon
@@ -415,6 +478,30 @@ namespace Iron.Tests
 
             Assert.Null(AllianceMessenger.GetPlayerPactForType(me, AllianceMessenger.PactType.Support));
             Assert.True(AllianceMessenger.IsInPact(me, ai, AllianceMessenger.PactType.Alliance));
+        }
+
+        // Issue 8 job 4: at game over, a player still allied to both opponents earns Group Therapy.
+        [Fact]
+        public void GameOverWithTwoAlliancesHeldAwardsGroupTherapy()
+        {
+            var other = new AccountID(9);
+            var match = MatchTests.startCampaign(data => data.AddIronPlayer(new IronPlayerMatchInitData(1, other) { StartingHouse = FamilyHouses.Greyjoy }));
+            var user = CoreApplication.Instance.RestServer.Account("LocalPlayer");
+            CoreApplication.Instance.OAuthGate.SignIn(user);
+            chatPanel();
+            var playmat = match.MatchData.AnimationEntities.Playmat;
+            var board = new GameObject("Board").AddComponent<SubscriptionProvider>();
+            board.Data = playmat;
+            board.gameObject.AddComponent<AllianceAchievements>();
+            serverLogs(match, log("allied", LogTypes.Public, ai, me, "AlliancePactFormed"), log("allied", LogTypes.Public, other, me, "AlliancePactFormed").WithID(6));
+            Engine.RunUntil(() => texts(allianceFeed).Length == 2, 30);
+
+            match.Match.Send(new AttributeModified { EntityID = playmat.EntityID, Attribute = IronAttributes.GameOver.Factory((bool?)true) });
+            var therapy = (int)IronCanis.achievements.IronAchievements.GroupTherapy;
+            CoreApplication.Instance.RestServer.Achievements["YOUR_GAME_ID"] = new List<AsmodeeNet.Network.RestApi.GameAchievementGetData> { new AsmodeeNet.Network.RestApi.GameAchievementGetData { Id = therapy } };
+            var awards = CoreApplication.Instance.RestServer.Awards;
+            Assert.True(Engine.RunUntil(() => awards.ContainsKey(user.UserId), 100));
+            Assert.Equal(new[] { therapy }, awards[user.UserId]);
         }
 
         // IronAttributeUtil: a game log's JSON comes back the same; a changed attribute loses its
