@@ -119,6 +119,16 @@ namespace Iron.Tests
             return dialog;
         }
 
+        // The HUD's confirm button (started, its look left out) and the validator it asks.
+        private static iron.match.ui.ConfirmSelectionButton confirmButton()
+        {
+            new GameObject("Validator").AddComponent<ClientSelectionValidator>();
+            var confirm = LandingTests.Add<iron.match.ui.ConfirmSelectionButton>("Confirm", null, c => PromptTests.Set(c, "phaseValues", new string[0]));
+            Engine.Step();
+            confirm.enabled = false;
+            return confirm;
+        }
+
         [Fact]
         public void OrderPickedForTheClickedAreaIsSentToTheRulesEngine()
         {
@@ -201,6 +211,63 @@ namespace Iron.Tests
             var answer = Assert.IsType<IronCanis.networking.messages.outgoing.MoveSelection>(match.Match.Written.Last());
             Assert.Equal((to, 6), (answer.MoveChoice.destination, answer.Counter));
             Assert.Equal(new[] { footman }, answer.MoveChoice.unitsToMove);
+        }
+
+        // The unit the player clicked to pick its area is picked again when the march is resolved; a
+        // click on the last picked unit steps back; confirming the refused move shows its reason and
+        // sends nothing, and dismissing it sends the cancel.
+        [Fact]
+        public void MoveReplaysTheCachedUnitStepsBackAndConfirmingARefusedMoveShowsItsReason()
+        {
+            EntityID from = null, to = null, footman = null, cancel = new EntityID(53);
+            var match = startMatch(board =>
+            {
+                from = piece(board, 50, board.Playmat.EntityID, IronCanis.data.IronTypes.Land);
+                to = piece(board, 51, board.Playmat.EntityID, IronCanis.data.IronTypes.Land);
+                footman = piece(board, 52, from, IronCanis.data.IronTypes.Unit, new AccountID(1));
+                var values = new Canis.attributes.MutableAttributes();
+                values.Set(IronCanis.data.attributes.IronAttributes.IronType.Factory(IronCanis.data.IronTypes.None));
+                board.Add(cancel, null, board.Playmat.EntityID);
+                board.Introduce(cancel, "CancelEntity", values);
+            }, new IronPlayerMatchInitData("Stark", new AccountID(1)) { StartingHouse = IronCanis.data.FamilyHouses.Stark });
+            var board = scene();
+            var prompter = PromptTests.Prompter();
+            var confirm = confirmButton();
+            var provider = solnerex.core.Finder.FindOrThrow<SelectionProvider>();
+            match.Match.Send(new SelectionWithTargetsRequired
+            {
+                GameID = match.Match.GameID, Counter = 5, TargetType = "March", TargetMap = { [from] = new Networking.selection.targetinformation.TargetInformation[]
+                {
+                    new Networking.selection.targetinformation.EntityListTargetInformation { ValidTargets = new[] { to }, MinimumToSelect = 1, NumberToSelect = 1 },
+                } },
+            });
+            Engine.RunUntil(() => provider.CurrentChoice != null, 20);
+            board.Click(match.MatchData.AnimationEntities[footman]);
+
+            match.Match.Send(new IronCanis.networking.messages.MoveSelectionRequired
+            {
+                GameID = match.Match.GameID, Counter = 6, TargetType = "MarchResolution", Forced = true,
+                IsInvalidLoc = new LocalizableText("IronCanis.match.actions.MarchResolution.InvalidSupplyAt"),
+                TargetMap =
+                {
+                    new IronCanis.networking.messages.MoveKey { entityIds = { footman }, targetInfo = new IronCanis.match.targetInformation.IronCombatTargetInformation { ValidTargets = new[] { to }, Forced = true, MinimumToSelect = 1, NumberToSelect = 1 } },
+                    new IronCanis.networking.messages.MoveKey { entityIds = { cancel }, targetInfo = new Networking.selection.targetinformation.EntityListTargetInformation { ValidTargets = new EntityID[0] } },
+                },
+            });
+            Engine.RunUntil(() => provider.CurrentChoice is iron.match.selection.nodes.IronCombatTargetInformationNode, 20);
+            var move = Assert.IsType<iron.match.selection.nodes.MoveSelectionRequiredNode>(provider.CurrentOffer);
+            Assert.True(move.IsSelected(footman));
+            board.Click(match.MatchData.AnimationEntities[footman]);
+            Assert.Same(move, provider.CurrentChoice);
+            Assert.True(move.IsEmpty());
+
+            confirm.Event_ConfirmSelection();
+            Engine.RunUntil(() => PromptTests.Shown<iron.client.prompt.behaviours.FailFeedbackPromptBehaviour>(prompter) != null, 10);
+            Assert.Empty(match.Match.Written);
+            PromptTests.Shown<iron.client.prompt.behaviours.FailFeedbackPromptBehaviour>(prompter).Event_Dismiss();
+
+            var answer = Assert.IsType<IronCanis.networking.messages.outgoing.MoveSelection>(match.Match.Written.Single());
+            Assert.Equal((null, 6), (answer.MoveChoice, answer.Counter));
         }
 
         [Fact]
@@ -583,6 +650,55 @@ namespace Iron.Tests
             Assert.Equal(match.MatchData.AnimationEntities.Playmat.EntityID, answer.Source);
         }
     
+        // A track tie-breaker: the tied house's token dropped on the other's trades their places, and
+        // the confirmed order reaches the rules engine.
+        [Fact]
+        public void TiedHouseDraggedOntoTheOtherIsTheOrderTheRulesEngineReceives()
+        {
+            var match = startMatch(
+                new IronPlayerMatchInitData("Stark", new AccountID(1)) { StartingHouse = IronCanis.data.FamilyHouses.Stark },
+                new IronPlayerMatchInitData("Lannister", new AccountID(2)) { StartingHouse = IronCanis.data.FamilyHouses.Lannister });
+            var tokens = new List<ReorderTargetsToken>();
+            var reorder = dialog<ReorderTargetsDialog>(d =>
+            {
+                var row = new GameObject("Row").transform;
+                row.SetParent(d.transform);
+                foreach (var name in new[] { "Token0", "Token1" })
+                {
+                    var token = LandingTests.Add<Image>(name, row).gameObject.AddComponent<ReorderTargetsToken>();
+                    PromptTests.Set(token, "hint", LandingTests.Add<Image>("Hint", token.transform));
+                    PromptTests.Set(token, "houseSprites", new iron.match.renderers.player.HouseSpritePair[0]);
+                    tokens.Add(token);
+                }
+                PromptTests.Set(d, "promptHeader", d.gameObject.AddComponent<TextMeshProUGUI>());
+                PromptTests.Set(d, "reorderTokens", tokens.ToArray());
+                PromptTests.Set(d, "tieGroupColors", new[] { Color.white });
+            });
+            scene("reorderTargetsDialog", reorder);
+            var confirm = confirmButton();
+            var players = match.MatchData.AnimationEntities.AllPlayers().Select(player => player.EntityID).ToList();
+
+            match.Match.Send(new ReorderTargetsRequired
+            {
+                GameID = match.Match.GameID, Counter = 4, TargetType = "TrackSelectionTieBreakerIronThrone", Prompt = new LocalizableTextVariables("tie.ironthrone"),
+                targetList = new List<List<EntityID>> { players },
+            });
+            Engine.RunUntil(() => reorder.gameObject.activeSelf, 20);
+            var drag = new UnityEngine.EventSystems.PointerEventData(null)
+            {
+                pointerDrag = tokens[0].gameObject,
+                pointerCurrentRaycast = new UnityEngine.EventSystems.RaycastResult { gameObject = tokens[1].gameObject },
+            };
+            tokens[0].OnBeginDrag(drag);
+            reorder.OnDrop(drag);
+            tokens[0].OnEndDrag(drag);
+            confirm.Event_ConfirmSelection();
+
+            var answer = Assert.IsType<ReorderTargets>(match.Match.Written.Single());
+            Assert.Equal((4, players[1], players[0]), (answer.Counter, answer.Order[0], answer.Order[1]));
+            Assert.Equal(IronCanis.data.FamilyHouses.Lannister, tokens[0].House);
+        }
+
         [Fact]
         public void GlobalResponderAnswersASingleMusterPickWithTheFirstValidTargets()
         {
