@@ -1,6 +1,4 @@
-using System;
 using System.Collections.Generic;
-using System.IO;
 using System.Linq;
 using AsmodeeNet.Analytics;
 using AsmodeeNet.Analytics.TABLE_START;
@@ -24,19 +22,8 @@ using static Iron.Tests.StoreTests;
 
 namespace Iron.Tests
 {
-    public class AnalyticsTests : IDisposable
+    public class AnalyticsTests : EngineTest
     {
-        public AnalyticsTests()
-        {
-            Engine.Reset();
-            Application.persistentDataPath = Path.Combine(Path.GetTempPath(), "iron-tests-" + Guid.NewGuid().ToString("N"));
-        }
-
-        public void Dispose()
-        {
-            Engine.Reset();
-        }
-
         private static List<Dictionary<string, object>> events(string name) =>
             CoreApplication.Instance.AnalyticsManager.Events.Where(e => e.Key == name).Select(e => e.Value).ToList();
 

@@ -1,4 +1,3 @@
-using System;
 using iron.camera;
 using iron.match.input;
 using UnityEngine;
@@ -7,18 +6,8 @@ using static Iron.Tests.PromptTests;
 
 namespace Iron.Tests
 {
-    public class CameraTests : IDisposable
+    public class CameraTests : EngineTest
     {
-        public CameraTests()
-        {
-            Engine.Reset();
-        }
-
-        public void Dispose()
-        {
-            Engine.Reset();
-        }
-
         [Fact]
         public void KeysWheelAndScreenEdgePanAndZoomAStepAndPanToLocationCentresTheTarget()
         {

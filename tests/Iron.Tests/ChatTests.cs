@@ -1,6 +1,5 @@
 using System;
 using System.Collections.Generic;
-using System.IO;
 using System.Linq;
 using AsmodeeNet.Foundation;
 using AsmodeeNet.Network.ScalableServer.Chat;
@@ -39,7 +38,7 @@ using static Iron.Tests.PromptTests;
 
 namespace Iron.Tests
 {
-    public class ChatTests : IDisposable
+    public class ChatTests : EngineTest
     {
         private static readonly AccountID me = new AccountID(7);
         private static readonly AccountID ai = new AccountID(8);
@@ -49,15 +48,13 @@ namespace Iron.Tests
 
         public ChatTests()
         {
-            Engine.Reset();
-            Application.persistentDataPath = Path.Combine(Path.GetTempPath(), "iron-tests-" + Guid.NewGuid().ToString("N"));
             // As the game's init does, so game logs read from JSON know their attributes.
             AttributeDefinitions.Initialize(IronAttributes.Definitions);
         }
 
-        public void Dispose()
+        public override void Dispose()
         {
-            Engine.Reset();
+            base.Dispose();
             // As the end of a match does.
             AllianceMessenger.Cleanup();
         }

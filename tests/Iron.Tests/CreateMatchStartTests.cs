@@ -31,24 +31,13 @@ using static Iron.Tests.PromptTests;
 namespace Iron.Tests
 {
     // Creating an online game and answering an invitation, through CreateMatchController and GameInvitationListener.
-    public class CreateMatchStartTests : IDisposable
+    public class CreateMatchStartTests : EngineTest
     {
         private GenericPrompter prompter;
         private GameServer server;
         private CreateMatchController controller;
         private CreateGamePlayerList list;
         private TMP_InputField gameName;
-
-        public CreateMatchStartTests()
-        {
-            Engine.Reset();
-            Application.persistentDataPath = Path.Combine(Path.GetTempPath(), "iron-tests-" + Guid.NewGuid().ToString("N"));
-        }
-
-        public void Dispose()
-        {
-            Engine.Reset();
-        }
 
         private static Player me => CoreApplication.Instance.ScalableServerManager.AuthenticationWorkflow.AuthenticatedPlayer;
 

@@ -1,6 +1,5 @@
 using System;
 using System.Collections.Generic;
-using System.IO;
 using System.Linq;
 using AsmodeeNet.UserInterface;
 using com.daysofwonder;
@@ -26,7 +25,7 @@ using static Iron.Tests.PromptTests;
 
 namespace Iron.Tests
 {
-    public class CreateMatchTests : IDisposable
+    public class CreateMatchTests : EngineTest
     {
         private static readonly FamilyHouses[] houses =
         {
@@ -48,17 +47,6 @@ namespace Iron.Tests
         private readonly Dictionary<FamilyHouses, Sprite> affcArt = new Dictionary<FamilyHouses, Sprite>();
         private readonly List<SubscriptionProvider> slots = new List<SubscriptionProvider>();
         private readonly Dictionary<FamilyHouses, CreateGamePlayerHouseButton> houseButtons = new Dictionary<FamilyHouses, CreateGamePlayerHouseButton>();
-
-        public CreateMatchTests()
-        {
-            Engine.Reset();
-            Application.persistentDataPath = Path.Combine(Path.GetTempPath(), "iron-tests-" + Guid.NewGuid().ToString("N"));
-        }
-
-        public void Dispose()
-        {
-            Engine.Reset();
-        }
 
         // The create-match screen as the scene holds it: the seat list with six slots drawn by name,
         // and the house menu with a button for each house.

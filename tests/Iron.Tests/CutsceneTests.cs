@@ -1,6 +1,5 @@
 using System;
 using System.Collections.Generic;
-using System.IO;
 using System.Linq;
 using System.Reflection;
 using AsmodeeNet.Foundation;
@@ -32,19 +31,8 @@ using Xunit;
 
 namespace Iron.Tests
 {
-    public class CutsceneTests : IDisposable
+    public class CutsceneTests : EngineTest
     {
-        public CutsceneTests()
-        {
-            Engine.Reset();
-            Application.persistentDataPath = Path.Combine(Path.GetTempPath(), "iron-tests-" + Guid.NewGuid().ToString("N"));
-        }
-
-        public void Dispose()
-        {
-            Engine.Reset();
-        }
-
         private static T step<T>(GameObject holder, params (string field, object value)[] fields) where T : CutSceneAction
         {
             var action = holder.AddComponent<T>();

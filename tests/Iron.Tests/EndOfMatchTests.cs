@@ -1,7 +1,5 @@
-using System;
 using System.Collections;
 using System.Collections.Generic;
-using System.IO;
 using System.Linq;
 using AsmodeeNet.Foundation;
 using Canis.attributes;
@@ -33,21 +31,10 @@ using static Iron.Tests.PromptTests;
 
 namespace Iron.Tests
 {
-    public class EndOfMatchTests : IDisposable
+    public class EndOfMatchTests : EngineTest
     {
         private static readonly AccountID me = new AccountID(7);
         private static readonly AccountID them = new AccountID(8);
-
-        public EndOfMatchTests()
-        {
-            Engine.Reset();
-            Application.persistentDataPath = Path.Combine(Path.GetTempPath(), "iron-tests-" + Guid.NewGuid().ToString("N"));
-        }
-
-        public void Dispose()
-        {
-            Engine.Reset();
-        }
 
         // An area's victory effect, as the area's renderers play it.
         public class Sweep : MonoBehaviour, IVictoryRenderer

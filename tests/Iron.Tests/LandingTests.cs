@@ -20,19 +20,8 @@ using static Iron.Tests.PromptTests;
 
 namespace Iron.Tests
 {
-    public class LandingTests : IDisposable
+    public class LandingTests : EngineTest
     {
-        public LandingTests()
-        {
-            Engine.Reset();
-            Application.persistentDataPath = Path.Combine(Path.GetTempPath(), "iron-tests-" + Guid.NewGuid().ToString("N"));
-        }
-
-        public void Dispose()
-        {
-            Engine.Reset();
-        }
-
         internal static void Boot()
         {
             host.Program.CreateBootScene();

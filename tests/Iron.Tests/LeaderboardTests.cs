@@ -1,6 +1,4 @@
-using System;
 using System.Collections.Generic;
-using System.IO;
 using System.Linq;
 using AsmodeeNet.Foundation;
 using iron.asmodee;
@@ -14,19 +12,8 @@ using static Iron.Tests.PromptTests;
 
 namespace Iron.Tests
 {
-    public class LeaderboardTests : IDisposable
+    public class LeaderboardTests : EngineTest
     {
-        public LeaderboardTests()
-        {
-            Engine.Reset();
-            Application.persistentDataPath = Path.Combine(Path.GetTempPath(), "iron-tests-" + Guid.NewGuid().ToString("N"));
-        }
-
-        public void Dispose()
-        {
-            Engine.Reset();
-        }
-
         // The row prefab: a provider with the row's renderer and its texts.
         private static LeaderboardPlayer rowPrefab()
         {

@@ -1,6 +1,5 @@
 using System;
 using System.Collections.Generic;
-using System.IO;
 using System.Linq;
 using AsmodeeNet.Foundation;
 using AsmodeeNet.Network;
@@ -26,22 +25,11 @@ using static Iron.Tests.StoreTests;
 
 namespace Iron.Tests
 {
-    public class LobbyTableTests : IDisposable
+    public class LobbyTableTests : EngineTest
     {
         private GenericPrompter prompter;
         private LobbyGameList list;
         private GameServer server;
-
-        public LobbyTableTests()
-        {
-            Engine.Reset();
-            Application.persistentDataPath = Path.Combine(Path.GetTempPath(), "iron-tests-" + Guid.NewGuid().ToString("N"));
-        }
-
-        public void Dispose()
-        {
-            Engine.Reset();
-        }
 
         private static T child<T>(Transform parent, string name) where T : Component
         {

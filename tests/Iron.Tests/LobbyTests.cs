@@ -1,6 +1,4 @@
-using System;
 using System.Collections.Generic;
-using System.IO;
 using System.Linq;
 using AsmodeeNet.Foundation;
 using AsmodeeNet.Network;
@@ -20,19 +18,8 @@ using static Iron.Tests.PromptTests;
 
 namespace Iron.Tests
 {
-    public class LobbyTests : IDisposable
+    public class LobbyTests : EngineTest
     {
-        public LobbyTests()
-        {
-            Engine.Reset();
-            Application.persistentDataPath = Path.Combine(Path.GetTempPath(), "iron-tests-" + Guid.NewGuid().ToString("N"));
-        }
-
-        public void Dispose()
-        {
-            Engine.Reset();
-        }
-
         private static TMP_Text text(string name) => new GameObject(name).AddComponent<TextMeshProUGUI>();
 
         private static void logOutAndIn()

@@ -1,6 +1,5 @@
 using System;
 using System.Collections;
-using System.IO;
 using AsmodeeNet.Foundation;
 using iron.animation;
 using iron.localization;
@@ -16,19 +15,8 @@ using static Iron.Tests.PromptTests;
 
 namespace Iron.Tests
 {
-    public class LocalizationTests : IDisposable
+    public class LocalizationTests : EngineTest
     {
-        public LocalizationTests()
-        {
-            Engine.Reset();
-            Application.persistentDataPath = Path.Combine(Path.GetTempPath(), "iron-tests-" + Guid.NewGuid().ToString("N"));
-        }
-
-        public void Dispose()
-        {
-            Engine.Reset();
-        }
-
         // As the boot does it.
         internal static void load(TextLocalization.Locale locale)
         {
