@@ -4,7 +4,7 @@ using System.Linq;
 
 namespace UnityEngine
 {
-    public partial class Camera : Behaviour
+    public class Camera : Behaviour
     {
         public static Camera main => FindObjectsOfType<Camera>().FirstOrDefault(c => c.enabled && c.CompareTag("MainCamera"));
 
@@ -14,12 +14,7 @@ namespace UnityEngine
 
         public Vector3 ScreenToViewportPoint(Vector3 position) => new Vector3(position.x / Screen.width, position.y / Screen.height, position.z);
 
-        public Ray ViewportPointToRay(Vector3 position)
-        {
-            float tanHalf = Mathf.Tan(fieldOfView * Mathf.Deg2Rad / 2f);
-            var local = new Vector3((2f * position.x - 1f) * tanHalf * aspect, (2f * position.y - 1f) * tanHalf, 1f);
-            return new Ray(transform.position, transform.rotation * local);
-        }
+        public Ray ViewportPointToRay(Vector3 position) => new Ray(transform.position, transform.rotation * viewportDirection(position));
 
         public Ray ScreenPointToRay(Vector3 position) => ViewportPointToRay(ScreenToViewportPoint(position));
 
@@ -29,10 +24,7 @@ namespace UnityEngine
             Vector3 local = Quaternion.Inverse(transform.rotation) * (position - transform.position);
             return new Vector3((local.x / (local.z * tanHalf * aspect) + 1f) / 2f, (local.y / (local.z * tanHalf) + 1f) / 2f, local.z);
         }
-    }
 
-    public partial class Camera
-    {
         public Vector3 WorldToScreenPoint(Vector3 position)
         {
             Vector3 viewport = WorldToViewportPoint(position);
@@ -40,11 +32,13 @@ namespace UnityEngine
         }
 
         // The world point at the viewport point, z in front of the camera.
-        public Vector3 ViewportToWorldPoint(Vector3 position)
+        public Vector3 ViewportToWorldPoint(Vector3 position) => transform.position + transform.rotation * (viewportDirection(position) * position.z);
+
+        // The camera-space direction through the viewport point, at depth 1.
+        private Vector3 viewportDirection(Vector3 position)
         {
             float tanHalf = Mathf.Tan(fieldOfView * Mathf.Deg2Rad / 2f);
-            var local = new Vector3((2f * position.x - 1f) * tanHalf * aspect, (2f * position.y - 1f) * tanHalf, 1f);
-            return transform.position + transform.rotation * (local * position.z);
+            return new Vector3((2f * position.x - 1f) * tanHalf * aspect, (2f * position.y - 1f) * tanHalf, 1f);
         }
     }
 
