@@ -58,8 +58,11 @@ namespace AsmodeeNet.Network.RestApi
 
         public GameLeaderboardGetLeaderboardForGameEndpoint(string game, string leaderboard, Period period)
         {
-            key = game + "/" + leaderboard + "/" + period;
+            key = Key(game, leaderboard, period);
         }
+
+        // A leaderboard's key in RestServer.Leaderboards.
+        internal static string Key(string game, string leaderboard, Period period) => game + "/" + leaderboard + "/" + period;
 
         internal static List<KeyValuePair<int, int>> Ranking(string key) =>
             CoreApplication.Instance.RestServer.Leaderboards.TryGetValue(key, out var scores)
@@ -88,7 +91,7 @@ namespace AsmodeeNet.Network.RestApi
         public UserLeaderboardGetRankScoreEndpoint(int userId, string game, string leaderboard, Period period)
         {
             this.userId = userId;
-            key = game + "/" + leaderboard + "/" + period;
+            key = GameLeaderboardGetLeaderboardForGameEndpoint.Key(game, leaderboard, period);
         }
 
         /// <summary>

@@ -12,7 +12,7 @@ namespace AsmodeeNet.Network.RestApi
 
         public UserLeaderboardPublicScoreForOnePeriodEndpoint(string game, string leaderboard, Period period, UserLeaderboardData data)
         {
-            key = game + "/" + leaderboard + "/" + period;
+            key = GameLeaderboardGetLeaderboardForGameEndpoint.Key(game, leaderboard, period);
             this.data = data;
         }
 
