@@ -73,36 +73,7 @@ namespace solnerex.core.commands
 		/// </summary>
 		public static Command Parallel(this IList<Command> commands, float delay = 0f)
 		{
-			return new ParallelCommand(commands, delay);
-		}
-
-		private class ParallelCommand : Command
-		{
-			private readonly IList<Command> commands;
-			private readonly float delay;
-
-			public ParallelCommand(IList<Command> commands, float delay)
-			{
-				this.commands = commands;
-				this.delay = delay;
-			}
-
-			protected override IEnumerator execute()
-			{
-				var running = new List<Command>();
-				int started = 0;
-				float nextStart = Time.time;
-				while (started < commands.Count || running.Count > 0)
-				{
-					while (started < commands.Count && Time.time >= nextStart)
-					{
-						running.Add(commands[started++]);
-						nextStart += delay;
-					}
-					running.RemoveAll(command => !command.MoveNext());
-					yield return null;
-				}
-			}
+			return new ExecuteParallel(commands, delay);
 		}
 	}
 }
