@@ -34,11 +34,7 @@ namespace Canis.json
 			var form = new Form { Key = value.Key };
 			if (value is LocalizableTextVariables variables && variables.TextVars != null)
 			{
-				form.Vars = new Dictionary<string, string>();
-				foreach (var pair in variables.TextVars.varMap)
-				{
-					form.Vars[pair.Key] = pair.Value is LocalizableText localizable ? localizable.DisplayText : pair.Value?.ToString();
-				}
+				form.Vars = new Dictionary<string, string>(variables.TextVars.Shown);
 			}
 			JsonSerializer.Serialize(writer, form);
 		}

@@ -26,9 +26,9 @@ namespace Canis.utils.localization
 				string text = base.DisplayText;
 				if (TextVars != null)
 				{
-					foreach (var pair in TextVars.varMap)
+					foreach (var pair in TextVars.Shown)
 					{
-						text = text.Replace(pair.Key, pair.Value is LocalizableText localizable ? localizable.DisplayText : pair.Value?.ToString());
+						text = text.Replace(pair.Key, pair.Value);
 					}
 				}
 				return text;

@@ -1,4 +1,5 @@
 using System.Collections.Generic;
+using System.Linq;
 
 namespace Canis.utils.localization
 {
@@ -23,6 +24,12 @@ namespace Canis.utils.localization
 			varMap[name] = value;
 			return this;
 		}
+
+		/// <summary>
+		/// The shown text of each marker's value (a localizable value in the loaded locale), by marker.
+		/// </summary>
+		internal IEnumerable<KeyValuePair<string, string>> Shown => varMap.Select(pair =>
+			KeyValuePair.Create(pair.Key, pair.Value is LocalizableText localizable ? localizable.DisplayText : pair.Value?.ToString()));
 
 		public TextVariables Clone()
 		{
