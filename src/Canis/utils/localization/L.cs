@@ -14,7 +14,7 @@ namespace Canis.utils.localization
 		/// </summary>
 		public static string LT(this string key, params object[] args)
 		{
-			string text = LocalizationDB.Instance.Lookup(key.ToLower(TextLocalization.EnglishCulture));
+			string text = lookup(key);
 			return text == null ? key : string.Format(text, args);
 		}
 
@@ -36,7 +36,12 @@ namespace Canis.utils.localization
 		/// </summary>
 		public static bool Has(string key)
 		{
-			return LocalizationDB.Instance.Lookup(key.ToLower(TextLocalization.EnglishCulture)) != null;
+			return lookup(key) != null;
+		}
+
+		private static string lookup(string key)
+		{
+			return LocalizationDB.Instance.Lookup(key.ToLower(TextLocalization.EnglishCulture));
 		}
 	}
 }
