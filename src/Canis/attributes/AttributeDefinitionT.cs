@@ -19,7 +19,7 @@ namespace Canis.attributes
 
 		internal override IAttribute FromJSON(System.Text.Json.JsonElement value)
 		{
-			return Factory(System.Text.Json.JsonSerializer.Deserialize<T>(value.GetRawText(), Canis.json.JSON.Options));
+			return Factory(System.Text.Json.JsonSerializer.Deserialize<T>(value, Canis.json.JSON.Options));
 		}
 
 		internal override IAttribute CreateEmpty()
