@@ -1,4 +1,3 @@
-using System.Collections;
 using System.Collections.Generic;
 
 namespace Canis.utils
@@ -6,10 +5,8 @@ namespace Canis.utils
 	/// <summary>
 	/// A list whose Version goes up each time an item is added, removed or replaced.
 	/// </summary>
-	public class VersionedList<T> : IEnumerable<T>
+	public class VersionedList<T> : VersionedCollection<T, List<T>>
 	{
-		private readonly List<T> items = new List<T>();
-
 		/// <param name="items">The first items; none when null.</param>
 		public VersionedList(IEnumerable<T> items)
 		{
@@ -18,8 +15,6 @@ namespace Canis.utils
 				this.items.AddRange(items);
 			}
 		}
-
-		public ulong Version { get; private set; }
 
 		public T this[int index]
 		{
@@ -36,21 +31,5 @@ namespace Canis.utils
 			items.Add(item);
 			Version++;
 		}
-
-		public bool Remove(T item)
-		{
-			if (!items.Remove(item))
-			{
-				return false;
-			}
-			Version++;
-			return true;
-		}
-
-		public bool Contains(T item) => items.Contains(item);
-
-		public IEnumerator<T> GetEnumerator() => items.GetEnumerator();
-
-		IEnumerator IEnumerable.GetEnumerator() => GetEnumerator();
 	}
 }

@@ -1,4 +1,3 @@
-using System.Collections;
 using System.Collections.Generic;
 
 namespace Canis.utils
@@ -6,12 +5,8 @@ namespace Canis.utils
 	/// <summary>
 	/// A set whose Version goes up each time it changes.
 	/// </summary>
-	public class VersionedSet<T> : IEnumerable<T>
+	public class VersionedSet<T> : VersionedCollection<T, HashSet<T>>
 	{
-		private readonly HashSet<T> items = new HashSet<T>();
-
-		public ulong Version { get; private set; }
-
 		public int Count => items.Count;
 
 		public void Add(T item)
@@ -22,18 +17,6 @@ namespace Canis.utils
 			}
 		}
 
-		public bool Remove(T item)
-		{
-			if (!items.Remove(item))
-			{
-				return false;
-			}
-			Version++;
-			return true;
-		}
-
-		public bool Contains(T item) => items.Contains(item);
-
 		public void Clear()
 		{
 			if (items.Count > 0)
@@ -42,9 +25,5 @@ namespace Canis.utils
 				Version++;
 			}
 		}
-
-		public IEnumerator<T> GetEnumerator() => items.GetEnumerator();
-
-		IEnumerator IEnumerable.GetEnumerator() => GetEnumerator();
 	}
 }
