@@ -26,7 +26,7 @@ namespace Canis.utils.localization
 		/// </summary>
 		public static implicit operator string(LocalizableText text)
 		{
-			return text is LocalizableTextVariables variables ? variables.DisplayText : text?.Key;
+			return text?.ToString();
 		}
 
 		public override string ToString()
