@@ -108,13 +108,13 @@ namespace IronCanis.match
 
 		public GameLogMessage WithIsReconnect(bool isReconnect) => with(IronAttributes.IsReconnect.Factory(isReconnect));
 
+		private GameLogMessage(ReadOnlyAttributes source) : base(source)
+		{
+		}
+
 		private GameLogMessage with(IAttribute attribute)
 		{
-			var copy = new GameLogMessage();
-			foreach (IAttribute own in this)
-			{
-				copy.Set(own);
-			}
+			var copy = new GameLogMessage(this);
 			copy.Set(attribute);
 			return copy;
 		}
