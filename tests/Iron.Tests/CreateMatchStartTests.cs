@@ -151,8 +151,8 @@ namespace Iron.Tests
             foreach (var (number, containers) in new[] { (0, new List<GameObject> { list.gameObject }), (1, root.GetComponentsInChildren<IConfigureMatchOptions>(true).Where(c => c != list).Select(c => ((Component)c).gameObject).ToList()) })
             {
                 object page = Activator.CreateInstance(pageType);
-                pageType.GetField("Page").SetValue(page, number);
-                pageType.GetField("ConfigurerContainers").SetValue(page, containers);
+                Set(page, "Page", number);
+                Set(page, "ConfigurerContainers", containers);
                 pages.Add(page);
             }
             Set(controller, "expansionMatchConfigurePages", pages);

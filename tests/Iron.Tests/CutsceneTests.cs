@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using System.Reflection;
 using AsmodeeNet.Foundation;
 using Canis.messages;
 using Canis.messages.sequence;
@@ -28,6 +27,7 @@ using UnityEngine;
 using TMPro;
 using UnityEngine.UI;
 using Xunit;
+using static Iron.Tests.PromptTests;
 
 namespace Iron.Tests
 {
@@ -38,22 +38,9 @@ namespace Iron.Tests
             var action = holder.AddComponent<T>();
             foreach (var (field, value) in fields)
             {
-                set(action, field, value);
+                Set(action, field, value);
             }
             return action;
-        }
-
-        private static void set(object target, string field, object value)
-        {
-            for (Type type = target.GetType(); type != null; type = type.BaseType)
-            {
-                var info = type.GetField(field, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly);
-                if (info != null)
-                {
-                    info.SetValue(target, value);
-                    return;
-                }
-            }
         }
 
         [Fact]
@@ -98,10 +85,10 @@ namespace Iron.Tests
             var manager = new GameObject("CutScenes").AddComponent<CutSceneManager>();
             var submit = new GameObject("Submit");
             var hint = submit.AddComponent<Gesturable>();
-            set(hint, "key", GestureKey.BidSubmit);
-            set(hint, "gesturePrefab", new GameObject("Arrow").transform);
+            Set(hint, "key", GestureKey.BidSubmit);
+            Set(hint, "gesturePrefab", new GameObject("Arrow").transform);
             var signalButton = submit.AddComponent<FireCutsceneSignalComponent>();
-            set(signalButton, "signal", "submitted");
+            Set(signalButton, "signal", "submitted");
             var holder = new GameObject("CutScene");
             holder.AddComponent<CutScene>().key = "BiddingIntro";
             step<CutsceneShowGesturesOn>(holder, ("key", GestureKey.BidSubmit), ("signal", "submitted"));
@@ -158,13 +145,13 @@ namespace Iron.Tests
             var areas = new GameObject("Areas");
             areas.transform.position = new Vector3(-6f, 0f, 4f);
             var token = LandingTests.Add<AreaOrderTokenRenderer>("Token", areas.transform, r =>
-                set(r, "cameraPositionEffect", r.gameObject.AddComponent<PlayEffectOnCameraPosition>())).gameObject.AddComponent<Animator>();
+                Set(r, "cameraPositionEffect", r.gameObject.AddComponent<PlayEffectOnCameraPosition>())).gameObject.AddComponent<Animator>();
             areas.AddComponent<AreaEntities>();
-            var details = LandingTests.Add<Gesturable>("PlayerDetails", null, g => set(g, "key", GestureKey.PlayerDetails)).gameObject.AddComponent<Button>();
+            var details = LandingTests.Add<Gesturable>("PlayerDetails", null, g => Set(g, "key", GestureKey.PlayerDetails)).gameObject.AddComponent<Button>();
             LandingTests.Add<SelectionDialogs>("SelectionDialogs", null, d =>
             {
                 d.tag = "SelectionDialogs";
-                set(d, "houseCardChoiceDialog", new GameObject("HouseCards").AddComponent<HouseCardChoiceDialog>());
+                Set(d, "houseCardChoiceDialog", new GameObject("HouseCards").AddComponent<HouseCardChoiceDialog>());
             });
             var holder = new GameObject("CutScene");
             holder.AddComponent<CutScene>().key = "OrdersIntro";

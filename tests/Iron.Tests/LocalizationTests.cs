@@ -58,8 +58,8 @@ namespace Iron.Tests
             var french = new Sprite();
             Type pairType = typeof(LocalizedImage).GetNestedType("LocaleSpritePair", System.Reflection.BindingFlags.NonPublic);
             object pair = Activator.CreateInstance(pairType);
-            pairType.GetField("Locale").SetValue(pair, TextLocalization.Locale.fr_FR);
-            pairType.GetField("Sprite").SetValue(pair, french);
+            Set(pair, "Locale", TextLocalization.Locale.fr_FR);
+            Set(pair, "Sprite", french);
             var pairs = (IList)Activator.CreateInstance(typeof(System.Collections.Generic.List<>).MakeGenericType(pairType));
             pairs.Add(pair);
             Set(image, "pairs", pairs);
