@@ -41,13 +41,6 @@ namespace Iron.Tests
 
         private static Player me => CoreApplication.Instance.ScalableServerManager.AuthenticationWorkflow.AuthenticatedPlayer;
 
-        private static T child<T>(GameObject parent, string name) where T : Component
-        {
-            var gameObject = new GameObject(name);
-            gameObject.transform.SetParent(parent.transform);
-            return gameObject.AddComponent<T>();
-        }
-
         // Signed in, in the lobby, with its list and analytics, as the lobby scene holds them.
         private void lobby()
         {
@@ -60,7 +53,7 @@ namespace Iron.Tests
             prefabs.SetActive(false);
             Add<LobbyGameList>("Games", null, l =>
             {
-                Set(l, "gameTemplate", child<SubscriptionProvider>(prefabs, "Row"));
+                Set(l, "gameTemplate", Add<SubscriptionProvider>("Row", prefabs.transform));
                 Set(l, "returnToLobby", l.gameObject.AddComponent<TriggeredEvents>());
             });
             CoreApplication.Instance.ScalableServerManager.LobbyWorkflow.EnterLobby(entered => { });
@@ -74,9 +67,9 @@ namespace Iron.Tests
             root.SetActive(false);
             var provider = root.AddComponent<SubscriptionProvider>();
             controller = phone ? root.AddComponent<CreatePhoneMatchController>() : root.AddComponent<CreateMatchController>();
-            list = child<CreateGamePlayerList>(root, "Players");
-            var slots = Enumerable.Range(0, 6).Select(i => child<SubscriptionProvider>(list.gameObject, "Slot" + i)).ToArray();
-            var houseMenu = child<MatchCreateHouseContextMenu>(root, "HouseMenu");
+            list = Add<CreateGamePlayerList>("Players", root.transform);
+            var slots = Enumerable.Range(0, 6).Select(i => Add<SubscriptionProvider>("Slot" + i, list.transform)).ToArray();
+            var houseMenu = Add<MatchCreateHouseContextMenu>("HouseMenu", root.transform);
             Set(houseMenu, "createMatchProvider", provider);
             Set(houseMenu, "contextMenuProvider", houseMenu.gameObject.AddComponent<SubscriptionProvider>());
             Set(list, "playerSlots", slots);
@@ -84,7 +77,7 @@ namespace Iron.Tests
             Set(list, "onlineGame", true);
             CreateMatchOptionInput input(string option, bool optional)
             {
-                var field = child<CreateMatchOptionInput>(root, option);
+                var field = Add<CreateMatchOptionInput>(option, root.transform);
                 Set(field, "optionInput", field.gameObject.AddComponent<TMP_InputField>());
                 Set(field, "matchOption", option);
                 Set(field, "optional", optional);
@@ -94,18 +87,18 @@ namespace Iron.Tests
             input("password", true);
             foreach (string option in new[] { "minKarma", "minRank" })
             {
-                var slider = child<CreateMatchSliderText>(root, option);
+                var slider = Add<CreateMatchSliderText>(option, root.transform);
                 Set(slider, "slider", slider.gameObject.AddComponent<Slider>());
-                Set(slider, "sliderText", child<TextMeshProUGUI>(slider.gameObject, "Text"));
+                Set(slider, "sliderText", Add<TextMeshProUGUI>("Text", slider.transform));
                 Set(slider, "sliderOption", option);
             }
-            var clock = child<PlayerClockSetting>(root, "Clock");
+            var clock = Add<PlayerClockSetting>("Clock", root.transform);
             Set(clock, "slider", clock.gameObject.AddComponent<Slider>());
-            Set(clock, "playerClockText", child<TextMeshProUGUI>(clock.gameObject, "Text"));
-            Set(controller, "startButton", child<Button>(root, "Start"));
+            Set(clock, "playerClockText", Add<TextMeshProUGUI>("Text", clock.transform));
+            Set(controller, "startButton", Add<Button>("Start", root.transform));
             Set(controller, "createMatchProvider", provider);
             Set(controller, "playerList", list);
-            Set(controller, "houseSelectionToggle", child<Toggle>(root, "HouseSelection"));
+            Set(controller, "houseSelectionToggle", Add<Toggle>("HouseSelection", root.transform));
             Set(controller, "anim", root.AddComponent<Animator>());
             if (phone)
             {
@@ -145,7 +138,7 @@ namespace Iron.Tests
         // The phone's two pages: the seats, then the rest; past the last page the game is created.
         private void wizard(GameObject root)
         {
-            child<TextMeshProUGUI>(controller.GetComponentInChildren<Button>(true).gameObject, "Label");
+            Add<TextMeshProUGUI>("Label", controller.GetComponentInChildren<Button>(true).transform);
             Type pageType = typeof(CreatePhoneMatchController).GetNestedType("MatchConfigurePage", System.Reflection.BindingFlags.NonPublic);
             var pages = (System.Collections.IList)Activator.CreateInstance(typeof(List<>).MakeGenericType(pageType));
             foreach (var (number, containers) in new[] { (0, new List<GameObject> { list.gameObject }), (1, root.GetComponentsInChildren<IConfigureMatchOptions>(true).Where(c => c != list).Select(c => ((Component)c).gameObject).ToList()) })
@@ -322,7 +315,7 @@ namespace Iron.Tests
             gameName.text = "Friends";
             var cell = new GameObject("Ann").AddComponent<AsmodeeNet.UserInterface.PlayerListModuleCell>();
             cell.Player = server.Connect(77, "Ann");
-            var invite = child<AddFriendToMatchListener>(cell.gameObject, "Invite");
+            var invite = Add<AddFriendToMatchListener>("Invite", cell.transform);
             list.SetActiveSlot(1);
             invite.Event_OnFriendClicked();
             list.SetActiveSlot(2);

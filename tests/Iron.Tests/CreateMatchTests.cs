@@ -60,14 +60,14 @@ namespace Iron.Tests
             matchData.UpdateWith(friendGame);
             matchProvider.Data = new DataComposition(matchData);
 
-            houseMenu = child("HouseMenu", root).AddComponent<MatchCreateHouseContextMenu>();
+            houseMenu = Child("HouseMenu", root.transform).AddComponent<MatchCreateHouseContextMenu>();
             Set(houseMenu, "createMatchProvider", matchProvider);
             Set(houseMenu, "contextMenuProvider", houseMenu.gameObject.AddComponent<SubscriptionProvider>());
 
-            list = child("Players", root).AddComponent<CreateGamePlayerList>();
+            list = Child("Players", root.transform).AddComponent<CreateGamePlayerList>();
             for (int i = 0; i < 6; i++)
             {
-                var slot = child("Slot" + i, list.gameObject).AddComponent<SubscriptionProvider>();
+                var slot = Child("Slot" + i, list.transform).AddComponent<SubscriptionProvider>();
                 slot.gameObject.AddComponent<TMP_Text>();
                 slot.gameObject.AddComponent<PlayerSlotNameRenderer>();
                 slots.Add(slot);
@@ -80,7 +80,7 @@ namespace Iron.Tests
 
             foreach (FamilyHouses house in houses)
             {
-                var button = child(house.ToString(), child("Frame" + house, houseMenu.gameObject)).AddComponent<CreateGamePlayerHouseButton>();
+                var button = Child(house.ToString(), Child("Frame" + house, houseMenu.transform).transform).AddComponent<CreateGamePlayerHouseButton>();
                 button.gameObject.AddComponent<Button>();
                 Set(button, "house", house);
                 Set(button, "createGamePlayerList", list);
@@ -93,10 +93,10 @@ namespace Iron.Tests
             if (skirmish)
             {
                 controller = root.AddComponent<CreateMatchController>();
-                Set(controller, "startButton", child("Start", root).AddComponent<Button>());
+                Set(controller, "startButton", Child("Start", root.transform).AddComponent<Button>());
                 Set(controller, "createMatchProvider", matchProvider);
                 Set(controller, "playerList", list);
-                Set(controller, "houseSelectionToggle", child("HouseSelection", root).AddComponent<Toggle>());
+                Set(controller, "houseSelectionToggle", Child("HouseSelection", root.transform).AddComponent<Toggle>());
             }
             root.SetActive(true);
             Engine.RunUntil(() => false, 5);
@@ -105,11 +105,11 @@ namespace Iron.Tests
         // The host's house dropdown (one option list a game size, random first) and the house preview it feeds.
         private void createHousePicker(SubscriptionProvider matchProvider)
         {
-            var infoProvider = child("HouseInfo", root).AddComponent<SubscriptionProvider>();
+            var infoProvider = Child("HouseInfo", root.transform).AddComponent<SubscriptionProvider>();
             var renderer = infoProvider.gameObject.AddComponent<HouseInfoRenderer>();
-            randomHouse = child("Random", infoProvider.gameObject);
-            houseInfo = child("Info", infoProvider.gameObject);
-            housePreview = child("Preview", infoProvider.gameObject).AddComponent<Image>();
+            randomHouse = Child("Random", infoProvider.transform);
+            houseInfo = Child("Info", infoProvider.transform);
+            housePreview = Child("Preview", infoProvider.transform).AddComponent<Image>();
             Set(renderer, "housePreviews", pairs(houses.Take(6), baseArt));
             Set(renderer, "adwdHousePreviews", pairs(houses.Take(6), new Dictionary<FamilyHouses, Sprite>()));
             Set(renderer, "affcHousePreviews", pairs(new[] { FamilyHouses.Stark, FamilyHouses.Lannister, FamilyHouses.Baratheon, FamilyHouses.Arryn }, affcArt));
@@ -118,10 +118,10 @@ namespace Iron.Tests
             Set(renderer, "housePreview", housePreview);
             foreach (string text in new[] { "StartingUnitsText", "ThronePosition", "SwordPosition", "RavenPosition", "Supply", "Castles" })
             {
-                Set(renderer, text, child(text, infoProvider.gameObject).AddComponent<TMP_Text>());
+                Set(renderer, text, Child(text, infoProvider.transform).AddComponent<TMP_Text>());
             }
 
-            var picker = child("HouseDropdown", root);
+            var picker = Child("HouseDropdown", root.transform);
             dropdown = picker.AddComponent<TMP_Dropdown>();
             houseDropdown = picker.AddComponent<PlayerHouseDropdown>();
             Set(houseDropdown, "houseDropdown", dropdown);
@@ -147,13 +147,6 @@ namespace Iron.Tests
         {
             dropdown.value = dropdown.options.FindIndex(option => option.text == house.ToString());
             Engine.RunUntil(() => false, 3);
-        }
-
-        private static GameObject child(string name, GameObject parent)
-        {
-            var gameObject = new GameObject(name);
-            gameObject.transform.SetParent(parent.transform);
-            return gameObject;
         }
 
         private List<string> shownNames() =>
@@ -266,9 +259,9 @@ namespace Iron.Tests
             Set(entries, "playersParent", friends.transform);
             var cells = new[] { new Player { WWWId = 11, Name = "Ann" }, new Player { WWWId = 12, Name = "Bob" } }.Select(player =>
             {
-                var cell = child(player.Name, friends).AddComponent<PlayerListModuleCell>();
+                var cell = Child(player.Name, friends.transform).AddComponent<PlayerListModuleCell>();
                 cell.Player = player;
-                child("Invite", cell.gameObject).AddComponent<AddFriendToMatchListener>();
+                Child("Invite", cell.transform).AddComponent<AddFriendToMatchListener>();
                 return cell;
             }).ToList();
             friends.SetActive(true);
@@ -353,14 +346,14 @@ namespace Iron.Tests
             var hud = new GameObject("Hud");
             hud.SetActive(false);
             var tips = hud.AddComponent<iron.match.helperTips.HelperTips>();
-            var info = child("TipInfo", hud);
+            var info = Child("TipInfo", hud.transform);
             info.SetActive(false);
-            var text = child("TipText", info).AddComponent<TMP_Text>();
+            var text = Child("TipText", info.transform).AddComponent<TMP_Text>();
             Set(tips, "tipInfo", info);
             Set(tips, "tipText", text);
             Set(tips, "delimiter", " / ");
             Set(tips, "anim", hud.AddComponent<Animator>());
-            var toggle = child("Toggle", hud).AddComponent<iron.match.helperTips.ShowHelperTipToggle>();
+            var toggle = Child("Toggle", hud.transform).AddComponent<iron.match.helperTips.ShowHelperTipToggle>();
             Set(toggle, "key", "tips.power");
             Set(toggle, "secondaryKey", "tips.power.more");
             hud.SetActive(true);

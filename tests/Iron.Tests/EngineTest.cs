@@ -17,5 +17,13 @@ namespace Iron.Tests
         {
             Engine.Reset();
         }
+
+        // A new object under a parent, as the scene holds it.
+        protected static GameObject Child(string name, Transform parent)
+        {
+            var gameObject = new GameObject(name);
+            gameObject.transform.SetParent(parent);
+            return gameObject;
+        }
     }
 }

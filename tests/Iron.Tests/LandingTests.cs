@@ -31,8 +31,7 @@ namespace Iron.Tests
         // A component on a new object, its fields wired as the scene holds them before it wakes.
         internal static T Add<T>(string name, Transform parent = null, Action<T> wire = null) where T : Component
         {
-            var gameObject = new GameObject(name);
-            gameObject.transform.SetParent(parent);
+            var gameObject = Child(name, parent);
             gameObject.SetActive(false);
             T component = gameObject.AddComponent<T>();
             wire?.Invoke(component);

@@ -31,39 +31,25 @@ namespace Iron.Tests
         private LobbyGameList list;
         private GameServer server;
 
-        private static T child<T>(Transform parent, string name) where T : Component
-        {
-            var gameObject = new GameObject(name);
-            gameObject.transform.SetParent(parent);
-            return gameObject.AddComponent<T>();
-        }
-
-        private static GameObject flag(Transform parent, string name)
-        {
-            var gameObject = new GameObject(name);
-            gameObject.transform.SetParent(parent);
-            return gameObject;
-        }
-
         // One row of the list as the scene's template holds it.
         private static SubscriptionProvider rowTemplate()
         {
             var prefabs = new GameObject("Prefabs");
             prefabs.SetActive(false);
-            var row = child<SubscriptionProvider>(prefabs.transform, "Row");
-            child<TextMeshProUGUI>(row.transform, "Name").gameObject.AddComponent<LobbyGameNameRenderer>();
-            child<TextMeshProUGUI>(row.transform, "Count").gameObject.AddComponent<LobbyGamePlayerCountRenderer>();
-            Set(child<LobbyGamePasswordVisibilityRenderer>(row.transform, "Lock"), "passwordObject", flag(row.transform, "LockIcon"));
-            Set(child<LobbyYourTurnRenderer>(row.transform, "Turn"), "yourTurn", flag(row.transform, "TurnIcon"));
-            Set(child<LobbyLeaveGameButton>(row.transform, "Leave"), "leaveGameButton", flag(row.transform, "LeaveButton"));
-            Set(child<LobbyGameForfeitButton>(row.transform, "Forfeit"), "forfeitButton", flag(row.transform, "ForfeitButton"));
-            var panel = child<LobbyEnterPasswordPanel>(row.transform, "Password");
-            Set(panel, "passwordInput", child<TMP_InputField>(panel.transform, "Input"));
+            var row = Add<SubscriptionProvider>("Row", prefabs.transform);
+            Add<TextMeshProUGUI>("Name", row.transform).gameObject.AddComponent<LobbyGameNameRenderer>();
+            Add<TextMeshProUGUI>("Count", row.transform).gameObject.AddComponent<LobbyGamePlayerCountRenderer>();
+            Set(Add<LobbyGamePasswordVisibilityRenderer>("Lock", row.transform), "passwordObject", Child("LockIcon", row.transform));
+            Set(Add<LobbyYourTurnRenderer>("Turn", row.transform), "yourTurn", Child("TurnIcon", row.transform));
+            Set(Add<LobbyLeaveGameButton>("Leave", row.transform), "leaveGameButton", Child("LeaveButton", row.transform));
+            Set(Add<LobbyGameForfeitButton>("Forfeit", row.transform), "forfeitButton", Child("ForfeitButton", row.transform));
+            var panel = Add<LobbyEnterPasswordPanel>("Password", row.transform);
+            Set(panel, "passwordInput", Add<TMP_InputField>("Input", panel.transform));
             panel.gameObject.SetActive(false);
-            var join = child<Button>(row.transform, "Join").gameObject.AddComponent<LobbyJoinGameButton>();
-            Set(join, "buttonText", child<TextMeshProUGUI>(join.transform, "JoinText"));
+            var join = Add<Button>("Join", row.transform).gameObject.AddComponent<LobbyJoinGameButton>();
+            Set(join, "buttonText", Add<TextMeshProUGUI>("JoinText", join.transform));
             Set(join, "enterPasswordPanel", panel);
-            Set(join, "productAnimator", child<Animator>(row.transform, "Products"));
+            Set(join, "productAnimator", Add<Animator>("Products", row.transform));
             return row;
         }
 

@@ -82,13 +82,6 @@ namespace Iron.Tests
             Assert.DoesNotContain(pips, p => p.activeSelf);
         }
 
-        private static GameObject flag(Transform parent, string name)
-        {
-            var gameObject = new GameObject(name);
-            gameObject.transform.SetParent(parent);
-            return gameObject;
-        }
-
         [Fact]
         public void ARowDrawsALobbyTableWithItsSettingsAndSeats()
         {
@@ -112,8 +105,8 @@ namespace Iron.Tests
             name.gameObject.AddComponent<LobbyGameNameRenderer>();
             clock.gameObject.AddComponent<LobbyGameClockRenderer>();
             count.gameObject.AddComponent<LobbyGamePlayerCountRenderer>();
-            GameObject lockIcon = flag(row.transform, "Lock"), crows = flag(row.transform, "Crows"), dragons = flag(row.transform, "Dragons"),
-                karma = flag(row.transform, "Karma"), ranked = flag(row.transform, "Ranked"), tides = flag(row.transform, "Tides");
+            GameObject lockIcon = Child("Lock", row.transform), crows = Child("Crows", row.transform), dragons = Child("Dragons", row.transform),
+                karma = Child("Karma", row.transform), ranked = Child("Ranked", row.transform), tides = Child("Tides", row.transform);
             Add<LobbyGamePasswordVisibilityRenderer>("LockRenderer", row.transform, r => Set(r, "passwordObject", lockIcon));
             Add<LobbyFeastForCrowsIconRenderer>("CrowsRenderer", row.transform, r => Set(r, "feastForCrowsObject", crows));
             Add<LobbyDanceWithDragonsIconRenderer>("DragonsRenderer", row.transform, r => Set(r, "danceWithDragonsObject", dragons));
