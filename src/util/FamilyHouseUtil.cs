@@ -86,7 +86,7 @@
         public static class FamilyHouseUtil
         {
             /// <summary>
-            /// Any network house not listed here, including SPECTATOR, maps to None.
+            /// Any other network house, including SPECTATOR, maps to None.
             /// </summary>
             public static FamilyHouses GetFamilyHouseForProtobufHouse(IronCanis.networking.protobuf.House house)
             {
@@ -114,7 +114,7 @@
             }
 
             /// <summary>
-            /// None, Neutral and any other unlisted house map to SPECTATOR.
+            /// None, Neutral and any other house map to SPECTATOR.
             /// </summary>
             public static IronCanis.networking.protobuf.House GetProtobufHouseForFamilyHouse(this FamilyHouses house)
             {
