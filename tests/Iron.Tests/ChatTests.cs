@@ -59,16 +59,6 @@ namespace Iron.Tests
             AllianceMessenger.Cleanup();
         }
 
-        private static IronBaseMatch startCampaign()
-        {
-            MatchTests.boot();
-            var initData = new IronMatchInitData(new GameID(3)) { scenarioID = "Campaign01" };
-            initData.AddIronPlayer(new IronPlayerMatchInitData("Me", me) { StartingHouse = FamilyHouses.Stark });
-            initData.AddIronPlayer(new IronPlayerMatchInitData(1, ai) { StartingHouse = FamilyHouses.Lannister });
-            CommandUtil.Execute(new StartOfflineMatch(initData, me));
-            return MatchTests.playmat();
-        }
-
         private static GameObject inactive(string name)
         {
             var go = new GameObject(name);
@@ -186,7 +176,7 @@ namespace Iron.Tests
         [Fact]
         public void PlaymatChatPanelOpensOverTheCameraAndTakesPlayerChatAndGameLogs()
         {
-            var match = startCampaign();
+            var match = MatchTests.startCampaign();
             CoreApplication.Instance.OAuthGate.SignIn(new AsmodeeNet.Network.User { UserId = 40, LoginName = "Me" });
             new GameObject("CutScenes").AddComponent<cutscenes.CutSceneManager>();
             new GameObject("Camera").AddComponent<Camera>();
@@ -250,7 +240,7 @@ namespace Iron.Tests
         [Fact]
         public void GameLogEffectsReachTheFeedsOfTheirReadersAndAnAIAcceptanceFormsThePact()
         {
-            var match = startCampaign();
+            var match = MatchTests.startCampaign();
             chatPanel();
             var announcement = log($"{FamilyHouses.Stark} takes Winterfell", LogTypes.PublicAnnouncement, null, null);
             announcement.Has(IronAttributes.GameLogPlayers, new List<FamilyHouses> { FamilyHouses.Stark });
@@ -295,7 +285,7 @@ namespace Iron.Tests
         [Fact]
         public void AllianceIsProposedToAPickedOpponentAndAnArrivingRequestIsAnsweredFromItsContextMenu()
         {
-            var match = startCampaign();
+            var match = MatchTests.startCampaign();
             new GameObject("Playmat").AddComponent<PlaymatPhysicsInput>();
             new GameObject("Areas").AddComponent<AreaEntities>();
             var panel = chatPanel();
@@ -326,7 +316,7 @@ namespace Iron.Tests
         [Fact]
         public void ThreatWarningAndSupportRequestSendThePicksAndAnArrivingRegionWarningPansToItsRegion()
         {
-            var match = startCampaign();
+            var match = MatchTests.startCampaign();
             var rig = MatchAnimationTests.cameraRig();
             var input = Finder.FindOrThrow<PlaymatPhysicsInput>();
             new GameObject("Filter").AddComponent<solnerex.core.match.selection.filtering.IronSelectionFilter>();
@@ -374,7 +364,7 @@ namespace Iron.Tests
         [Fact]
         public void AllianceMessagesLightTheChatButtonWhenClosedAndTheAllianceTabWhenOpenElsewhere()
         {
-            var match = startCampaign();
+            var match = MatchTests.startCampaign();
             var panel = chatPanel();
             var button = inactive("ChatButton").AddComponent<ChatButtonNotificationRenderer>();
             var buttonAnimator = button.gameObject.AddComponent<Animator>();
@@ -410,7 +400,7 @@ namespace Iron.Tests
         [Fact]
         public void OfflineMatchHidesTheChatAndShowsTheHistoryFeed()
         {
-            startCampaign();
+            MatchTests.startCampaign();
             var go = inactive("ChatLayout");
             var init = go.AddComponent<MatchTypeChatInitializer>();
             var chatToggle = new GameObject("ChatToggle").AddComponent<Toggle>();
@@ -444,7 +434,7 @@ namespace Iron.Tests
         [Fact]
         public void RestoreAIAlliancesSequenceFormsAndBreaksTheStoredPacts()
         {
-            var match = startCampaign();
+            var match = MatchTests.startCampaign();
             chatPanel();
 
             restoreLogs(match, log("allied", LogTypes.Public, ai, me, "AlliancePactFormed"),
@@ -461,7 +451,7 @@ namespace Iron.Tests
         [Fact]
         public void NewRoundEndsSupportPactsButAlliancesStay()
         {
-            var match = startCampaign();
+            var match = MatchTests.startCampaign();
             chatPanel();
             var playmat = match.MatchData.AnimationEntities.Playmat;
             var board = new GameObject("Board").AddComponent<SubscriptionProvider>();
