@@ -17,6 +17,7 @@ using iron.asmodee.notifications;
 using IronCanis.networking.protobuf;
 using UnityEngine;
 using Xunit;
+using static Iron.Tests.BootTests;
 using static Iron.Tests.LandingTests;
 using static Iron.Tests.StoreTests;
 
@@ -24,9 +25,6 @@ namespace Iron.Tests
 {
     public class AnalyticsTests : EngineTest
     {
-        private static List<Dictionary<string, object>> events(string name) =>
-            CoreApplication.Instance.AnalyticsManager.Events.Where(e => e.Key == name).Select(e => e.Value).ToList();
-
         [Fact]
         public void ALobbyVisitAndATableLeftUnstartedAreReportedWithTheServersCounts()
         {
@@ -107,13 +105,13 @@ namespace Iron.Tests
             tutorial.QuitTutorial();
             tutorial.QuitTutorial();
 
-            List<Dictionary<string, object>> steps = events("TUTORIAL_STEP");
+            List<Dictionary<string, object>> steps = events("TUTORIAL_STEP").ToList();
             Assert.Equal(new object[] { "move", "attack" }, steps.Select(s => s["step_id"]));
             Assert.Equal(new object[] { "DONE", "ABORTED" }, steps.Select(s => s["step_status"]));
             Assert.Equal(3, steps[0]["time_spent"]);
             Assert.Empty(events("HEARTBEAT"));
             Time.timeScale = 20f;
-            Assert.True(Engine.RunUntil(() => events("HEARTBEAT").Count == 1));
+            Assert.True(Engine.RunUntil(() => events("HEARTBEAT").Count() == 1));
         }
 
         [Fact]

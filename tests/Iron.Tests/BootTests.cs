@@ -37,7 +37,7 @@ namespace Iron.Tests
         private static bool landingReached() =>
             SceneManager.GetActiveScene().name == "Landing" && Galaxy.Api.GalaxyInstance.User().SignedIn();
 
-        private static IEnumerable<Dictionary<string, object>> events(string name) =>
+        internal static IEnumerable<Dictionary<string, object>> events(string name) =>
             CoreApplication.Instance.AnalyticsManager.Events.Where(e => e.Key == name).Select(e => e.Value);
 
         [Fact]

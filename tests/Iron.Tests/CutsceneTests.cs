@@ -66,7 +66,7 @@ namespace Iron.Tests
             Assert.True(Engine.RunUntil(() => shown == 1, 100));
             // The dialog step's delay runs between the analytics steps, before the signal step.
             Assert.True(Time.unscaledTime - clicked >= 0.5f);
-            var steps = CoreApplication.Instance.AnalyticsManager.Events.Where(e => e.Key == "TUTORIAL_STEP").Select(e => e.Value).ToList();
+            var steps = BootTests.events("TUTORIAL_STEP").ToList();
             Assert.Equal(2, steps.Count);
             Assert.All(steps, e => Assert.Equal("intro", e["step_id"]));
             Assert.Equal(1, PlayerPrefs.GetInt("Tutorial01Intro"));
