@@ -70,12 +70,7 @@ namespace Iron.Tests
         private static MainChatFeed mainFeed(int limit)
         {
             var item = inactive("Item").AddComponent<AsmodeeChatItem>();
-            foreach (var field in new[] { "usernameText", "timestampText", "messageText" })
-            {
-                var text = new GameObject(field).AddComponent<TextMeshProUGUI>();
-                text.transform.SetParent(item.transform);
-                Set(item, field, text);
-            }
+            Texts(item, item.transform, "usernameText", "timestampText", "messageText");
             var feed = new GameObject("ChatFeed").AddComponent<MainChatFeed>();
             Set(feed, "chatTemplate", item);
             Set(feed, "contentRoot", feed.transform);

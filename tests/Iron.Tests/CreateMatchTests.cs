@@ -116,10 +116,7 @@ namespace Iron.Tests
             Set(renderer, "randomDefaultObject", randomHouse);
             Set(renderer, "houseInfoObject", houseInfo);
             Set(renderer, "housePreview", housePreview);
-            foreach (string text in new[] { "StartingUnitsText", "ThronePosition", "SwordPosition", "RavenPosition", "Supply", "Castles" })
-            {
-                Set(renderer, text, Child(text, infoProvider.transform).AddComponent<TMP_Text>());
-            }
+            Texts(renderer, infoProvider.transform, "StartingUnitsText", "ThronePosition", "SwordPosition", "RavenPosition", "Supply", "Castles");
 
             var picker = Child("HouseDropdown", root.transform);
             dropdown = picker.AddComponent<TMP_Dropdown>();

@@ -62,12 +62,7 @@ namespace Iron.Tests
             prefabs.SetActive(false);
             var row = Add<SubscriptionProvider>("Row", prefabs.transform);
             var renderer = row.gameObject.AddComponent<EndGamePlayerRenderer>();
-            foreach (string field in new[] { "playerName", "place", "castles", "regions", "supplies", "throne" })
-            {
-                var text = new GameObject(field).AddComponent<TextMeshProUGUI>();
-                text.transform.SetParent(row.transform);
-                Set(renderer, field, text);
-            }
+            Texts(renderer, row.transform, "playerName", "place", "castles", "regions", "supplies", "throne");
             Set(renderer, "house", row.gameObject.AddComponent<Image>());
             Set(renderer, "houseTooltip", row.gameObject.AddComponent<TextMoz>());
             var players = panels = Enumerable.Range(0, 4).Select(i => new GameObject("Panel" + i, typeof(Animator)).AddComponent<SubscriptionProvider>()).ToList();
@@ -197,12 +192,7 @@ namespace Iron.Tests
             prefabs.SetActive(false);
             var row = Add<SubscriptionProvider>("Row", prefabs.transform);
             var renderer = row.gameObject.AddComponent<iron.match.renderers.stats.PlayerStatsRenderer>();
-            foreach (string field in new[] { "playerName", "place", "score", "regions", "supplies", "throne" })
-            {
-                var text = new GameObject(field).AddComponent<TextMeshProUGUI>();
-                text.transform.SetParent(row.transform);
-                Set(renderer, field, text);
-            }
+            Texts(renderer, row.transform, "playerName", "place", "score", "regions", "supplies", "throne");
             var list = new GameObject("List").transform;
             var stats = Add<StatsPrompt>("Stats", null, p =>
             {

@@ -1,5 +1,6 @@
 using System;
 using System.IO;
+using TMPro;
 using UnityEngine;
 
 namespace Iron.Tests
@@ -24,6 +25,15 @@ namespace Iron.Tests
             var gameObject = new GameObject(name);
             gameObject.transform.SetParent(parent);
             return gameObject;
+        }
+
+        // A text under the parent for each named text field of the component, named for its field.
+        protected static void Texts(Component component, Transform parent, params string[] fields)
+        {
+            foreach (string field in fields)
+            {
+                PromptTests.Set(component, field, Child(field, parent).AddComponent<TextMeshProUGUI>());
+            }
         }
     }
 }

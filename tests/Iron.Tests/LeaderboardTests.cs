@@ -19,16 +19,10 @@ namespace Iron.Tests
         {
             var prefabs = new GameObject("Prefabs");
             prefabs.SetActive(false);
-            var row = new GameObject("Row");
-            row.transform.SetParent(prefabs.transform);
+            var row = Child("Row", prefabs.transform);
             row.AddComponent<SubscriptionProvider>();
             var renderer = row.AddComponent<LeaderboardPlayer>();
-            foreach (string field in new[] { "rank", "name", "score" })
-            {
-                var text = new GameObject(field).AddComponent<TextMeshProUGUI>();
-                text.transform.SetParent(row.transform);
-                Set(renderer, field, text);
-            }
+            Texts(renderer, row.transform, "rank", "name", "score");
             Set(renderer, "avatar", row.AddComponent<Image>());
             return renderer;
         }
