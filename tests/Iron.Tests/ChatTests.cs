@@ -125,7 +125,7 @@ namespace Iron.Tests
         private static string[] texts(Component feed)
         {
             Engine.Step();
-            return feed.GetComponentsInChildren<TMP_Text>().Select(t => t.text).ToArray();
+            return ShownTexts(feed);
         }
 
         private static GameLogMessage log(string text, LogTypes type, AccountID requester, AccountID receiver, string flavor = null, int version = 0) =>

@@ -138,8 +138,6 @@ namespace Iron.Tests
             Assert.Equal(40, rest.Leaderboards["gotdbg/gotdbg-live/WEEKLY"][user.UserId]);
         }
     
-        private static string[] texts(Transform row) => row.GetComponentsInChildren<TMP_Text>().Select(t => t.text).ToArray();
-
         private static string name(IronBaseMatch match, AccountID account) =>
             match.MatchData.AnimationEntities.GetPlayerByAccount(account).GetAttribute(Canis.attributes.TCAttributes.Name).Value.DisplayText;
 
@@ -170,8 +168,8 @@ namespace Iron.Tests
             send(match, new MatchResults { players = { winner, result(me, 7, land: 2), result(other, 5) } });
             Assert.True(Engine.RunUntil(() => animator.GetBool("ScoreEnd"), 200));
 
-            Assert.Equal(new[] { name(match, them), "matchend.place.0", "7", "4", "0", "0" }, texts(list.GetChild(0)));
-            Assert.Equal(new[] { name(match, other), "matchend.place.2", "5", "0", "0", "0" }, texts(list.GetChild(2)));
+            Assert.Equal(new[] { name(match, them), "matchend.place.0", "7", "4", "0", "0" }, ShownTexts(list.GetChild(0)));
+            Assert.Equal(new[] { name(match, other), "matchend.place.2", "5", "0", "0", "0" }, ShownTexts(list.GetChild(2)));
             bool dead(AccountID account) => panels.Single(p => p.gameObject.activeSelf && p.Data.GetOne<iron.match.components.EndGamePlayerDataComponent>().AccountID == account)
                 .GetComponent<Animator>().GetBool("Death");
             Assert.Equal((false, true, true), (dead(them), dead(me), dead(other)));
@@ -210,8 +208,8 @@ namespace Iron.Tests
             stats.Event_ShowPrompt();
             Engine.Step();
             Assert.True(stats.GetComponent<Animator>().GetBool("PromptOn"));
-            Assert.Equal(new[] { name(match, them), "matchend.place.0", "3", "4", "0", "0" }, texts(list.GetChild(0)));
-            Assert.Equal(new[] { name(match, me), "matchend.place.1", "3", "0", "0", "0" }, texts(list.GetChild(1)));
+            Assert.Equal(new[] { name(match, them), "matchend.place.0", "3", "4", "0", "0" }, ShownTexts(list.GetChild(0)));
+            Assert.Equal(new[] { name(match, me), "matchend.place.1", "3", "0", "0", "0" }, ShownTexts(list.GetChild(1)));
         }
     
         // Issue 14 job 7 / issue 15 job 3: a lost campaign's results open the campaign prompt with the scenario's own

@@ -1,5 +1,6 @@
 using System;
 using System.IO;
+using System.Linq;
 using TMPro;
 using UnityEngine;
 
@@ -35,5 +36,9 @@ namespace Iron.Tests
                 PromptTests.Set(component, field, Child(field, parent).AddComponent<TextMeshProUGUI>());
             }
         }
+
+        // The texts shown under a component, in order.
+        protected static string[] ShownTexts(Component component) =>
+            component.GetComponentsInChildren<TMP_Text>().Select(t => t.text).ToArray();
     }
 }

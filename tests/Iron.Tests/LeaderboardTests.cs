@@ -27,9 +27,6 @@ namespace Iron.Tests
             return renderer;
         }
 
-        private static string[] row(Transform container, int index) =>
-            container.GetChild(index).GetComponentsInChildren<TMP_Text>().Select(t => t.text).ToArray();
-
         [Fact]
         public void TheTopRowsComeFirstAndMyRowFollowsOnlyWhenIAmBelowThem()
         {
@@ -52,15 +49,15 @@ namespace Iron.Tests
             Engine.RunUntil(() => false, 3);
 
             Assert.Equal(21, container.childCount);
-            Assert.Equal(new[] { "1", "Player1", "2990" }, row(container, 0));
-            Assert.Equal(new[] { "23", "LocalPlayer", "2775" }, row(container, 20));
+            Assert.Equal(new[] { "1", "Player1", "2990" }, ShownTexts(container.GetChild(0)));
+            Assert.Equal(new[] { "23", "LocalPlayer", "2775" }, ShownTexts(container.GetChild(20)));
 
             scores[me] = 2995;
             leaderboards.gameObject.SetActive(false);
             leaderboards.gameObject.SetActive(true);
             Engine.RunUntil(() => false, 3);
             Assert.Equal(20, container.childCount);
-            Assert.Equal(new[] { "1", "LocalPlayer", "2995" }, row(container, 0));
+            Assert.Equal(new[] { "1", "LocalPlayer", "2995" }, ShownTexts(container.GetChild(0)));
         }
     }
 }
