@@ -83,7 +83,7 @@ namespace Iron.Tests
                 Set(field, "optional", optional);
                 return field;
             }
-            gameName = (TMP_InputField)typeof(CreateMatchOptionInput).GetField("optionInput", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).GetValue(input("gameName", false));
+            gameName = input("gameName", false).GetComponent<TMP_InputField>();
             input("password", true);
             foreach (string option in new[] { "minKarma", "minRank" })
             {
