@@ -39,6 +39,14 @@ namespace Iron.Tests
             return component;
         }
 
+        // Logs out through the hub's account page.
+        internal static void LogOut()
+        {
+            var account = new UserAccountContent();
+            CoreApplication.Instance.CommunityHub.AddContent(account);
+            account.LogOut();
+        }
+
         private static UnityEvent counted(Action onFire)
         {
             var onSuccess = new UnityEvent();

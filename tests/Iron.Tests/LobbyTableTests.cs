@@ -58,9 +58,7 @@ namespace Iron.Tests
             Boot();
             if (!signIn)
             {
-                var account = new AsmodeeNet.UserInterface.UserAccountContent();
-                CoreApplication.Instance.CommunityHub.AddContent(account);
-                account.LogOut();
+                LogOut();
             }
             createStore();
             prompter = Prompter();

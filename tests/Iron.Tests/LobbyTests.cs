@@ -24,9 +24,7 @@ namespace Iron.Tests
 
         private static void logOutAndIn()
         {
-            var account = new UserAccountContent();
-            CoreApplication.Instance.CommunityHub.AddContent(account);
-            account.LogOut();
+            LogOut();
             Engine.Step();
             CoreApplication.Instance.CommunityHub.RequireOnlineStatus(typeof(InternetConnectionWithScalableServerConnectionRequiredStatus), () => { }, () => { });
         }
@@ -73,9 +71,7 @@ namespace Iron.Tests
             rest.SetBuddy(me, ann, false);
             Engine.Step();
             Assert.Equal("1", friends.text);
-            var account = new UserAccountContent();
-            CoreApplication.Instance.CommunityHub.AddContent(account);
-            account.LogOut();
+            LogOut();
             Engine.RunUntil(() => false, 3);
             Assert.False(friendCount.activeSelf);
             Assert.Equal("", rank.text);
