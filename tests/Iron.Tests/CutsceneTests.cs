@@ -75,7 +75,7 @@ namespace Iron.Tests
             click.OnPointerClick(null);
             Engine.RunUntil(() => false, 60);
             Assert.Equal(1, shown);
-            Assert.Equal(2, CoreApplication.Instance.AnalyticsManager.Events.Count(e => e.Key == "TUTORIAL_STEP"));
+            Assert.Equal(2, BootTests.events("TUTORIAL_STEP").Count());
         }
     
         [Fact]
