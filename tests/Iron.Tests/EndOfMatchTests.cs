@@ -88,8 +88,7 @@ namespace Iron.Tests
             send(match, new GameOverEffect { winner = them });
             Assert.True(Engine.RunUntil(() => winnerText.text != "", 10));
 
-            var name = match.MatchData.AnimationEntities.GetPlayerByAccount(them).GetAttribute(Canis.attributes.TCAttributes.Name).Value;
-            Assert.Equal(name.DisplayText + " wins!", winnerText.text);
+            Assert.Equal(name(match, them) + " wins!", winnerText.text);
             Assert.True(match.MatchData.GameOver);
         }
 
@@ -116,15 +115,11 @@ namespace Iron.Tests
             var sweep = Add<Sweep>("Castle", area.transform);
             board.AddComponent<AreaEntities>();
             board.SetActive(true);
-            var attributes = new MutableAttributes();
-            attributes.Set(IronAttributes.IronType.Factory((IronTypes?)IronTypes.Land));
-            attributes.Set(IronAttributes.House.Factory((FamilyHouses?)FamilyHouses.Lannister));
-            attributes.Set(IronAttributes.Index.Factory((IronNodeIndex?)(IronNodeIndex)5));
             var prompt = endGamePrompt(out Transform list, out _);
             var promptAnimator = prompt.GetComponent<Animator>();
 
-            match.Match.Send(new EntityAdded { GameID = match.Match.GameID, EntityID = new EntityID(100), ParentEntityID = match.Match.Playmat.EntityID });
-            match.Match.Send(new EntityIntroduced { GameID = match.Match.GameID, EntityID = new EntityID(100), EntityName = "Riverrun", AttributeMap = attributes });
+            MatchAnimationTests.add(match.Match, 100, match.Match.Playmat.EntityID, "Riverrun", IronAttributes.IronType.Factory((IronTypes?)IronTypes.Land),
+                IronAttributes.House.Factory((FamilyHouses?)FamilyHouses.Lannister), IronAttributes.Index.Factory((IronNodeIndex?)(IronNodeIndex)5));
             send(match, new MatchResults { players = { result(them, 7, won: true), result(me, 3) } });
             Assert.True(Engine.RunUntil(() => promptAnimator.GetBool("PromptOn"), 600));
 
