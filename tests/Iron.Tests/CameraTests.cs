@@ -1,5 +1,4 @@
 using iron.camera;
-using iron.match.input;
 using UnityEngine;
 using Xunit;
 using static Iron.Tests.PromptTests;
@@ -11,22 +10,9 @@ namespace Iron.Tests
         [Fact]
         public void KeysWheelAndScreenEdgePanAndZoomAStepAndPanToLocationCentresTheTarget()
         {
-            new GameObject("Playmat").AddComponent<PlaymatPhysicsInput>().enabled = false;
-            var bounds = new GameObject("Bounds").AddComponent<BoxCollider>();
-            bounds.center = new Vector3(0f, 12.5f, 0f);
-            bounds.size = new Vector3(40f, 15f, 40f);
-            var camera = new GameObject("Camera").AddComponent<Camera>();
-            camera.transform.position = new Vector3(0f, 12.5f, -10f);
-            camera.transform.rotation = Quaternion.Euler(50f, 0f, 0f);
-            var rig = new GameObject("Rig");
-            rig.SetActive(false);
-            var provider = rig.AddComponent<CameraControlProvider>();
-            Set(provider, "targetCamera", camera);
-            Set(provider, "cameraBoundsCollider", bounds);
-            Set(provider, "zoomLevels", new[] { 0.2f, 0.5f, 0.8f });
+            var provider = MatchAnimationTests.cameraRig();
             Set(provider, "zoomInKeys", new[] { KeyCode.Z });
             Set(provider, "zoomOutKeys", new[] { KeyCode.Q });
-            rig.SetActive(true);
             Input.mousePosition = new Vector3(960f, 540f, 0f);
             Engine.Step();
 
