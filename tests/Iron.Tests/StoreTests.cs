@@ -2,7 +2,6 @@ using System;
 using System.Collections;
 using System.Collections.Generic;
 using System.IO;
-using System.Reflection;
 using AsmodeeNet.Foundation;
 using gamelib.ui;
 using iron.asmodee;
@@ -14,9 +13,10 @@ using solnerex.core.ui.prompt.prompts;
 using solnerex.iap.store;
 using UnityEngine;
 using UnityEngine.Events;
-using UnityEngine.SceneManagement;
 using UnityEngine.UI;
 using Xunit;
+using static Iron.Tests.LandingTests;
+using static Iron.Tests.PromptTests;
 
 namespace Iron.Tests
 {
@@ -58,41 +58,15 @@ namespace Iron.Tests
             Engine.Reset();
         }
 
-        private static void set(object target, string field, object value)
-        {
-            for (Type type = target.GetType(); type != null; type = type.BaseType)
-            {
-                FieldInfo info = type.GetField(field, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly);
-                if (info != null)
-                {
-                    info.SetValue(target, value);
-                    return;
-                }
-            }
-            throw new ArgumentException(field);
-        }
-
         private void boot()
         {
-            host.Program.CreateBootScene();
-            Assert.True(Engine.RunUntil(() => SceneManager.GetActiveScene().name == "Landing" && Galaxy.Api.GalaxyInstance.User().SignedIn()));
+            Boot();
             createPrompter();
         }
 
         private void createPrompter()
         {
-            prompter = add<DialogPrompter>("Prompter", null, p => set(p, "scopes", new List<IronModalScope> { IronModalScope.Dialog }));
-        }
-
-        private static T add<T>(string name, Transform parent, Action<T> wire = null) where T : Component
-        {
-            var gameObject = new GameObject(name);
-            gameObject.transform.SetParent(parent);
-            gameObject.SetActive(false);
-            T component = gameObject.AddComponent<T>();
-            wire?.Invoke(component);
-            gameObject.SetActive(true);
-            return component;
+            prompter = Add<DialogPrompter>("Prompter", null, p => Set(p, "scopes", new List<IronModalScope> { IronModalScope.Dialog }));
         }
 
         internal static IronIAPStoreBehaviour createStore()
@@ -110,16 +84,16 @@ namespace Iron.Tests
         {
             SubscriptionProvider panel(string name)
             {
-                var provider = add<SubscriptionProvider>(name, null);
+                var provider = Add<SubscriptionProvider>(name, null);
                 provider.gameObject.AddComponent<Animator>();
-                add<IAPOwnershipRenderer>("Owned", provider.transform, r => set(r, "animator", r.gameObject.AddComponent<Animator>()));
+                Add<IAPOwnershipRenderer>("Owned", provider.transform, r => Set(r, "animator", r.gameObject.AddComponent<Animator>()));
                 return provider;
             }
             SubscriptionProvider adwd = panel("ADWD"), affc = panel("AFFC");
-            add<IronProductInitializer>("Products", null, i =>
+            Add<IronProductInitializer>("Products", null, i =>
             {
-                set(i, "adwdProvider", adwd);
-                set(i, "affcProvider", affc);
+                Set(i, "adwdProvider", adwd);
+                Set(i, "affcProvider", affc);
             });
             return affc;
         }
@@ -131,10 +105,10 @@ namespace Iron.Tests
         {
             var target = new GameObject("Owned badge");
             target.SetActive(false);
-            add<ToggleByProductOwnership>("Toggle", null, t =>
+            Add<ToggleByProductOwnership>("Toggle", null, t =>
             {
-                set(t, "targetObject", target);
-                set(t, "feastForCrows", true);
+                Set(t, "targetObject", target);
+                Set(t, "feastForCrows", true);
             });
             return target;
         }
@@ -181,15 +155,15 @@ namespace Iron.Tests
             boot();
             IronIAPStoreBehaviour store = createStore();
             SubscriptionProvider affc = createProductPanels();
-            var renderer = add<IAPProductRenderer>("Buy", affc.transform);
-            var link = add<IronIAPProductLink>("Link", affc.transform, l => set(l, "productRenderer", renderer));
+            var renderer = Add<IAPProductRenderer>("Buy", affc.transform);
+            var link = Add<IronIAPProductLink>("Link", affc.transform, l => Set(l, "productRenderer", renderer));
             var spinner = new GameObject("Spinner").AddComponent<IAPPurchaseSpinner>();
             var started = new UnityEvent();
             var ended = new UnityEvent();
             started.AddListener(spinner.Event_Show);
             ended.AddListener(spinner.Event_Hide);
-            set(store, "purchaseStarted", started);
-            set(store, "purchaseEnded", ended);
+            Set(store, "purchaseStarted", started);
+            Set(store, "purchaseEnded", ended);
             Engine.RunUntil(() => false, 10);
 
             link.Event_PurchaseProduct();
@@ -205,7 +179,7 @@ namespace Iron.Tests
         private static (Button, IronRestorePurchases) createRestoreButton()
         {
             var button = new GameObject("Restore").AddComponent<Button>();
-            return (button, add<IronRestorePurchases>("RestorePurchases", null, r => set(r, "restorePurchasesButton", button)));
+            return (button, Add<IronRestorePurchases>("RestorePurchases", null, r => Set(r, "restorePurchasesButton", button)));
         }
 
         [Fact]
