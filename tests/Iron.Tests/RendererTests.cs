@@ -354,7 +354,7 @@ namespace Iron.Tests
         // A live offline match for Stark (the local player, account 7) and Lannister (account 8).
         private static IronBaseMatch startMatch()
         {
-            new MatchTests().StartedOfflineMatchPlaysOnThePlaymatWithBothTreesBuiltFromTheFirstState();
+            MatchTests.startCampaign();
             new GameObject("Filter").AddComponent<IronSelectionFilter>();
             return Finder.FindOrThrow<IronBaseMatch>();
         }
@@ -407,18 +407,8 @@ namespace Iron.Tests
         }
 
         // Adds an entity to the match as the rules engine does: added under its parent, then introduced.
-        private static EntityID place(IronMatch rules, long id, EntityID parent, AccountID owner, string name, params IAttribute[] attributes)
-        {
-            var map = new MutableAttributes();
-            map.Set(TCAttributes.Name.Factory(new LocalizableText(name)));
-            foreach (IAttribute attribute in attributes)
-            {
-                map.Set(attribute);
-            }
-            rules.Send(new EntityAdded { EntityID = new EntityID(id), OwningPlayerID = owner, ParentEntityID = parent });
-            rules.Send(new EntityIntroduced { EntityID = new EntityID(id), EntityName = name, AttributeMap = map });
-            return new EntityID(id);
-        }
+        private static EntityID place(IronMatch rules, long id, EntityID parent, AccountID owner, string name, params IAttribute[] attributes) =>
+            MatchAnimationTests.add(rules, (int)id, parent, owner, name, attributes.Prepend(TCAttributes.Name.Factory(new LocalizableText(name))).ToArray());
 
         private static IAttribute unit(IronTypes type) => IronAttributes.IronType.Factory(type);
 
