@@ -11,7 +11,6 @@ using iron.prefs;
 using localization;
 using solnerex.core.social;
 using UnityEngine;
-using UnityEngine.SceneManagement;
 using Xunit;
 
 [assembly: CollectionBehavior(DisableTestParallelization = true)]
@@ -34,9 +33,6 @@ namespace Iron.Tests
             Engine.Reset();
         }
 
-        private static bool landingReached() =>
-            SceneManager.GetActiveScene().name == "Landing" && Galaxy.Api.GalaxyInstance.User().SignedIn();
-
         internal static IEnumerable<Dictionary<string, object>> events(string name) =>
             CoreApplication.Instance.AnalyticsManager.Events.Where(e => e.Key == name).Select(e => e.Value);
 
@@ -44,9 +40,7 @@ namespace Iron.Tests
         public void BootLoadsLandingAndSavesTheDeviceLocaleOnce()
         {
             Application.systemLanguage = SystemLanguage.French;
-            host.Program.CreateBootScene();
-
-            Assert.True(Engine.RunUntil(landingReached));
+            LandingTests.Boot();
 
             Assert.False(Application.HasQuit);
             Assert.Single(events("APP_BOOT"));
@@ -64,16 +58,14 @@ namespace Iron.Tests
             // A later boot keeps the saved locale, whatever the device's language.
             Engine.Reset();
             Application.systemLanguage = SystemLanguage.German;
-            host.Program.CreateBootScene();
-            Assert.True(Engine.RunUntil(landingReached));
+            LandingTests.Boot();
             Assert.Equal(TextLocalization.Locale.fr_FR, Prefs.SavedLocale.Get());
         }
 
         [Fact]
         public void ErrorLogsBecomeDebugEventsButAnalyticsErrorsDoNot()
         {
-            host.Program.CreateBootScene();
-            Assert.True(Engine.RunUntil(landingReached));
+            LandingTests.Boot();
 
             UnityEngine.Debug.LogError("LogEvent Error: dropped");
             UnityEngine.Debug.LogError("Something broke");
