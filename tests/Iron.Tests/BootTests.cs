@@ -17,20 +17,14 @@ using Xunit;
 
 namespace Iron.Tests
 {
-    public class BootTests : IDisposable
+    public class BootTests : EngineTest
     {
         private readonly string home = Path.Combine(Path.GetTempPath(), "iron-tests-" + Guid.NewGuid().ToString("N"));
 
         public BootTests()
         {
-            Engine.Reset();
             Application.persistentDataPath = Path.Combine(home, "data", "SOLNEREX", "Iron");
             Application.temporaryCachePath = Path.Combine(home, "cache", "SOLNEREX", "Iron");
-        }
-
-        public void Dispose()
-        {
-            Engine.Reset();
         }
 
         internal static IEnumerable<Dictionary<string, object>> events(string name) =>

@@ -33,18 +33,8 @@ using static Iron.Tests.PromptTests;
 
 namespace Iron.Tests
 {
-    public class MatchAnimationTests : IDisposable
+    public class MatchAnimationTests : EngineTest
     {
-        public MatchAnimationTests()
-        {
-            Engine.Reset();
-        }
-
-        public void Dispose()
-        {
-            Engine.Reset();
-        }
-
         // The match as SelectionTests starts it, the local player (account 1) Stark.
         internal static IronMatch startMatch() =>
             SelectionTests.startMatch(new IronPlayerMatchInitData("Me", new AccountID(1)) { StartingHouse = FamilyHouses.Stark }).Match;

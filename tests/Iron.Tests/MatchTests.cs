@@ -43,21 +43,10 @@ using Xunit;
 
 namespace Iron.Tests
 {
-    public class MatchTests : IDisposable
+    public class MatchTests : EngineTest
     {
         private static readonly AccountID local = new AccountID(7);
         private readonly List<string> log = new List<string>();
-
-        public MatchTests()
-        {
-            Engine.Reset();
-            Application.persistentDataPath = Path.Combine(Path.GetTempPath(), "iron-tests-" + Guid.NewGuid().ToString("N"));
-        }
-
-        public void Dispose()
-        {
-            Engine.Reset();
-        }
 
         private IEnumerator step(string name, int frames)
         {

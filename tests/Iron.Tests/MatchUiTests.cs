@@ -26,19 +26,8 @@ using static Iron.Tests.PromptTests;
 
 namespace Iron.Tests
 {
-    public class MatchUiTests : IDisposable
+    public class MatchUiTests : EngineTest
     {
-        public MatchUiTests()
-        {
-            Engine.Reset();
-            Application.persistentDataPath = System.IO.Path.Combine(System.IO.Path.GetTempPath(), "iron-tests-" + Guid.NewGuid().ToString("N"));
-        }
-
-        public void Dispose()
-        {
-            Engine.Reset();
-        }
-
         private static IronOfflineMatch twoPlayerMatch() => SelectionTests.startMatch(
             new IronPlayerMatchInitData("Stark", new AccountID(1)) { StartingHouse = FamilyHouses.Stark },
             new IronPlayerMatchInitData("Lannister", new AccountID(2)) { StartingHouse = FamilyHouses.Lannister });

@@ -1,5 +1,4 @@
 using System;
-using System.IO;
 using System.Linq;
 using AsmodeeNet.Foundation;
 using boardgames.obb;
@@ -22,19 +21,8 @@ using static Iron.Tests.PromptTests;
 
 namespace Iron.Tests
 {
-    public class MenuTests : IDisposable
+    public class MenuTests : EngineTest
     {
-        public MenuTests()
-        {
-            Engine.Reset();
-            Application.persistentDataPath = Path.Combine(Path.GetTempPath(), "iron-tests-" + Guid.NewGuid().ToString("N"));
-        }
-
-        public void Dispose()
-        {
-            Engine.Reset();
-        }
-
         [Fact]
         public void QuittingAsksFirstAndQuitsOnYes()
         {

@@ -1,4 +1,3 @@
-using System;
 using System.Collections.Generic;
 using System.Linq;
 using AsmodeeNet.Foundation;
@@ -28,22 +27,12 @@ using static Iron.Tests.PromptTests;
 
 namespace Iron.Tests
 {
-    public class OnlineMatchTests : IDisposable
+    public class OnlineMatchTests : EngineTest
     {
         private GameServer server;
         private long gameId;
 
         private static ServerConnection connection => CoreApplication.Instance.ScalableServerManager.ServerConnection;
-
-        public OnlineMatchTests()
-        {
-            Engine.Reset();
-        }
-
-        public void Dispose()
-        {
-            Engine.Reset();
-        }
 
         // A game the server started from a lobby table of a host and me (seat 2) with an AI seat (WWWId 0 in the
         // server's list), joined and played as the lobby starts it; a live one with the live tables' 90 seconds idle time.

@@ -1,7 +1,6 @@
 using System;
 using System.Collections;
 using System.Collections.Generic;
-using System.IO;
 using System.Linq;
 using System.Reflection;
 using iron.client.prompt;
@@ -17,19 +16,8 @@ using Xunit;
 
 namespace Iron.Tests
 {
-    public class PromptTests : IDisposable
+    public class PromptTests : EngineTest
     {
-        public PromptTests()
-        {
-            Engine.Reset();
-            Application.persistentDataPath = Path.Combine(Path.GetTempPath(), "iron-tests-" + Guid.NewGuid().ToString("N"));
-        }
-
-        public void Dispose()
-        {
-            Engine.Reset();
-        }
-
         // Sets a field the scene would hold.
         internal static void Set(object target, string field, object value)
         {

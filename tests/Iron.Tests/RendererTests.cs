@@ -46,7 +46,7 @@ using static Iron.Tests.PromptTests;
 
 namespace Iron.Tests
 {
-    public class RendererTests : IDisposable
+    public class RendererTests : EngineTest
     {
         // An entity tree changed as the match's messages change it (added, introduced, modified, removed).
         internal class Tree : Entities
@@ -59,13 +59,7 @@ namespace Iron.Tests
 
         public RendererTests()
         {
-            Engine.Reset();
             tree.Add(new EntityID(1), null, null);
-        }
-
-        public void Dispose()
-        {
-            Engine.Reset();
         }
 
         private static MutableAttribute<T> attr<T>(AttributeDefinition<T> definition, T value) =>

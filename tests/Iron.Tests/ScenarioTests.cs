@@ -1,4 +1,3 @@
-using System;
 using System.Collections.Generic;
 using System.Linq;
 using Canis.attributes;
@@ -24,18 +23,8 @@ using YawpCanis.actions;
 
 namespace Iron.Tests
 {
-    public class ScenarioTests : IDisposable
+    public class ScenarioTests : EngineTest
     {
-        public ScenarioTests()
-        {
-            Engine.Reset();
-        }
-
-        public void Dispose()
-        {
-            Engine.Reset();
-        }
-
         // As IronBaseMatch.InitMatch configures the rules engine with the scenario that StartOfflineMatch loaded.
         private static IronMatch configure(ScenarioAction scenario)
         {

@@ -1,5 +1,3 @@
-using System;
-using System.IO;
 using System.Linq;
 using iron.match;
 using iron.match.selection;
@@ -14,19 +12,8 @@ using Xunit;
 
 namespace Iron.Tests
 {
-    public class SelectionFilterTests : IDisposable
+    public class SelectionFilterTests : EngineTest
     {
-        public SelectionFilterTests()
-        {
-            Engine.Reset();
-            Application.persistentDataPath = Path.Combine(Path.GetTempPath(), "iron-tests-" + Guid.NewGuid().ToString("N"));
-        }
-
-        public void Dispose()
-        {
-            Engine.Reset();
-        }
-
         [Fact]
         public void TheScenariosForcedIntChoiceIsPickedOnTheOfferAndSentToTheRulesEngine()
         {

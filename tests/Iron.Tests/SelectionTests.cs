@@ -20,19 +20,8 @@ using Xunit;
 
 namespace Iron.Tests
 {
-    public class SelectionTests : IDisposable
+    public class SelectionTests : EngineTest
     {
-        public SelectionTests()
-        {
-            Engine.Reset();
-            Application.persistentDataPath = System.IO.Path.Combine(System.IO.Path.GetTempPath(), "iron-tests-" + Guid.NewGuid().ToString("N"));
-        }
-
-        public void Dispose()
-        {
-            Engine.Reset();
-        }
-
         // The offline match as StartOfflineMatch and PlayMatchCommand start it, with the selection
         // objects the playmat scene holds.
         internal static IronOfflineMatch startMatch(params IronPlayerMatchInitData[] seats) => startMatch(null, seats);

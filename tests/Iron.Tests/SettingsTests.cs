@@ -1,5 +1,3 @@
-using System;
-using System.IO;
 using AsmodeeNet.Foundation;
 using iron.audio;
 using iron.client.prompt.behaviours;
@@ -17,19 +15,8 @@ using static Iron.Tests.PromptTests;
 
 namespace Iron.Tests
 {
-    public class SettingsTests : IDisposable
+    public class SettingsTests : EngineTest
     {
-        public SettingsTests()
-        {
-            Engine.Reset();
-            Application.persistentDataPath = Path.Combine(Path.GetTempPath(), "iron-tests-" + Guid.NewGuid().ToString("N"));
-        }
-
-        public void Dispose()
-        {
-            Engine.Reset();
-        }
-
         [Fact]
         public void VolumeAndMuteAreSavedAndAppliedToTheAudioCategories()
         {

@@ -1,7 +1,5 @@
-using System;
 using System.Collections;
 using System.Collections.Generic;
-using System.IO;
 using AsmodeeNet.Foundation;
 using gamelib.ui;
 using iron.asmodee;
@@ -20,7 +18,7 @@ using static Iron.Tests.PromptTests;
 
 namespace Iron.Tests
 {
-    public class StoreTests : IDisposable
+    public class StoreTests : EngineTest
     {
         /// <summary>
         /// The Dialog scope's prompter, as the scene holds one: it keeps each prompt it shows.
@@ -46,17 +44,6 @@ namespace Iron.Tests
         }
 
         private DialogPrompter prompter;
-
-        public StoreTests()
-        {
-            Engine.Reset();
-            Application.persistentDataPath = Path.Combine(Path.GetTempPath(), "iron-tests-" + Guid.NewGuid().ToString("N"));
-        }
-
-        public void Dispose()
-        {
-            Engine.Reset();
-        }
 
         private void boot()
         {
