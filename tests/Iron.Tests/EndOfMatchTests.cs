@@ -97,8 +97,7 @@ namespace Iron.Tests
         public void MatchResultsPlayTheVictorySweepOpenTheEndGamePromptAndPublishTheOfflineScore()
         {
             var match = MatchTests.startCampaign();
-            var curtain = new GameObject("Curtain").AddComponent<Animator>();
-            Set(curtain.gameObject.AddComponent<iron.match.animation.PlaymatCurtain>(), "anim", curtain);
+            var curtain = MatchTests.curtain();
             var rest = CoreApplication.Instance.RestServer;
             var user = rest.Account("LocalPlayer");
             CoreApplication.Instance.OAuthGate.SignIn(user);
@@ -213,8 +212,7 @@ namespace Iron.Tests
                 data.AddOption("isCampaign", "True");
                 data.CastlesToWin = 0;
             });
-            var curtain = new GameObject("Curtain").AddComponent<Animator>();
-            Set(curtain.gameObject.AddComponent<iron.match.animation.PlaymatCurtain>(), "anim", curtain);
+            var curtain = MatchTests.curtain();
             var failed = new GameObject("Failed").AddComponent<TextMeshProUGUI>();
             var prompt = Add<TutorialCampaignEndGamePrompt>("CampaignEnd", null, p =>
             {

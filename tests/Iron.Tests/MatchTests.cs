@@ -85,11 +85,18 @@ namespace Iron.Tests
             return Finder.FindOrThrow<IronBaseMatch>();
         }
 
+        // The playmat scene's curtain and its animator.
+        internal static Animator curtain()
+        {
+            var animator = new GameObject("Curtain").AddComponent<Animator>();
+            PromptTests.Set(animator.gameObject.AddComponent<iron.match.animation.PlaymatCurtain>(), "anim", animator);
+            return animator;
+        }
+
         // The in-match settings menu and what it finds in the playmat scene.
         internal static IronSettingsMenu settingsMenu(out Animator curtain)
         {
-            curtain = new GameObject("Curtain").AddComponent<Animator>();
-            PromptTests.Set(curtain.gameObject.AddComponent<iron.match.animation.PlaymatCurtain>(), "anim", curtain);
+            curtain = MatchTests.curtain();
             new GameObject("Audio").AddComponent<LotusAudioController>();
             return new GameObject("Settings").AddComponent<IronSettingsMenu>();
         }
