@@ -53,14 +53,8 @@ namespace Iron.Tests
 
         private static EntityID piece(Canis.entities.Entities board, long id, EntityID parent, IronCanis.data.IronTypes type, AccountID owner = null, params Canis.attributes.IAttribute[] attributes)
         {
-            var values = new Canis.attributes.MutableAttributes();
-            values.Set(IronCanis.data.attributes.IronAttributes.IronType.Factory(type));
-            foreach (var attribute in attributes)
-            {
-                values.Set(attribute);
-            }
             board.Add(new EntityID(id), owner, parent);
-            board.Introduce(new EntityID(id), type.ToString(), values);
+            board.Introduce(new EntityID(id), type.ToString(), MatchAnimationTests.attributes(attributes.Prepend(IronCanis.data.attributes.IronAttributes.IronType.Factory(type)).ToArray()));
             return new EntityID(id);
         }
 
