@@ -78,6 +78,22 @@ namespace Iron.Tests
             Assert.Equal("CrossPromo.playNow", label.text);
         }
 
+        // Issue 21 job 6: the Enter Lobby button's success fires twice; the second scene change, asked while the
+        // first runs, is dropped: the Lobby loads once.
+        [Fact]
+        public void OneClickOnEnterLobbyLoadsTheLobbyOnce()
+        {
+            Boot();
+            var change = Add<ChangeSceneEvents>("Buttons");
+            int loads = 0;
+            CoreApplication.Instance.SceneTransitionManager.SceneDidLoad += scene => loads += scene.name == SceneNames.Lobby ? 1 : 0;
+
+            Add<EnterLobbyButton>("Lobby", null, b => Set(b, "onSuccessEvent", counted(() => change.Event_ChangeScene(SceneNames.Lobby)))).Event_TryEnterLobby();
+            Engine.RunUntil(() => false, 120);
+
+            Assert.Equal(1, loads);
+        }
+
         [Fact]
         public void ANewGameOverASaveDeletesItAfterAskingAndWithoutASaveStartsAtOnce()
         {

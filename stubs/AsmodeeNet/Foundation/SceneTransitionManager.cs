@@ -31,11 +31,11 @@ namespace AsmodeeNet.Foundation
 
         /// <summary>
         /// Loads the scene once the transition has run for its duration, then raises SceneDidLoad. The current scene is
-        /// loaded again only when forced.
+        /// loaded again only when forced. A change asked while a transition runs is dropped.
         /// </summary>
         public void DisplayScene(string sceneName, TransitionType transitionType, float duration = 1f, bool forceReload = false)
         {
-            if (forceReload || !IsCurrentScene(sceneName))
+            if (!IsTransitioning && (forceReload || !IsCurrentScene(sceneName)))
             {
                 IsTransitioning = true;
                 host.StartCoroutine(transition(sceneName, duration));
