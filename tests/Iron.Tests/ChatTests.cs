@@ -354,6 +354,19 @@ namespace Iron.Tests
             Assert.True(Engine.RunUntil(() => rig.GetCameraCenterOnPlaymat().x < -5.8f, 200));
         }
 
+        // Issue 23: a pact formed and then broken each play their effect, in turn.
+        [Fact]
+        public void PactFormedThenBrokenPlayTheirEffectsInTurn()
+        {
+            var match = MatchTests.startCampaign();
+            chatPanel();
+            Animator[] anchors = MatchAnimationTests.effects("pactFormedFX", "pactBrokenFX");
+
+            serverLogs(match, log("allied", LogTypes.Public, ai, me, "AlliancePactFormed"), log("broken", LogTypes.Public, me, ai, "AlliancePactBroken").WithID(6));
+
+            Assert.True(Engine.RunUntil(() => anchors.All(anchor => anchor.GetBool("Play")), 30));
+        }
+
         // Issue 8 job 5: with the panel closed, an alliance message lights the chat button's alliance icon
         // (acknowledging it opens the alliance feed); with the panel open on another feed it lights the tab.
         [Fact]

@@ -314,6 +314,24 @@ namespace Iron.Tests
             Assert.Equal("3", adjustment.text);
         }
 
+        // The playmat scene's effects: the lookup that spawns them from the FX prefabs, and a named anchor for each
+        // effect given, whose animator is played with it.
+        internal static Animator[] effects(params string[] anchors)
+        {
+            LandingTests.Add<EffectLookup>("Effects", null, lookup =>
+            {
+                Set(lookup.gameObject.AddComponent<PrefabByFlavorLoader>(), "resourceFolder", "FX");
+                Set(lookup, "loader", lookup.GetComponent<PrefabByFlavorLoader>());
+            });
+            return anchors.Select(name => LandingTests.Add<IronFXAnchor>(name, null, anchor =>
+            {
+                Set(anchor, "name", name);
+                Set(anchor, "anchor", anchor.transform);
+                Set(anchor, "anim", anchor.gameObject.AddComponent<Animator>());
+                Set(anchor, "animTrigger", "Play");
+            }).GetComponent<Animator>()).ToArray();
+        }
+
         // An area's power transition plays the lasting house-control effect before the power change only while
         // the area is in net power; a lost power's change effect goes once it has played.
         [Fact]
@@ -322,11 +340,7 @@ namespace Iron.Tests
             IronMatch engine = startMatch();
             EntityID gained = add(engine, 101, engine.Playmat.EntityID, "Winterfell", IronAttributes.IsInNetPower.Factory((bool?)true));
             EntityID lost = add(engine, 102, engine.Playmat.EntityID, "Karhold", IronAttributes.IsInNetPower.Factory((bool?)false));
-            var effects = new GameObject("Effects");
-            effects.SetActive(false);
-            Set(effects.AddComponent<PrefabByFlavorLoader>(), "resourceFolder", "FX");
-            Set(effects.AddComponent<EffectLookup>(), "loader", effects.GetComponent<PrefabByFlavorLoader>());
-            effects.SetActive(true);
+            effects();
             var areas = new GameObject("Areas").AddComponent<AreaEntities>();
             foreach (var (id, area) in new[] { (1, lost), (2, gained) })
             {
@@ -371,6 +385,59 @@ namespace Iron.Tests
                 field<TMP_Text>(panel, "regionText").text));
         }
 
+        // The playmat scene's Westeros cards over the playmat: three slots, each with its animator, and the cards' animator.
+        internal static WesterosCards westerosCards()
+        {
+            var holder = new GameObject("Westeros");
+            holder.AddComponent<SubscriptionProvider>().Data = solnerex.core.Finder.FindOrThrow<IronBaseMatch>().MatchData.AnimationEntities.Playmat;
+            var slots = new[] { new GameObject("1"), new GameObject("2"), new GameObject("3") };
+            return LandingTests.Add<WesterosCards>("Cards", holder.transform, w =>
+            {
+                Set(w, "cardProviders", slots.Select(g => g.AddComponent<SubscriptionProvider>()).ToArray());
+                Set(w, "cardAnimators", slots.Select(g => g.AddComponent<Animator>()).ToArray());
+                Set(w, "allCardsAnimator", w.gameObject.AddComponent<Animator>());
+            });
+        }
+
+        // Issue 23: a track buff, a drawn card, a wildling increase, a discard and a vassal assignment from the rules
+        // engine each play their effect at its anchor, one after the other, and the match animates what comes after them.
+        [Fact]
+        public void TrackDrawWildlingDiscardAndVassalEffectsPlayAndTheMatchAnimatesOn()
+        {
+            IronMatch engine = startMatch();
+            EntityID playmat = engine.Playmat.EntityID;
+            EntityID me = engine.Playmat.Children.First(p => p.OwningPlayerID != null).EntityID;
+            EntityID card = add(engine, 101, playmat, "WesterosCard");
+            engine.Send(new AttributeModified { EntityID = playmat, Attribute = IronAttributes.WesterosCardPhaseOne.Factory(card) });
+            var tree = solnerex.core.Finder.FindOrThrow<IronBaseMatch>().MatchData.AnimationEntities;
+            Engine.RunUntil(() => tree.Playmat.GetAttribute(IronAttributes.WesterosCardPhaseOne).Value != null, 20);
+            new GameObject("Archetypes").AddComponent<iron.data.IronArchetypeProvider>();
+            WesterosCards cards = westerosCards();
+            Animator[] anchors = effects("ironThroneBuffFX", "drawCardsFX", "WildlingIncreaseFX", "cardPresentFX", "westerosFX");
+            IAttribute source = IronAttributes.ArchID.Factory(IronCanis.archetypes.cardArchs.CatelynStark.archID);
+            void sequence(int id, string name, ReadOnlyAttributes values, params IGameMessage[] children)
+            {
+                engine.Send(new SequenceStarted { SequenceID = new SequenceID(id), Name = name, Attributes = values });
+                foreach (IGameMessage child in children)
+                {
+                    engine.Send(child);
+                }
+                engine.Send(new SequenceEnded { SequenceID = new SequenceID(id) });
+            }
+
+            sequence(1, "TrackPositionUp", attributes(source), new AttributeModified { EntityID = me, Attribute = IronAttributes.IronThroneSpot.Factory((int?)1) });
+            sequence(2, "DrawCardsPerEffect", attributes(source, IronAttributes.House.Factory((FamilyHouses?)FamilyHouses.Stark)));
+            sequence(3, "WildlingIncrement", attributes(IronAttributes.TriggerIDs.Factory(new List<EntityID> { card })));
+            sequence(4, "DiscardCardsPerEffect", attributes(source));
+            sequence(5, "VassalAssignmentAlert", attributes(IronAttributes.InteractionPlayer1.Factory(new AccountID(1)), IronAttributes.InteractionPlayer2.Factory(new AccountID(1))));
+            engine.Send(new AttributeModified { EntityID = playmat, Attribute = TCAttributes.OnTurn.Factory((int?)4) });
+
+            Assert.True(Engine.RunUntil(() => tree.Playmat.GetAttribute(TCAttributes.OnTurn).Value == 4, 100));
+            Assert.All(anchors, anchor => Assert.True(anchor.GetBool("Play"), anchor.name));
+            Assert.Equal(1, tree[me].GetAttribute(IronAttributes.IronThroneSpot).Value);
+            Assert.True(field<Animator[]>(cards, "cardAnimators")[0].GetBool("WildlingIcon"));
+        }
+
         // A Westeros card drawn: the round's three cards show, the one the sequence made active is presented,
         // and the messages after it wait for the player's click.
         [Fact]
@@ -388,15 +455,9 @@ namespace Iron.Tests
             cameraRig();
             combatPanel();
             TMP_Text remaining = remainingActions();
-            var holder = new GameObject("Westeros");
-            holder.AddComponent<SubscriptionProvider>().Data = tree.Playmat;
-            var slots = new[] { new GameObject("1"), new GameObject("2"), new GameObject("3") }.Select(g => g.AddComponent<SubscriptionProvider>()).ToArray();
-            var animator = new GameObject("Cards").AddComponent<Animator>();
-            var cards = LandingTests.Add<WesterosCards>("Cards", holder.transform, w =>
-            {
-                Set(w, "cardProviders", slots);
-                Set(w, "allCardsAnimator", animator);
-            });
+            WesterosCards cards = westerosCards();
+            var slots = field<SubscriptionProvider[]>(cards, "cardProviders");
+            var animator = field<Animator>(cards, "allCardsAnimator");
             Engine.Step();
 
             engine.Send(new SequenceStarted { SequenceID = new SequenceID(1), Name = "WesterosCardPresent" });

@@ -30,7 +30,6 @@ using IronCanis.networking.messages.effect;
 using solnerex.core;
 using solnerex.core.commands;
 using solnerex.core.device;
-using solnerex.core.prefabs.implementations.byflavor;
 using solnerex.core.session;
 using solnerex.core.match;
 using solnerex.core.match.commands;
@@ -202,12 +201,7 @@ namespace Iron.Tests
             initData.AddIronPlayer(new IronPlayerMatchInitData(2, new AccountID(9)) { StartingHouse = FamilyHouses.Greyjoy });
             CommandUtil.Execute(new StartOfflineMatch(initData, me));
             var match = playmat();
-            var effects = new GameObject("Effects");
-            effects.SetActive(false);
-            PromptTests.Set(effects.AddComponent<PrefabByFlavorLoader>(), "resourceFolder", "FX");
-            PromptTests.Set(effects.AddComponent<EffectLookup>(), "loader", effects.GetComponent<PrefabByFlavorLoader>());
-            effects.SetActive(true);
-            var anchor = LandingTests.Add<IronFXAnchor>("SaveSpinner", null, a => { PromptTests.Set(a, "name", "SaveSpinner"); PromptTests.Set(a, "anchor", a.transform); });
+            var anchor = MatchAnimationTests.effects("SaveSpinner")[0];
             Engine.Step();
 
             match.Write("move");

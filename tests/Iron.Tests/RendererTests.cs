@@ -37,7 +37,6 @@ using IronCanis.data.attributes;
 using solnerex.core;
 using solnerex.core.match;
 using solnerex.core.match.selection.filtering;
-using solnerex.core.prefabs.implementations.byflavor;
 using TMPro;
 using UnityEngine;
 using UnityEngine.UI;
@@ -314,11 +313,7 @@ namespace Iron.Tests
         [Fact]
         public void VictoryPlaysItsEffectOverTheWinnersFortificationsOnly()
         {
-            var effects = new GameObject("Effects");
-            effects.SetActive(false);
-            Set(effects.AddComponent<PrefabByFlavorLoader>(), "resourceFolder", "FX");
-            Set(effects.AddComponent<EffectLookup>(), "loader", effects.GetComponent<PrefabByFlavorLoader>());
-            effects.SetActive(true);
+            MatchAnimationTests.effects();
             EntityComponent area = add(2, 1, IronTypes.Land);
             area.Add(new AreaData(area));
             AreaChildTypeRenderer token(IronTypes type) => draw<AreaChildTypeRenderer>(area, r =>
