@@ -142,6 +142,18 @@ namespace Iron.Tests
             match.Match.Send(new SequenceEnded { SequenceID = new SequenceID(9) });
         }
 
+        // Game 77 of the host (seat 1, account 41) and me (seat 2, account 40), signed in as the community hub signs
+        // in, started as the lobby starts it.
+        private static IronBaseMatch startOnline()
+        {
+            var user = new AsmodeeNet.Network.User { UserId = 40, LoginName = "Me" };
+            CoreApplication.Instance.OAuthGate.SignIn(user);
+            CoreApplication.Instance.ScalableServerManager.AuthenticationWorkflow.SignIn(user);
+            var players = new List<Player> { new Player { Id = 1, WWWId = 41, Name = "Host" }, new Player { Id = 2, WWWId = 40, Name = "Me" } };
+            CommandUtil.Execute(new StartOnlineMatch(77, players, false, new GameConfiguration { FirstPlayer = 1, Data = new IronGameConfiguration().ToByteString() }));
+            return MatchTests.playmat();
+        }
+
         private static string[] written(IronBaseMatch match) =>
             match.Match.Written.OfType<IronGameLogMessage>().Select(w => w.message.GetFlavor() ?? w.message.GetText()).ToArray();
 
@@ -171,8 +183,8 @@ namespace Iron.Tests
         [Fact]
         public void PlaymatChatPanelOpensOverTheCameraAndTakesPlayerChatAndGameLogs()
         {
-            var match = MatchTests.startCampaign();
-            CoreApplication.Instance.OAuthGate.SignIn(new AsmodeeNet.Network.User { UserId = 40, LoginName = "Me" });
+            MatchTests.boot();
+            var match = startOnline();
             new GameObject("CutScenes").AddComponent<cutscenes.CutSceneManager>();
             new GameObject("Camera").AddComponent<Camera>();
             var rig = inactive("Rig");
@@ -193,8 +205,8 @@ namespace Iron.Tests
             Assert.Equal(PlaymatChatMenu.Feed.History, panel.ActiveFeed);
 
             var chat = CoreApplication.Instance.ScalableServerManager.ChatWorkflow;
-            chat.Post(new ChatEntryRaw { Text = "hello", PlayerName = "Bo", GlobalPlayerID = 41, CodeSystem = 304, GameID = 3 });
-            chat.Post(new ChatEntryRaw { Text = JSON.ToJSON(log("Bo warns you", LogTypes.Private, ai, me)), GlobalPlayerID = 41, CodeSystem = 303, GameID = 3 });
+            chat.Post(new ChatEntryRaw { Text = "hello", PlayerName = "Bo", GlobalPlayerID = 41, CodeSystem = 304, GameID = 77 });
+            chat.Post(new ChatEntryRaw { Text = JSON.ToJSON(log("Bo warns you", LogTypes.Private, new AccountID(1), match.GetLocalPlayerEntity().OwningPlayerID)), GlobalPlayerID = 41, CodeSystem = 303, GameID = 77 });
             Assert.Equal("hello", texts(chatFeed)[2]);
             Assert.Equal(new[] { "Bo warns you" }, texts(allianceFeed));
             Assert.Equal(new[] { PlaymatChatMenu.MessageType.Chat, PlaymatChatMenu.MessageType.Alliance }, raised);
@@ -204,16 +216,33 @@ namespace Iron.Tests
             Assert.False(camera.BlockKeyAndZoom);
         }
 
+        // Issue 21 job 5: a line reaches only the chat of its game: the lobby's hears none of a match's, and a match's
+        // chat panel none of the lobby's.
+        [Fact]
+        public void LobbyAndMatchChatsStayApart()
+        {
+            MatchTests.boot();
+            var server = CoreApplication.Instance.ScalableServerManager;
+            var lobbyFeed = mainFeed(5);
+            menu<LobbyChatMenu>(lobbyFeed).gameObject.SetActive(true);
+            server.ChatWorkflow.Post(new ChatEntryRaw { Text = "to the match", PlayerName = "Host", GlobalPlayerID = 41, GameID = 77 });
+            server.ChatWorkflow.Post(new ChatEntryRaw { Text = "to the lobby", PlayerName = "Host", GlobalPlayerID = 41 });
+            Assert.Equal("to the lobby", texts(lobbyFeed).Single(t => t.StartsWith("to the")));
+
+            startOnline();
+            chatPanel();
+            Engine.RunUntil(() => texts(chatFeed).Contains("to the match"), 30);
+            server.ChatWorkflow.Post(new ChatEntryRaw { Text = "to the lobby again", PlayerName = "Host", GlobalPlayerID = 41 });
+            Assert.Equal("to the match", texts(chatFeed).Single(t => t.StartsWith("to the")));
+        }
+
         // Issue 8 job 2: joining an online game restores its chat and replays its game logs in version order.
         [Fact]
         public void JoiningAnOnlineGameRestoresItsChatAndReplaysItsGameLogsInVersionOrder()
         {
             MatchTests.boot();
             var server = CoreApplication.Instance.ScalableServerManager;
-            server.AuthenticationWorkflow.SignIn(new AsmodeeNet.Network.User { UserId = 40, LoginName = "Me" });
-            var players = new List<Player> { new Player { Id = 1, WWWId = 41, Name = "Host" }, new Player { Id = 2, WWWId = 40, Name = "Me" } };
-            CommandUtil.Execute(new StartOnlineMatch(77, players, false, new GameConfiguration { FirstPlayer = 1, Data = new IronGameConfiguration().ToByteString() }));
-            var match = MatchTests.playmat();
+            var match = startOnline();
             var local = match.GetLocalPlayerEntity().OwningPlayerID;
             var host = new AccountID(1);
             server.ChatWorkflow.Post(new ChatEntryRaw { Text = JSON.ToJSON(log("Host and Me are allied", LogTypes.Public, host, local, "AlliancePactFormed", 3)), CodeSystem = 303, GameID = 77 });

@@ -1,5 +1,6 @@
 // Stand-in for the publisher SDK (AsmodeeNet): the chat of the games, kept in-process; a message sent is
-// echoed back to the sender as received.
+// echoed back to the sender as received. A message reaches the client only while it looks at its game (the
+// lobby's, game 0, while it looks at none).
 using System.Collections.Generic;
 
 namespace AsmodeeNet.Network.ScalableServer.Chat
@@ -26,7 +27,10 @@ namespace AsmodeeNet.Network.ScalableServer.Chat
         {
             entry.Date = System.DateTime.Now;
             messages(entry.GameID).Add(entry);
-            ChatReceived?.Invoke(entry);
+            if (entry.GameID == AsmodeeNet.Foundation.CoreApplication.Instance?.ScalableServerManager.ServerConnection.SwitchedToGameId)
+            {
+                ChatReceived?.Invoke(entry);
+            }
         }
 
         // Sends the game's chat so far through ChatHistoryReceived.
