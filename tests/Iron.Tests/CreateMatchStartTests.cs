@@ -263,7 +263,8 @@ namespace Iron.Tests
             server = CoreApplication.Instance.ScalableServerManager.Server;
             Add<GameInvitationListener>("Invitations", null, l => Set(l, "productAnimator", l.gameObject.AddComponent<Animator>()));
             Player friend = server.Connect(77, "Ann");
-            var iron = new IronGameConfiguration { IsFriendGame = true, ExpansionFlags = expansion };
+            // House selection on, as the create screen makes every game.
+            var iron = new IronGameConfiguration { IsFriendGame = true, IsHouseSelectionEnabled = true, ExpansionFlags = expansion };
             iron.AiPlayers.Add(new IronAIPlayer { Difficulty = 2 });
             var configuration = new GameConfiguration { Name = "Friends", FirstPlayer = 1, MaxPlayers = 3, Data = iron.ToByteString() };
             GameDetails game = server.EngageGameWithFriends(friend, configuration, new List<int> { me.WWWId, 0 });
@@ -272,7 +273,7 @@ namespace Iron.Tests
         }
 
         [Fact]
-        public void AcceptedInvitationIsAnsweredAndTheGameIsPlayed()
+        public void AcceptedInvitationIsAnsweredWithTheHouseChosenAndTheGameIsPlayed()
         {
             GameDetails game = invited();
 
@@ -280,6 +281,9 @@ namespace Iron.Tests
 
             Assert.True(Engine.RunUntil(() => server.Find(game.GameId).Status == GameStatus.StatusPlaying, 100));
             Assert.Equal(game.GameId, CoreApplication.Instance.ScalableServerManager.ServerConnection.SwitchedToGameId);
+            // The house chosen in the prompt (none picked) goes with the answer.
+            var choice = IronHumanPlayer.Parser.ParseFrom(Assert.Single(server.Find(game.GameId).Details.UserData).Data);
+            Assert.Equal((me.WWWId, FamilyHouseUtil.GetProtobufHouseForFamilyHouse(FamilyHouses.None)), (choice.PlayerId, choice.House));
         }
 
         [Fact]
