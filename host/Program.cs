@@ -6,9 +6,12 @@ using AsmodeeNet.Foundation;
 using iron;
 using iron.asmodee;
 using iron.asmodee.analytics;
+using iron.iap;
+using iron.match.ui;
 using iron.scenes;
 using solnerex.core.account;
 using solnerex.core.social;
+using solnerex.iap.store;
 using UnityEngine;
 using UnityEngine.SceneManagement;
 
@@ -48,6 +51,17 @@ namespace host
             var core = new GameObject("CoreApplication");
             core.AddComponent<SOLNEREXCoreApplication>();
             core.AddComponent<ScreenDisplayAnalyticsManager>();
+            core.AddComponent<MatchAnalyticsManager>();
+            core.AddComponent<LobbyAnalyticsManager>();
+            core.AddComponent<TableAnalyticsManager>();
+            core.AddComponent<TutorialAnalyticsManager>();
+            core.AddComponent<PlayerHudController>();
+
+            var store = new GameObject("Store");
+            UnityEngine.Object.DontDestroyOnLoad(store);
+            store.AddComponent<DirusProductProvider>();
+            store.AddComponent<IronIAPStoreFactory>();
+            store.AddComponent<IronIAPStoreBehaviour>();
 
             var boot = new GameObject("GameInit");
             UnityEngine.Object.DontDestroyOnLoad(boot);

@@ -9,12 +9,10 @@ using gamelib.achievements;
 using Galaxy.Api;
 using iron.achievements;
 using IronCanis.achievements;
-using iron.asmodee;
 using solnerex.core.commands;
 using TMPro;
 using UnityEngine;
 using UnityEngine.UI;
-using UnityEngine.SceneManagement;
 using Xunit;
 
 namespace Iron.Tests
@@ -28,12 +26,6 @@ namespace Iron.Tests
             Engine.Reset();
             Application.persistentDataPath = Path.Combine(Path.GetTempPath(), "iron-tests-" + Guid.NewGuid().ToString("N"));
             Application.systemLanguage = SystemLanguage.English;
-        }
-
-        private static void boot()
-        {
-            host.Program.CreateBootScene();
-            Assert.True(Engine.RunUntil(() => SceneManager.GetActiveScene().name == "Landing" && GalaxyInstance.User().SignedIn()));
         }
 
         public void Dispose()
@@ -63,7 +55,7 @@ namespace Iron.Tests
         [Fact]
         public void CompletedAchievementIsAwardedAndStoredInTheStoreStats()
         {
-            boot();
+            LandingTests.Boot();
             server.Achievements[Game] = new List<GameAchievementGetData> { achievement(IronAchievements.CampaignComplete) };
 
             complete(IronAchievements.CampaignComplete);
@@ -77,7 +69,7 @@ namespace Iron.Tests
         [Fact]
         public void AwardUnknownToThePublisherIsStillStoredInTheStoreStats()
         {
-            boot();
+            LandingTests.Boot();
             complete(IronAchievements.Heartbroken);
 
             Assert.Empty(server.Awards);
@@ -133,7 +125,7 @@ namespace Iron.Tests
         [Fact]
         public void DialogShowsTheServersAchievementsUnlockedWhereAwarded()
         {
-            boot();
+            LandingTests.Boot();
             server.Achievements[Game] = new List<GameAchievementGetData> { achievement(IronAchievements.CampaignComplete), achievement(IronAchievements.GroupTherapy, true) };
             server.Awards[CoreApplication.Instance.OAuthGate.UserDetails.UserId] = new List<int> { (int)IronAchievements.CampaignComplete };
 
@@ -148,7 +140,8 @@ namespace Iron.Tests
         [Fact]
         public void DialogShowsTheLocalListAllLockedWhenTheServerRefuses()
         {
-            new GameObject("CoreApplication").AddComponent<SOLNEREXCoreApplication>();
+            LandingTests.Boot();
+            LandingTests.LogOut();
 
             Transform grid = showDialog();
 

@@ -12,27 +12,28 @@ using IronCanis.match;
 using IronCanis.match.entities;
 using com.daysofwonder.async;
 using Google.Protobuf;
+using iron.asmodee;
 using iron.asmodee.analytics;
 using iron.asmodee.notifications;
 using IronCanis.networking.protobuf;
+using iron.scenes;
+using solnerex.core;
 using UnityEngine;
+using UnityEngine.SceneManagement;
 using Xunit;
 using static Iron.Tests.BootTests;
 using static Iron.Tests.LandingTests;
-using static Iron.Tests.StoreTests;
 
 namespace Iron.Tests
 {
     public class AnalyticsTests : EngineTest
     {
+        // Entered from the landing as the program enters it (its lobby scene holding the lobby manager).
         [Fact]
         public void ALobbyVisitAndATableLeftUnstartedAreReportedWithTheServersCounts()
         {
             Boot();
-            createStore();
             ScalableServerManager servers = CoreApplication.Instance.ScalableServerManager;
-            var lobby = Add<LobbyAnalyticsManager>("LobbyAnalytics");
-            var tables = Add<TableAnalyticsManager>("TableAnalytics");
             var configuration = new GameConfiguration
             {
                 MinPlayers = 3,
@@ -40,13 +41,15 @@ namespace Iron.Tests
                 Timeout = 3600,
                 Data = new IronGameConfiguration { AiPlayers = { new IronAIPlayer { Difficulty = 2 } } }.ToByteString()
             };
-            servers.LobbyWorkflow.EnterLobby(entered => lobby.LobbyStart());
             GameDetails table = servers.Server.CreateGame(servers.Server.Connect(77, "Host"), configuration, "");
+            Add<ChangeSceneEvents>("Scenes").Event_ChangeScene(SceneNames.Lobby);
+            Assert.True(Engine.RunUntil(() => SceneManager.GetActiveScene().name == SceneNames.Lobby, 100));
+            var lobby = Add<LobbyManager>("Lobby");
             Engine.RunUntil(() => false, 3);
-            tables.TableStart(table, launch_method.join_game);
-            tables.RemoveAllJoinedButNotStartedGames();
-            lobby.LobbyStop("quit");
+            Finder.FindOrThrow<TableAnalyticsManager>().TableStart(table, launch_method.join_game);
+            lobby.Event_LeaveLobby();
 
+            Assert.Equal(new object[] { "title", "lobby", "title" }, events("SCREEN_DISPLAY").Select(e => e["name"]));
             Dictionary<string, object> start = events("LOBBY_START").Single(), stop = events("LOBBY_STOP").Single();
             Assert.Equal(2, start["player_count_online"]);
             Assert.Equal(1, start["player_count_lobby"]);
@@ -70,8 +73,7 @@ namespace Iron.Tests
         public void AnOnlineMatchIsReportedAtItsStartAndEndAndTwoSeatsOfOneHouseAreNot()
         {
             Boot();
-            createStore();
-            var matches = Add<MatchAnalyticsManager>("MatchAnalytics");
+            var matches = Finder.FindOrThrow<MatchAnalyticsManager>();
             var me = new AccountID(7);
             var init = new IronMatchInitData(new GameID(42)) { scenarioID = "Base", CreatedBy = 7, IsRanked = true };
             init.AddOption("player_clock", "3600");
@@ -95,8 +97,7 @@ namespace Iron.Tests
         public void TutorialStepsAndTheHeartbeatAreLogged()
         {
             Boot();
-            createStore();
-            var tutorial = Add<TutorialAnalyticsManager>("TutorialAnalytics");
+            var tutorial = Finder.FindOrThrow<TutorialAnalyticsManager>();
             Add<AnalyticsHeartbeat>("Heartbeat");
             tutorial.StartStep("move", 1f);
             float started = Time.time;

@@ -12,7 +12,6 @@ using Canis.utils.ids;
 using com.daysofwonder;
 using com.daysofwonder.async;
 using Google.Protobuf;
-using iron.asmodee;
 using iron.camera;
 using iron.chat;
 using iron.chat.buttons;
@@ -162,7 +161,7 @@ namespace Iron.Tests
         [Fact]
         public void LobbyChatShowsArrivingMessagesPinsTheWelcomeAndReusesItemsPastTheLimit()
         {
-            new GameObject("CoreApplication").AddComponent<SOLNEREXCoreApplication>();
+            LandingTests.Boot();
             var feed = mainFeed(1);
             menu<LobbyChatMenu>(feed).gameObject.SetActive(true);
             var chat = CoreApplication.Instance.ScalableServerManager.ChatWorkflow;
@@ -183,7 +182,7 @@ namespace Iron.Tests
         [Fact]
         public void PlaymatChatPanelOpensOverTheCameraAndTakesPlayerChatAndGameLogs()
         {
-            MatchTests.boot();
+            LandingTests.Boot();
             var match = startOnline();
             new GameObject("CutScenes").AddComponent<cutscenes.CutSceneManager>();
             new GameObject("Camera").AddComponent<Camera>();
@@ -221,7 +220,7 @@ namespace Iron.Tests
         [Fact]
         public void LobbyAndMatchChatsStayApart()
         {
-            MatchTests.boot();
+            LandingTests.Boot();
             var server = CoreApplication.Instance.ScalableServerManager;
             var lobbyFeed = mainFeed(5);
             menu<LobbyChatMenu>(lobbyFeed).gameObject.SetActive(true);
@@ -240,7 +239,7 @@ namespace Iron.Tests
         [Fact]
         public void JoiningAnOnlineGameRestoresItsChatAndReplaysItsGameLogsInVersionOrder()
         {
-            MatchTests.boot();
+            LandingTests.Boot();
             var server = CoreApplication.Instance.ScalableServerManager;
             var match = startOnline();
             var local = match.GetLocalPlayerEntity().OwningPlayerID;

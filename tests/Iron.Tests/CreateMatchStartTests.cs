@@ -8,7 +8,6 @@ using com.daysofwonder;
 using com.daysofwonder.async;
 using Google.Protobuf;
 using iron.asmodee;
-using iron.asmodee.analytics;
 using iron.client.prompt;
 using iron.client.prompt.behaviours;
 using iron.match;
@@ -47,8 +46,6 @@ namespace Iron.Tests
             Boot();
             prompter = Prompter();
             server = CoreApplication.Instance.ScalableServerManager.Server;
-            Add<TableAnalyticsManager>("TableAnalytics");
-            Add<LobbyAnalyticsManager>("LobbyAnalytics");
             var prefabs = new GameObject("Prefabs");
             prefabs.SetActive(false);
             Add<LobbyGameList>("Games", null, l =>
@@ -188,14 +185,6 @@ namespace Iron.Tests
         // The managers a match finds, kept across the scene load; runs until the match plays and returns what it was started with.
         internal static IronMatchInitData Played(Action start)
         {
-            var kept = new GameObject("Managers");
-            kept.AddComponent<MatchAnalyticsManager>();
-            kept.AddComponent<iron.match.ui.PlayerHudController>();
-            if (Finder.TryFind<ScreenDisplayAnalyticsManager>() == null)
-            {
-                kept.AddComponent<ScreenDisplayAnalyticsManager>();
-            }
-            UnityEngine.Object.DontDestroyOnLoad(kept);
             start();
             Assert.True(Engine.RunUntil(() => UnityEngine.SceneManagement.SceneManager.GetActiveScene().name == iron.scenes.SceneNames.Playmat, 300));
             return (IronMatchInitData)Finder.FindOrThrow<IronBaseMatch>().Match.matchInitData;
@@ -221,7 +210,8 @@ namespace Iron.Tests
         [Fact]
         public void SavedCampaignResumesWithTheSavedGameAndTheSavedAIAccountsOnTheirHouses()
         {
-            new GameObject("CoreApplication").AddComponent<SOLNEREXCoreApplication>();
+            Boot();
+            LogOut();
             var saved = new IronGameState { GameId = 55, Configuration = new IronGameConfiguration() };
             saved.Configuration.AiPlayers.Add(new IronAIPlayer { AccountId = 9, House = House.Lannister });
             Directory.CreateDirectory(Path.GetDirectoryName(IronPaths.GetGamePath("Campaign02")));
@@ -290,7 +280,6 @@ namespace Iron.Tests
         public void InvitationToAFeastForCrowsGameNotOwnedShowsTheProductAndStaysUnanswered()
         {
             GameDetails game = invited(IronGameConfiguration.Types.Expansions.FeastForCrows);
-            StoreTests.createStore();
 
             Shown<FriendMatchInvitePromptBehaviour>(prompter).Event_Resolve(2);
             Engine.RunUntil(() => false, 10);

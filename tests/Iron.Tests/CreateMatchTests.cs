@@ -52,7 +52,7 @@ namespace Iron.Tests
         // and the house menu with a button for each house.
         private void createScreen(bool online, bool friendGame = false, bool skirmish = false)
         {
-            new GameObject("CoreApplication").AddComponent<SOLNEREXCoreApplication>();
+            LandingTests.Boot();
             root = new GameObject("CreateMatch");
             root.SetActive(false);
             var matchProvider = root.AddComponent<SubscriptionProvider>();
@@ -157,14 +157,14 @@ namespace Iron.Tests
         public void SeatsAreRemovedAddedHousedAndFilledWithVassals()
         {
             createScreen(online: false);
-            Assert.Equal(new[] { "generic.defaultPlayerName", "ai.medium", "ai.medium", "ai.medium", "ai.medium", "ai.medium" }, shownNames());
+            Assert.Equal(new[] { "LocalPlayer", "ai.medium", "ai.medium", "ai.medium", "ai.medium", "ai.medium" }, shownNames());
 
             list.RemoveSlot(5);
             list.RemoveSlot(4);
             list.SetActiveSlot(2);
             list.AddAI(3);
             Engine.RunUntil(() => false, 3);
-            Assert.Equal(new[] { "generic.defaultPlayerName", "ai.medium", "ai.hard", "ai.medium", "create.addplayer" }, shownNames());
+            Assert.Equal(new[] { "LocalPlayer", "ai.medium", "ai.hard", "ai.medium", "create.addplayer" }, shownNames());
 
             // Seat 1 takes Greyjoy: the house menu of a four-player game shows no Tyrell and locks Greyjoy.
             list.SetActiveSlot(1);
@@ -184,7 +184,7 @@ namespace Iron.Tests
             list.SetActiveSlot(-1);
             list.SetVassalsEnabled(true);
             Engine.RunUntil(() => false, 3);
-            Assert.Equal(new[] { "generic.defaultPlayerName", "ai.medium", "ai.hard", "vassal", "vassal", "vassal" }, shownNames());
+            Assert.Equal(new[] { "LocalPlayer", "ai.medium", "ai.hard", "vassal", "vassal", "vassal" }, shownNames());
             Assert.True(vassalDescription.activeSelf);
             var options = new Dictionary<string, string>();
             list.Configure(options);
@@ -208,10 +208,10 @@ namespace Iron.Tests
             IronMatchInitData started = CreateMatchStartTests.Played(controller.StartSkirmishMatch);
 
             Assert.Equal(("True", "Greyjoy", true, false), (started.ValueForOption("Skirmish", ""), started.options["startingHouse"], started.TidesOfBattle, started.IsReconnect));
-            Assert.Equal(new[] { "generic.defaultPlayerName", null, null, null, null }, started.ironPlayers.Select(p => p.Name));
+            Assert.Equal(new[] { "LocalPlayer", null, null, null, null }, started.ironPlayers.Select(p => p.Name));
             Assert.Equal(new[] { 0, 2, 3, 2, 2 }, started.ironPlayers.Select(p => p.Difficulty));
             Assert.Equal(FamilyHouses.Greyjoy, started.ironPlayers[0].StartingHouse);
-            Assert.Equal(new AccountID(solnerex.core.device.DeviceUniqueIdentifier.ID.GetHashCode()), started.ironPlayers[0].accountID);
+            Assert.Equal(new AccountID(AsmodeeNet.Foundation.CoreApplication.Instance.ScalableServerManager.AuthenticationWorkflow.AuthenticatedPlayer.WWWId), started.ironPlayers[0].accountID);
         }
 
         [Fact]
@@ -248,7 +248,7 @@ namespace Iron.Tests
         public void FriendClickedTakesTheNextSeatAndLeavesTheFriendsList()
         {
             createScreen(online: true, friendGame: true);
-            Assert.Equal(new[] { "generic.defaultPlayerName", "create.addplayer" }, shownNames());
+            Assert.Equal(new[] { "LocalPlayer", "create.addplayer" }, shownNames());
 
             var friends = new GameObject("Friends");
             friends.SetActive(false);
@@ -267,7 +267,7 @@ namespace Iron.Tests
             list.SetActiveSlot(1);
             cells[0].GetComponentInChildren<AddFriendToMatchListener>().Event_OnFriendClicked();
             Engine.RunUntil(() => false, 3);
-            Assert.Equal(new[] { "generic.defaultPlayerName", "Ann", "create.addplayer" }, shownNames());
+            Assert.Equal(new[] { "LocalPlayer", "Ann", "create.addplayer" }, shownNames());
             Assert.Equal(new[] { 11 }, list.GetAllFriendPlayerIds());
             var options = new Dictionary<string, string>();
             list.Configure(options);
@@ -339,7 +339,7 @@ namespace Iron.Tests
         [Fact]
         public void HelperTipShowsBothTextsAndIsClearedWhenItsToggleGoes()
         {
-            new GameObject("CoreApplication").AddComponent<SOLNEREXCoreApplication>();
+            LandingTests.Boot();
             var hud = new GameObject("Hud");
             hud.SetActive(false);
             var tips = hud.AddComponent<iron.match.helperTips.HelperTips>();

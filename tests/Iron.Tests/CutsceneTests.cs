@@ -6,8 +6,6 @@ using Canis.messages;
 using Canis.messages.sequence;
 using Canis.utils.ids;
 using cutscenes;
-using iron.asmodee;
-using iron.asmodee.analytics;
 using iron.client.prompt.behaviours;
 using iron.client.prompt.commands;
 using iron.match.entities;
@@ -46,8 +44,7 @@ namespace Iron.Tests
         [Fact]
         public void ClickedCutscenePlaysItsStepsInOrderOnceThenItsSeenPrefHoldsIt()
         {
-            new GameObject("CoreApplication").AddComponent<SOLNEREXCoreApplication>();
-            new GameObject("Analytics").AddComponent<TutorialAnalyticsManager>();
+            LandingTests.Boot();
             var manager = new GameObject("CutScenes").AddComponent<CutSceneManager>();
             var holder = new GameObject("CutScene");
             holder.AddComponent<CutScene>().key = "Tutorial01Intro";
@@ -188,7 +185,7 @@ namespace Iron.Tests
         [Fact]
         public void CutsceneDialogShowsItsLinesAndTheCutsceneGoesOnOnceItIsDismissed()
         {
-            new GameObject("CoreApplication").AddComponent<SOLNEREXCoreApplication>();
+            LandingTests.Boot();
             var prompter = PromptTests.Prompter();
             var manager = new GameObject("CutScenes").AddComponent<CutSceneManager>();
             var holder = new GameObject("CutScene");

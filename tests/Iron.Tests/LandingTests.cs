@@ -22,9 +22,11 @@ namespace Iron.Tests
 {
     public class LandingTests : EngineTest
     {
-        internal static void Boot()
+        // The program's start, run until it shows the landing signed in; what the account holds may be set up before it signs in.
+        internal static void Boot(Action beforeSignIn = null)
         {
             host.Program.CreateBootScene();
+            beforeSignIn?.Invoke();
             Assert.True(Engine.RunUntil(() => SceneManager.GetActiveScene().name == "Landing" && Galaxy.Api.GalaxyInstance.User().SignedIn()));
         }
 

@@ -60,11 +60,8 @@ namespace Iron.Tests
             {
                 LogOut();
             }
-            createStore();
             prompter = Prompter();
             server = CoreApplication.Instance.ScalableServerManager.Server;
-            Add<TableAnalyticsManager>("TableAnalytics");
-            Add<LobbyAnalyticsManager>("LobbyAnalytics");
             Add<OnlineHouseSelection>("Houses");
             list = Add<LobbyGameList>("Games", null, l =>
             {

@@ -29,7 +29,8 @@ namespace Iron.Tests
         [Fact]
         public void TextsAndImagesFollowTheLocaleLoaded()
         {
-            var app = new GameObject("App").AddComponent<CoreApplication>();
+            LandingTests.Boot();
+            var app = CoreApplication.Instance;
             load(TextLocalization.Locale.English);
             var version = new GameObject("Version", typeof(TextMeshProUGUI), typeof(VersionNumberText));
             var title = new GameObject("Title");
@@ -46,7 +47,7 @@ namespace Iron.Tests
             load(TextLocalization.Locale.French);
             Assert.Equal("Oui", title.GetComponent<TMP_Text>().text);
             UnityEngine.Object.DontDestroyOnLoad(title);
-            app.SceneTransitionManager.DisplayScene("Landing", SceneTransitionManager.TransitionType.FADE_TO_BLACK, 0f);
+            app.SceneTransitionManager.DisplayScene("Landing", SceneTransitionManager.TransitionType.FADE_TO_BLACK, 0f, true);
             Engine.Step();
             Assert.Equal("Non", title.GetComponent<TMP_Text>().text);
 
@@ -87,7 +88,8 @@ namespace Iron.Tests
         [Fact]
         public void ChoosingFrenchReloadsTheStringsAndLandingSavesItAndOffersAzerty()
         {
-            var app = new GameObject("App").AddComponent<CoreApplication>();
+            LandingTests.Boot();
+            var app = CoreApplication.Instance;
             load(TextLocalization.Locale.English);
             var prompter = Prompter();
             var menu = new GameObject("Language", typeof(TMP_Dropdown), typeof(LocalizationSelector));

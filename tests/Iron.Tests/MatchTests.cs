@@ -60,20 +60,6 @@ namespace Iron.Tests
         private static GenericSequence sequence(string name, params Command[] commands) =>
             new GenericSequence(new SequenceID(1), name, commands.ToList());
 
-        // The objects the boot keeps across scenes.
-        internal static void boot()
-        {
-            new GameObject("CoreApplication").AddComponent<SOLNEREXCoreApplication>();
-            var kept = new GameObject("Managers");
-            kept.AddComponent<iron.asmodee.analytics.MatchAnalyticsManager>();
-            kept.AddComponent<iron.asmodee.analytics.ScreenDisplayAnalyticsManager>();
-            kept.AddComponent<iron.asmodee.analytics.LobbyAnalyticsManager>();
-            kept.AddComponent<iron.asmodee.analytics.TableAnalyticsManager>();
-            kept.AddComponent<PlayerHudController>();
-            UnityEngine.Object.DontDestroyOnLoad(kept);
-            UnityEngine.Object.DontDestroyOnLoad(StoreTests.createStore().gameObject);
-        }
-
         // Runs frames until the match plays on the playmat (it starts on the frames after the scene loads),
         // whose scene holds the selection.
         internal static IronBaseMatch playmat()
@@ -102,7 +88,7 @@ namespace Iron.Tests
 
         internal static IronBaseMatch startCampaign(Action<IronMatchInitData> setUp = null)
         {
-            boot();
+            LandingTests.Boot();
             var initData = new IronMatchInitData(new GameID(3)) { scenarioID = "Campaign01" };
             initData.AddIronPlayer(new IronPlayerMatchInitData("Me", local) { StartingHouse = FamilyHouses.Stark });
             initData.AddIronPlayer(new IronPlayerMatchInitData(1, new AccountID(8)) { StartingHouse = FamilyHouses.Lannister });
@@ -189,11 +175,12 @@ namespace Iron.Tests
             Assert.Equal(("resign", "loss"), (lastEvent("MATCH_STOP")["end_reason"], lastEvent("MATCH_STOP")["player_result"]));
         }
 
-        // A skirmish saved on each write (the spinner shows), quit, and continued from the create-match screen.
+        // A skirmish started from the program's boot (its start logged), saved on each write (the spinner shows),
+        // quit, and continued from the create-match screen.
         [Fact]
         public void SavedSkirmishIsContinuedFromItsSavedSeatsAndEachSaveShowsTheSpinner()
         {
-            boot();
+            LandingTests.Boot();
             var me = new AccountID(DeviceUniqueIdentifier.ID.GetHashCode());
             var initData = new IronMatchInitData(new GameID(12));
             initData.AddOption("Skirmish", "True");
@@ -201,6 +188,7 @@ namespace Iron.Tests
             initData.AddIronPlayer(new IronPlayerMatchInitData(2, new AccountID(9)) { StartingHouse = FamilyHouses.Greyjoy });
             CommandUtil.Execute(new StartOfflineMatch(initData, me));
             var match = playmat();
+            Assert.Equal("solo", lastEvent("MATCH_START")["game_mode"]);
             var anchor = MatchAnimationTests.effects("SaveSpinner")[0];
             Engine.Step();
 

@@ -69,8 +69,9 @@ namespace Iron.Tests
         [Fact]
         public void ChangingToTheLobbyLogsTheScreenAndSignsInFirst()
         {
-            var app = new GameObject("App").AddComponent<CoreApplication>();
-            new GameObject("Analytics").AddComponent<ScreenDisplayAnalyticsManager>();
+            LandingTests.Boot();
+            LandingTests.LogOut();
+            var app = CoreApplication.Instance;
             var events = new GameObject("Buttons").AddComponent<ChangeSceneEvents>();
 
             events.Event_ChangeScene(SceneNames.Lobby);

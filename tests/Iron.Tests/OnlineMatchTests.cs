@@ -38,7 +38,7 @@ namespace Iron.Tests
         // server's list), joined and played as the lobby starts it; a live one with the live tables' 90 seconds idle time.
         internal IronOnlineMatch startOnline(bool live = false)
         {
-            boot();
+            LandingTests.Boot();
             var manager = CoreApplication.Instance.ScalableServerManager;
             server = manager.Server;
             manager.AuthenticationWorkflow.SignIn(new User { UserId = 40, LoginName = "Me" });

@@ -30,7 +30,6 @@ namespace Iron.Tests
         {
             LandingTests.Boot();
             new GameObject("MatchQueue").AddComponent<MatchQueueProvider>();
-            new GameObject("Analytics").AddComponent<iron.asmodee.analytics.MatchAnalyticsManager>();
             var selection = new GameObject("Selection");
             selection.AddComponent<SelectionProvider>();
             selection.AddComponent<IronSelectionFilter>();
@@ -389,7 +388,6 @@ namespace Iron.Tests
                 board.ModifyAttribute(board.Playmat.EntityID, IronCanis.data.attributes.IronAttributes.SelectionPhase.Factory(2));
                 card = piece(board, 50, board.Playmat.EntityID, IronCanis.data.IronTypes.Wildlings);
             }, new IronPlayerMatchInitData("Stark", new AccountID(1)) { StartingHouse = IronCanis.data.FamilyHouses.Stark });
-            new GameObject("Hud").AddComponent<iron.match.ui.PlayerHudController>();
             UnityEngine.Object.Instantiate(Resources.Load<GameObject>("Tests/PresentOverlord"));
             var bid = UnityEngine.Object.Instantiate(Resources.Load<GameObject>("Tests/WildlingBidDialog")).GetComponent<WildlingBidDialog>();
             var nightsWatch = new GameObject("NightsWatch").AddComponent<TextMeshProUGUI>();

@@ -59,7 +59,7 @@ namespace Iron.Tests
         [Fact]
         public void AResolutionChangeLeftUnconfirmedIsRevertedAfterTheCountDown()
         {
-            new GameObject("App").AddComponent<CoreApplication>();
+            LandingTests.Boot();
             Prompter();
             new GameObject("Monitor").AddComponent<MonitorScreenSettings>();
             var dropdown = new GameObject("Resolution").AddComponent<IronResolutionDropdown>();

@@ -1,13 +1,14 @@
+using System;
 using System.Collections;
 using System.Collections.Generic;
 using AsmodeeNet.Foundation;
 using gamelib.ui;
-using iron.asmodee;
 using iron.client.prompt;
 using iron.client.prompt.prompts;
 using iron.iap;
 using iron.prompt.data;
 using solnerex.core.ui.prompt.prompts;
+using solnerex.core;
 using solnerex.iap.store;
 using UnityEngine;
 using UnityEngine.Events;
@@ -45,23 +46,10 @@ namespace Iron.Tests
 
         private DialogPrompter prompter;
 
-        private void boot()
+        private void boot(Action beforeSignIn = null)
         {
-            Boot();
-            createPrompter();
-        }
-
-        private void createPrompter()
-        {
+            Boot(beforeSignIn);
             prompter = Add<DialogPrompter>("Prompter", null, p => Set(p, "scopes", new List<IronModalScope> { IronModalScope.Dialog }));
-        }
-
-        internal static IronIAPStoreBehaviour createStore()
-        {
-            var store = new GameObject("Store");
-            store.AddComponent<solnerex.iap.store.DirusProductProvider>();
-            store.AddComponent<IronIAPStoreFactory>();
-            return store.AddComponent<IronIAPStoreBehaviour>();
         }
 
         /// <summary>
@@ -104,9 +92,8 @@ namespace Iron.Tests
         public void NothingIsOwnedWithoutAGrant()
         {
             boot();
-            IronIAPStoreBehaviour store = createStore();
+            var store = Finder.FindOrThrow<IronIAPStoreBehaviour>();
             SubscriptionProvider affc = createProductPanels();
-            Assert.True(affc.GetComponent<Animator>().GetBool("Spinner"));
 
             Engine.RunUntil(() => false, 10);
 
@@ -122,9 +109,9 @@ namespace Iron.Tests
         [Fact]
         public void AnExpansionNamedByTheAccountsFeaturesIsShownOwned()
         {
-            boot();
-            CoreApplication.Instance.OAuthGate.UserDetails.Features = new[] { "gotdbg-affc" };
-            createStore();
+            boot(() => CoreApplication.Instance.RestServer.Account("LocalPlayer").Features = new[] { "gotdbg-affc" });
+            // The store reads what the account owns once it sees the account signed in.
+            Assert.True(Engine.RunUntil(() => IronProducts.OwnsFeastForCrows(), 300));
             SubscriptionProvider affc = createProductPanels();
 
             Engine.RunUntil(() => false, 10);
@@ -140,7 +127,7 @@ namespace Iron.Tests
         public void BuyingAnExpansionIsRefusedAndShowsThePurchaseError()
         {
             boot();
-            IronIAPStoreBehaviour store = createStore();
+            var store = Finder.FindOrThrow<IronIAPStoreBehaviour>();
             SubscriptionProvider affc = createProductPanels();
             var renderer = Add<IAPProductRenderer>("Buy", affc.transform);
             var link = Add<IronIAPProductLink>("Link", affc.transform, l => Set(l, "productRenderer", renderer));
@@ -173,7 +160,6 @@ namespace Iron.Tests
         public void RestoreReadsTheAccountAgainAndDisablesTheButton()
         {
             boot();
-            createStore();
             var (button, restore) = createRestoreButton();
             Engine.RunUntil(() => false, 10);
             CoreApplication.Instance.OAuthGate.UserDetails.Features = new[] { "gotdbg-adwd" };
@@ -190,9 +176,8 @@ namespace Iron.Tests
         [Fact]
         public void RestoreSignedOutFailsWithTheRestoreError()
         {
-            new GameObject("CoreApplication").AddComponent<SOLNEREXCoreApplication>();
-            createPrompter();
-            createStore();
+            boot();
+            LogOut();
             var (button, restore) = createRestoreButton();
             Engine.RunUntil(() => false, 10);
 
