@@ -93,8 +93,6 @@ namespace UnityEngine
             PlayerPrefs.EngineReset();
             Input.EngineReset();
             global::AudioController.EngineReset();
-            Screen.EngineReset();
-            QualitySettings.EngineReset();
             Resources.EngineReset();
             Triggers.EngineReset();
         }

@@ -1,5 +1,6 @@
 // Stand-in for the Unity engine (UnityEngine): Screen and Resolution, one window on a display with a fixed list of full-screen
-// resolutions; SetResolution resizes it at once.
+// resolutions; SetResolution resizes it at once. As the engine does, the window's size and mode are kept in the player
+// prefs (saved at once), so the next run starts with them.
 using System.Linq;
 
 namespace UnityEngine
@@ -25,11 +26,15 @@ namespace UnityEngine
 
         public static int sleepTimeout { get; set; } = SleepTimeout.SystemSetting;
 
-        public static int width { get; private set; } = 1920;
+        public static int width => PlayerPrefs.GetInt("Screenmanager Resolution Width", 1920);
 
-        public static int height { get; private set; } = 1080;
+        public static int height => PlayerPrefs.GetInt("Screenmanager Resolution Height", 1080);
 
-        public static bool fullScreen { get; set; } = true;
+        public static bool fullScreen
+        {
+            get => PlayerPrefs.GetInt("Screenmanager Is Fullscreen mode", 1) == 1;
+            set => SetResolution(width, height, value);
+        }
 
         public static float dpi => 96f;
 
@@ -39,14 +44,10 @@ namespace UnityEngine
 
         public static void SetResolution(int width, int height, bool fullscreen)
         {
-            Screen.width = width;
-            Screen.height = height;
-            fullScreen = fullscreen;
-        }
-
-        internal static void EngineReset()
-        {
-            SetResolution(1920, 1080, true);
+            PlayerPrefs.SetInt("Screenmanager Resolution Width", width);
+            PlayerPrefs.SetInt("Screenmanager Resolution Height", height);
+            PlayerPrefs.SetInt("Screenmanager Is Fullscreen mode", fullscreen ? 1 : 0);
+            PlayerPrefs.Save();
         }
     }
 }

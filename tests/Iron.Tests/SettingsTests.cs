@@ -80,13 +80,16 @@ namespace Iron.Tests
             Assert.Equal("1920 x 1080", shown.options[shown.value].text);
         }
 
+        // Issue 21 job 7: the engine keeps the player's screen and quality across runs, so a restarted game has them.
         [Fact]
-        public void FullscreenAndQualityChoicesApply()
+        public void ScreenAndQualityChoicesApplyAndARestartedGameHasThem()
         {
+            var resolution = new GameObject("Resolution").AddComponent<IronResolutionDropdown>();
             var fullscreen = new GameObject("Fullscreen").AddComponent<IronFullscreenToggle>();
             var quality = new GameObject("Quality", typeof(TMP_Dropdown), typeof(IronQualityDropdown)).GetComponent<IronQualityDropdown>();
 
             Assert.True(fullscreen.GetComponent<Toggle>().isOn);
+            resolution.Event_ValueChanged(0);
             fullscreen.Event_ToggleFullscreen(false);
             quality.Event_ValueChanged(0);
             quality.Event_ValueChanged(5);
@@ -95,6 +98,10 @@ namespace Iron.Tests
             Assert.True(Prefs.Screen.Get().Get().IsWindowed);
             Assert.Equal(0, QualitySettings.GetQualityLevel());
             Assert.Equal(0, quality.GetComponent<TMP_Dropdown>().value);
+
+            Engine.Reset();
+            LandingTests.Boot();
+            Assert.Equal((1280, 720, false, 0), (Screen.width, Screen.height, Screen.fullScreen, QualitySettings.GetQualityLevel()));
         }
    
         [Fact]
