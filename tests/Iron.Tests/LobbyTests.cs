@@ -2,7 +2,6 @@ using System.Collections.Generic;
 using System.Linq;
 using AsmodeeNet.Foundation;
 using AsmodeeNet.Network;
-using AsmodeeNet.UserInterface;
 using iron.asmodee;
 using iron.asmodee.friends;
 using iron.asmodee.icons;
@@ -22,13 +21,7 @@ namespace Iron.Tests
     {
         private static TMP_Text text(string name) => new GameObject(name).AddComponent<TextMeshProUGUI>();
 
-        private static void logOutAndIn()
-        {
-            LogOut();
-            Engine.Step();
-            CoreApplication.Instance.CommunityHub.RequireOnlineStatus(typeof(InternetConnectionWithScalableServerConnectionRequiredStatus), () => { }, () => { });
-        }
-
+        // Issue 21 job 8: the lobby opens for the account signed in at boot and shows its friend count at once.
         [Fact]
         public void CountsAndMyLevelFollowTheServer()
         {
@@ -54,7 +47,6 @@ namespace Iron.Tests
             var level = Add<SubscriptionProvider>("Level", null, p => Add<SetPlayerLevelData>("Setter", p.transform, s => Set(s, "provider", p)));
             Add<PlayerLevelRenderer>("LevelRenderer", level.transform, r => { Set(r, "rankText", rank); Set(r, "karmaPips", pips); });
 
-            logOutAndIn();
             servers.LobbyWorkflow.EnterLobby(entered => { });
             servers.Server.EnterLobby(servers.Server.Connect(bob, "Bob"));
             Engine.RunUntil(() => false, 5);

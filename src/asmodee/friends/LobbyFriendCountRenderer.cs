@@ -8,8 +8,8 @@ using UnityEngine;
 
 namespace iron.asmodee.friends {
     /// <summary>
-    /// Shows the friend count, loaded in full on sign-in and then adjusted by buddy add and remove
-    /// events.
+    /// Shows the friend count, loaded in full on enable when signed in and on sign-in, and then adjusted
+    /// by buddy add and remove events.
     /// </summary>
     public class LobbyFriendCountRenderer : MonoBehaviour {
         [SerializeField]
@@ -26,6 +26,9 @@ namespace iron.asmodee.friends {
             CoreApplication.Instance.ScalableServerManager.AuthenticationWorkflow.DeAuthenticated += onDeauthenticated;
             CoreApplication.Instance.ScalableServerManager.ServerConnection.AsyncBuddyAddedRequestReceived += onBuddyAdded;
             CoreApplication.Instance.ScalableServerManager.ServerConnection.AsyncBuddyRemovedRequestReceived += onBuddyRemoved;
+            if (CoreApplication.Instance.ScalableServerManager.AuthenticationWorkflow.AuthenticatedPlayer != null) {
+                onAuthenticated();
+            }
         }
 
         private void OnDisable() {
