@@ -77,7 +77,7 @@ namespace Iron.Tests
             var me = new AccountID(7);
             var init = new IronMatchInitData(new GameID(42)) { scenarioID = "Base", CreatedBy = 7, IsRanked = true };
             init.AddOption("player_clock", "3600");
-            var players = new List<IronPlayer> { seat(9, FamilyHouses.Stark, false), seat(7, FamilyHouses.Lannister, false), seat(0, FamilyHouses.Greyjoy, true) }.AsReadOnly();
+            var players = new List<IronPlayer> { seat(9, FamilyHouses.Stark, false), seat(7, FamilyHouses.Lannister, false), seat(0, FamilyHouses.Tyrell, true) }.AsReadOnly();
 
             matches.MatchStart(init, players, me, me);
             matches.MatchComplete(init, "victory", true, 10, 7, new Dictionary<string, int>(), 1, players);
@@ -89,7 +89,7 @@ namespace Iron.Tests
             Assert.Equal(2, start["player_position"]);
             Assert.Equal("created", start["table_state"]);
             Assert.Equal(3600, start["clock"]);
-            Assert.Equal("{\"Stark\":[\"9\"],\"Lannister\":[\"7\"],\"Greyjoy\":[\"ai\"]}", start["factions"]);
+            Assert.Equal("{\"Stark\":[\"9\"],\"Lannister\":[\"7\"],\"Tyrell\":[\"ai\"]}", start["factions"]);
             Assert.Equal("win", events("MATCH_STOP").Single()["player_result"]);
         }
 

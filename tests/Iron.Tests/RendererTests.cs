@@ -271,7 +271,7 @@ namespace Iron.Tests
             Engine.Step();
 
             Assert.Equal(new[] { "eddard", "robb", null }, cards.Select(c => c.texture?.name));
-            Assert.Contains(logged, m => m.StartsWith("Unable to load mace out of b_tyrell"));
+            Assert.Contains(logged, m => m.StartsWith("Unable to load mace out of b_tyrell_cards"));
             // The middle card stands upright at the centre, the others turn away on either side.
             Assert.Equal(Vector3.zero, cards[1].transform.localPosition);
             Assert.True(cards[0].transform.localPosition.x < 0 && cards[2].transform.localPosition.x > 0);

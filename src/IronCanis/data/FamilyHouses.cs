@@ -1,15 +1,14 @@
 namespace IronCanis.data
 {
 	/// <summary>
-	/// The houses (factions) of the game. Names that the code spells two ways stand for one value.
+	/// The houses (factions) of the game. Names that the code spells two ways stand for one value;
+	/// a value prints as its first name, as long as the values stand in rising order (Invalid, read unsigned, last).
 	/// </summary>
 	public enum FamilyHouses
 	{
 		None = 0,
 		NoHouse = None,
 		none = None,
-		Invalid = -1,
-		Error = Invalid,
 		Stark = 1,
 		Starks = Stark,
 		Lannister,
@@ -36,5 +35,7 @@ namespace IronCanis.data
 		College,
 		Observatory,
 		Palace,
+		Invalid = -1,
+		Error = Invalid,
 	}
 }
