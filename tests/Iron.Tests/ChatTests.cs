@@ -236,6 +236,8 @@ namespace Iron.Tests
         }
 
         // Issue 8 job 2: joining an online game restores its chat and replays its game logs in version order.
+        // Issue 22: the logs are typed as another client's alliance messenger types them; a request arriving
+        // later shows, and a log delivered again is listed once.
         [Fact]
         public void JoiningAnOnlineGameRestoresItsChatAndReplaysItsGameLogsInVersionOrder()
         {
@@ -244,9 +246,10 @@ namespace Iron.Tests
             var match = startOnline();
             var local = match.GetLocalPlayerEntity().OwningPlayerID;
             var host = new AccountID(1);
-            server.ChatWorkflow.Post(new ChatEntryRaw { Text = JSON.ToJSON(log("Host and Me are allied", LogTypes.Public, host, local, "AlliancePactFormed", 3)), CodeSystem = 303, GameID = 77 });
+            var allied = JSON.ToJSON(log("Host and Me are allied", LogTypes.PublicType, host, local, "AlliancePactFormed", 3));
+            server.ChatWorkflow.Post(new ChatEntryRaw { Text = allied, CodeSystem = 303, GameID = 77 });
             server.ChatWorkflow.Post(new ChatEntryRaw { Text = "hello", PlayerName = "Host", GlobalPlayerID = 41, CodeSystem = 304, GameID = 77 });
-            server.ChatWorkflow.Post(new ChatEntryRaw { Text = JSON.ToJSON(log("Host asks for an alliance", LogTypes.Private, host, local, "RequestAlliance", 2)), CodeSystem = 303, GameID = 77 });
+            server.ChatWorkflow.Post(new ChatEntryRaw { Text = JSON.ToJSON(log("Host asks for an alliance", LogTypes.ActionType, host, local, "RequestAlliance", 2)), CodeSystem = 303, GameID = 77 });
 
             chatPanel();
             Engine.RunUntil(() => texts(allianceFeed).Length == 2, 30);
@@ -255,6 +258,11 @@ namespace Iron.Tests
             Assert.Equal(new[] { "Host asks for an alliance", "Host and Me are allied" }, texts(allianceFeed));
             Assert.Equal(new[] { "RequestAlliance", "AlliancePactFormed" }, written(match));
             Assert.True(AllianceMessenger.IsInPact(local, host, AllianceMessenger.PactType.Alliance));
+
+            server.ChatWorkflow.Post(new ChatEntryRaw { Text = allied, CodeSystem = 303, GameID = 77 });
+            server.ChatWorkflow.Post(new ChatEntryRaw { Text = JSON.ToJSON(log("Host asks for support", LogTypes.ActionType, host, local, "RequestSupport", 4)), CodeSystem = 303, GameID = 77 });
+            Engine.Step();
+            Assert.Equal(new[] { "Host asks for an alliance", "Host and Me are allied", "Host asks for support" }, texts(allianceFeed));
         }
 
         // Issue 8 job 3 / issue 10 job 4: game log effects from the rules engine are routed by the chat menu:
@@ -380,6 +388,16 @@ namespace Iron.Tests
             Assert.Equal(new[] { "Lannister warns you", "Winterfell" }, texts(allianceFeed));
             allianceFeed.GetComponentInChildren<PanToRegionLocation>().Event_DoPan();
             Assert.True(Engine.RunUntil(() => rig.GetCameraCenterOnPlaymat().x < -5.8f, 200));
+
+            // An entry without a region leaves the camera where it is.
+            var plain = logEntry();
+            plain.gameObject.AddComponent<PanToRegionLocation>();
+            Set(allianceFeed, "warnOfThreatHousePrefab", plain);
+            serverLogs(match, log("Lannister warns of Greyjoy", LogTypes.Public, ai, me, "WarnOfThreatHouse"));
+            Engine.RunUntil(() => texts(allianceFeed).Length == 3, 30);
+            allianceFeed.GetComponentsInChildren<PanToRegionLocation>().Last().Event_DoPan();
+            Engine.RunUntil(() => false, 20);
+            Assert.True(rig.GetCameraCenterOnPlaymat().x < -5.8f);
         }
 
         // Issue 23: a pact formed and then broken each play their effect, in turn.

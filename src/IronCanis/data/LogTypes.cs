@@ -1,15 +1,15 @@
 namespace IronCanis.data
 {
 	/// <summary>
-	/// Kinds of game log entries.
+	/// Kinds of game log entries. Names that the code spells two ways stand for one value.
 	/// </summary>
 	public enum LogTypes
 	{
 		Public,
+		PublicType = Public,
 		Private,
+		ActionType = Private,
 		PublicAnnouncement,
-		PublicType,
-		ActionType,
 		ServiceMessage,
 		WhoHasPriority,
 	}

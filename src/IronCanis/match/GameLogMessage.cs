@@ -1,6 +1,8 @@
 using System;
 using System.Collections.Generic;
+using System.Linq;
 using Canis.attributes;
+using Canis.json;
 using Canis.utils.ids;
 using Canis.utils.localization;
 using IronCanis.data;
@@ -77,7 +79,7 @@ namespace IronCanis.match
 		/// </summary>
 		public List<FamilyHouses> GetLogPlayers() => GetAttribute(IronAttributes.GameLogPlayers).Value;
 
-		public EntityID GetRegion() => GetAttribute(IronAttributes.EntityIDAttribute).Value;
+		public EntityID GetRegion() => GetAttribute(IronAttributes.EntityIDAttribute).Value ?? EntityID.Empty;
 
 		public bool IsReconnect() => GetAttribute(IronAttributes.IsReconnect).Value == true;
 
@@ -107,6 +109,15 @@ namespace IronCanis.match
 		public GameLogMessage WithFlavor(string flavor) => with(IronAttributes.GameLogFlavor.Factory(flavor));
 
 		public GameLogMessage WithIsReconnect(bool isReconnect) => with(IronAttributes.IsReconnect.Factory(isReconnect));
+
+		/// <summary>
+		/// Entries holding the same values are one entry, so a log delivered twice is held once.
+		/// </summary>
+		public override bool Equals(object obj) => obj is GameLogMessage other && other.values() == values();
+
+		public override int GetHashCode() => values().GetHashCode();
+
+		private string values() => JSON.ToJSON(this.Where(attribute => attribute.Value != null).OrderBy(attribute => attribute.Name).Select(attribute => new[] { attribute.Name, attribute.Value }));
 
 		private GameLogMessage(ReadOnlyAttributes source) : base(source)
 		{
