@@ -240,6 +240,8 @@ namespace Iron.Tests
         [Fact]
         public void AttributeWidgetsShowTheValueTheirKeyNamesAsItChanges()
         {
+            // The game's boot registers its attribute definitions.
+            Boot();
             var tree = new RendererTests.Tree();
             tree.Add(new EntityID(1), null, null);
             tree.ModifyAttribute(new EntityID(1), new MutableAttribute<int?>(IronAttributes.Power) { Value = 2 });
@@ -249,13 +251,17 @@ namespace Iron.Tests
             Add<TMPAttributeRenderer>("CountRenderer", panel.transform, r => { Set(r, "attributeKey", IronAttributes.Power.Key); Set(r, "tmpText", count); });
             var pips = Enumerable.Range(0, 3).Select(i => new GameObject("Pip" + i)).ToArray();
             Add<AttributeValueAsPipsRenderer>("Pips", panel.transform, r => { Set(r, "attributeKey", IronAttributes.Power.Key); Set(r, "visibilityObjects", pips); });
+            // Bound before the entity has any Swords.
+            TMP_Text swords = Add<TextMeshProUGUI>("Swords", panel.transform);
+            Add<TMPAttributeRenderer>("SwordsRenderer", panel.transform, r => { Set(r, "attributeKey", IronAttributes.Swords.Key); Set(r, "tmpText", swords); });
             Engine.Step();
             Assert.Equal("2", count.text);
             Assert.Equal(new[] { true, true, false }, pips.Select(p => p.activeSelf));
 
             tree.ModifyAttribute(new EntityID(1), new MutableAttribute<int?>(IronAttributes.Power) { Value = 3 });
+            tree.ModifyAttribute(new EntityID(1), new MutableAttribute<int?>(IronAttributes.Swords) { Value = 3 });
             Engine.Step();
-            Assert.Equal("3", count.text);
+            Assert.Equal(("3", "3"), (count.text, swords.text));
             Assert.All(pips, p => Assert.True(p.activeSelf));
         }
     }

@@ -323,9 +323,7 @@ namespace Iron.Tests
                     board.ModifyAttribute(player, IronCanis.data.attributes.IronAttributes.BidAmount.Factory(amount));
                 }
                 board.ModifyAttribute(board.Playmat.EntityID, IronCanis.data.attributes.IronAttributes.SelectionPhase.Factory(1));
-                board.ModifyAttribute(board.Playmat.EntityID, IronCanis.data.attributes.IronAttributes.CurrentlyBiddingOnTrack.Factory(IronCanis.data.Tracks.IronThrone));
-                board.ModifyAttribute(board.Playmat.Children.First(p => p.OwningPlayerID != null).EntityID,
-                    IronCanis.data.attributes.IronAttributes.HiddenElements.Factory(new List<IronCanis.data.VisualElements>()));
+                board.ModifyAttribute(board.Playmat.EntityID, IronCanis.data.attributes.IronAttributes.CurrentlyBiddingOnTrack.Factory(IronCanis.data.Tracks.Fiefdom));
             }, new IronPlayerMatchInitData("Stark", new AccountID(1)) { StartingHouse = IronCanis.data.FamilyHouses.Stark },
                new IronPlayerMatchInitData("Lannister", new AccountID(2)) { StartingHouse = IronCanis.data.FamilyHouses.Lannister });
             var remaining = new GameObject("RemainingText").AddComponent<TextMeshProUGUI>();
@@ -354,9 +352,10 @@ namespace Iron.Tests
             }
             scene("bidOnTrackDialog", bid);
 
-            match.Match.Send(new IntChoiceRequired { GameID = match.Match.GameID, Counter = 5, Kind = "BidOnTrackIronThrone", MinAmount = 0, MaxAmount = 4, Forced = true });
+            // The players have no hidden elements, as in every match the rules engine starts.
+            match.Match.Send(new IntChoiceRequired { GameID = match.Match.GameID, Counter = 5, Kind = "BidOnTrackFiefdom", MinAmount = 0, MaxAmount = 4, Forced = true });
             Engine.RunUntil(() => bid.GetComponent<Slider>().maxValue == 4, 20);
-            Assert.Equal("bid.ironthrone", bid.GetComponent<TMP_Text>().text);
+            Assert.Equal("bid.fiefdom", bid.GetComponent<TMP_Text>().text);
             bid.GetComponent<Slider>().value = 3;
             bid.Event_SubmitBid();
 
@@ -377,6 +376,10 @@ namespace Iron.Tests
             Input.SetKey(KeyCode.Space, true);
             Engine.Step();
             Assert.Equal("", remaining.text);
+
+            // The next bid opens the dialog again.
+            match.Match.Send(new IntChoiceRequired { GameID = match.Match.GameID, Counter = 6, Kind = "BidOnTrackKingsCourt", MinAmount = 0, MaxAmount = 2, Forced = true });
+            Assert.True(Engine.RunUntil(() => bid.GetComponent<Slider>().maxValue == 2, 20));
         }
 
         [Fact]

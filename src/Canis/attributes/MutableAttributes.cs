@@ -54,7 +54,11 @@ namespace Canis.attributes
 
 		public ReadOnlyAttribute GetAttribute(int key)
 		{
-			attributes.TryGetValue(key, out IAttribute attribute);
+			if (!attributes.TryGetValue(key, out IAttribute attribute) && AttributeDefinitions.Find(key) is AttributeDefinition definition)
+			{
+				attribute = definition.CreateEmpty();
+				attributes.Add(key, attribute);
+			}
 			return (ReadOnlyAttribute)attribute;
 		}
 

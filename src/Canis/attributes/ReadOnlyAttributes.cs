@@ -13,7 +13,7 @@ namespace Canis.attributes
 		ReadOnlyAttribute<T> GetAttribute<T>(AttributeDefinition<T> definition);
 
 		/// <summary>
-		/// The attribute with that key, or null.
+		/// The attribute with that key; an empty one when none was set, null when no definition has the key.
 		/// </summary>
 		ReadOnlyAttribute GetAttribute(int key);
 

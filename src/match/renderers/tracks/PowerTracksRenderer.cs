@@ -39,8 +39,8 @@ namespace iron.match.renderers.tracks
     
     public void Update()
     {
-      // Stays null if the local player has no HiddenElements attribute, and the flags are then
-      // never set.
+      // An unset HiddenElements attribute reads empty (no flag set) until it is set; null only
+      // when no attribute definition has the key.
       if(this.hiddenAttribute == null)
         return;
 
