@@ -199,6 +199,13 @@ namespace Iron.Tests
             Assert.True(stats.GetComponent<Animator>().GetBool("PromptOn"));
             Assert.Equal(new[] { name(match, them), "matchend.place.0", "3", "4", "0", "0" }, ShownTexts(list.GetChild(0)));
             Assert.Equal(new[] { name(match, me), "matchend.place.1", "3", "0", "0", "0" }, ShownTexts(list.GetChild(1)));
+
+            // Shown again after a score changed, it shows the new score.
+            set(match, me, IronAttributes.Score, (int?)5);
+            Assert.True(Engine.RunUntil(() => shown.GetPlayerByAccount(me).GetAttributeValue(IronAttributes.Score, 0) == 5, 300));
+            stats.Event_ShowPrompt();
+            Engine.Step();
+            Assert.Equal(new[] { name(match, me), "matchend.place.0", "5", "0", "0", "0" }, ShownTexts(list.GetChild(0)));
         }
     
         // Issue 14 job 7 / issue 15 job 3: a lost campaign's results open the campaign prompt with the scenario's own

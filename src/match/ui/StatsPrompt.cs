@@ -43,7 +43,7 @@ namespace iron.match.ui {
                     // A missing IsVassal value counts as not a vassal.
                     if (!(accountEntity.GetAttribute(IronAttributes.IsVassal).Value ?? false)) {
                         // The row gets a clone of the player entity. Later refreshes read from
-                        // that stored entity, not from the live one.
+                        // that stored entity, which shares the live one's attributes.
                         var comp = new DataComposition(accountEntity.Clone(), constructStatsComponent(accountEntity));
                         var instance = GameObjectUtil.InstantiateWithDataComposition(playerItemPrefab, listRoot, comp);
                         playerStatProviders.Add(instance);

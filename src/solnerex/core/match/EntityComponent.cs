@@ -77,12 +77,12 @@ namespace solnerex.core.match
 		}
 
 		/// <summary>
-		/// A detached copy: same id, owner, name and attribute values; no parent, children or
-		/// composition.
+		/// A copy for another composition: same id, owner, name and attributes (it reads their
+		/// current values); no parent, children or composition.
 		/// </summary>
 		public EntityComponent Clone()
 		{
-			return new EntityComponent(EntityID, OwningPlayerID, new MutableAttributes(this)) { EntityName = EntityName };
+			return new EntityComponent(EntityID, OwningPlayerID, Attributes) { EntityName = EntityName };
 		}
 
 		public override string ToString()
