@@ -78,12 +78,24 @@ namespace Iron.Tests
             return animator;
         }
 
-        // The in-match settings menu and what it finds in the playmat scene.
+        // The in-match settings menu, closed in the playmat scene beside the audio controller that starts with the
+        // scene, opened from its button on a later frame: it opens on its default tab.
         internal static IronSettingsMenu settingsMenu(out Animator curtain)
         {
             curtain = MatchTests.curtain();
             new GameObject("Audio").AddComponent<LotusAudioController>();
-            return new GameObject("Settings").AddComponent<IronSettingsMenu>();
+            var menu = new GameObject("Settings");
+            menu.SetActive(false);
+            var settings = menu.AddComponent<IronSettingsMenu>();
+            var tab = menu.AddComponent<UnityEngine.UI.Toggle>();
+            PromptTests.Set(settings, "anim", menu.AddComponent<Animator>());
+            PromptTests.Set(settings, "tabToggles", new List<UnityEngine.UI.Toggle> { tab });
+            PromptTests.Set(settings, "defaultMenuToggle", tab);
+            Engine.Step();
+
+            menu.SetActive(true);
+            Assert.True(tab.isOn && tab.Selected);
+            return settings;
         }
 
         internal static IronBaseMatch startCampaign(Action<IronMatchInitData> setUp = null)
