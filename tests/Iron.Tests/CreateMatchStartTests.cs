@@ -318,7 +318,7 @@ namespace Iron.Tests
             controller.StartOnlineMatch();
 
             GameServer.Game game = Assert.Single(server.Games);
-            Assert.Equal(new[] { me.WWWId, 77 }, game.Details.Players.Select(p => p.WWWId));
+            Assert.Equal(new[] { me.WWWId, 77, 0 }, game.Details.Players.Select(p => p.WWWId));
             Assert.Equal(GameConfiguration.Types.GameMode.Asynchronous, game.Details.Configuration.GameMode);
             Assert.NotNull(game.Invitation);
             var iron = IronGameConfiguration.Parser.ParseFrom(game.Details.Configuration.Data);

@@ -34,8 +34,8 @@ namespace Iron.Tests
 
         private static ServerConnection connection => CoreApplication.Instance.ScalableServerManager.ServerConnection;
 
-        // A game the server started from a lobby table of a host and me (seat 2) with an AI seat (WWWId 0 in the
-        // server's list), joined and played as the lobby starts it; a live one with the live tables' 90 seconds idle time.
+        // A game the server started from a three-seat lobby table of a host and me (seat 2), the AI taking the seat left
+        // (WWWId 0 in the server's list), played as the lobby starts it; a live one with the live tables' 90 seconds idle time.
         internal IronOnlineMatch startOnline(bool live = false)
         {
             LandingTests.Boot();
@@ -46,7 +46,7 @@ namespace Iron.Tests
             Engine.RunUntil(() => CoreApplication.Instance.AnalyticsManager.HasContext<AsmodeeNet.Analytics.LobbyAnalyticsContext>(), 5);
             var iron = new IronGameConfiguration();
             iron.AiPlayers.Add(new IronAIPlayer { Difficulty = 1 });
-            var configuration = new GameConfiguration { FirstPlayer = 1, MaxPlayers = 2, Data = iron.ToByteString() };
+            var configuration = new GameConfiguration { FirstPlayer = 1, MaxPlayers = 3, Data = iron.ToByteString() };
             if (live)
             {
                 (configuration.GameMode, configuration.IdleTime) = (GameConfiguration.Types.GameMode.Live, 90);
@@ -55,19 +55,19 @@ namespace Iron.Tests
             server.JoinGame(manager.AuthenticationWorkflow.AuthenticatedPlayer, gameId, null, null);
             GameDetails details = server.StartGame(gameId);
             Finder.FindOrThrow<iron.asmodee.analytics.TableAnalyticsManager>().TableStart(details, AsmodeeNet.Analytics.TABLE_START.launch_method.join_game);
-            var players = details.Players.Append(new Player { Id = 3, Name = "AI" }).ToList();
 
-            CommandUtil.Execute(new StartOnlineMatch(gameId, players, false, configuration));
+            CommandUtil.Execute(new StartOnlineMatch(gameId, details.Players, false, configuration));
             return (IronOnlineMatch)playmat();
         }
 
         private static string shown(GenericPrompter prompter) => Shown<TMP_Text>(prompter)?.text;
 
         [Fact]
-        public void StartedOnlineGameIsPlayedForTheLocalSeatAndTheServerIsToldWhichGame()
+        public void StartedOnlineGameIsPlayedWithEverySeatForTheLocalSeatAndTheServerIsToldWhichGame()
         {
-            var match = startOnline();
+            var match = startOnline(live: true);
 
+            Assert.Equal(new[] { (1L, false), (2L, false), (3L, true) }, match.Match.TurnOrderedPlayers.Select(p => (p.OwningPlayerID._ID, p.IsAI)).OrderBy(p => p));
             Assert.Equal(2, match.Match.AsmodeeMatch.LocalPlayerId);
             Assert.Equal("Live", match.Match.matchInitData.options["matchType"]);
             Assert.True(Engine.RunUntil(() => connection.SwitchedToGameId == gameId, 10));

@@ -117,6 +117,11 @@ namespace AsmodeeNet.Network.ScalableServer
 
         private long lastGameId;
 
+        /// <summary>
+        /// An AI player's seat: no account (WWWId 0).
+        /// </summary>
+        private readonly Player ai = new Player { Name = "AI" };
+
         public Player Player(int wwwId, string name = null)
         {
             if (!Players.TryGetValue(wwwId, out Player player))
@@ -262,7 +267,7 @@ namespace AsmodeeNet.Network.ScalableServer
         }
 
         /// <summary>
-        /// Turns a table into a game that is played; every seated account is told.
+        /// Turns a table into a game that is played, its seats left free taken by AI players; every seated account is told.
         /// </summary>
         public GameDetails StartGame(long gameId)
         {
@@ -273,6 +278,10 @@ namespace AsmodeeNet.Network.ScalableServer
             }
             game.Status = GameStatus.StatusPlaying;
             game.ActivePlayer = game.Details.Configuration.FirstPlayer;
+            while (game.Details.Players.Count < game.Details.Configuration.MaxPlayers)
+            {
+                seat(game, ai, null);
+            }
             LobbyChanged?.Invoke();
             foreach (Player player in game.Details.Players)
             {
@@ -292,9 +301,9 @@ namespace AsmodeeNet.Network.ScalableServer
             }
             var game = new Game { Details = new GameDetails { GameId = ++lastGameId, Configuration = configuration }, Status = GameStatus.StatusInitApproved, Invitation = new InvitationDetails() };
             Games.Add(game);
-            foreach (Player player in new[] { host }.Concat(friendIds.Where(id => id > 0).Select(id => Player(id))))
+            foreach (Player player in new[] { host }.Concat(friendIds.Select(id => id > 0 ? Player(id) : ai)))
             {
-                game.Invitation.Confirmation.Add(new InvitationDetails.Types.Confirmation { PlayerId = seat(game, player, null), Accepted = player == host });
+                game.Invitation.Confirmation.Add(new InvitationDetails.Types.Confirmation { PlayerId = seat(game, player, null), Accepted = player == host || player == ai });
             }
             foreach (int friendId in friendIds.Where(id => id > 0))
             {
