@@ -1,7 +1,7 @@
-// Stand-in for the rules engine's online game state (IronCanis.match.AsmodeeMatch): what the game server last
-// sent about the game, and the local player's side of an online game (set up by InitAsmodeeMatch, its state kept
-// on the game server, forfeit sent to the game server). The in-process server sends no status report, and it
-// commits each alliance action as it is sent, so none is left uncommitted.
+// Stand-in for the rules engine's online game state (IronCanis.match.AsmodeeMatch): the game server's status report
+// for the game, and the local player's side of an online game (set up by InitAsmodeeMatch, its state kept on the game
+// server, forfeit sent to the game server). The in-process server commits each alliance action as it is sent, so none
+// is left uncommitted.
 using System.Collections.Generic;
 using System.Linq;
 using AsmodeeNet.Foundation;
@@ -36,25 +36,18 @@ namespace IronCanis.match
         // The local seat, to play, ran out of idle time on the game server since the last action committed.
         public bool TimedOutPrevSelection { get; set; }
 
-        // The online game's state: the saved one, else a new one holding the actions the client kept.
-        public void Init(long gameId, int localPlayerId, IEnumerable<string> gameActions)
+        public void Init(long gameId, int localPlayerId)
         {
             GameID = new GameID(gameId);
             GameServer.Game game = CoreApplication.Instance.ScalableServerManager.Server.Find(gameId);
             TimedOutPrevSelection = game?.TimedOut == true && game.ActivePlayer == localPlayerId;
             LocalPlayerId = localPlayerId;
-            CurrentGameState ??= new IronGameState { GameId = gameId };
-            if (gameActions != null && CurrentGameState.GameActions.Count == 0)
-            {
-                CurrentGameState.GameActions.AddRange(gameActions);
-            }
             Initialized = true;
         }
 
-        // The game's state, with the actions kept, becomes the one the game server holds for the game.
+        // The game's state becomes the one the game server holds for the game.
         public void Store(IronGameState state)
         {
-            state.GameActions.AddRange(CurrentGameState.GameActions);
             CurrentGameState = state;
             CoreApplication.Instance.ScalableServerManager.Server.UpdateState(GameID._ID, LocalPlayerId, state.ToByteString());
         }
@@ -65,12 +58,14 @@ namespace IronCanis.match
             CoreApplication.Instance.ScalableServerManager.GameWorkflow.GameForfeit((error, forfeited) => { }, GameID._ID);
         }
 
-        public StatusReport Report { get; set; }
+        // The game server's status report for the game, once it is set up.
+        public StatusReport Report => Initialized ? CoreApplication.Instance.ScalableServerManager.Server
+            .CurrentGames(CoreApplication.Instance.ScalableServerManager.AuthenticationWorkflow.AuthenticatedPlayer).Find(r => r.GameId == GameID._ID) : null;
 
         public bool IsLiveGame { get; set; }
 
-        // Players of the last report who have neither forfeited nor timed out.
-        public int PlayersInGame => Report == null ? 0 : Report.Players.Count(p => !Report.Forfeiters.Contains(p.Id) && !Report.TimedOutPlayers.Contains(p.Id));
+        // Human players of the report (AI seats have no account) who have neither forfeited nor timed out.
+        public int PlayersInGame => Report == null ? 0 : Report.Players.Count(p => p.WWWId != 0 && !Report.Forfeiters.Contains(p.Id) && !Report.TimedOutPlayers.Contains(p.Id));
 
         public IEnumerable<GameLogMessage> GetAllianceMessages() => allianceMessages;
 

@@ -1,14 +1,18 @@
 // Stand-in for the rules engine (IronCanis.match.IronMatch), the game's server and AI: no rules and no AI.
 // It builds the first game state from the init data (a playmat and one player entity per seat, with its
-// house and AI flag), sends it through the dispatcher the client installs, records what the client writes
-// (saving the game after each write), and lets a caller acting as the server Send any further message.
+// house and AI flag) or takes the one a resumed game saved, sends it through the dispatcher the client installs,
+// records what the client writes (saving the game, its entity tree and the actions written, after each write), and
+// lets a caller acting as the server Send any further message.
 using System.Collections.Generic;
 using System.Collections.ObjectModel;
 using System.IO;
 using System.Linq;
+using System.Text.Json;
+using AsmodeeNet.Foundation;
 using Canis;
 using Canis.attributes;
 using Canis.entities;
+using Canis.json;
 using Canis.json.events;
 using Canis.messages;
 using Canis.messages.sequence;
@@ -54,6 +58,9 @@ namespace IronCanis.match
         // What the client wrote, in order.
         public List<object> Written { get; } = new List<object>();
 
+        // The actions written, as the game's state holds them: those of the game resumed first.
+        private readonly List<string> actions = new List<string>();
+
         // The scenario's rules, kept but not run.
         public Canis.actions.Action Scenario { get; private set; }
 
@@ -95,14 +102,22 @@ namespace IronCanis.match
             this.dispatcher = dispatcher;
         }
 
-        // Builds the playmat and the players from the init data; a reconnect takes its players from the
-        // saved state instead.
+        // Builds the playmat and the players from the init data; a reconnect takes the entity tree and the actions
+        // of the state saved (an online game's from the game server), or, where it holds no tree, its players.
         public void Configure(MatchInitData matchInitData, Canis.actions.Action scenario)
         {
             this.matchInitData = matchInitData;
             Scenario = scenario;
-            AsmodeeMatch = new AsmodeeMatch(ironInitData.ironGameState);
+            AsmodeeMatch = new AsmodeeMatch(ironInitData.ironGameState ?? (IsReconnect ? CoreApplication.Instance.ScalableServerManager.Server.Find(GameID._ID)?.Data.ToByteArray() : null));
+            IronGameState saved = AsmodeeMatch.CurrentGameState;
+            actions.AddRange((IEnumerable<string>)saved?.GameActions ?? ironInitData.GameActionsSnapshot ?? Enumerable.Empty<string>());
             entities = new EngineEntities();
+            if (!string.IsNullOrEmpty(saved?.Entities))
+            {
+                entities.Load(saved.Entities);
+                players.AddRange(entities.Playmat.Children.OfType<IronPlayer>());
+                return;
+            }
             EntityID playmat = add("Playmat", null, null, attributes =>
             {
                 attributes.Set(TCAttributes.OnTurn.Factory((int?)1));
@@ -143,7 +158,7 @@ namespace IronCanis.match
         // the client gets it as soon as it is set up.
         public void InitAsmodeeMatch(int localPlayerId)
         {
-            AsmodeeMatch.Init(GameID._ID, localPlayerId, ironInitData.GameActionsSnapshot);
+            AsmodeeMatch.Init(GameID._ID, localPlayerId);
             AsmodeeMatch.IsLiveGame = ironInitData.IsLiveGame;
             AsmodeeMatch.Store(gameState());
             SendFirstState();
@@ -211,6 +226,7 @@ namespace IronCanis.match
         public void Write(object message)
         {
             Written.Add(message);
+            actions.Add(JSON.ToJSON(message));
             if (AsmodeeMatch.Initialized)
             {
                 AsmodeeMatch.Store(gameState());
@@ -252,7 +268,7 @@ namespace IronCanis.match
             OnGameSave();
         }
 
-        // The game's state: its configuration with each seat's house.
+        // The game's state: its configuration with each seat's house, its entity tree and the actions written.
         private IronGameState gameState()
         {
             var configuration = new IronGameConfiguration { TidesOfBattle = ironInitData.TidesOfBattle, CreatedBy = ironInitData.CreatedBy };
@@ -268,7 +284,9 @@ namespace IronCanis.match
                     configuration.HumanPlayers.Add(new IronHumanPlayer { PlayerId = (int)player.OwningPlayerID._ID, House = house });
                 }
             }
-            return new IronGameState { GameId = GameID._ID, Configuration = configuration };
+            var state = new IronGameState { GameId = GameID._ID, Configuration = configuration, Entities = JSON.ToJSON(SavedEntity.Of(entities.Playmat)) };
+            state.GameActions.AddRange(actions);
+            return state;
         }
 
         // The seats: from the saved state on a reconnect that has one, else from the init data.
@@ -294,8 +312,9 @@ namespace IronCanis.match
                     ? seat.StartingHouse
                     : houseOrder.First(h => !taken.Contains(h) && ironInitData.ironPlayers.All(p => p.StartingHouse != h));
                 taken.Add(house);
-                // An AI seat without an account (a skirmish's) gets one of its own here, by its seat.
-                yield return (seat.accountID ?? new AccountID(-taken.Count), seat.Name ?? "AI", house, seat.IsAI);
+                // An AI seat without an account (a skirmish's, or the empty id a tutorial's and campaign's get) gets one of
+                // its own here, by its seat.
+                yield return (seat.accountID == null || seat.accountID == AccountID.Empty ? new AccountID(-taken.Count) : seat.accountID, seat.Name ?? "AI", house, seat.IsAI);
             }
         }
 
@@ -322,9 +341,39 @@ namespace IronCanis.match
             return serialized;
         }
 
+        // An entity as the saved state holds it: its id, owner, name, attribute values by key and the entities under it.
+        private record SavedEntity(EntityID ID, AccountID Owner, string Name, Dictionary<int, object> Attributes, List<SavedEntity> Children)
+        {
+            // The attribute definitions the engine knows, by key.
+            private static readonly Dictionary<int, AttributeDefinition> definitions = IronAttributes.Definitions
+                .Concat(new AttributeDefinition[] { TCAttributes.Name, TCAttributes.IsAIPlayer, TCAttributes.OnTurn }).ToDictionary(d => d.Key);
+
+            public static SavedEntity Of(EntityComponent entity) => new SavedEntity(entity.EntityID, entity.OwningPlayerID, entity.EntityName,
+                entity.Where(a => a.Value != null).ToDictionary(a => a.Name, a => a.Value), entity.Children.Select(Of).ToList());
+
+            public SerializedEntity Serialized()
+            {
+                var attributes = new MutableAttributes();
+                foreach (var (key, value) in Attributes)
+                {
+                    attributes.Set(definitions[key].FromJSON((JsonElement)value));
+                }
+                var serialized = new SerializedEntity { EntityID = ID, OwningPlayerID = Owner, EntityName = Name, Attributes = attributes };
+                serialized.Children.AddRange(Children.Select(child => child.Serialized()));
+                return serialized;
+            }
+        }
+
         // The engine's own entity tree; the playmat's direct children owned by an account are players.
         private class EngineEntities : Entities
         {
+            // The tree a saved state holds, in place of a new one.
+            public void Load(string json)
+            {
+                JSON.Deserialize(json, out SavedEntity playmat);
+                initialize(playmat.Serialized());
+            }
+
             protected override EntityComponent createEntity(EntityID id, AccountID owningPlayerID, EntityComponent parent)
             {
                 if (parent == null)

@@ -13,8 +13,16 @@ using iron.client.prompt.behaviours;
 using iron.match;
 using iron.match.create;
 using IronCanis.match;
+using Canis.attributes;
+using Canis.messages;
+using Canis.messages.effect;
 using Canis.utils.ids;
+using iron.match.animation;
+using solnerex.core.match.selection.filtering;
+using IronCanis.data.attributes;
+using IronCanis.networking.messages.effect;
 using solnerex.core;
+using solnerex.core.match;
 using solnerex.core.device;
 using iron.util;
 using IronCanis.data;
@@ -190,13 +198,23 @@ namespace Iron.Tests
             return (IronMatchInitData)Finder.FindOrThrow<IronBaseMatch>().Match.matchInitData;
         }
 
+        // A scenario's template as the provider holds it: my seat as Stark, then an AI seat for each house given.
+        private static IronMatchInitData template(string scenario, params FamilyHouses[] ai)
+        {
+            var template = new IronMatchInitData(new GameID(0)) { scenarioID = scenario };
+            template.AddIronPlayer(new IronPlayerMatchInitData("Me", null) { StartingHouse = FamilyHouses.Stark });
+            foreach (FamilyHouses house in ai)
+            {
+                template.AddIronPlayer(new IronPlayerMatchInitData(1) { StartingHouse = house });
+            }
+            return template;
+        }
+
         [Fact]
         public void TutorialStartsFromTheProvidersTemplateWithTheSignedInPlayerOnTheHumanSeat()
         {
             Boot();
-            var template = new IronMatchInitData(new GameID(0)) { scenarioID = "Tutorial01" };
-            template.AddIronPlayer(new IronPlayerMatchInitData("Me", null) { StartingHouse = FamilyHouses.Stark });
-            template.AddIronPlayer(new IronPlayerMatchInitData(1) { StartingHouse = FamilyHouses.Lannister });
+            var template = CreateMatchStartTests.template("Tutorial01", FamilyHouses.Lannister);
             Add<IronMatchProvider>("Matches", null, p => { p.matches = new List<IronMatchInitData> { template }; p.campaigns = new List<IronMatchInitData>(); });
 
             IronMatchInitData started = Played(() => Add<CreatePreludeMatchController>("Prelude").StartPreludeMatch("Tutorial01"));
@@ -216,9 +234,7 @@ namespace Iron.Tests
             saved.Configuration.AiPlayers.Add(new IronAIPlayer { AccountId = 9, House = House.Lannister });
             Directory.CreateDirectory(Path.GetDirectoryName(IronPaths.GetGamePath("Campaign02")));
             File.WriteAllBytes(IronPaths.GetGamePath("Campaign02"), saved.ToByteArray());
-            var template = new IronMatchInitData(new GameID(0)) { scenarioID = "Campaign02" };
-            template.AddIronPlayer(new IronPlayerMatchInitData("Me", null) { StartingHouse = FamilyHouses.Stark });
-            template.AddIronPlayer(new IronPlayerMatchInitData(1) { StartingHouse = FamilyHouses.Lannister });
+            var template = CreateMatchStartTests.template("Campaign02", FamilyHouses.Lannister);
             Add<IronMatchProvider>("Matches", null, p => { p.matches = new List<IronMatchInitData>(); p.campaigns = new List<IronMatchInitData> { template }; });
             Engine.Step();
 
@@ -226,6 +242,66 @@ namespace Iron.Tests
 
             Assert.Equal((55L, 55, true, "True"), (started.gameID._ID, started.randomSeed, started.IsReconnect, started.ValueForOption("isCampaign", "")));
             Assert.Equal(new[] { new AccountID(DeviceUniqueIdentifier.ID.GetHashCode()), new AccountID(9) }, started.ironPlayers.Select(p => p.accountID));
+        }
+
+        // The scenario of the template started as the prelude screen starts it, run until it plays on the playmat,
+        // whose scene holds the selection and its filter.
+        private static IronBaseMatch prelude(IronMatchInitData template)
+        {
+            Add<IronMatchProvider>("Matches", null, p => { p.matches = new List<IronMatchInitData> { template }; p.campaigns = new List<IronMatchInitData>(); });
+            Played(() => Add<CreatePreludeMatchController>("Prelude").StartPreludeMatch(template.scenarioID));
+            IronBaseMatch match = MatchTests.playmat();
+            Add<IronSelectionFilter>("Filter");
+            return match;
+        }
+
+        // Issue 21 job 1: the tutorial's AI seats, given the empty account, play under an account each, so a combat
+        // between them fills both sides of the combat panel.
+        [Fact]
+        public void ThreeSeatTutorialHasAnAccountForEachSeatAndItsAICombatFillsThePanel()
+        {
+            Boot();
+            IronMatch engine = prelude(template("Tutorial03", FamilyHouses.Lannister, FamilyHouses.Baratheon)).Match;
+            AccountID[] seats = engine.TurnOrderedPlayers.Select(p => p.OwningPlayerID).Distinct().ToArray();
+            Assert.Equal(3, seats.Length);
+
+            IAttribute footman = IronAttributes.IronType.Factory((IronTypes?)IronTypes.Footman), strength = IronAttributes.Strength.Factory((int?)1);
+            EntityID zone = MatchAnimationTests.add(engine, 101, engine.Playmat.EntityID, "Winterfell");
+            MatchAnimationTests.add(engine, 102, zone, seats[1], "Footman", footman, strength);
+            MatchAnimationTests.add(engine, 103, zone, seats[2], "Footman", footman, strength);
+            MatchAnimationTests.cameraRig();
+            CombatPresentation panel = MatchAnimationTests.combatPanel();
+            void combat() => engine.Send(new AttributeModified { EntityID = engine.Playmat.EntityID, Attribute = IronAttributes.CombatInfo.Factory(
+                new CombatInfo { Attacker = seats[1], Defender = seats[2], combatZone = zone, AttackingFromLocation = zone }) });
+            combat();
+            engine.Send(new EffectPlayed { EffectMessage = new CombatStartedEffect() });
+            Assert.True(Engine.RunUntil(() => panel.combatActive, 30));
+            combat();
+            Engine.RunUntil(() => false, 4);
+
+            Assert.All(new[] { "breakdownAttacker", "breakdownDefender" }, side => Assert.NotEqual(0, MatchAnimationTests.field<SubscriptionProvider>(panel, side).transform.childCount));
+        }
+
+        // Issue 21 job 2: a campaign played on, quit and resumed comes back at the saved turn, with its regions and the
+        // actions written.
+        [Fact]
+        public void CampaignResumedAfterMovesHasTheSavedTurnRegionsAndActions()
+        {
+            Boot();
+            var campaign = template("Campaign01", FamilyHouses.Lannister);
+            IronBaseMatch match = prelude(campaign);
+            match.Match.Send(new AttributeModified { EntityID = match.Match.Playmat.EntityID, Attribute = TCAttributes.OnTurn.Factory((int?)3) });
+            MatchAnimationTests.add(match.Match, 101, match.Match.Playmat.EntityID, "Winterfell");
+            match.Write("move");
+            MatchTests.settingsMenu(out _).Event_QuitToMenu();
+            Assert.True(Engine.RunUntil(() => UnityEngine.SceneManagement.SceneManager.GetActiveScene().name == iron.scenes.SceneNames.Landing, 300));
+
+            IronBaseMatch resumed = prelude(campaign);
+
+            EntityComponent playmat = resumed.MatchData.AnimationEntities.Playmat;
+            Assert.Equal(3, playmat.GetAttributeValue(TCAttributes.OnTurn, 0));
+            Assert.Contains(playmat.Children, region => region.EntityName == "Winterfell");
+            Assert.Equal(new[] { "\"move\"" }, resumed.Match.AsmodeeMatch.CurrentGameState.GameActions);
         }
 
         [Fact]

@@ -136,6 +136,19 @@ namespace Iron.Tests
             Assert.Equal(new[] { 2 }, server.Find(gameId).Forfeiters);
         }
 
+        // Issue 21 job 4: the others forfeited a live game, so quitting it warns that the last player leaves.
+        [Fact]
+        public void QuittingALiveGameTheOthersForfeitedWarnsTheLastPlayer()
+        {
+            startOnline(live: true);
+            var prompter = Prompter(IronModalScope.Application);
+            server.Forfeit(server.Player(41), gameId);
+
+            settingsMenu(out _).Event_QuitToMenu();
+
+            Assert.True(Engine.RunUntil(() => shown(prompter) == "prompts.pvp.livelastplayer.exit", 5));
+        }
+
         [Fact]
         public void LosingTheServerConnectionShowsTheNetworkIssuePromptThatLeadsBackToTheMenu()
         {

@@ -7,11 +7,13 @@ namespace Canis.json
 	public static class JSON
 	{
 		/// <summary>
-		/// Ids are written as their number and localizable texts as their key and values.
+		/// Ids are written as their number and localizable texts as their key and values; a value's
+		/// public fields are written and read as its properties are.
 		/// </summary>
 		internal static readonly JsonSerializerOptions Options = new JsonSerializerOptions
 		{
 			Converters = { new TypedIDConverter(), new LocalizableTextConverter() },
+			IncludeFields = true,
 		};
 
 		/// <summary>
