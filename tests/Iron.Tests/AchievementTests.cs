@@ -133,7 +133,7 @@ namespace Iron.Tests
 
             Assert.Equal(2, grid.childCount);
             Assert.Equal(("CampaignComplete name", "CampaignComplete text", false), shown(grid.GetChild(0)));
-            Assert.Equal(("GroupTherapy name", "achievement.description.Hidden", true), shown(grid.GetChild(1)));
+            Assert.Equal(("GroupTherapy name", "This achievement is hidden.", true), shown(grid.GetChild(1)));
             Assert.Equal(Color.white, grid.GetChild(0).Find("Icon").GetComponent<Image>().color);
         }
 
@@ -147,7 +147,7 @@ namespace Iron.Tests
 
             Assert.Equal(2, grid.childCount);
             Assert.Equal(("achievement.campaign.name", "achievement.campaign.description", true), shown(grid.GetChild(0)));
-            Assert.Equal(("achievement.therapy.name", "achievement.description.Hidden", true), shown(grid.GetChild(1)));
+            Assert.Equal(("achievement.therapy.name", "This achievement is hidden.", true), shown(grid.GetChild(1)));
         }
     }
 }

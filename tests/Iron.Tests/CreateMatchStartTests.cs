@@ -126,7 +126,7 @@ namespace Iron.Tests
             Assert.True(controller.GetComponentInChildren<Button>().interactable);
 
             controller.StartOnlineMatch();
-            Assert.True(Engine.RunUntil(() => Shown<TMP_Text>(prompter)?.text == "pvp.create.infotext", 100));
+            Assert.True(Engine.RunUntil(() => Shown<TMP_Text>(prompter)?.text == "Creating your game...", 100));
             Assert.True(Engine.RunUntil(() => Shown<GenericPromptBehaviour>(prompter) == null, 400));
 
             GameDetails table = Assert.Single(server.LobbyGames);
@@ -172,7 +172,7 @@ namespace Iron.Tests
             Assert.Equal("create.next", start.GetComponentInChildren<TMP_Text>().text);
 
             phone.Event_MoveNextPage();
-            Assert.True(Engine.RunUntil(() => Shown<TMP_Text>(prompter)?.text.StartsWith("match.popup.sync") == true, 100));
+            Assert.True(Engine.RunUntil(() => Shown<TMP_Text>(prompter)?.text.StartsWith("In a live game, everyone plays at the same time.") == true, 100));
             Shown<GenericPromptBehaviour>(prompter).Event_Resolve(1);
             Engine.RunUntil(() => false, 2);
             Assert.Equal("create.create", start.GetComponentInChildren<TMP_Text>().text);
@@ -317,7 +317,7 @@ namespace Iron.Tests
 
             controller.StartOnlineMatch();
 
-            Assert.True(Engine.RunUntil(() => Shown<TMP_Text>(prompter)?.text == "prompts.illegal.playerCount", 100));
+            Assert.True(Engine.RunUntil(() => Shown<TMP_Text>(prompter)?.text == "A game needs at least three players.", 100));
             Assert.Empty(server.LobbyGames);
         }
 

@@ -157,14 +157,14 @@ namespace Iron.Tests
         public void SeatsAreRemovedAddedHousedAndFilledWithVassals()
         {
             createScreen(online: false);
-            Assert.Equal(new[] { "LocalPlayer", "ai.medium", "ai.medium", "ai.medium", "ai.medium", "ai.medium" }, shownNames());
+            Assert.Equal(new[] { "LocalPlayer", "Medium AI", "Medium AI", "Medium AI", "Medium AI", "Medium AI" }, shownNames());
 
             list.RemoveSlot(5);
             list.RemoveSlot(4);
             list.SetActiveSlot(2);
             list.AddAI(3);
             Engine.RunUntil(() => false, 3);
-            Assert.Equal(new[] { "LocalPlayer", "ai.medium", "ai.hard", "ai.medium", "create.addplayer" }, shownNames());
+            Assert.Equal(new[] { "LocalPlayer", "Medium AI", "Hard AI", "Medium AI", "Add a player" }, shownNames());
 
             // Seat 1 takes Greyjoy: the house menu of a four-player game shows no Tyrell and locks Greyjoy.
             list.SetActiveSlot(1);
@@ -184,7 +184,7 @@ namespace Iron.Tests
             list.SetActiveSlot(-1);
             list.SetVassalsEnabled(true);
             Engine.RunUntil(() => false, 3);
-            Assert.Equal(new[] { "LocalPlayer", "ai.medium", "ai.hard", "vassal", "vassal", "vassal" }, shownNames());
+            Assert.Equal(new[] { "LocalPlayer", "Medium AI", "Hard AI", "Vassal", "Vassal", "Vassal" }, shownNames());
             Assert.True(vassalDescription.activeSelf);
             var options = new Dictionary<string, string>();
             list.Configure(options);
@@ -220,7 +220,7 @@ namespace Iron.Tests
             createScreen(online: false);
             Assert.True(randomHouse.activeSelf);
             Assert.False(houseInfo.activeSelf);
-            Assert.Equal("pve.dropdown.random", dropdown.options[0].text);
+            Assert.Equal("Random", dropdown.options[0].text);
 
             pick(FamilyHouses.Greyjoy);
             Assert.False(randomHouse.activeSelf);
@@ -248,7 +248,7 @@ namespace Iron.Tests
         public void FriendClickedTakesTheNextSeatAndLeavesTheFriendsList()
         {
             createScreen(online: true, friendGame: true);
-            Assert.Equal(new[] { "LocalPlayer", "create.addplayer" }, shownNames());
+            Assert.Equal(new[] { "LocalPlayer", "Add a player" }, shownNames());
 
             var friends = new GameObject("Friends");
             friends.SetActive(false);
@@ -267,7 +267,7 @@ namespace Iron.Tests
             list.SetActiveSlot(1);
             cells[0].GetComponentInChildren<AddFriendToMatchListener>().Event_OnFriendClicked();
             Engine.RunUntil(() => false, 3);
-            Assert.Equal(new[] { "LocalPlayer", "Ann", "create.addplayer" }, shownNames());
+            Assert.Equal(new[] { "LocalPlayer", "Ann", "Add a player" }, shownNames());
             Assert.Equal(new[] { 11 }, list.GetAllFriendPlayerIds());
             var options = new Dictionary<string, string>();
             list.Configure(options);
@@ -296,7 +296,7 @@ namespace Iron.Tests
             modal.Event_SetGameInfoData(first);
             Assert.Same(first.Data, modal.GetComponent<SubscriptionProvider>().Data);
             Assert.NotNull(first.Data.TryGetOne<PlayerLevelComponent>());
-            Assert.True(Engine.RunUntil(() => Shown<TMP_Text>(prompter)?.text == "prompts.lobby.livemode", 100));
+            Assert.True(Engine.RunUntil(() => Shown<TMP_Text>(prompter)?.text == "In a live game, every player must play their turn quickly.", 100));
             Shown<GenericPromptBehaviour>(prompter).Event_Resolve(0);
             Assert.True(Engine.RunUntil(() => Shown<GenericPromptBehaviour>(prompter) == null, 100));
 

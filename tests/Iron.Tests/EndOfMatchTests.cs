@@ -144,6 +144,7 @@ namespace Iron.Tests
             });
             var prompt = endGamePrompt(out Transform list, out var panels);
             Set(prompt, "m_AnimWaitTime", 0.1f);
+            var winnerLine = Add<WinnerTextRenderer>("Winner", prompt.transform, r => Set(r, "winner", r.gameObject.AddComponent<TextMeshProUGUI>()));
             var animator = prompt.GetComponent<Animator>();
             var lannister = new Sprite();
             var winnerHouse = Add<WinnerHouseImageRenderer>("WinnerHouse", prompt.transform, r =>
@@ -157,8 +158,9 @@ namespace Iron.Tests
             send(match, new MatchResults { players = { winner, result(me, 7, land: 2), result(other, 5) } });
             Assert.True(Engine.RunUntil(() => animator.GetBool("ScoreEnd"), 200));
 
-            Assert.Equal(new[] { name(match, them), "matchend.place.0", "7", "4", "0", "0" }, ShownTexts(list.GetChild(0)));
-            Assert.Equal(new[] { name(match, other), "matchend.place.2", "5", "0", "0", "0" }, ShownTexts(list.GetChild(2)));
+            Assert.Equal(name(match, them) + " has won the game.", winnerLine.GetComponent<TMP_Text>().text);
+            Assert.Equal(new[] { name(match, them), "1st place", "7", "4", "0", "0" }, ShownTexts(list.GetChild(0)));
+            Assert.Equal(new[] { name(match, other), "3rd place", "5", "0", "0", "0" }, ShownTexts(list.GetChild(2)));
             bool dead(AccountID account) => panels.Single(p => p.gameObject.activeSelf && p.Data.GetOne<iron.match.components.EndGamePlayerDataComponent>().AccountID == account)
                 .GetComponent<Animator>().GetBool("Death");
             Assert.Equal((false, true, true), (dead(them), dead(me), dead(other)));
@@ -175,6 +177,7 @@ namespace Iron.Tests
         public void StatsPromptShowsARowPerPlayerRankedByScoreThenRegions()
         {
             var match = MatchTests.startCampaign();
+            LocalizationTests.load(localization.TextLocalization.Locale.French);
             var prefabs = new GameObject("Prefabs");
             prefabs.SetActive(false);
             var row = Add<SubscriptionProvider>("Row", prefabs.transform);
@@ -197,15 +200,15 @@ namespace Iron.Tests
             stats.Event_ShowPrompt();
             Engine.Step();
             Assert.True(stats.GetComponent<Animator>().GetBool("PromptOn"));
-            Assert.Equal(new[] { name(match, them), "matchend.place.0", "3", "4", "0", "0" }, ShownTexts(list.GetChild(0)));
-            Assert.Equal(new[] { name(match, me), "matchend.place.1", "3", "0", "0", "0" }, ShownTexts(list.GetChild(1)));
+            Assert.Equal(new[] { name(match, them), "1re place", "3", "4", "0", "0" }, ShownTexts(list.GetChild(0)));
+            Assert.Equal(new[] { name(match, me), "2e place", "3", "0", "0", "0" }, ShownTexts(list.GetChild(1)));
 
             // Shown again after a score changed, it shows the new score.
             set(match, me, IronAttributes.Score, (int?)5);
             Assert.True(Engine.RunUntil(() => shown.GetPlayerByAccount(me).GetAttributeValue(IronAttributes.Score, 0) == 5, 300));
             stats.Event_ShowPrompt();
             Engine.Step();
-            Assert.Equal(new[] { name(match, me), "matchend.place.0", "5", "0", "0", "0" }, ShownTexts(list.GetChild(0)));
+            Assert.Equal(new[] { name(match, me), "1re place", "5", "0", "0", "0" }, ShownTexts(list.GetChild(0)));
         }
     
         // Issue 14 job 7 / issue 15 job 3: a lost campaign's results open the campaign prompt with the scenario's own
@@ -232,7 +235,7 @@ namespace Iron.Tests
             Assert.True(Engine.RunUntil(() => animator.GetBool("PromptOn"), 100));
 
             Assert.True(animator.GetBool("Defeat"));
-            Assert.Equal("campaign03.defeat", failed.text);
+            Assert.Equal("You could not hold out. Try again!", failed.text);
             prompt.Event_ContinueToGameOver();
             Assert.True(Engine.RunUntil(() => curtain.GetBool("On"), 10));
             Assert.Equal("CampaignOn", iron.prefs.Prefs.LastMenuAnimatorState.Get().Get());

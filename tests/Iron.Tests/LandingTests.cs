@@ -77,7 +77,7 @@ namespace Iron.Tests
             Assert.Equal(2, leaderboards);
             Assert.Equal(2, login);
             Assert.Equal("https://support.example/iron", Application.OpenedURLs.Last());
-            Assert.Equal("CrossPromo.playNow", label.text);
+            Assert.Equal("Play now", label.text);
         }
 
         // Issue 21 job 6: the Enter Lobby button's success fires twice; the second scene change, asked while the

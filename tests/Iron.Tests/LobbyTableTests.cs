@@ -104,7 +104,7 @@ namespace Iron.Tests
         public void WithoutSignInTheListAsksToSignIn()
         {
             lobby(signIn: false);
-            Assert.True(Engine.RunUntil(() => shownPrompt() == "prompts.asmodee.notAuthenticated", 100));
+            Assert.True(Engine.RunUntil(() => shownPrompt() == "You are not signed in. Please sign in to play online.", 100));
         }
 
         [Fact]
@@ -171,7 +171,7 @@ namespace Iron.Tests
             Engine.Step();
             panel.GetComponentInChildren<TMP_InputField>().text = "guess";
             panel.Event_ConfirmPassword();
-            Assert.True(Engine.RunUntil(() => shownPrompt() == "match.prompt.wrongPassword", 100));
+            Assert.True(Engine.RunUntil(() => shownPrompt() == "The password is wrong.", 100));
             Shown<GenericPromptBehaviour>(prompter).Event_Resolve(0);
             panel.GetComponentInChildren<TMP_InputField>().text = "secret";
             panel.Event_ConfirmPassword();
@@ -179,7 +179,7 @@ namespace Iron.Tests
 
             Set(UnityEngine.Object.FindObjectOfType<OnlineHouseSelection>(), "selectedHouse", FamilyHouses.Stark);
             row("Houses").GetComponentInChildren<LobbyJoinGameButton>().Event_JoinGame();
-            Assert.True(Engine.RunUntil(() => shownPrompt() == "lobby.houseTaken", 400));
+            Assert.True(Engine.RunUntil(() => shownPrompt() == "That house has already been taken.", 400));
             Assert.False(seated(server, crows.GameId, me));
             Assert.False(seated(server, houses.GameId, me));
         }
@@ -206,7 +206,7 @@ namespace Iron.Tests
             GameDetails open = server.CreateGame(bob, table("Open"), "");
             Assert.True(Engine.RunUntil(() => row("Open") != null, 400));
             row("Open").GetComponentInChildren<LobbyJoinGameButton>().Event_JoinGame();
-            Assert.True(Engine.RunUntil(() => shownPrompt() == "prompts.illegal.tooManyGames", 100));
+            Assert.True(Engine.RunUntil(() => shownPrompt() == "You are already in too many games.", 100));
             Assert.False(seated(server, open.GameId, me));
         }
 
@@ -226,7 +226,7 @@ namespace Iron.Tests
             row("Waiting").GetComponentInChildren<LobbyLeaveGameButton>().Event_LeaveLobbyGame();
             Assert.False(seated(server, waiting.GameId, me));
             row("Running").GetComponentInChildren<LobbyGameForfeitButton>().Event_Forfeit();
-            Assert.True(Engine.RunUntil(() => shownPrompt() == "prompts.match.confirmForfeit", 100));
+            Assert.True(Engine.RunUntil(() => shownPrompt() == "Do you want to forfeit this game? It counts as a loss.", 100));
             Assert.Empty(server.Find(playing.GameId).Forfeiters);
             Shown<GenericPromptBehaviour>(prompter).Event_Resolve(1);
             Assert.True(Engine.RunUntil(() => row("Running") == null, 100));

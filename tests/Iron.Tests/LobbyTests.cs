@@ -108,7 +108,7 @@ namespace Iron.Tests
             Engine.RunUntil(() => false, 3);
 
             Assert.Equal("Crows", name.text);
-            Assert.Equal("generic.off", clock.text);
+            Assert.Equal("Off", clock.text);
             Assert.Equal(new[] { true, true, false, true, true, true }, new[] { lockIcon, crows, dragons, karma, ranked, tides }.Select(o => o.activeSelf));
             Assert.Equal("2/6", count.text);
 

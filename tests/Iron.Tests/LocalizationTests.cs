@@ -1,6 +1,9 @@
 using System;
 using System.Collections;
+using System.Linq;
+using System.Text.RegularExpressions;
 using AsmodeeNet.Foundation;
+using Canis.utils.localization;
 using iron.animation;
 using iron.localization;
 using iron.prefs;
@@ -107,7 +110,22 @@ namespace Iron.Tests
             Assert.Equal(TextLocalization.Locale.French, (TextLocalization.Locale)Prefs.SavedLocale.Get());
             Assert.Equal("Oui", Canis.utils.localization.L.LT("generic.yes"));
             Assert.Equal("SettingsOn", (string)Prefs.LastMenuAnimatorState.Get());
-            Assert.Equal("prompts.azertyLayout", Shown<TMP_Text>(prompter).text);
+            Assert.Equal("Voulez-vous utiliser un clavier AZERTY ?", Shown<TMP_Text>(prompter).text);
+        }
+
+        // French has a string for every English key, with the same blanks for its callers to fill.
+        [Fact]
+        public void FrenchHasEveryEnglishStringWithItsBlanks()
+        {
+            string[] keys = Resources.Load<TextAsset>("loc/en_US").text.Split('\n', StringSplitOptions.RemoveEmptyEntries).Select(line => line.Split('=')[0]).ToArray();
+            // Each string with its {0} and {1} filled by themselves, and its blanks in order.
+            string[] blanks(string key) => Regex.Matches(L.LT(key, "{0}", "{1}"), @"\{\d\}|\[\w+\]").Select(m => m.Value).Order().ToArray();
+            load(TextLocalization.Locale.English);
+            var english = keys.Select(blanks).ToArray();
+
+            load(TextLocalization.Locale.French);
+            Assert.Equal(keys, keys.Where(L.Has));
+            Assert.Equal(english, keys.Select(blanks));
         }
     }
 }

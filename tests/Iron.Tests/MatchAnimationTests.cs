@@ -172,7 +172,7 @@ namespace Iron.Tests
             Engine.Step();
 
             input.OnPointerClick(new PointerEventData(null) { rawPointerPress = figure });
-            Assert.True(Engine.RunUntil(() => Shown<TMP_Text>(prompter)?.text == "prompts.units.waitForAction", 20));
+            Assert.True(Engine.RunUntil(() => Shown<TMP_Text>(prompter)?.text == "Please wait until this action is over.", 20));
         }
 
         // The playmat scene's combat panel: its sides, cards, supports, casualties and breakdowns, the

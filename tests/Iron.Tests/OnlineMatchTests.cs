@@ -146,7 +146,31 @@ namespace Iron.Tests
 
             settingsMenu(out _).Event_QuitToMenu();
 
-            Assert.True(Engine.RunUntil(() => shown(prompter) == "prompts.pvp.livelastplayer.exit", 5));
+            Assert.True(Engine.RunUntil(() => shown(prompter) == "You are the last player in this live game. Do you want to leave it?", 5));
+        }
+
+        // Leaving a live game from the settings menu asks first, as forfeiting does, in English as booted, then in French once loaded.
+        [Fact]
+        public void LeavingALiveGameOrForfeitingAsksFirstInTheLanguageLoaded()
+        {
+            startOnline(live: true);
+            var prompter = Prompter(IronModalScope.Application);
+            var menu = settingsMenu(out _);
+            string asked(System.Action open)
+            {
+                open();
+                Assert.True(Engine.RunUntil(() => !string.IsNullOrEmpty(shown(prompter)), 10));
+                string text = shown(prompter);
+                Shown<GenericPromptBehaviour>(prompter).Event_Resolve(0);
+                Assert.True(Engine.RunUntil(() => shown(prompter) == null, 100));
+                return text;
+            }
+
+            Assert.Equal("Do you want to leave this live game? The others play on without you.", asked(menu.Event_QuitToMenu));
+            Assert.Equal("Do you want to forfeit this game? It counts as a loss.", asked(menu.Event_ForfeitGame));
+            LocalizationTests.load(localization.TextLocalization.Locale.French);
+            Assert.Equal("Voulez-vous quitter cette partie en direct ? Les autres joueront sans vous.", asked(menu.Event_QuitToMenu));
+            Assert.Equal("Voulez-vous abandonner cette partie ? Elle comptera comme une défaite.", asked(menu.Event_ForfeitGame));
         }
 
         [Fact]
@@ -156,7 +180,7 @@ namespace Iron.Tests
             var prompter = Prompter();
 
             server.Disconnect(CoreApplication.Instance.ScalableServerManager.AuthenticationWorkflow.AuthenticatedPlayer);
-            Assert.True(Engine.RunUntil(() => shown(prompter) == "prompts.pvp.networkIssue", 5));
+            Assert.True(Engine.RunUntil(() => shown(prompter) == "The connection to the server was lost.", 5));
             Shown<GenericPromptBehaviour>(prompter).Event_Resolve(0);
 
             Assert.True(Engine.RunUntil(() => SceneManager.GetActiveScene().name == SceneNames.Landing, 300));

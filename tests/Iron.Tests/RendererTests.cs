@@ -464,8 +464,8 @@ namespace Iron.Tests
 
             string[] rows(SubscriptionProvider side) => side.transform.Cast<Transform>()
                 .Select(r => r.Find("Description").GetComponent<TMP_Text>().text + "=" + r.Find("Strength").GetComponent<TMP_Text>().text).ToArray();
-            Assert.Equal(new[] { "tooltip.combat.info.UnitFootman=2", "tooltip.combat.info.MarchOrder=1" }, rows(attacker));
-            Assert.Equal(new[] { "tooltip.combat.info.UnitKnight=2", "tooltip.combat.info.Support=1" }, rows(defender));
+            Assert.Equal(new[] { "Footmen: 2=2", "March order=1" }, rows(attacker));
+            Assert.Equal(new[] { "Knights: 1=2", "Support from Riverrun=1" }, rows(defender));
         }
 
         [Fact]
@@ -588,7 +588,7 @@ namespace Iron.Tests
             game.Clocks.Add(new StatusReport.Types.PlayerClock { PlayerId = 1, Clock = new Clock { Remaining = 90500, Armed = true } });
             PlayerClock clock = draw<PlayerClock>(host, r => Set(r, "clock", r.gameObject.AddComponent<TextMeshProUGUI>()));
             Engine.RunUntil(() => false, 5);
-            Assert.Equal(L.LT("lobby.timerdisplay.minsformat", 2), clock.GetComponent<TMP_Text>().text);
+            Assert.Equal("2 min", clock.GetComponent<TMP_Text>().text);
 
             // The clock asks again when the minute shown changes, 30.5 seconds later.
             game.Clocks[0].Clock.Remaining = 0;

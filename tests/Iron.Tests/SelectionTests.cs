@@ -355,7 +355,7 @@ namespace Iron.Tests
             // The players have no hidden elements, as in every match the rules engine starts.
             match.Match.Send(new IntChoiceRequired { GameID = match.Match.GameID, Counter = 5, Kind = "BidOnTrackFiefdom", MinAmount = 0, MaxAmount = 4, Forced = true });
             Engine.RunUntil(() => bid.GetComponent<Slider>().maxValue == 4, 20);
-            Assert.Equal("bid.fiefdom", bid.GetComponent<TMP_Text>().text);
+            Assert.Equal("Bid for the Fiefdoms track.", bid.GetComponent<TMP_Text>().text);
             bid.GetComponent<Slider>().value = 3;
             bid.Event_SubmitBid();
 
@@ -372,7 +372,7 @@ namespace Iron.Tests
                 },
             } });
             Engine.RunUntil(() => revealed.text == "1", 10);
-            Assert.Equal(("1", "3", "click.continue"), (revealed.text, bid.GetComponent<TMP_Text>().text, remaining.text));
+            Assert.Equal(("1", "3", "Click to continue."), (revealed.text, bid.GetComponent<TMP_Text>().text, remaining.text));
             Input.SetKey(KeyCode.Space, true);
             Engine.Step();
             Assert.Equal("", remaining.text);

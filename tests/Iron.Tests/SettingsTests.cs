@@ -1,3 +1,4 @@
+using System.Linq;
 using AsmodeeNet.Foundation;
 using iron.audio;
 using iron.client.prompt.behaviours;
@@ -84,9 +85,11 @@ namespace Iron.Tests
         [Fact]
         public void ScreenAndQualityChoicesApplyAndARestartedGameHasThem()
         {
+            LocalizationTests.load(TextLocalization.Locale.English);
             var resolution = new GameObject("Resolution").AddComponent<IronResolutionDropdown>();
             var fullscreen = new GameObject("Fullscreen").AddComponent<IronFullscreenToggle>();
             var quality = new GameObject("Quality", typeof(TMP_Dropdown), typeof(IronQualityDropdown)).GetComponent<IronQualityDropdown>();
+            Assert.Equal(new[] { "Low", "High" }, quality.GetComponent<TMP_Dropdown>().options.Select(o => o.text));
 
             Assert.True(fullscreen.GetComponent<Toggle>().isOn);
             resolution.Event_ValueChanged(0);
@@ -102,6 +105,10 @@ namespace Iron.Tests
             Engine.Reset();
             LandingTests.Boot();
             Assert.Equal((1280, 720, false, 0), (Screen.width, Screen.height, Screen.fullScreen, QualitySettings.GetQualityLevel()));
+
+            LocalizationTests.load(TextLocalization.Locale.French);
+            var french = new GameObject("Quality", typeof(TMP_Dropdown), typeof(IronQualityDropdown));
+            Assert.Equal(new[] { "Basse", "Haute" }, french.GetComponent<TMP_Dropdown>().options.Select(o => o.text));
         }
    
         [Fact]
