@@ -586,21 +586,27 @@ namespace Iron.Tests
             PromptTests.Set(dialog, "buttonParent", dialogObject.transform);
             scene("customChoiceDialog", dialog);
 
-            match.Match.Send(new CustomChoiceRequired
-            {
-                GameID = match.Match.GameID, Counter = 4, Kind = "Test", Forced = true,
-                Choices = new List<LocalizableText> { new LocalizableText("choice.a"), new LocalizableText("choice.b") },
-            });
             var provider = solnerex.core.Finder.FindOrThrow<SelectionProvider>();
-            Engine.RunUntil(() => dialogObject.activeSelf, 20);
 
-            var buttons = dialogObject.GetComponentsInChildren<Button>().ToList();
-            Assert.Equal("choice.b", buttons[1].GetComponentInChildren<TMP_Text>().text);
-            dialog.Event_Click(buttons[1]);
+            // The dialog opens again for the match's next choice, its pooled buttons shown again.
+            foreach (var (counter, choice) in new[] { (4, "choice.b"), (5, "choice.c") })
+            {
+                match.Match.Send(new CustomChoiceRequired
+                {
+                    GameID = match.Match.GameID, Counter = counter, Kind = "Test", Forced = true,
+                    Choices = new List<LocalizableText> { new LocalizableText("choice.a"), new LocalizableText(choice) },
+                });
+                Assert.True(Engine.RunUntil(() => dialogObject.activeSelf, 20));
 
-            var answer = Assert.IsType<CustomChoice>(match.Match.Written.Last());
-            Assert.Equal(("choice.b", 4), (answer.Choice, answer.Counter));
-            Assert.Null(provider.CurrentOffer);
+                var buttons = dialogObject.GetComponentsInChildren<Button>().ToList();
+                Assert.Equal(choice, buttons[1].GetComponentInChildren<TMP_Text>().text);
+                dialog.Event_Click(buttons[1]);
+
+                var answer = Assert.IsType<CustomChoice>(match.Match.Written.Last());
+                Assert.Equal((choice, counter), (answer.Choice, answer.Counter));
+                Assert.Null(provider.CurrentOffer);
+                Assert.True(Engine.RunUntil(() => !dialogObject.activeSelf, 20));
+            }
         }
     
         [Fact]

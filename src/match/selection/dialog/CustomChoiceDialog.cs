@@ -55,8 +55,8 @@ namespace iron.match.selection.dialog
 
             for (int i = 0; i < customChoiceRequiredNode.Choices.Count; i++)
             {
-                buttons[i].GetComponentInChildren<TMP_Text>().text = customChoiceRequiredNode.Choices[i].DisplayText;
                 buttons[i].gameObject.SetActive(true);
+                buttons[i].GetComponentInChildren<TMP_Text>().text = customChoiceRequiredNode.Choices[i].DisplayText;
             }
         }
 
