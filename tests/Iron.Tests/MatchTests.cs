@@ -29,7 +29,6 @@ using IronCanis.match;
 using IronCanis.networking.messages.effect;
 using solnerex.core;
 using solnerex.core.commands;
-using solnerex.core.device;
 using solnerex.core.session;
 using solnerex.core.match;
 using solnerex.core.match.commands;
@@ -187,13 +186,13 @@ namespace Iron.Tests
             Assert.Equal(("resign", "loss"), (lastEvent("MATCH_STOP")["end_reason"], lastEvent("MATCH_STOP")["player_result"]));
         }
 
-        // A skirmish started from the program's boot (its start logged), saved on each write (the spinner shows),
-        // quit, and continued from the create-match screen.
+        // A skirmish started from the program's boot (its start logged) as the create-match screen starts it, with the
+        // signed-in account seated, saved on each write (the spinner shows), quit, and continued from that screen.
         [Fact]
         public void SavedSkirmishIsContinuedFromItsSavedSeatsAndEachSaveShowsTheSpinner()
         {
             LandingTests.Boot();
-            var me = new AccountID(DeviceUniqueIdentifier.ID.GetHashCode());
+            var me = new AccountID(AsmodeeNet.Foundation.CoreApplication.Instance.ScalableServerManager.AuthenticationWorkflow.AuthenticatedPlayer.WWWId);
             var initData = new IronMatchInitData(new GameID(12));
             initData.AddOption("Skirmish", "True");
             initData.AddIronPlayer(new IronPlayerMatchInitData("Me", me) { StartingHouse = FamilyHouses.Tyrell });
@@ -215,6 +214,7 @@ namespace Iron.Tests
 
             Assert.True(resumed.IsReconnect);
             Assert.Equal(new[] { (me, FamilyHouses.Tyrell, false), (new AccountID(9), FamilyHouses.Greyjoy, true) }, seats(resumed.MatchData.SelectionEntities));
+            Assert.Equal(FamilyHouses.Tyrell, resumed.GetLocalPlayerEntity().GetAttributeValue(IronAttributes.House, FamilyHouses.None));
         }
 
         [Fact]
