@@ -1,7 +1,6 @@
 using System;
 using System.Collections;
 using System.Collections.Generic;
-using System.IO;
 using System.Linq;
 using iron.match.online;
 using iron.match.renderers.timers;
@@ -247,31 +246,30 @@ namespace Iron.Tests
             Assert.Equal("3", power.text.text);
         }
     
+        // House cards the rules engine deals in a match from the program's boot, each shown with its art from its house's
+        // bundle, which the program ships as a blank placeholder.
         [Fact]
         public void HandOfHouseCardsShowsEachCardsArtFromItsHousesBundleFannedOut()
         {
-            string bundles = Path.Combine(Application.streamingAssetsPath, "Bundles");
-            Directory.CreateDirectory(bundles);
-            File.WriteAllBytes(Path.Combine(bundles, "b_stark_cards"), new byte[0]);
+            IronBaseMatch match = startMatch();
             new GameObject("Bundles").AddComponent<AssetBundleProvider>();
-            var logged = new List<string>();
-            Application.logMessageReceived += (message, trace, type) => logged.Add(message);
+            var errors = new List<string>();
+            Application.logMessageReceived += (message, trace, type) => { if (type == LogType.Error) errors.Add(message); };
+            EntityID[] dealt = new[] { (FamilyHouses.Stark, "eddard"), (FamilyHouses.Stark, "robb"), (FamilyHouses.Lannister, "tywin") }
+                .Select((c, i) => place(match.Match, 200 + i, match.Match.Playmat.EntityID, null, "HouseCard", unit(IronTypes.Commander),
+                    IronAttributes.House.Factory((FamilyHouses?)c.Item1), IronAttributes.Image.Factory(c.Item2))).ToArray();
+            Entities animation = match.MatchData.AnimationEntities;
+            Assert.True(Engine.RunUntil(() => dealt.All(animation.All.ContainsKey), 20));
             var hand = new GameObject("Hand");
             hand.SetActive(false);
             var fan = hand.AddComponent<FanViewRenderer>();
             Set(fan, "container", hand.transform);
-            var cards = new[] { (FamilyHouses.Stark, "eddard"), (FamilyHouses.Stark, "robb"), (FamilyHouses.Tyrell, "mace") }
-                .Select((c, i) =>
-                {
-                    EntityComponent card = add(2 + i, 1, IronTypes.Commander, c.Item1);
-                    tree.ModifyAttribute(card.EntityID, attr(IronAttributes.Image, c.Item2));
-                    return draw<HouseCardTexture2D>(card, r => r.gameObject.AddComponent<RawImage>(), hand.transform).GetComponent<RawImage>();
-                }).ToArray();
+            var cards = dealt.Select(card => draw<HouseCardTexture2D>(animation[card], r => r.gameObject.AddComponent<RawImage>(), hand.transform).GetComponent<RawImage>()).ToArray();
             hand.SetActive(true);
             Engine.Step();
 
-            Assert.Equal(new[] { "eddard", "robb", null }, cards.Select(c => c.texture?.name));
-            Assert.Contains(logged, m => m.StartsWith("Unable to load mace out of b_tyrell_cards"));
+            Assert.Equal(new[] { "eddard", "robb", "tywin" }, cards.Select(c => c.texture?.name));
+            Assert.Empty(errors);
             // The middle card stands upright at the centre, the others turn away on either side.
             Assert.Equal(Vector3.zero, cards[1].transform.localPosition);
             Assert.True(cards[0].transform.localPosition.x < 0 && cards[2].transform.localPosition.x > 0);
