@@ -88,8 +88,9 @@ namespace Iron.Tests
             Assert.Equal("", (string)Prefs.LastMenuAnimatorState.Get());
         }
    
+        // Issue 27 job 1: a restarted game has the language chosen, in its own texts and the SDK's screens.
         [Fact]
-        public void ChoosingFrenchReloadsTheStringsAndLandingSavesItAndOffersAzerty()
+        public void ChoosingFrenchReloadsTheStringsAndLandingSavesItAndOffersAzertyAndARestartedGameHasIt()
         {
             LandingTests.Boot();
             var app = CoreApplication.Instance;
@@ -111,6 +112,11 @@ namespace Iron.Tests
             Assert.Equal("Oui", Canis.utils.localization.L.LT("generic.yes"));
             Assert.Equal("SettingsOn", (string)Prefs.LastMenuAnimatorState.Get());
             Assert.Equal("Voulez-vous utiliser un clavier AZERTY ?", Shown<TMP_Text>(prompter).text);
+
+            Engine.Reset();
+            LandingTests.Boot();
+            Assert.Equal("Oui", Canis.utils.localization.L.LT("generic.yes"));
+            Assert.Equal(AsmodeeNet.Foundation.Localization.LocalizationManager.Language.French, CoreApplication.Instance.LocalizationManager.CurrentLanguage);
         }
 
         // French has a string for every English key, with the same blanks for its callers to fill.
