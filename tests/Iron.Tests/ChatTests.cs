@@ -12,6 +12,7 @@ using Canis.utils.ids;
 using com.daysofwonder;
 using com.daysofwonder.async;
 using Google.Protobuf;
+using iron.asmodee;
 using iron.camera;
 using iron.chat;
 using iron.chat.buttons;
@@ -162,6 +163,7 @@ namespace Iron.Tests
         public void LobbyChatShowsArrivingMessagesPinsTheWelcomeAndReusesItemsPastTheLimit()
         {
             LandingTests.Boot();
+            new GameObject("Lobby").AddComponent<LobbyManager>();
             var feed = mainFeed(1);
             menu<LobbyChatMenu>(feed).gameObject.SetActive(true);
             var chat = CoreApplication.Instance.ScalableServerManager.ChatWorkflow;
@@ -216,12 +218,21 @@ namespace Iron.Tests
         }
 
         // Issue 21 job 5: a line reaches only the chat of its game: the lobby's hears none of a match's, and a match's
-        // chat panel none of the lobby's.
+        // chat panel none of the lobby's. Issue 27 job 2: the lobby's lines reach only a client in the lobby, so an offline
+        // match started from the landing hears none of them.
         [Fact]
         public void LobbyAndMatchChatsStayApart()
         {
-            LandingTests.Boot();
+            MatchTests.startCampaign();
+            chatPanel();
             var server = CoreApplication.Instance.ScalableServerManager;
+            server.ChatWorkflow.Post(new ChatEntryRaw { Text = "to the lobby", PlayerName = "Host", GlobalPlayerID = 41 });
+            Assert.Empty(texts(chatFeed));
+            Engine.Reset();
+
+            LandingTests.Boot();
+            server = CoreApplication.Instance.ScalableServerManager;
+            new GameObject("Lobby").AddComponent<LobbyManager>();
             var lobbyFeed = mainFeed(5);
             menu<LobbyChatMenu>(lobbyFeed).gameObject.SetActive(true);
             server.ChatWorkflow.Post(new ChatEntryRaw { Text = "to the match", PlayerName = "Host", GlobalPlayerID = 41, GameID = 77 });

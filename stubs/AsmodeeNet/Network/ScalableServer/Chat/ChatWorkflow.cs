@@ -1,6 +1,6 @@
 // Stand-in for the publisher SDK (AsmodeeNet): the chat of the games, kept in-process; a message sent is
 // echoed back to the sender as received. A message reaches the client only while it looks at its game (the
-// lobby's, game 0, while it looks at none).
+// lobby's, game 0, while it looks at none and is in the lobby).
 using System.Collections.Generic;
 
 namespace AsmodeeNet.Network.ScalableServer.Chat
@@ -27,7 +27,8 @@ namespace AsmodeeNet.Network.ScalableServer.Chat
         {
             entry.Date = System.DateTime.Now;
             messages(entry.GameID).Add(entry);
-            if (entry.GameID == AsmodeeNet.Foundation.CoreApplication.Instance?.ScalableServerManager.ServerConnection.SwitchedToGameId)
+            var server = AsmodeeNet.Foundation.CoreApplication.Instance?.ScalableServerManager;
+            if (entry.GameID == server?.ServerConnection.SwitchedToGameId && (entry.GameID != 0 || server.Server.LobbyPlayers.Contains(server.AuthenticationWorkflow.AuthenticatedPlayer)))
             {
                 ChatReceived?.Invoke(entry);
             }
