@@ -1,5 +1,4 @@
 using System;
-using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 using System.Reflection;
@@ -35,13 +34,6 @@ namespace Iron.Tests
 
         private static RestServer server => CoreApplication.Instance.RestServer;
 
-        private static GameAchievementGetData achievement(IronAchievements id, bool secret = false) => new GameAchievementGetData
-        {
-            Id = (int)id,
-            Secret = secret,
-            Texts = new[] { new AchievementText { Lang = "en", Name = id + " name", Description = id + " text" } }
-        };
-
         private static void complete(IronAchievements id)
         {
             var command = new SendAchievementCompleteCommand(id);
@@ -56,8 +48,6 @@ namespace Iron.Tests
         public void CompletedAchievementIsAwardedAndStoredInTheStoreStats()
         {
             LandingTests.Boot();
-            server.Achievements[Game] = new List<GameAchievementGetData> { achievement(IronAchievements.CampaignComplete) };
-
             complete(IronAchievements.CampaignComplete);
 
             int user = CoreApplication.Instance.OAuthGate.UserDetails.UserId;
@@ -66,10 +56,12 @@ namespace Iron.Tests
             Assert.Equal(1, unlockEvents());
         }
 
+        // The publisher has taken Heartbroken down (or left it in draft).
         [Fact]
         public void AwardUnknownToThePublisherIsStillStoredInTheStoreStats()
         {
             LandingTests.Boot();
+            server.Achievements[Game].RemoveAll(a => a.Id == (int)IronAchievements.Heartbroken);
             complete(IronAchievements.Heartbroken);
 
             Assert.Empty(server.Awards);
@@ -88,16 +80,10 @@ namespace Iron.Tests
         }
 
         /// <summary>
-        /// The dialog as its scene holds it: the local achievement list, the grid and the row prefab.
+        /// The dialog as its scene holds it: the shipped achievement list, the grid and the row prefab.
         /// </summary>
         private static Transform showDialog()
         {
-            var data = new AchievementData();
-            set(data, "achievements", new List<AchievementDataEntry>
-            {
-                new AchievementDataEntry { ID = (int)IronAchievements.CampaignComplete, NameKey = "achievement.campaign.name", DescriptionKey = "achievement.campaign.description" },
-                new AchievementDataEntry { ID = (int)IronAchievements.GroupTherapy, NameKey = "achievement.therapy.name", DescriptionKey = "achievement.therapy.description", Hidden = true }
-            });
             var prefab = new GameObject("AchievementRow");
             prefab.SetActive(false);
             var row = prefab.AddComponent<SubscriptionProvider>();
@@ -111,7 +97,7 @@ namespace Iron.Tests
             dialogObject.SetActive(false);
             var dialog = dialogObject.AddComponent<IronAchievementsDialog>();
             var grid = child(dialogObject.transform, "Grid").transform;
-            set(dialog, "achievementData", data);
+            set(dialog, "achievementData", Resources.Load<AchievementData>("AchievementData"));
             set(dialog, "gridRoot", grid);
             set(dialog, "achievementPrefab", row);
             dialogObject.SetActive(true);
@@ -126,14 +112,14 @@ namespace Iron.Tests
         public void DialogShowsTheServersAchievementsUnlockedWhereAwarded()
         {
             LandingTests.Boot();
-            server.Achievements[Game] = new List<GameAchievementGetData> { achievement(IronAchievements.CampaignComplete), achievement(IronAchievements.GroupTherapy, true) };
-            server.Awards[CoreApplication.Instance.OAuthGate.UserDetails.UserId] = new List<int> { (int)IronAchievements.CampaignComplete };
+            complete(IronAchievements.CampaignComplete);
 
             Transform grid = showDialog();
 
-            Assert.Equal(2, grid.childCount);
-            Assert.Equal(("CampaignComplete name", "CampaignComplete text", false), shown(grid.GetChild(0)));
-            Assert.Equal(("GroupTherapy name", "This achievement is hidden.", true), shown(grid.GetChild(1)));
+            Assert.Equal(3, grid.childCount);
+            Assert.Equal(("Campaign Complete", "Win every scenario of the campaign.", false), shown(grid.GetChild(0)));
+            Assert.Equal(("Group Therapy", "End a game allied to two players at once.", true), shown(grid.GetChild(1)));
+            Assert.Equal(("Heartbroken", "Break an alliance and win the game.", true), shown(grid.GetChild(2)));
             Assert.Equal(Color.white, grid.GetChild(0).Find("Icon").GetComponent<Image>().color);
         }
 
@@ -145,9 +131,9 @@ namespace Iron.Tests
 
             Transform grid = showDialog();
 
-            Assert.Equal(2, grid.childCount);
-            Assert.Equal(("achievement.campaign.name", "achievement.campaign.description", true), shown(grid.GetChild(0)));
-            Assert.Equal(("achievement.therapy.name", "This achievement is hidden.", true), shown(grid.GetChild(1)));
+            Assert.Equal(3, grid.childCount);
+            Assert.Equal(("Campaign Complete", "Win every scenario of the campaign.", true), shown(grid.GetChild(0)));
+            Assert.Equal(("Heartbroken", "Break an alliance and win the game.", true), shown(grid.GetChild(2)));
         }
     }
 }

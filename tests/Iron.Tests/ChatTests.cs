@@ -550,7 +550,6 @@ namespace Iron.Tests
 
             match.Match.Send(new AttributeModified { EntityID = playmat.EntityID, Attribute = IronAttributes.GameOver.Factory((bool?)true) });
             var therapy = (int)IronCanis.achievements.IronAchievements.GroupTherapy;
-            CoreApplication.Instance.RestServer.Achievements["YOUR_GAME_ID"] = new List<AsmodeeNet.Network.RestApi.GameAchievementGetData> { new AsmodeeNet.Network.RestApi.GameAchievementGetData { Id = therapy } };
             var awards = CoreApplication.Instance.RestServer.Awards;
             Assert.True(Engine.RunUntil(() => awards.ContainsKey(user.UserId), 100));
             Assert.Equal(new[] { therapy }, awards[user.UserId]);

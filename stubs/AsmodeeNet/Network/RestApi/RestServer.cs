@@ -10,9 +10,32 @@ namespace AsmodeeNet.Network.RestApi
         private readonly Dictionary<string, User> accounts = new Dictionary<string, User>();
 
         /// <summary>
-        /// Each game's achievements, as its publisher set them up.
+        /// Each game's achievements, as its publisher set them up: this game's from the start.
         /// </summary>
-        public readonly Dictionary<string, List<GameAchievementGetData>> Achievements = new Dictionary<string, List<GameAchievementGetData>>();
+        public readonly Dictionary<string, List<GameAchievementGetData>> Achievements = new Dictionary<string, List<GameAchievementGetData>>
+        {
+            [IronGame] = new List<GameAchievementGetData>
+            {
+                IronAchievement(1, "Campaign Complete", "Win every scenario of the campaign.", "Campagne terminée", "Gagnez chaque scénario de la campagne."),
+                IronAchievement(2, "Group Therapy", "End a game allied to two players at once.", "Thérapie de groupe", "Finissez une partie allié à deux joueurs à la fois."),
+                IronAchievement(3, "Heartbroken", "Break an alliance and win the game.", "Cœur brisé", "Rompez une alliance et gagnez la partie.")
+            }
+        };
+
+        /// <summary>
+        /// The id this game is set up under on the publisher's side, the one its client asks with.
+        /// </summary>
+        private const string IronGame = "YOUR_GAME_ID";
+
+        private static GameAchievementGetData IronAchievement(int id, string name, string description, string frenchName, string frenchDescription) => new GameAchievementGetData
+        {
+            Id = id,
+            Texts = new[]
+            {
+                new AchievementText { Lang = "en", Name = name, Description = description },
+                new AchievementText { Lang = "fr", Name = frenchName, Description = frenchDescription }
+            }
+        };
 
         /// <summary>
         /// The award ids granted to each user.
