@@ -2,17 +2,18 @@
 using System;
 using System.IO;
 using System.Linq;
+using System.Reflection;
 using AsmodeeNet.Foundation;
 using iron;
 using iron.asmodee;
 using iron.asmodee.analytics;
 using iron.iap;
-using iron.match.ui;
 using iron.scenes;
 using solnerex.core.account;
 using solnerex.core.social;
 using solnerex.iap.store;
 using UnityEngine;
+using UnityEngine.Events;
 using UnityEngine.SceneManagement;
 
 namespace host
@@ -55,13 +56,18 @@ namespace host
             core.AddComponent<LobbyAnalyticsManager>();
             core.AddComponent<TableAnalyticsManager>();
             core.AddComponent<TutorialAnalyticsManager>();
-            core.AddComponent<PlayerHudController>();
+            core.AddComponent<HubContentManager>();
 
             var store = new GameObject("Store");
             UnityEngine.Object.DontDestroyOnLoad(store);
             store.AddComponent<DirusProductProvider>();
             store.AddComponent<IronIAPStoreFactory>();
-            store.AddComponent<IronIAPStoreBehaviour>();
+            var storeBehaviour = store.AddComponent<IronIAPStoreBehaviour>();
+            var spinner = store.AddComponent<IAPPurchaseSpinner>();
+            // The store's serialized purchase events show and hide the spinner, as the scene wires them.
+            UnityEvent purchaseEvent(string field) => (UnityEvent)typeof(IAPStoreBehaviour).GetField(field, BindingFlags.Instance | BindingFlags.NonPublic).GetValue(storeBehaviour);
+            purchaseEvent("purchaseStarted").AddListener(spinner.Event_Show);
+            purchaseEvent("purchaseEnded").AddListener(spinner.Event_Hide);
 
             var boot = new GameObject("GameInit");
             UnityEngine.Object.DontDestroyOnLoad(boot);

@@ -26,6 +26,8 @@ namespace Iron.Tests
         internal static void Boot(Action beforeSignIn = null)
         {
             host.Program.CreateBootScene();
+            // The playmat scene holds the HUD.
+            CoreApplication.Instance.SceneTransitionManager.SceneDidLoad += scene => { if (scene.name == SceneNames.Playmat) MatchTests.hud(); };
             beforeSignIn?.Invoke();
             Assert.True(Engine.RunUntil(() => SceneManager.GetActiveScene().name == "Landing" && Galaxy.Api.GalaxyInstance.User().SignedIn()));
         }
@@ -133,11 +135,6 @@ namespace Iron.Tests
         {
             Boot();
             var hub = CoreApplication.Instance.CommunityHub;
-            var manager = new GameObject("Hub").AddComponent<HubContentManager>();
-            UnityEngine.Object.DontDestroyOnLoad(manager.gameObject);
-            Engine.Step();
-            CoreApplication.Instance.SceneTransitionManager.DisplayScene(SceneNames.Landing, AsmodeeNet.Foundation.SceneTransitionManager.TransitionType.Fading, 0f, true);
-            Assert.True(Engine.RunUntil(() => hub.CommunityHubContents.OfType<LoginBannerContent>().Any(), 100));
             int loggedOut = 0;
             Add<UserLogoutListener>("Logout", null, l => Set(l, "onLoggedOut", counted(() => loggedOut++)));
 

@@ -69,6 +69,13 @@ namespace Iron.Tests
             return Finder.FindOrThrow<IronBaseMatch>();
         }
 
+        // The playmat scene's HUD, with a HUD animator and a player-panel animator.
+        internal static PlayerHudController hud() => LandingTests.Add<PlayerHudController>("PlayerHud", null, h =>
+        {
+            PromptTests.Set(h, "hudAnimators", new List<Animator> { h.gameObject.AddComponent<Animator>() });
+            PromptTests.Set(h, "playerAnimators", new List<Animator> { new GameObject("PlayerPanel").AddComponent<Animator>() });
+        });
+
         // The playmat scene's curtain and its animator.
         internal static Animator curtain()
         {
@@ -121,6 +128,18 @@ namespace Iron.Tests
                 Assert.Equal(new[] { (local, FamilyHouses.Stark, false), (new AccountID(8), FamilyHouses.Lannister, true) }, seats(tree));
             }
             Assert.NotSame(match.MatchData.AnimationEntities.Playmat, match.MatchData.SelectionEntities.Playmat);
+        }
+
+        [Fact]
+        public void PlaymatHudStartsHiddenInANewMatchAndTheHudEffectRevealsIt()
+        {
+            var match = startCampaign();
+            var hudAnimator = Finder.FindOrThrow<PlayerHudController>().GetComponent<Animator>();
+            Assert.False(hudAnimator.GetBool("RevealUI"));
+
+            match.Match.Send(new EffectPlayed { EffectMessage = new SetHudVisibilityEffect() });
+
+            Assert.True(Engine.RunUntil(() => hudAnimator.GetBool("RevealUI"), 20));
         }
 
         [Fact]
@@ -257,9 +276,7 @@ namespace Iron.Tests
         [InlineData(true)]
         public void ASequenceOfEffectsRunsAsItsCommandsOnceItEnds(bool flavorMuted)
         {
-            var hud = new GameObject("PlayerHud").AddComponent<PlayerHudController>();
-            var hudAnimator = hud.gameObject.AddComponent<Animator>();
-            PromptTests.Set(hud, "hudAnimators", new List<Animator> { hudAnimator });
+            var hudAnimator = hud().GetComponent<Animator>();
             // A pref the game knows, keyed by the log flavor.
             BoolPrefDefinition.SystemPref("HudTips").Set(flavorMuted);
             var flavor = new MutableAttribute<string>(IronAttributes.GameLogFlavor) { Value = "HudTips" };

@@ -8,7 +8,9 @@ using iron.match.offline;
 using iron.match.selection;
 using iron.match.selection.dialog;
 using iron.match.selection.hinting;
+using iron.match.ui;
 using IronCanis.match;
+using solnerex.core;
 using solnerex.core.match;
 using Networking.selection.messages;
 using Networking.selection.messages.outgoing;
@@ -34,6 +36,7 @@ namespace Iron.Tests
             selection.AddComponent<SelectionProvider>();
             selection.AddComponent<IronSelectionFilter>();
             selection.AddComponent<GestureHintManager>();
+            MatchTests.hud();
             var match = new GameObject("Match").AddComponent<IronOfflineMatch>();
             var initData = new IronMatchInitData(new GameID(5));
             initData.ironPlayers.AddRange(seats);
@@ -399,6 +402,8 @@ namespace Iron.Tests
 
             match.Match.Send(new IntChoiceRequired { GameID = match.Match.GameID, Counter = 7, Kind = "BidOnTrackWildling", MinAmount = 0, MaxAmount = 5, Forced = true });
             Engine.RunUntil(() => bid.GetComponent<Slider>().maxValue == 5, 20);
+            // The bid raises the chat on the playmat's player panels.
+            Assert.True(MatchAnimationTests.field<List<Animator>>(Finder.FindOrThrow<PlayerHudController>(), "playerAnimators")[0].GetBool("WildlingBid"));
             bid.GetComponent<Slider>().value = 2;
             bid.Event_SubmitBid();
 

@@ -11,7 +11,6 @@ using solnerex.core.ui.prompt.prompts;
 using solnerex.core;
 using solnerex.iap.store;
 using UnityEngine;
-using UnityEngine.Events;
 using UnityEngine.UI;
 using Xunit;
 using static Iron.Tests.LandingTests;
@@ -127,17 +126,9 @@ namespace Iron.Tests
         public void BuyingAnExpansionIsRefusedAndShowsThePurchaseError()
         {
             boot();
-            var store = Finder.FindOrThrow<IronIAPStoreBehaviour>();
             SubscriptionProvider affc = createProductPanels();
             var renderer = Add<IAPProductRenderer>("Buy", affc.transform);
             var link = Add<IronIAPProductLink>("Link", affc.transform, l => Set(l, "productRenderer", renderer));
-            var spinner = new GameObject("Spinner").AddComponent<IAPPurchaseSpinner>();
-            var started = new UnityEvent();
-            var ended = new UnityEvent();
-            started.AddListener(spinner.Event_Show);
-            ended.AddListener(spinner.Event_Hide);
-            Set(store, "purchaseStarted", started);
-            Set(store, "purchaseEnded", ended);
             Engine.RunUntil(() => false, 10);
 
             link.Event_PurchaseProduct();
