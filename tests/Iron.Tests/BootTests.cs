@@ -44,9 +44,9 @@ namespace Iron.Tests
             Assert.True(System.Threading.SpinWait.SpinUntil(() => FirebaseAnalytics.AnalyticsCollectionEnabled, 5000));
             Assert.True(UnityEngine.Object.FindObjectOfType<UnitySocialProvider>().Initialized);
             Assert.NotNull(CoreApplication.Instance.ScalableServerManager.AuthenticationWorkflow.AuthenticatedPlayer);
-            // No French strings ship, so the English ones are loaded in their place.
+            // The device's language is saved and its strings loaded.
             Assert.Equal(TextLocalization.Locale.fr_FR, Prefs.SavedLocale.Get());
-            Assert.Equal("OK", L.LT("generic.ok"));
+            Assert.Equal("Oui", L.LT("generic.yes"));
             Assert.Equal("missing.key", L.LT("missing.key"));
 
             // A later boot keeps the saved locale, whatever the device's language.
