@@ -241,5 +241,30 @@ namespace Iron.Tests
             Assert.Equal("CampaignOn", iron.prefs.Prefs.LastMenuAnimatorState.Get().Get());
             Assert.Equal(0, iron.prefs.Prefs.LannisterCampaignProgress.Get().Get());
         }
+
+        // Winning the campaign's last scenario, every other one won before, saves its progress and completes the
+        // campaign: the publisher's server awards the achievement.
+        [Fact]
+        public void WinningTheLastCampaignScenarioIsAwardedCampaignComplete()
+        {
+            var match = MatchTests.startCampaign(data =>
+            {
+                data.scenarioID = "Campaign10";
+                data.AddOption("isCampaign", "True");
+                data.CastlesToWin = 0;
+            });
+            iron.prefs.Prefs.LannisterCampaignProgress.Get().Set(3);
+            iron.prefs.Prefs.TyrellCampaignProgress.Get().Set(2);
+            iron.prefs.Prefs.BaratheonCampaignProgress.Get().Set(3);
+            iron.prefs.Prefs.GreyjoyCampaignProgress.Get().Set(1);
+            Add<TutorialCampaignEndGamePrompt>("CampaignEnd", null, p => Set(p, "animator", p.gameObject.AddComponent<Animator>()));
+
+            send(match, new MatchResults { players = { result(me, 7, won: true), result(them, 3) } });
+
+            int user = CoreApplication.Instance.OAuthGate.UserDetails.UserId;
+            Assert.True(Engine.RunUntil(() => CoreApplication.Instance.RestServer.Awards.TryGetValue(user, out var awards)
+                && awards.Contains((int)IronCanis.achievements.IronAchievements.CampaignComplete), 100));
+            Assert.Equal(2, iron.prefs.Prefs.GreyjoyCampaignProgress.Get().Get());
+        }
     }
 }
