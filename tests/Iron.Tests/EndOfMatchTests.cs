@@ -52,6 +52,14 @@ namespace Iron.Tests
         private static void send(IronBaseMatch match, object effect) =>
             match.Match.Send(new EffectPlayed { GameID = match.Match.GameID, EffectMessage = effect });
 
+        // A campaign scenario; its castles to win are not the standard count, so it ends without the victory sweep.
+        private static IronBaseMatch campaign(string scenario) => MatchTests.startCampaign(data =>
+        {
+            data.scenarioID = scenario;
+            data.AddOption("isCampaign", "True");
+            data.CastlesToWin = 0;
+        });
+
         // The end-game prompt as the playmat scene holds it: four player panels, the list and its row prefab.
         private static EndGamePrompt endGamePrompt(out Transform list, out List<SubscriptionProvider> panels)
         {
@@ -216,12 +224,7 @@ namespace Iron.Tests
         [Fact]
         public void LostCampaignOpensTheCampaignPromptWithItsDefeatTextAndContinuesToTheCampaignMenu()
         {
-            var match = MatchTests.startCampaign(data =>
-            {
-                data.scenarioID = "Campaign03";
-                data.AddOption("isCampaign", "True");
-                data.CastlesToWin = 0;
-            });
+            var match = campaign("Campaign03");
             var curtain = MatchTests.curtain();
             var failed = new GameObject("Failed").AddComponent<TextMeshProUGUI>();
             var prompt = Add<TutorialCampaignEndGamePrompt>("CampaignEnd", null, p =>
@@ -247,12 +250,7 @@ namespace Iron.Tests
         [Fact]
         public void WinningTheLastCampaignScenarioIsAwardedCampaignComplete()
         {
-            var match = MatchTests.startCampaign(data =>
-            {
-                data.scenarioID = "Campaign10";
-                data.AddOption("isCampaign", "True");
-                data.CastlesToWin = 0;
-            });
+            var match = campaign("Campaign10");
             iron.prefs.Prefs.LannisterCampaignProgress.Get().Set(3);
             iron.prefs.Prefs.TyrellCampaignProgress.Get().Set(2);
             iron.prefs.Prefs.BaratheonCampaignProgress.Get().Set(3);
