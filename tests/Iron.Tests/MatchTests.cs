@@ -234,6 +234,8 @@ namespace Iron.Tests
             Assert.True(resumed.IsReconnect);
             Assert.Equal(new[] { (me, FamilyHouses.Tyrell, false), (new AccountID(9), FamilyHouses.Greyjoy, true) }, seats(resumed.MatchData.SelectionEntities));
             Assert.Equal(FamilyHouses.Tyrell, resumed.GetLocalPlayerEntity().GetAttributeValue(IronAttributes.House, FamilyHouses.None));
+            // A continued game starts with the playmat's HUD shown.
+            Assert.True(Finder.FindOrThrow<PlayerHudController>().GetComponent<Animator>().GetBool("RevealUI"));
         }
 
         [Fact]
