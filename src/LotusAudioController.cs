@@ -16,6 +16,7 @@ public class LotusAudioController : DataProvider
   private float duckMultiplier = 1f;
   private float? cachedDuck = null;
   private ulong cached = 0;
+  private int duckGeneration = 0;
 
   private void Start()
   {
@@ -43,17 +44,23 @@ public class LotusAudioController : DataProvider
 
   public Coroutine Unduck(float duration)
   {
+    duckGeneration++;
     return StartCoroutine(duck(duckMultiplier, 1.0f, duration));
   }
 
   private IEnumerator duck(float start, float end, float duration)
   {
     bool ducking = end < start;
+    int generation = duckGeneration;
     if (duration > 0.0f && start != end)
     {
       float startTime = Time.time;
       while (Time.time < startTime + duration)
       {
+        if (generation != duckGeneration)
+        {
+          yield break;
+        }
         float val = Mathf.Lerp(start, end, (Time.time - startTime) / duration);
         // The multiplier only moves further in the direction of travel. A duck to 0.2 always
         // starts at 1.0, so if another duck already holds 0.5, the values above 0.5 are skipped.
@@ -65,8 +72,11 @@ public class LotusAudioController : DataProvider
         yield return null;
       }
     }
-    // Always lands on the target, including for zero duration or when start equals end.
-    duckMultiplier = end;
+    // Lands on the target unless a later unduck took over, including for zero duration or when start equals end.
+    if (generation == duckGeneration)
+    {
+      duckMultiplier = end;
+    }
   }
 
   private void dirtyUpdate()
