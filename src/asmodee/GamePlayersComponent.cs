@@ -22,7 +22,7 @@ namespace iron.asmodee
 		public List<Player> Players { get; }
 		public List<IronAIPlayer> AIPlayers { get; private set; }
 		public List<IronHumanPlayer> HumanPlayers { get; private set; }
-		public bool IsLocalPlayersTurn => IsPlayerIDsTurn(localPlayerId);
+		public bool IsLocalPlayersTurn => localPlayerId != -1 && IsPlayerIDsTurn(localPlayerId);
 		/// <summary>
 		/// In pregame several players choose at once: a player's turn lasts while their data is
 		/// required but not yet updated. Otherwise only activePlayer has the turn.
@@ -146,8 +146,7 @@ namespace iron.asmodee
 				markDirty();
 			}
 
-			// -1 means the local user has no seat, so IsLocalPlayersTurn is false unless -1 is the
-			// active player.
+			// -1 means the local user has no seat, so IsLocalPlayersTurn is false.
 			localPlayerId = players.Find(player => player.WWWId == localPlayerWWWId)?.Id ?? -1;
 			
 			Players.Clear();
