@@ -169,9 +169,9 @@ namespace iron.asmodee
                         {
                             gameComposition = new DataComposition();
                             inProgressCompositions.Add(report.GameId, gameComposition);
-                            // The third argument marks the game as running (not paused) at the
+                            // The third argument marks the game as running (playing) at the
                             // moment it is first seen.
-                            gameComposition.Add(new GameDetailsComponent(report.GameId, report.Configuration, report.Status != GameStatus.StatusPaused));
+                            gameComposition.Add(new GameDetailsComponent(report.GameId, report.Configuration, report.Status == GameStatus.StatusPlaying));
                             gameComposition.Add(new GamePlayersComponent(report, report.Players.ToList(),
                                 report.ActivePlayer));
                         }
@@ -189,7 +189,7 @@ namespace iron.asmodee
                             }
                             
                             gameComposition.GetOne<GameDetailsComponent>()
-                                .UpdateWith(report.GameId, report.Configuration, (report.Status != GameStatus.StatusPaused));
+                                .UpdateWith(report.GameId, report.Configuration, (report.Status == GameStatus.StatusPlaying));
                             gameComposition.GetOne<GamePlayersComponent>().UpdateWith(report, report.Players.ToList());
                         }
                     }
@@ -392,7 +392,7 @@ namespace iron.asmodee
         }
 
         /// <summary>
-        /// If the game is no longer in the list, the prompt stays open and no join is sent.
+        /// If the game is no longer in the list, the prompt is closed, an error is shown and no join is sent.
         /// </summary>
         private void onGameListReceived(IList<GameDetails> gameDetails)
         {
@@ -427,6 +427,12 @@ namespace iron.asmodee
                 joiningGamePrompt.Resolve(-1);
                 joiningGamePrompt = null;
                 CoreApplication.Instance.ScalableServerManager.LobbyWorkflow.JoinGame(joinGameCallback, joinGameData.GameId, joinGameData.Password, joinGameData.UserData);
+            }
+            else
+            {
+                joiningGamePrompt.Resolve(-1);
+                joiningGamePrompt = null;
+                displayErrorMessage("match.prompt.unknownGame");
             }
         }
 
