@@ -34,7 +34,12 @@ namespace iron.attributes
     {
       // With oneBased, value 1 picks the first sprite; values out of range pick the first or last
       // one.
-      int newValue = Mathf.Clamp(attribute.Value.Value - (oneBased ? 1 : 0), 0 , valueSprites.Length - 1);
+      int? currentValue = attribute.Value;
+      if (!currentValue.HasValue)
+      {
+        return;
+      }
+      int newValue = Mathf.Clamp(currentValue.Value - (oneBased ? 1 : 0), 0 , valueSprites.Length - 1);
       valueImage.sprite = valueSprites[newValue];
     }
 
