@@ -68,7 +68,7 @@ namespace iron.attributes
 					// Values parsing as an integer above 1 use the plural key at the same index;
 					// with value 3 the plural text is used, with 1 the singular one.
 					if (int.TryParse(this.attributes[j].Value.ToString(), out var result) && result > 1 && pluralLocKeys != null &&
-					    pluralLocKeys.Length > 0)
+					    j < pluralLocKeys.Length)
 					{
 						sb.Append(this.attributes[j].Value != null ? (object) L.LT(pluralLocKeys[j], this.attributes[j].Value) : null);
 					}
