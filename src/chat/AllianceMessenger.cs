@@ -355,20 +355,24 @@ namespace iron.chat
 
         /// <summary>
         /// Sends two messages: one owned by the sender as a "sent" notice, one owned by the
-        /// receiver as the request to answer. Each gets its own random ID because no id is passed.
+        /// receiver as the request to answer. Both share one random ID so the response resolves each side.
         /// </summary>
         public static void SendAllianceRequest(AccountID receiver)
         {
+            int requestId = new GameLogMessage().WithRandomID().GetID();
             sendPrivateRequestMessage(
                 /* owner    */ localPlayerId,
                 /* flavor   */ "AllianceRequestSent",
                 /* logtext  */ "gamelogmessage.sentAllianceRequest",
-                /* receiver */ receiver
+                /* receiver */ receiver,
+                /* id       */ requestId
             );
             sendPrivateRequestMessage(
                 /* owner    */ receiver,
                 /* flavor   */ "RequestAlliance",
-                /* logtext  */ "gamelogmessage.allianceRequest"
+                /* logtext  */ "gamelogmessage.allianceRequest",
+                /* requester*/ null,
+                /* id       */ requestId
             );
         }
 
@@ -409,18 +413,20 @@ namespace iron.chat
         /// </summary>
         public static void SendSupportRequest(AccountID receiver, EntityID regionId)
         {
+            int requestId = new GameLogMessage().WithRandomID().GetID();
             sendPrivateRequestMessage(
                 /* owner    */ localPlayerId,
                 /* flavor   */ "SupportRequestSent",
                 /* logtext  */ "gamelogmessage.sentSupportRequest",
-                /* receiver */ receiver
+                /* receiver */ receiver,
+                /* id       */ requestId
             );
             sendPrivateRequestMessage(
                 /* owner    */ receiver,
                 /* flavor   */ "RequestSupport",
                 /* logtext  */ "gamelogmessage.supportRequest",
                 /* requester*/ null,
-                /* id       */ 0,
+                /* id       */ requestId,
                 /* regionId */ regionId
             );
         }
