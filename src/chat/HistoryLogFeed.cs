@@ -77,9 +77,9 @@ namespace iron.chat
                 // icon even if they appear.
                 if (CollectionUtil.IsEmpty(houseIndexes)) break;
 
-                // With several occurrences the i-th one is used, pairing the i-th house with its
+                // With several occurrences the i-th one is used when present, pairing the i-th house with its
                 // i-th mention; this assumes the text names the houses in list order.
-                var houseIndex = houseIndexes.Count > 1 ? houseIndexes[i] : houseIndexes[0];
+                var houseIndex = houseIndexes.Count > 1 && i < houseIndexes.Count ? houseIndexes[i] : houseIndexes[0];
 
                 var spriteTag = getSpriteTagFromHouse(house);
                 // Each insert shifts later characters right, so indexes found before an earlier
