@@ -106,14 +106,15 @@ namespace iron.client.prompt
             if(!IsPrompting)
                 onNewPromptingStarted.Invoke();
                     
-            // Added before the prefab lookup. If the lookup fails, the prompt stays in the list
-            // and CurrentPrompt keeps pointing at it.
+            // Added before the prefab lookup. If the lookup fails, the prompt is taken out of the
+            // list again.
             currentPrompts.Add(prompt);
 
             GameObject promptInstance = getPromptInstance(prompt);
             if(promptInstance == null)
             {
                 Debug.LogErrorFormat("Prefab lookup failed for prompt {0}", prompt);
+                currentPrompts.Remove(prompt);
                 yield break;
             }
             
