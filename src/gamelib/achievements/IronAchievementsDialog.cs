@@ -106,6 +106,7 @@ namespace gamelib.achievements
 
             if(achievements.Elements.Length > 0)
             {
+                int rendererIndex = 0;
                 for(int i = 0; i < achievements.Elements.Length; i++)
                 {
                     var achievement = achievements.Elements[i];
@@ -136,17 +137,17 @@ namespace gamelib.achievements
                     {
                         var localizedNameObject = achievement.Texts.Single(a => a.Lang == localeString);
 
-                        // Renderer index follows the service index i, so a skipped achievement
-                        // leaves its slot unchanged and later ones still go to their own
-                        // positions.
-                        if(i < achievementRenderers.Count)
+                        // Renderer index counts only displayed achievements, so a skipped
+                        // achievement takes no slot and later ones fill the slots in order.
+                        if(rendererIndex < achievementRenderers.Count)
                         {
-                            achievementRenderers[i].Data = new DataComposition(new IronAchievementData(localizedNameObject.Name, localizedNameObject.Description, entry.Image, owned, achievement.Secret));
+                            achievementRenderers[rendererIndex].Data = new DataComposition(new IronAchievementData(localizedNameObject.Name, localizedNameObject.Description, entry.Image, owned, achievement.Secret));
                         }
                         else
                         {
                             CreateAchievementRenderer(localizedNameObject.Name, localizedNameObject.Description, entry.Image, owned, achievement.Secret);
                         }
+                        rendererIndex++;
                     }
                     catch (ArgumentNullException e)
                     {
