@@ -56,6 +56,9 @@ namespace UnityEngine
         }
 
         public AnimatorStateInfo GetCurrentAnimatorStateInfo(int layerIndex) => new AnimatorStateInfo();
+
+        // No animation runs, so no layer is ever between two states.
+        public bool IsInTransition(int layerIndex) => false;
     }
 
     public struct AnimatorStateInfo

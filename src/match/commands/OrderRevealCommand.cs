@@ -52,9 +52,11 @@ namespace iron.match.commands {
 
 			// reset our cam to the ground
 			cartAnimator.SetTrigger(PanDownImmediate);
+			// Lets the animator consume the trigger before the state is read.
+			yield return null;
 			// The wait lasts until the first animator layer has finished a full cycle, which makes
 			// sure the cart sits on the ground before any camera is switched.
-			while (cartAnimator.GetCurrentAnimatorStateInfo(0).normalizedTime < 1f) {
+			while (cartAnimator.IsInTransition(0) || cartAnimator.GetCurrentAnimatorStateInfo(0).normalizedTime < 1f) {
 				yield return null;
 			}
 

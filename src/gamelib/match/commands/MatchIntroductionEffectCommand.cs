@@ -72,9 +72,11 @@ namespace gamelib.match.commands
 			Cinemachine.CinemachineVirtualCamera vCam = cameraController.PanVCam;
 			vCam.gameObject.SetActive(true);
 			cartAnimator.SetTrigger("PanDown");
+			// Lets the animator consume the trigger before the state is read.
+			yield return null;
 			// Waits until the pan-down state on layer 0 reaches its normalized end; normalizedTime
 			// alone means the pan must not loop.
-			while (cartAnimator.GetCurrentAnimatorStateInfo(0).normalizedTime < 1f)
+			while (cartAnimator.IsInTransition(0) || cartAnimator.GetCurrentAnimatorStateInfo(0).normalizedTime < 1f)
 			{
 				yield return null;
 			}
