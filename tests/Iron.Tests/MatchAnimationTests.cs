@@ -148,6 +148,12 @@ namespace Iron.Tests
             Engine.Step();
             Assert.True(figure == null);
             Assert.Null(areas.GetUnitTransform(tree[footman]));
+
+            // A kill sequence without a move still runs the server's commands.
+            engine.Send(new SequenceStarted { SequenceID = new SequenceID(10), Name = "KillUnit" });
+            engine.Send(new AttributeModified { EntityID = castleBlack, Attribute = IronAttributes.Power.Factory((int?)3) });
+            engine.Send(new SequenceEnded { SequenceID = new SequenceID(10) });
+            Assert.True(Engine.RunUntil(() => tree[castleBlack].GetAttribute(IronAttributes.Power).Value == 3, 20));
         }
 
         // Issue 10 job 5: in the activation step of the operations phase (as the rules engine set it), the

@@ -54,12 +54,12 @@ namespace gamelib.match.sequences
 		{
 			AreaEntities areaEntities = Finder.FindOrThrow<AreaEntities>();
 			CameraControlProvider cameraControl = Finder.FindOrThrow<CameraControlProvider>();
-			Transform unitTransform = areaEntities.GetUnitTransform(killedEntity);
+			Transform unitTransform = killedEntity == null ? null : areaEntities.GetUnitTransform(killedEntity);
 			UnitAnimations unitAnimations = unitTransform?.GetComponent<UnitRenderer>().UnitAnimations;
 
 			// Pans only when the unit is outside the camera, using a 0.3 margin, and waits for the
 			// pan to finish before the kill animation.
-			if (!cameraControl.IsInCamera(unitTransform, 0.3f))
+			if (unitTransform != null && !cameraControl.IsInCamera(unitTransform, 0.3f))
 			{
 				cameraControl.PanToLocation(unitTransform.position, false);
 				while (cameraControl.Panning)
@@ -69,11 +69,14 @@ namespace gamelib.match.sequences
 			}
 
 			// The combat pose is ended before the kill animation begins.
-			unitAnimations.CombatEnd();
-			IEnumerator kill = unitAnimations.Kill();
-			while (kill.MoveNext())
+			if (unitAnimations != null)
 			{
-				yield return kill.Current;
+				unitAnimations.CombatEnd();
+				IEnumerator kill = unitAnimations.Kill();
+				while (kill.MoveNext())
+				{
+					yield return kill.Current;
+				}
 			}
 
 			// The server's own commands run only after the death animation, so the unit stays
