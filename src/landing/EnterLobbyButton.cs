@@ -18,26 +18,34 @@ namespace iron.landing
 
         public void Event_TryEnterLobby() 
         {
+            bool entered = false;
             // If the status check fails, a silent login is tried (false passed). A failed silent
             // login fires nothing.
             CoreApplication.Instance.CommunityHub.RequireOnlineStatus(typeof(InternetConnectionWithScalableServerConnectionRequiredStatus), () =>
                 {
+                    if (entered) return;
+                    entered = true;
                     onSuccessEvent.Invoke();
                 },
                 () => {
                     // user is not logged in; we can try to login directly silently
                     CoreApplication.Instance.OAuthGate.GetPrivateAccessToken(false, error =>
                     {
-                        if (error == null)
+                        if (error == null && !entered)
+                        {
+                            entered = true;
                             onSuccessEvent.Invoke();
+                        }
                     });
                 });
 
             
-            // This second request runs straight after the first, so success can fire twice.
+            // This second request runs straight after the first; success fires only once per press.
             // Failure here only logs.
             CoreApplication.Instance.CommunityHub.RequireOnlineStatus(typeof(InternetConnectionWithScalableServerConnectionRequiredStatus), () =>
                 {
+                    if (entered) return;
+                    entered = true;
                     onSuccessEvent.Invoke();
                 },
                 () => onFailure());

@@ -74,8 +74,8 @@ namespace Iron.Tests
             tile.Product = new ShowcaseProduct { Status = ProductStatus.AVAILABLE, ShopDigitalUrl = "https://shop.example" };
             Engine.Step();
 
-            // Each button asks twice, and each answer that comes back signed in goes on.
-            Assert.Equal(2, lobby);
+            // Each button asks twice, and only the first answer that comes back signed in goes on.
+            Assert.Equal(1, lobby);
             Assert.Equal(2, leaderboards);
             Assert.Equal(2, login);
             Assert.Equal("https://support.example/iron", Application.OpenedURLs.Last());
