@@ -18,26 +18,33 @@ namespace iron.landing
 
         public void Event_TryEnterLeaderboards() 
         {
+            bool entered = false;
             // If the status check fails, a silent login is tried. onSuccessEvent fires only when
             // no error comes back.
             CoreApplication.Instance.CommunityHub.RequireOnlineStatus(typeof(InternetConnectionWithScalableServerConnectionRequiredStatus), () =>
                 {
+                    if (entered) return;
+                    entered = true;
                     onSuccessEvent.Invoke();
                 },
                 () => {
                     // user is not logged in; we can try to login directly silently
                     CoreApplication.Instance.OAuthGate.GetPrivateAccessToken(false, error =>
                     {
-                        if (error == null)
+                        if (error == null && !entered)
+                        {
+                            entered = true;
                             onSuccessEvent.Invoke();
+                        }
                     });
                 });
 
             
-            // Second request issued right away. Both success paths can fire, so listeners may run
-            // more than once.
+            // Second request issued right away; listeners still run only once per press.
             CoreApplication.Instance.CommunityHub.RequireOnlineStatus(typeof(InternetConnectionWithScalableServerConnectionRequiredStatus), () =>
                 {
+                    if (entered) return;
+                    entered = true;
                     onSuccessEvent.Invoke();
                 },
                 () => onFailure());
