@@ -16,29 +16,41 @@ namespace iron.landing
 
         public void Event_TryLogin()
         {
+            bool invoked = false;
             // First try: online status, then a silent login if that fails. A login error fires
             // nothing.
             CoreApplication.Instance.CommunityHub.RequireOnlineStatus(typeof(InternetConnectionWithScalableServerConnectionRequiredStatus),
                 () =>
                 {
-                    onSuccessEvent.Invoke();
+                    if (!invoked)
+                    {
+                        invoked = true;
+                        onSuccessEvent.Invoke();
+                    }
                 },
                 () =>
                 {
                     // user is not logged in; we can try to login directly silently
                     CoreApplication.Instance.OAuthGate.GetPrivateAccessToken(false, error =>
                     {
-                        if (error == null)
+                        if (error == null && !invoked)
+                        {
+                            invoked = true;
                             onSuccessEvent.Invoke();
+                        }
                     });
                 });
 
             
-            // Issued right away as well, so onSuccessEvent may fire from both requests.
+            // Issued right away as well; onSuccessEvent still fires at most once per try.
             CoreApplication.Instance.CommunityHub.RequireOnlineStatus(typeof(InternetConnectionWithScalableServerConnectionRequiredStatus),
                 () =>
                 {
-                    onSuccessEvent.Invoke();
+                    if (!invoked)
+                    {
+                        invoked = true;
+                        onSuccessEvent.Invoke();
+                    }
                 },
                 () => onFailure());
         }

@@ -77,7 +77,7 @@ namespace Iron.Tests
             // Each button asks twice, and only the first answer that comes back signed in goes on.
             Assert.Equal(1, lobby);
             Assert.Equal(1, leaderboards);
-            Assert.Equal(2, login);
+            Assert.Equal(1, login);
             Assert.Equal("https://support.example/iron", Application.OpenedURLs.Last());
             Assert.Equal("Play now", label.text);
         }
