@@ -112,7 +112,7 @@ namespace iron.match
             // Matches by the current login id first, then by the local player entity's owner. The
             // second lookup covers matches whose players were set up under another id. It returns
             // null when neither matches.
-            return playerResults.Find(p => p.accountID == GetLocalAccountID()) ?? playerResults.Find(p => p.accountID == GetLocalPlayerEntity().OwningPlayerID);
+            return playerResults.Find(p => p.accountID == GetLocalAccountID()) ?? (GetLocalPlayerEntity() is { } localPlayer ? playerResults.Find(p => p.accountID == localPlayer.OwningPlayerID) : null);
         }
 
         /// <summary>
