@@ -231,8 +231,11 @@ namespace Iron.Tests
         // Issue 10 job 2: a combat the rules engine plays out step by step through the dispatcher: the panel
         // opens on the zone, support arrives, the house cards are revealed, the attacker wins and the
         // player's click dismisses the panel.
-        [Fact]
-        public void CombatEffectsFromTheRulesEngineDriveTheCombatPanel()
+        // Also when the defender's house card slot is still empty as the cards are shown.
+        [Theory]
+        [InlineData(true)]
+        [InlineData(false)]
+        public void CombatEffectsFromTheRulesEngineDriveTheCombatPanel(bool defenderCard)
         {
             IronMatch engine = SelectionTests.startMatch(new IronPlayerMatchInitData("Me", new AccountID(1)) { StartingHouse = FamilyHouses.Stark },
                 new IronPlayerMatchInitData(1, new AccountID(2)) { StartingHouse = FamilyHouses.Lannister }).Match;
@@ -256,7 +259,7 @@ namespace Iron.Tests
             var combat = new CombatInfo
             {
                 Attacker = new AccountID(1), Defender = new AccountID(2), combatZone = zone, AttackingFromLocation = new EntityID(104),
-                AttackingCard = new EntityID(106), DefendingCard = new EntityID(107), InitialAttackingStrength = 1, InitialDefendingStrength = 1,
+                AttackingCard = new EntityID(106), DefendingCard = defenderCard ? new EntityID(107) : null, InitialAttackingStrength = 1, InitialDefendingStrength = 1,
                 AttackingSupport = { new SupportInfo { player = new AccountID(1), location = new EntityID(105), supportAmt = 2 } },
             };
             engine.Send(new AttributeModified { EntityID = playmat, Attribute = IronAttributes.CombatInfo.Factory(combat) });
@@ -276,7 +279,7 @@ namespace Iron.Tests
             Assert.True(Engine.RunUntil(() => animator.GetBool("HouseCardRevealBuffL"), 20));
             events.Event_UpdateHouseCardStrength();
             Assert.True(Engine.RunUntil(() => attacker.text == "6", 20));
-            Assert.Equal("2", defender.text);
+            Assert.Equal(defenderCard ? "2" : "1", defender.text);
 
             effect(new CombatResolutionEffect { winner = new AccountID(1), attackerScore = 6, defenderScore = 2 });
             effect(new CombatDismissEffect());

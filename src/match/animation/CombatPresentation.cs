@@ -450,7 +450,7 @@ namespace iron.match.animation
 
             if (includeHouseCard)
             {
-                var houseCard = ironMatch.MatchData.AnimationEntities[combatInfo.Value.AttackingCard];
+                var houseCard = getAttackerCard();
                 strength += houseCard?.GetAttribute(IronAttributes.Strength).Value ?? 0;
             }
 
@@ -478,7 +478,7 @@ namespace iron.match.animation
 
             if (includeHouseCard)
             {
-                var houseCard = ironMatch.MatchData.AnimationEntities[combatInfo.Value.DefendingCard];
+                var houseCard = getDefenderCard();
                 strength += houseCard?.GetAttribute(IronAttributes.Strength).Value ?? 0;
             }
 
@@ -1391,12 +1391,13 @@ namespace iron.match.animation
 
         private EntityComponent getAttackerCard()
         {
-            return ironMatch.MatchData.AnimationEntities[combatInfo?.Value.AttackingCard];
+            return combatInfo?.Value.AttackingCard == null ? null : ironMatch.MatchData.AnimationEntities[combatInfo.Value.AttackingCard];
         }
 
         private EntityComponent getDefenderCard()
         {
-            return ironMatch.MatchData.AnimationEntities[combatInfo?.Value.DefendingCard];
+            // An empty card slot holds no card.
+            return combatInfo?.Value.DefendingCard == null ? null : ironMatch.MatchData.AnimationEntities[combatInfo.Value.DefendingCard];
         }
 
         private int getAttackerSwords(bool includeTides)
@@ -1414,9 +1415,8 @@ namespace iron.match.animation
 
         private int getDefenderSwords(bool includeTides)
         {
-            // Unlike the attacker version, this has no null check on the card. A missing defending
-            // card throws here.
-            var swords = getDefenderCard().GetAttribute(IronAttributes.Swords).Value ?? 0;
+            // Like the attacker version, a missing defending card adds no swords.
+            var swords = getDefenderCard()?.GetAttribute(IronAttributes.Swords).Value ?? 0;
             if (includeTides)
             {
                 swords += defenderTidesDataComponent.Card?.GetAttribute(IronAttributes.Swords).Value ?? 0;
