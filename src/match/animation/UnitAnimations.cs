@@ -30,7 +30,9 @@ namespace iron.match.animation
 			if (animator != null)
 				animator.SetBool(Move, true);
 			
-			// Cleared before restarting so MoveEnd never stops a loop from an earlier move.
+			// A loop from an earlier move is stopped and cleared before restarting.
+			if (moveLoop)
+				moveLoop.Stop();
 			moveLoop = null;
 			if (!string.IsNullOrEmpty(audioMoveStart))
 				AudioUtil.Play(audioMoveStart, transform);
