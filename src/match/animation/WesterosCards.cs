@@ -49,12 +49,11 @@ namespace iron.match.animation
 
 		private bool winterIsComing;
 		/// <summary>
-		/// Only layer 0 is checked; length is in seconds while normalizedTime is in loops, so this
-		/// compares different units.
+		/// Only layer 0 is checked; normalizedTime is in loops, so values below 1 mean the clip's
+		/// first pass has not finished.
 		/// </summary>
 		public bool Animating => 
-			allCardsAnimator.GetCurrentAnimatorStateInfo(0).length 
-			> allCardsAnimator.GetCurrentAnimatorStateInfo(0).normalizedTime;
+			allCardsAnimator.GetCurrentAnimatorStateInfo(0).normalizedTime < 1f;
 
 		protected override void start()
 		{
