@@ -16,6 +16,7 @@ namespace iron.match.commands
         private readonly Queue<IronSequenceCommand> commandQueue;
         private readonly List<IronSequenceCommand> runningCommands;
         private bool running;
+        private int generation;
 
         public MatchCommandQueue() {
             commandQueue = new Queue<IronSequenceCommand>();
@@ -28,6 +29,7 @@ namespace iron.match.commands
             }
 
             running = true;
+            generation++;
             coroutineHost.StartCoroutine(processQueue());
         }
 
@@ -45,11 +47,15 @@ namespace iron.match.commands
         }
 
         private IEnumerator processQueue() {
-            while (running) {
+            var loopGeneration = generation;
+            while (running && loopGeneration == generation) {
                 // Idles while nothing is running or queued.
                 if (runningCommands.Count == 0) {
                     while (commandQueue.Count == 0) {
                         yield return null;
+                        if (!running || loopGeneration != generation) {
+                            yield break;
+                        }
                     }
                 }
 
