@@ -74,11 +74,18 @@ namespace iron.match.commands
                     // stored 30 and second place gives 40.
                     score = data.Score + placeToScoreMap[place];
                 }
+                else if (error == null || error.Status == 404)
+                {
+                    // With no stored score yet (the read answers not found), this match's points
+                    // are the weekly score.
+                    score = placeToScoreMap[place];
+                }
                 else
                 {
-                    // When the current score cannot be read, only this match's points are sent,
-                    // replacing the stored weekly score.
-                    score = placeToScoreMap[place];
+                    // When the current score cannot be read, nothing is sent, so the stored weekly
+                    // score is kept.
+                    scorePublished = true;
+                    return;
                 }
 
                 Either<UserLeaderboardData, Builder<UserLeaderboardData>.BuilderErrors[]> parameters = new UserLeaderboardData.Builder().Score(score).Build();
