@@ -208,10 +208,10 @@ namespace iron.match.commands
                 foreach (IronAIPlayer aiPlayer in ironGameConfiguration.AiPlayers)
                 {
                     IronAIPlayer.Types.Personality personality = IronAIPlayer.Types.Personality.Stably;
-                    // This System.Random has no seed, so personality rolls outside difficulty 3,
-                    // trust and agreeableness are not reproducible across clients. Only the
-                    // difficulty 3 roll uses the seeded UnityEngine.Random.
-                    System.Random personalityRange = new System.Random();
+                    // This System.Random is seeded from the match seed and the AI account id, so
+                    // personality rolls outside difficulty 3, trust and agreeableness are the same
+                    // on every client. The difficulty 3 roll uses the seeded UnityEngine.Random.
+                    System.Random personalityRange = new System.Random(matchInitData.randomSeed + accountId);
                     switch (aiPlayer.Difficulty)
                     {
                         case 3:
@@ -277,6 +277,10 @@ namespace iron.match.commands
             }
 
             List<House> takenHouses = new List<House>();
+            if (!isReconnect && ironGameConfiguration.IsHouseSelectionEnabled && ironGameConfiguration.HumanPlayers.Count > 0)
+            {
+                takenHouses.Add(ironGameConfiguration.HumanPlayers[0].House);
+            }
             foreach (Player player in players)
             {
                 IronPlayerMatchInitData playerMatchInitData = null;
@@ -312,8 +316,8 @@ namespace iron.match.commands
                                 if (playerHouse != House.None)
                                 {
                                     // The first player to claim a house keeps it, and any later
-                                    // duplicate gets no house. takenHouses only records non-host
-                                    // choices, so the host's house is not protected here.
+                                    // duplicate gets no house. takenHouses starts with the host's
+                                    // house, so the host's house is protected here.
                                     if (takenHouses.Contains(playerHouse))
                                     {
                                         if (player.WWWId == localPlayer.WWWId)
