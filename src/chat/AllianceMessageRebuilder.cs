@@ -41,9 +41,8 @@ namespace iron.chat {
         }
 
         /// <summary>
-        /// Because ?? binds looser than +, a null roundAttr yields 0 and drops base.version as
-        /// well.
+        /// A null roundAttr adds 0, so base.version is kept.
         /// </summary>
-        protected override ulong version => base.version + roundAttr?.Version ?? 0;
+        protected override ulong version => base.version + (roundAttr?.Version ?? 0);
     }
 }

@@ -58,10 +58,10 @@ namespace iron.match.components
         {
             get
             {
-                // The ?? binds to the whole sum, so the sum is null whenever there is no card, and
+                // The card visibility term is null whenever there is no card, and
                 // that null becomes 0.
                 return base.Version + tidesOfBattlePile.Version + tidesOfBattlePile.Children.Version + 
-                       tidesOfBattlePile.Children.FirstOrDefault()?.GetAttribute<List<AccountID>>(IronAttributes.VisibleToAccounts).Version ?? 0;
+                       (tidesOfBattlePile.Children.FirstOrDefault()?.GetAttribute<List<AccountID>>(IronAttributes.VisibleToAccounts).Version ?? 0);
             }
         }
     }

@@ -237,9 +237,9 @@ namespace iron.match.renderers.token
         }
 
         /// <summary>
-        /// Adding the strength version means a strength change alone triggers a redraw. The ??
-        /// binds after the +, so a null strength attribute makes the whole version 0.
+        /// Adding the strength version means a strength change alone triggers a redraw. A null
+        /// strength attribute adds 0, so base.version is kept.
         /// </summary>
-        protected override ulong version => base.version + strengthAttribute?.Version ?? 0;
+        protected override ulong version => base.version + (strengthAttribute?.Version ?? 0);
     }
 }
