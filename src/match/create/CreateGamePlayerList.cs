@@ -401,6 +401,10 @@ namespace iron.match.create
                 {
                     // unavailable houses aren't used even in online games, and must only be selectable in the Friend Games lobby.
                     // as such, any player with an unavailable selection must be reset.
+                    if(houseContextMenu != null && slotData.House != hostHouse)
+                    {
+                        houseContextMenu.ReleaseHouse(slotData.House);
+                    }
                     slotData.SetHouse(FamilyHouses.Error);
                 }
             }
@@ -494,6 +498,7 @@ namespace iron.match.create
                 for(int i=maxPlayerCount; i<BaseMaxPlayerCount; i++)
                 {
                     var id = playerSlots[i];
+                    houseContextMenu.ReleaseHouse(id.Data.GetOne<PlayerSlotData>().House);
                     id.Data.GetOne<PlayerSlotData>().Reset();
                     id.gameObject.SetActive(false);
                 }
@@ -608,16 +613,16 @@ namespace iron.match.create
             PlayerSlotData data = playerSlots[activeSlot].Data.GetOne<PlayerSlotData>();
             FamilyHouses oldHouse = data.House;
 
+            // The old house is released before the new one is taken, so choosing the same house
+            // again keeps it taken.
+            houseContextMenu.ReleaseHouse(oldHouse);
+
             data.SetHouse(house);
 
             if (house != FamilyHouses.Error)
             {
                 houseContextMenu.ConsumeHouse(house);
             }            
-
-            // The old house is released after the new one is taken, so choosing the same house
-            // again leaves it released.
-            houseContextMenu.ReleaseHouse(oldHouse);
         }
 
         public PlayerSlotData[] GetAllPlayerDatas()
