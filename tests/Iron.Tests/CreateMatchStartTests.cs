@@ -377,6 +377,20 @@ namespace Iron.Tests
         }
 
         [Fact]
+        public void SecondInvitationCanBeAcceptedAfterTheFirstIsDeclined()
+        {
+            GameDetails first = invited();
+            GameDetails second = server.EngageGameWithFriends(server.Connect(78, "Bob"), first.Configuration, new List<int> { me.WWWId, 0 });
+            Engine.RunUntil(() => false, 5);
+
+            Shown<FriendMatchInvitePromptBehaviour>(prompter).Event_Resolve(0);
+            Assert.True(Engine.RunUntil(() => Shown<FriendMatchInvitePromptBehaviour>(prompter)?.GetComponentInChildren<TMP_Text>().text.StartsWith("Bob") == true, 100));
+            Shown<FriendMatchInvitePromptBehaviour>(prompter).Event_Resolve(2);
+
+            Assert.True(Engine.RunUntil(() => server.Find(second.GameId).Status == GameStatus.StatusPlaying, 100));
+        }
+
+        [Fact]
         public void FriendsGameInvitesTheFriendsWithAnAISeat()
         {
             lobby();

@@ -72,7 +72,9 @@ namespace iron.match.create
                 long gameToDeclineId = request.Details.GameId;
 
                 var declineButton = new iron.prompt.data.PromptButton("generic.decline", () => declineGameInvitation(gameToDeclineId));
-                var acceptButton = new iron.prompt.data.PromptButton("generic.accept", () => acceptGameInvitation(request.Details));
+                FriendMatchInviteDataComponent dataComponent = null;
+                DisplayIronPrompt shownPrompt = null;
+                var acceptButton = new iron.prompt.data.PromptButton("generic.accept", () => { inviteDataComponent = dataComponent; displayIronPrompt = shownPrompt; acceptGameInvitation(request.Details); });
                 // Players[0] is taken as the inviting player, both for blocking and for the prompt
                 // title.
                 var declineAndBlockButton = new iron.prompt.data.PromptButton("generic.declineAndBlock", () => declineInvitationAndBlockPlayer(gameToDeclineId, request.Details.Players[0]));
@@ -81,7 +83,6 @@ namespace iron.match.create
 
                 var configuration = IronGameConfiguration.Parser.ParseFrom(request.Details.Configuration.Data);
                 string[] promptComponents = null;
-                FriendMatchInviteDataComponent dataComponent = null;
 
                 if (configuration.IsHouseSelectionEnabled)
                 {
@@ -104,6 +105,7 @@ namespace iron.match.create
                 // prompt that is shown.
                 inviteDataComponent = dataComponent;
                 displayIronPrompt = new DisplayIronPrompt(IronModalScope.Dialog, new GenericPrompt(new solnerex.core.data.composition.DataComposition(inviteDataComponent), promptComponents));
+                shownPrompt = displayIronPrompt;
 
                 CommandUtil.Execute(displayIronPrompt);
             }
