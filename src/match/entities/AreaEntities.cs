@@ -148,14 +148,18 @@ namespace iron.match.entities
 
             if(areaEntityLookup.TryGetValue(nodeIndex, out var area))
             {
-                // HandsOfTheKing is placed only when its parent is a CapitalUnit, and then through
-                // the port renderer; otherwise this returns null. The port indexer throws if that
-                // node has no port.
+                // HandsOfTheKing is placed through the port renderer when the area has a port, by
+                // the same rule as AddUnitToArea; otherwise through the area renderer. The port
+                // indexer throws if HasPort is true but no port was registered for the node.
                 if(entityComponent.GetAttribute<IronTypes?>(IronAttributes.IronType).Value == IronTypes.HandsOfTheKing)
                 {
-                    if(entityComponent.Parent.GetAttribute<IronTypes?>(IronAttributes.IronType).Value == IronTypes.CapitalUnit)
+                    if(area.AreaUnitRenderer.Model.GetAttribute(IronAttributes.HasPort).Value == true)
                     {
                         transform = areaPortLookup[nodeIndex].AreaUnitRenderer.GetUnitTransform(entityComponent);
+                    }
+                    else
+                    {
+                        transform = area.AreaUnitRenderer.GetUnitTransform(entityComponent);
                     }
                 }
                 else
