@@ -62,10 +62,10 @@ namespace iron.match.renderers.area
 					}
 					break;
 				}
-				else if (instantiatedPrefab != null)
+				else if (instantiatedPrefab != null && ironType == ironTypes[ironTypes.Length - 1])
 				{
-					// A non-matching type tested before the matching one also destroys the prefab,
-					// which is then recreated on the same pass.
+					// Only a miss on the last listed type means no listed type matched, so only
+					// then is the prefab destroyed.
 					destroyInstantiatedPrefab();
 				}	
 			}
