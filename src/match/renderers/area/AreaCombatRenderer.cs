@@ -173,6 +173,7 @@ namespace iron.match.renderers.area
 				setAttackerSlot(attackerSlots[1], boundsCenter + Quaternion.AngleAxis(-spread, Vector3.up) * positionOffset, boundsCenter);
 				setAttackerSlot(attackerSlots[2], boundsCenter + Quaternion.AngleAxis(2 * spread, Vector3.up) * positionOffset, boundsCenter);
 				setAttackerSlot(attackerSlots[3], boundsCenter + Quaternion.AngleAxis(-2 * spread, Vector3.up) * positionOffset, boundsCenter);
+				needsNewPositions = false;
 			}
 
 			AttackerSlot availableSlot = null;
