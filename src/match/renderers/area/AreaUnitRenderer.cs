@@ -67,9 +67,16 @@ namespace iron.match.renderers.area
         private void Awake()
         {
             // Sorting here makes anchor 0 the northern-most, which the north-first search in
-            // GetFirstUnitAnchor relies on. unitRotations is not sorted with it, so a rotation
-            // lines up with its anchor only if the serialized anchors are already north-first.
-            Array.Sort(unitAnchors, northFirstSort);
+            // GetFirstUnitAnchor relies on. unitRotations is sorted with it when it covers every
+            // anchor, so each rotation stays with its anchor.
+            if (unitRotations != null && unitRotations.Length >= unitAnchors.Length)
+            {
+                Array.Sort(unitAnchors, unitRotations, Comparer<Vector3>.Create(northFirstSort));
+            }
+            else
+            {
+                Array.Sort(unitAnchors, northFirstSort);
+            }
         }
 
         /// <summary>
