@@ -17,10 +17,10 @@ public class BundleCardTexture : AssetBundleTexture
 
        protected override void modelChanged()
        {
-               var imageAttribute = model.GetAttribute(IronAttributes.Image);
+               var imageAttribute = model == null ? null : model.GetAttribute(IronAttributes.Image);
 
                // Blank image names skip loading, so the current texture stays in place.
-               if (!string.IsNullOrWhiteSpace(imageAttribute.Value))
+               if (imageAttribute != null && !string.IsNullOrWhiteSpace(imageAttribute.Value))
                {
                        loadAsset(bundleName, imageAttribute.Value);
                }
