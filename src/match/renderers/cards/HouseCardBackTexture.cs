@@ -57,7 +57,7 @@ public class HouseCardBackTexture : AssetBundleTexture
                 // Neutral cards take the house two parents up; a missing parent gives None, which
                 // ends at the default back and avoids another Neutral recursion.
                 FamilyHouses neutralHouse = model.Parent?.Parent?.GetAttribute(IronAttributes.House).Value ?? FamilyHouses.None;
-                cardBackImage = getCardBackImage(neutralHouse);
+                cardBackImage = neutralHouse == FamilyHouses.Neutral ? CBackBaratheon : getCardBackImage(neutralHouse);
                 break;
             // Any unmapped house, None included, shows the Baratheon back.
             default:
