@@ -17,8 +17,9 @@ namespace iron.match.renderers.entity
         
         protected override void modelChanged()
         {
-            // Caches the first child with the configured name; if none matches, childEntity stays
-            // unchanged and later reads depend on it being set.
+            // Caches the first child with the configured name; if none matches, childEntity is
+            // cleared and later reads treat it as absent.
+            childEntity = null;
             foreach (var child in model.Children)
             {
                 if (child.EntityName == childEntityName)
@@ -31,12 +32,12 @@ namespace iron.match.renderers.entity
         
         protected override void dirtyUpdate()
         {
-            tmpText.text = childEntity.Children.Count.ToString();
+            tmpText.text = childEntity != null ? childEntity.Children.Count.ToString() : string.Empty;
         }
 
         /// <summary>
         /// Redraws when the child's own child list changes, not the model's.
         /// </summary>
-        protected override ulong version => childEntity.Children.Version;
+        protected override ulong version => childEntity != null ? childEntity.Children.Version : 0UL;
     }
 }
