@@ -28,7 +28,10 @@ namespace iron.match.renderers.objectives
             // Computed once per model change and then used to pick between single-house and
             // rotating layouts.
             publicObjective = model?.GetAttribute(IronAttributes.CardFrame)?.Value == CardFrames.PublicObjective;
-            dirtyUpdate();
+            if (model != null)
+            {
+                dirtyUpdate();
+            }
         }
 
         protected override void dirtyUpdate()
