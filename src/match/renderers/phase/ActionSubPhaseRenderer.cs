@@ -126,9 +126,8 @@ namespace iron.match.renderers.phase
         }
 
         /// <summary>
-        /// Only the sub-phase attribute's version triggers a refresh, so a phase change alone does
-        /// not redraw the animator values.
+        /// Both the sub-phase and the phase attribute versions trigger a refresh of the animator values.
         /// </summary>
-        protected override ulong version => subPhaseAttr.Version;
+        protected override ulong version => unchecked(subPhaseAttr.Version + phaseAttribute.Version);
     }
 }
