@@ -115,9 +115,8 @@ namespace iron.match.renderers.area
 					orderTokenAnimator.SetBool(IsPlacedHash, true);
 				}
 
-				// Throws if start found no SelectionProvider, since selectionProvider is
-				// dereferenced unchecked.
-				var selectedNodeKind = (selectionProvider.CurrentOffer as ISelectionNode)?.Kind;
+				// Start may have found no SelectionProvider; then there is no node kind.
+				var selectedNodeKind = (selectionProvider?.CurrentOffer as ISelectionNode)?.Kind;
 				var isTutorial = ironMatch.Match.IsTutorial;
 				
 				//Don't render tokens currently in resolution for the opponent
@@ -137,7 +136,7 @@ namespace iron.match.renderers.area
 				// An empty region this area selected in the current choice shows a placeholder
 				// token from its unit owner when that owner is a vassal of the local player,
 				// otherwise from the local player.
-				if ((selectionProvider.CurrentChoice?.Parent as ISelectEntities)?.IsSelected(this.model.EntityID) ?? false)
+				if ((selectionProvider?.CurrentChoice?.Parent as ISelectEntities)?.IsSelected(this.model.EntityID) ?? false)
 				{
 					var ironMatch = Finder.FindOrThrow<IronBaseMatch>();
 					var vassalEntity = ironMatch.GetLocalPlayerEntity();
@@ -193,7 +192,7 @@ namespace iron.match.renderers.area
 		{
 			bool placedForLocalPlayer = true; //if there is no selection node, return true
 
-			if (selectionProvider.CurrentOffer != null)
+			if (selectionProvider?.CurrentOffer != null)
 			{
 				placedForLocalPlayer = selectionProvider.CurrentOffer.Kind != "AssignOrders";
 			}
@@ -284,7 +283,7 @@ namespace iron.match.renderers.area
 					visibleVersion++;
 				}
 				
-				return base.version + visibleVersion + selectionProvider.ChoiceVersion + selectionProvider.OfferVersion;
+				return base.version + visibleVersion + (selectionProvider?.ChoiceVersion ?? 0) + (selectionProvider?.OfferVersion ?? 0);
 			}
 		}
 	}

@@ -33,8 +33,8 @@ namespace iron.match.renderers.player
         
         
         /// <summary>
-        /// Does not call the base version. The selection provider may be null here, but
-        /// getPlacedStars and version use it without a check.
+        /// Does not call the base version. The selection provider may be null here;
+        /// getPlacedStars and version allow for that.
         /// </summary>
         protected override void modelChanged()
         {
@@ -84,7 +84,7 @@ namespace iron.match.renderers.player
         /// <returns>The number of stars, or 0 if the current target is not a <see cref="RevealEntityListTargetInformationNode"/></returns>
         protected int getPlacedStars()
         {
-            if (selectionProvider.CurrentChoice is RevealEntityListTargetInformationNode starList)
+            if (selectionProvider?.CurrentChoice is RevealEntityListTargetInformationNode starList)
             {
                 int result = 0;
                 IronBaseMatch match = Finder.FindOrThrow<IronBaseMatch>();
@@ -109,6 +109,6 @@ namespace iron.match.renderers.player
         /// <summary>
         /// Adding the versions lets a change in any of them trigger an update.
         /// </summary>
-        protected override ulong version => base.version + kingsCourtTrack.Version + selectionProvider.OfferVersion;
+        protected override ulong version => base.version + kingsCourtTrack.Version + (selectionProvider?.OfferVersion ?? 0);
     }
 }
