@@ -558,6 +558,8 @@ namespace Iron.Tests
             });
             Engine.RunUntil(() => false, 5);
             Assert.False(bot.activeSelf);
+            // The buttons are drawn as soon as the server's replies have arrived.
+            Assert.Equal((true, false), (ignore.activeSelf, unignore.activeSelf));
 
             // A bot takes the host's seat until he looks at the game again.
             server.ReplaceByRobot(game, 1, PlayerTimeoutRequest.Types.PlayerStatus.ByAI);

@@ -82,6 +82,13 @@ namespace iron.match.renderers.player
 				return;
 			}
 
+			if (ignoreList == null || humanPlayerIdMap == null)
+			{
+				ignoreButton.SetActive(false);
+				unignoreButton.SetActive(false);
+				return;
+			}
+
 			bool isIgnore = ignoreList.Contains(getGlobalID());
 
 			ignoreButton.SetActive(!isIgnore);
@@ -142,6 +149,10 @@ namespace iron.match.renderers.player
 					humanPlayerIdMap[p.Id] = p.WWWId;
 				}
 			}
+			if (model != null)
+			{
+				dirtyUpdate();
+			}
 		}
 
 		/// <summary>
@@ -160,6 +171,10 @@ namespace iron.match.renderers.player
 		void onIgnoredListReceived(AsyncIgnoreListContentRequest asyncIgnoreListContentRequest, long id)
 		{
 			ignoreList = asyncIgnoreListContentRequest.Ignores.Ignore.Select(i => i.PlayerId).ToList();
+			if (model != null)
+			{
+				dirtyUpdate();
+			}
 		}
 	}
 }
