@@ -107,8 +107,8 @@ namespace iron.match.renderers.player
                     }
                 }
             }
-            // The summed score versions serve as a change key, so the list is sorted and rebound
-            // only when a score or the local entity changes.
+            // The summed score and throne spot versions serve as a change key, so the list is sorted
+            // and rebound only when a score, a throne spot or the local entity changes.
             if (cachedVersion != tot)
             {
                 cachedVersion = tot;
@@ -169,6 +169,7 @@ namespace iron.match.renderers.player
                 foreach (var data in playerListData)
                 {
                     tot += data.Score.Version;
+                    tot += data.Entity.GetAttribute(IronAttributes.IronThroneSpot).Version;
                 }
                 tot += localPlayerProvider.Data.GetOne<EntityComponent>().Version;
             }
