@@ -97,8 +97,8 @@ namespace iron.match.renderers.tracks
         for (int i = 0; i < this.allPlayers.Count; i++)
         {
           SubscriptionProvider provider = this.providers[i];
-          provider.gameObject.SetActive(provider.Data == this.localPlayer.Composition);
-          this.providers[i].GetComponent<Animator>().SetBool(LOCAL_PLAYER_HIGHLIGHT, this.providers[i].Data == this.localPlayer.Composition);
+          provider.gameObject.SetActive(this.localPlayer != null && provider.Data == this.localPlayer.Composition);
+          this.providers[i].GetComponent<Animator>().SetBool(LOCAL_PLAYER_HIGHLIGHT, this.localPlayer != null && this.providers[i].Data == this.localPlayer.Composition);
         }
 
         for (int i = this.allPlayers.Count; i < this.providers.Length; i++)
@@ -111,7 +111,7 @@ namespace iron.match.renderers.tracks
         for (int i = 0; i < this.providers.Length; i++)
         {
           this.providers[i].gameObject.SetActive(this.providers[i].Data != null);
-          this.providers[i].GetComponent<Animator>().SetBool(LOCAL_PLAYER_HIGHLIGHT, this.providers[i].Data == this.localPlayer.Composition);
+          this.providers[i].GetComponent<Animator>().SetBool(LOCAL_PLAYER_HIGHLIGHT, this.localPlayer != null && this.providers[i].Data == this.localPlayer.Composition);
         }
       }
     }
@@ -122,7 +122,7 @@ namespace iron.match.renderers.tracks
     /// </summary>
     private void Update()
     {
-      if (this.cachedVersion != this.version)
+      if (this.allPlayers != null && this.cachedVersion != this.version)
       {
         this.cachedVersion = this.version;
         
