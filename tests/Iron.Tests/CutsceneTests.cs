@@ -180,6 +180,33 @@ namespace Iron.Tests
             details.onClick.Invoke();
             Assert.True(Engine.RunUntil(() => clicked, 20));
         }
+
+        // A step waiting for two sent selections lets the cutscene go on once the second is sent.
+        [Fact]
+        public void CutsceneWaitingForTwoSelectionsGoesOnOnceTheSecondIsSent()
+        {
+            var match = SelectionTests.startMatch(new IronPlayerMatchInitData("Me", new AccountID(1)) { StartingHouse = FamilyHouses.Stark });
+            var manager = new GameObject("CutScenes").AddComponent<CutSceneManager>();
+            var holder = new GameObject("CutScene");
+            holder.AddComponent<CutScene>().key = "Bids";
+            step<CutSceneWaitForSelectionCommit>(holder, ("count", 2));
+            step<CutSceneEmitSignal>(holder).signal = "done";
+            Engine.Step();
+            bool done = false;
+            CommandUtil.Execute(manager.WaitForSignal("done", () => done = true));
+
+            match.Match.Send(new ShowCutScene { CutSceneKey = "Bids" });
+            var provider = Finder.FindOrThrow<SelectionProvider>();
+            foreach (int counter in new[] { 5, 6 })
+            {
+                match.Match.Send(new IntChoiceRequired { GameID = match.Match.GameID, Counter = counter, Kind = "Bid", MinAmount = 0, MaxAmount = 4, Forced = true });
+                Assert.True(Engine.RunUntil(() => provider.CurrentChoice is IntChoiceRequiredNode, 20));
+                Engine.Step();
+                ((IntChoiceRequiredNode)provider.CurrentChoice).Select(1);
+                provider.CurrentChoice.Root.Advance();
+            }
+            Assert.True(Engine.RunUntil(() => done, 20));
+        }
             // The dialog step: the tutorial dialog shows its line, Next shows the additional line, the next Next
         // closes it, and the cutscene goes on once the close animation has resolved it.
         [Fact]

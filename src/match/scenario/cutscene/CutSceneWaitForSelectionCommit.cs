@@ -45,12 +45,14 @@ namespace iron.match.scenario.cutscene {
 				}
 
 				selectionToWaitOn = selectionProvider.CurrentOffer;
+				selectionActive = true;
 				selectionToWaitOn.OnSelectionSent += selectionSend;
-				// selectionActive is never set back to true, so after the first send this inner
-				// loop no longer waits. Later rounds only wait for a new offer to appear.
-				while (selectionActive) {
+				// selectionActive is set back to true each round, so this inner loop waits until
+				// the tracked offer has been sent or replaced before looking for a new offer.
+				while (selectionActive && selectionProvider.CurrentOffer == selectionToWaitOn) {
 					yield return null;
 				}
+				selectionToWaitOn.OnSelectionSent -= selectionSend;
 			}
 		}
 
