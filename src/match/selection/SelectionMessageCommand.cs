@@ -107,6 +107,7 @@ namespace iron.match.selection
             foreach (var selection in selections)
             {
                 SelectionProvider selectionProvider = Finder.FindOrThrow<SelectionProvider>();
+                if (selectionProvider.CurrentOffer == null) break;
                 var selectableEntity = selectionProvider.CurrentOffer.Current as ISelectEntities;
                 if (selectableEntity != null && selectableEntity.IsSelectable(selection))
                 {
