@@ -166,7 +166,8 @@ namespace iron.match.selection.dialog
                 
                 // Moves the throne holder to the front of its group, mutating the caller's list.
                 // The bounds check keeps a smaller later group from indexing past its end.
-                if (thronePriorityIndex >= 0 && thronePriorityPlayerID != tieGroup[0] && thronePriorityIndex < tieGroup.Count)
+                if (thronePriorityIndex >= 0 && thronePriorityPlayerID != tieGroup[0] && thronePriorityIndex < tieGroup.Count
+                    && tieGroup[thronePriorityIndex] == thronePriorityPlayerID)
                 {
                     EntityID tmpPlayer = tieGroup[0];
                     tieGroup[0] = tieGroup[thronePriorityIndex];
@@ -279,6 +280,12 @@ namespace iron.match.selection.dialog
         {
             if (reorderTargetsRequiredNode == null)
             {
+                if (dragTransform != null)
+                {
+                    Destroy(dragTransform.gameObject);
+                    dragTransform = null;
+                }
+                dragProvider = null;
                 return;
             }
             if (dragTransform != null)
