@@ -36,9 +36,8 @@ namespace iron.match.selection.dialog
         void populateDialog(IntChoiceRequiredNode intChoiceRequired)
         {
             this.intChoiceRequired = intChoiceRequired;
-            // The start value is always 0, even when 0 is outside MinAmount and MaxAmount; the
-            // buttons can then only move it one way.
-            current = 0;
+            // The start value is 0, held within MinAmount and MaxAmount.
+            current = Mathf.Clamp(0, intChoiceRequired.MinAmount, intChoiceRequired.MaxAmount);
             updateButtons();
             tmpTxt.text = current.ToString();
             // Sends the start value at once, so the node has a choice even if the player never
