@@ -73,16 +73,16 @@ namespace iron.match.selection.dialog
             avaiablePoints.text = L.LT("muster.availablepoints", availablePointTotal.ToString());
 
             int unitAmount = SelectionUtil.GetChildUnitCount(match.MatchData.AnimationEntities[customChoiceRequiredNode.SourceEntity]);
-            int needed = SelectionUtil.GetHighestAvailableArmySize(localPlayer, unitAmount);
+            int needed = SelectionUtil.GetHighestAvailableArmySize(targetPlayer, unitAmount);
             // The area is treated as supply locked when the largest allowed army is no bigger than
             // the units already there; for example, 3 units with a limit of 3 give true.
             bool supplyLocked = needed <= unitAmount;
             
             foreach (var option in musterOptions)
             {
-                // Every option gets the local player even when choosing for a vassal, so pool
-                // counts come from the local player.
-                option.SetSelection(customChoiceRequiredNode, localPlayer, availablePointTotal, supplyLocked);
+                // Every option gets the target player, so pool counts come from the vassal
+                // when choosing for one.
+                option.SetSelection(customChoiceRequiredNode, targetPlayer, availablePointTotal, supplyLocked);
             }
         }
     }
