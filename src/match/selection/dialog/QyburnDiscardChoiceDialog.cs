@@ -159,8 +159,14 @@ namespace iron.match.selection.dialog
             if (firstEnabled != null)
             {
                 // Turning the toggle on fires Event_HouseDeckChanged, which fills the cards for
-                // that house.
+                // that house. A toggle that is already on fires nothing, so the handler is called
+                // directly.
+                bool wasOn = firstEnabled.isOn;
                 firstEnabled.isOn = true;
+                if (wasOn)
+                {
+                    Event_HouseDeckChanged(true);
+                }
                 firstEnabled.Select();
             }
         }
