@@ -58,9 +58,9 @@ namespace iron.match.selection.dialog
                     }
                     else
                     {
-                        // Indexed by choice number, not slot; the trailing loop hides every slot
+                        // Indexed by slot; the trailing loop hides every slot
                         // from providerPosition on.
-                        selectionProviders[i].gameObject.SetActive(false);
+                        selectionProviders[providerPosition].gameObject.SetActive(false);
                     }
 				}
                 for (int k = providerPosition; k < selectionProviders.Length; k++)
