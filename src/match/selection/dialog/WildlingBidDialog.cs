@@ -223,21 +223,23 @@ namespace iron.match.selection.dialog
                 localPlayerProvider.Data = ironMatch.GetLocalPlayerEntity();
             }
             var foundLocalValue = -1;
+            foreach (var kvp in wildlingResolutionEffect.playerScores)
+            {
+                if (foundLocalValue < 0 && kvp.Key == localPlayerProvider.Data.GetOne<EntityComponent>().OwningPlayerID)
+                {
+                    foundLocalValue = kvp.Value;
+                }
+            }
             foreach (var renderer in playerRenderers)
             {
                 foreach (var kvp in wildlingResolutionEffect.playerScores)
                 {
                     // Once a renderer's score is matched, the break skips the rest of the scores.
-                    // So the local player's value is only seen if it comes before that match in
-                    // iteration order.
+                    // The local player's value is looked up separately above.
                     if (renderer.AccountID == kvp.Key)
                     {
                         renderer.RevealBid(kvp.Value);
                         break;
-                    }
-                    if (foundLocalValue < 0 && kvp.Key == localPlayerProvider.Data.GetOne<EntityComponent>().OwningPlayerID)
-                    {
-                        foundLocalValue = kvp.Value;
                     }
                 }
             }
