@@ -46,8 +46,11 @@ namespace iron.match.selection.hinting {
 
 		public void DisplayGesture(Vector2 offset = default) {
 			if (gestureRoot != null && gesturePrefab != null) {
-				// Each call creates a new instance, but only the latest one is tracked for
+				// Each call replaces any earlier instance, so only one is tracked for
 				// ClearGesture. The manager's Contains checks prevent repeat calls.
+				if (gestureInstance != null) {
+					Destroy(gestureInstance.gameObject);
+				}
 				gestureInstance = Instantiate(gesturePrefab, gestureRoot);
 				gestureInstance.localPosition = new Vector3(gestureInstance.localPosition.x + offset.x,
 					gestureInstance.localPosition.y + offset.y, gestureInstance.localPosition.z);
