@@ -198,6 +198,40 @@ namespace Iron.Tests
             Assert.Equal(new[] { footman }, answer.MoveChoice.unitsToMove);
         }
 
+        // Two units offered only together: the first click waits for the second instead of advancing.
+        [Fact]
+        public void UnitsOfferedTogetherMoveOnlyOnceBothAreClicked()
+        {
+            EntityID from = null, to = null, footman = null, knight = null;
+            var match = startMatch(board =>
+            {
+                from = piece(board, 50, board.Playmat.EntityID, IronCanis.data.IronTypes.Land);
+                to = piece(board, 51, board.Playmat.EntityID, IronCanis.data.IronTypes.Land);
+                footman = piece(board, 52, from, IronCanis.data.IronTypes.Footman, new AccountID(1));
+                knight = piece(board, 53, from, IronCanis.data.IronTypes.Footman, new AccountID(1));
+            }, new IronPlayerMatchInitData("Stark", new AccountID(1)) { StartingHouse = IronCanis.data.FamilyHouses.Stark });
+            var board = scene();
+
+            match.Match.Send(new IronCanis.networking.messages.MoveSelectionRequired
+            {
+                GameID = match.Match.GameID, Counter = 6, TargetType = "MarchResolution", Forced = true,
+                TargetMap = { new IronCanis.networking.messages.MoveKey
+                {
+                    entityIds = { footman, knight },
+                    targetInfo = new IronCanis.match.targetInformation.IronCombatTargetInformation { ValidTargets = new[] { to }, Forced = true, MinimumToSelect = 1, NumberToSelect = 1 },
+                } },
+            });
+            var provider = solnerex.core.Finder.FindOrThrow<SelectionProvider>();
+            Engine.RunUntil(() => provider.CurrentChoice != null, 20);
+            board.Click(match.MatchData.AnimationEntities[footman]);
+            Assert.IsType<iron.match.selection.nodes.MoveSelectionRequiredNode>(provider.CurrentChoice);
+            board.Click(match.MatchData.AnimationEntities[knight]);
+            board.Click(match.MatchData.AnimationEntities[to]);
+
+            var answer = Assert.IsType<IronCanis.networking.messages.outgoing.MoveSelection>(match.Match.Written.Last());
+            Assert.Equal(new[] { footman, knight }, answer.MoveChoice.unitsToMove);
+        }
+
         // The unit the player clicked to pick its area is picked again when the march is resolved; a
         // click on the last picked unit steps back; confirming the refused move shows its reason and
         // sends nothing, and dismissing it sends the cancel.

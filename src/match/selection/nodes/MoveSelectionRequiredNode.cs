@@ -118,7 +118,7 @@ public class MoveSelectionRequiredNode : RootSelection, ISelectEntities {
 			if (Finder.TryFind(out IronSelectionFilter filter) && filter.HasMultiFilteredSelections) {
 				return filter.CheckValid(this.selectedEntities);
 			} else {
-				return this.selectedEntities.Count > 0;
+				return this.selectedEntities.Count > 0 && this.selectionMap.ContainsKey(new HashSet<EntityID>(this.selectedEntities));
 			}
 		}
 	}
