@@ -68,8 +68,8 @@ public class SelectionWithTargetsRequiredNode : RootSelection , ISelectEntities,
 	}
 
 	protected override void enter(bool fromCancel) {
-		// When IgnoreFirst is set this node is skipped. On arrival it auto-picks the first key in
-		// TargetMap and advances. When returning by cancel it cancels again if allowed, so it does
+		// When IgnoreFirst is set this node is skipped. On arrival it auto-picks the first selectable
+		// key in TargetMap and advances. When returning by cancel it cancels again if allowed, so it does
 		// not re-pick the same entry.
 		if (IgnoreFirst) {
 			if (fromCancel && MayCancel) {
@@ -77,6 +77,9 @@ public class SelectionWithTargetsRequiredNode : RootSelection , ISelectEntities,
 				
 			} else {
 				foreach (var kvp in message.TargetMap) {
+					if (!this.selectionMap.ContainsKey(kvp.Key)) {
+						continue;
+					}
 					selection = kvp.Key;
 					Advance();
 					break;
