@@ -37,7 +37,7 @@ namespace iron.match.sequences
             }
 
             // With no entity attribute, the FX gets EntityID.Empty.
-            EntityID locationID = GetAttribute(IronAttributes.EntityIDAttribute).Value ?? EntityID.Empty;
+            EntityID locationID = GetAttribute(IronAttributes.EntityIDAttribute)?.Value ?? EntityID.Empty;
             PlayPowerChangeFXCommand playPowerFx = new PlayPowerChangeFXCommand(locationID, true);
 
             while (playPowerFx.MoveNext())
