@@ -37,9 +37,9 @@ namespace iron.match.sequences
                 var command = seq;
                 while (command.MoveNext())
                 {
-                    // Yields null rather than the child's value, so child yields only advance it
-                    // by one frame each.
-                    yield return null;
+                    // Passes on the child's yielded value so its waits and nested routines are
+                    // honoured.
+                    yield return command.Current;
                 }
             }
 
