@@ -46,7 +46,7 @@ namespace iron.match
 
         public GameObject GetAndInstantiateEffect(PrefabFlavorContext context, Transform parent) {
             return loader.GetAndInstantiatePrefab(context,
-                    parent, false).gameObject;
+                    parent, false)?.gameObject;
         }
     }
 }

@@ -447,6 +447,19 @@ namespace Iron.Tests
             Assert.True(field<Animator[]>(cards, "cardAnimators")[0].GetBool("WildlingIcon"));
         }
 
+        // An effect with no prefab for its flavor is skipped and the match animates on.
+        [Fact]
+        public void AnEffectWithNoPrefabIsSkipped()
+        {
+            IronMatch engine = startMatch();
+            effects("Missing");
+            engine.Send(new EffectPlayed { EffectMessage = new IronCanis.networking.messages.effect.IronPlayFXEffect { FX = "Missing", Anchor = "Missing", ShouldBlock = true } });
+            engine.Send(new AttributeModified { EntityID = engine.Playmat.EntityID, Attribute = TCAttributes.OnTurn.Factory((int?)4) });
+
+            var tree = solnerex.core.Finder.FindOrThrow<IronBaseMatch>().MatchData.AnimationEntities;
+            Assert.True(Engine.RunUntil(() => tree.Playmat.GetAttribute(TCAttributes.OnTurn).Value == 4, 50));
+        }
+
         // A Westeros card drawn: the round's three cards show, the one the sequence made active is presented,
         // and the messages after it wait for the player's click.
         [Fact]

@@ -86,10 +86,9 @@ namespace iron.match.sequences
             if (location != null)
             {
                 spawnedEffect = effectLookup.GetAndInstantiateEffect(context, location);
-                // Called before the null check, so a failed spawn throws here.
-                effectAnimator = spawnedEffect.GetComponent<Animator>();
                 if (spawnedEffect != null)
                 {
+                    effectAnimator = spawnedEffect.GetComponent<Animator>();
                     SubscriptionProvider subscriptionProvider = spawnedEffect.GetComponent<SubscriptionProvider>();
                     if (subscriptionProvider != null)
                     {
@@ -127,9 +126,9 @@ namespace iron.match.sequences
                             subscriptionProvider.Data = composition;
                         }
                     }
+
+                    initializeEffect?.Invoke(spawnedEffect);
                 }
-                
-                initializeEffect?.Invoke(spawnedEffect);
 
                 blocking = message.ShouldBlock;
 
@@ -147,7 +146,7 @@ namespace iron.match.sequences
                 else
                 {
                     // Wait until the animation has played through once
-                    while (effectAnimator.GetCurrentAnimatorStateInfo(0).normalizedTime < 1f)
+                    while (effectAnimator != null && effectAnimator.GetCurrentAnimatorStateInfo(0).normalizedTime < 1f)
                     {
                         yield return null;
                     }
