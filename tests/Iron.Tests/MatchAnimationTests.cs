@@ -447,6 +447,23 @@ namespace Iron.Tests
             Assert.True(field<Animator[]>(cards, "cardAnimators")[0].GetBool("WildlingIcon"));
         }
 
+        // A wildling increase that no Westeros card triggered plays nothing, but its changes still apply.
+        [Fact]
+        public void AWildlingIncreaseWithNoTriggerStillAppliesItsChanges()
+        {
+            IronMatch engine = startMatch();
+            EntityID playmat = engine.Playmat.EntityID;
+            westerosCards();
+            engine.Send(new SequenceStarted { SequenceID = new SequenceID(1), Name = "WildlingIncrement", Attributes = attributes() });
+            engine.Send(new AttributeModified { EntityID = playmat, Attribute = IronAttributes.WildlingIndex.Factory((int?)4) });
+            engine.Send(new AttributeModified { EntityID = playmat, Attribute = TCAttributes.OnTurn.Factory((int?)3) });
+            engine.Send(new SequenceEnded { SequenceID = new SequenceID(1) });
+
+            var tree = solnerex.core.Finder.FindOrThrow<IronBaseMatch>().MatchData.AnimationEntities;
+            Assert.True(Engine.RunUntil(() => tree.Playmat.GetAttribute(TCAttributes.OnTurn).Value == 3, 50));
+            Assert.Equal(4, tree.Playmat.GetAttribute(IronAttributes.WildlingIndex).Value);
+        }
+
         // An effect with no prefab for its flavor is skipped and the match animates on.
         [Fact]
         public void AnEffectWithNoPrefabIsSkipped()

@@ -45,8 +45,9 @@ namespace iron.match.sequences
                     // Only the last matching command is kept. If none matches, the handler
                     // executes null.
                     cachedIndexModified = command;
-                    // Removing while indexing forward skips the element that shifts into slot x.
+                    // The index steps back after removal so the element that shifts into slot x is checked.
                     this.sequence.Remove(command);
+                    x--;
                 }
             }
 
@@ -56,8 +57,8 @@ namespace iron.match.sequences
             var westerosCards = Finder.FindOrThrow<WesterosCards>();
             var triggerIDs = this.GetAttribute<List<EntityID>>(IronAttributes.TriggerIDs).Value;
 
-            // When there are no trigger IDs, nothing plays, and neither the held-back index change
-            // nor the remaining commands run.
+            // When there are no trigger IDs, nothing plays, and the held-back index change and the
+            // remaining commands run straight away.
             if (triggerIDs != null && !CollectionUtil.IsEmpty(triggerIDs))
             {
                 // Icons can only be highlighted once the cards have finished animating in.
@@ -109,6 +110,23 @@ namespace iron.match.sequences
                 }
 
                 // The remaining commands run only after the blocking effect has finished.
+                for (var x = 0; x < this.sequence.Count; x++)
+                {
+                    var command = this.sequence[x];
+
+                    while (command.MoveNext())
+                    {
+                        yield return command.Current;
+                    }
+                }
+            }
+            else
+            {
+                if (cachedIndexModified != null)
+                {
+                    CommandUtil.Execute(cachedIndexModified);
+                }
+
                 for (var x = 0; x < this.sequence.Count; x++)
                 {
                     var command = this.sequence[x];
