@@ -58,9 +58,12 @@ namespace iron.moz {
       GameObject target = mozObjectOverride != null ? mozObjectOverride : gameObject;
 
       mozClone = Instantiate(target, mozParent, true);
-      // The copy also carries this component; disabling it keeps the clone from opening tooltips
-      // of its own.
-      mozClone.GetComponent<BaseMoz>().enabled = false;
+      // When the copy also carries this component, disabling it keeps the clone from opening
+      // tooltips of its own.
+      var cloneMoz = mozClone.GetComponent<BaseMoz>();
+      if (cloneMoz != null) {
+        cloneMoz.enabled = false;
+      }
 
       if (force2DPosition) {
         // The screen point comes from this object, not the override, so the clone sits over
