@@ -58,11 +58,11 @@
                 {
                     // Example: fadeOverDistance 1 and dist 4 give alpha 1 - 1/4 = 0.75. At dist 1
                     // the alpha is 0.
-                    alpha = 1f - Mathf.Clamp01(fadeOverDistance) / Mathf.Abs(dist);
+                    alpha = Mathf.Clamp01(1f - fadeOverDistance / Mathf.Abs(dist));
                 }
                 else if (!enabledWhenGreater && dist <= 0f)
                 {
-                    alpha = 1f - Mathf.Clamp01(fadeOverDistance) / Mathf.Abs(dist);
+                    alpha = Mathf.Clamp01(1f - fadeOverDistance / Mathf.Abs(dist));
                 }
 
                 toFade.alpha = alpha;
