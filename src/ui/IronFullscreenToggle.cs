@@ -32,9 +32,9 @@
                     CommandUtil.Execute(new SetResolutionCommand(Screen.width, Screen.height, value));
 
                     ScreenSettings screenSettings = Prefs.Screen.Get().Get();
-                    // Reads back Screen.fullScreen after the command instead of using the
-                    // requested value.
-                    screenSettings.IsWindowed = !Screen.fullScreen;
+                    // Uses the requested value, since Screen.fullScreen updates only after
+                    // the resolution change applies.
+                    screenSettings.IsWindowed = !value;
                     Prefs.Screen.Set(screenSettings);
                 }
             }
