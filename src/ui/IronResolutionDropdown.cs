@@ -41,9 +41,12 @@
                     resolutionDropdown.AddOptions(stringResolutions);
                 }
 
-                // When the current size is not in the filtered list, IndexOf gives -1 for the
-                // dropdown value.
-                resolutionDropdown.value = resolutions.IndexOf(new ScreenResolution(Screen.width, Screen.height));
+                // When the current size is not in the filtered list, the selection is left as it is.
+                int currentIndex = resolutions.IndexOf(new ScreenResolution(Screen.width, Screen.height));
+                if (currentIndex >= 0)
+                {
+                    resolutionDropdown.value = currentIndex;
+                }
             }
 
             public void Event_ValueChanged(int value)
@@ -72,7 +75,11 @@
             /// </summary>
             public void PostScreenResize()
             {
-                resolutionDropdown.value = resolutions.IndexOf(new ScreenResolution(Screen.width, Screen.height));
+                int currentIndex = resolutions.IndexOf(new ScreenResolution(Screen.width, Screen.height));
+                if (currentIndex >= 0)
+                {
+                    resolutionDropdown.value = currentIndex;
+                }
             }
         }
     }
