@@ -43,13 +43,13 @@ namespace iron.util
                 try
                 {
                     System.IO.Directory.Delete(Application.persistentDataPath, true);
-                    // The parent of the data path is deleted only when it holds no files;
-                    // Directory.GetFiles does not count subdirectories, so other games' folders
-                    // there still go with the recursive delete.
+                    // The parent of the data path is deleted only when it holds no files or folders;
+                    // Directory.GetFileSystemEntries counts subdirectories too, so other games' folders
+                    // there are kept.
                     string companyDir = new DirectoryInfo(Application.persistentDataPath).Parent.FullName;
                     
                     // Delete anything up one directory since it's the reverse-DNS that is company specific data
-                    if(Directory.Exists(companyDir) && Directory.GetFiles(companyDir).Length == 0)
+                    if(Directory.Exists(companyDir) && Directory.GetFileSystemEntries(companyDir).Length == 0)
                     {
                         Directory.Delete(companyDir, true);
                     }
@@ -65,7 +65,7 @@ namespace iron.util
                     string companyDir = new DirectoryInfo(Application.temporaryCachePath).Parent.FullName;
                     
                     // Delete anything up one directory since it's the reverse-DNS that is company specific data
-                    if(Directory.Exists(companyDir) && Directory.GetFiles(companyDir).Length == 0)
+                    if(Directory.Exists(companyDir) && Directory.GetFileSystemEntries(companyDir).Length == 0)
                     {
                         Directory.Delete(companyDir, true);
                     }

@@ -113,5 +113,28 @@ namespace Iron.Tests
             Assert.True(Directory.Exists(home));
             Directory.Delete(home, true);
         }
+
+        // Another game of the same company keeps its data and cache folders beside this game's.
+        [Fact]
+        public void BatchModeKeepsTheCompanyFoldersOfOtherGames()
+        {
+            string[] others = { Path.Combine(home, "data", "SOLNEREX", "Other"), Path.Combine(home, "cache", "SOLNEREX", "Other") };
+            foreach (string other in others.Append(Application.persistentDataPath).Append(Application.temporaryCachePath))
+            {
+                Directory.CreateDirectory(other);
+            }
+
+            var start = new ProcessStartInfo("dotnet", new[] { Path.Combine(AppContext.BaseDirectory, "Host.dll"), "-batchmode" });
+            start.Environment[host.Program.HomeSetting] = home;
+            using (Process process = Process.Start(start))
+            {
+                process.WaitForExit();
+                Assert.Equal(0, process.ExitCode);
+            }
+
+            Assert.False(Directory.Exists(Application.persistentDataPath) || Directory.Exists(Application.temporaryCachePath));
+            Assert.All(others, other => Assert.True(Directory.Exists(other), other));
+            Directory.Delete(home, true);
+        }
     }
 }
