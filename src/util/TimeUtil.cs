@@ -21,7 +21,7 @@
                 }
                 else if(timeSpan.Hours >= hoursThreshold)
                 {
-                    bool roundUp = (timeSpan.TotalHours - timeSpan.Hours) >= 0.5;
+                    bool roundUp = (timeSpan.TotalHours - Math.Floor(timeSpan.TotalHours)) >= 0.5;
                     //Avoid 24 hours rounding up
                     if(timeSpan.Hours == 23 && roundUp)
                     {
@@ -42,7 +42,7 @@
                 }
                 else
                 {
-                    bool roundUp = (timeSpan.TotalMinutes - timeSpan.Minutes) >= 0.5;
+                    bool roundUp = (timeSpan.TotalMinutes - Math.Floor(timeSpan.TotalMinutes)) >= 0.5;
                     //Avoid 60 minutes rounding up
                     if(timeSpan.Minutes == 59 && roundUp)
                     {
