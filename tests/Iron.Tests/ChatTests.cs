@@ -157,7 +157,7 @@ namespace Iron.Tests
         private static string[] written(IronBaseMatch match) =>
             match.Match.Written.OfType<IronGameLogMessage>().Select(w => w.message.GetFlavor() ?? w.message.GetText()).ToArray();
 
-        // Issue 8 job 1: the lobby chat shows what arrives (name cut, time, text), pins the welcome message,
+        // The lobby chat shows what arrives (name cut, time, text), pins the welcome message,
         // drops game logs and playmat chat, reuses its oldest item past the limit.
         [Fact]
         public void LobbyChatShowsArrivingMessagesPinsTheWelcomeAndReusesItemsPastTheLimit()
@@ -179,7 +179,7 @@ namespace Iron.Tests
             Assert.Equal(new[] { "Welcome", "again" }, feed.GetComponentsInChildren<AsmodeeChatItem>().Select(i => i.GetComponentsInChildren<TMP_Text>()[2].text));
         }
 
-        // Issue 8 job 2: opening the panel plays its animation and takes the camera keys; feeds switch;
+        // Opening the panel plays its animation and takes the camera keys; feeds switch;
         // players' chat reaches the chat feed and raises a new message, game logs (303) are routed.
         [Fact]
         public void PlaymatChatPanelOpensOverTheCameraAndTakesPlayerChatAndGameLogs()
@@ -217,8 +217,8 @@ namespace Iron.Tests
             Assert.False(camera.BlockKeyAndZoom);
         }
 
-        // Issue 21 job 5: a line reaches only the chat of its game: the lobby's hears none of a match's, and a match's
-        // chat panel none of the lobby's. Issue 27 job 2: the lobby's lines reach only a client in the lobby, so an offline
+        // A line reaches only the chat of its game: the lobby's hears none of a match's, and a match's
+        // chat panel none of the lobby's. The lobby's lines reach only a client in the lobby, so an offline
         // match started from the landing hears none of them.
         [Fact]
         public void LobbyAndMatchChatsStayApart()
@@ -246,8 +246,8 @@ namespace Iron.Tests
             Assert.Equal("to the match", texts(chatFeed).Single(t => t.StartsWith("to the")));
         }
 
-        // Issue 8 job 2: joining an online game restores its chat and replays its game logs in version order.
-        // Issue 22: the logs are typed as another client's alliance messenger types them; a request arriving
+        // Joining an online game restores its chat and replays its game logs in version order.
+        // The logs are typed as another client's alliance messenger types them; a request arriving
         // later shows, and a log delivered again is listed once.
         [Fact]
         public void JoiningAnOnlineGameRestoresItsChatAndReplaysItsGameLogsInVersionOrder()
@@ -276,7 +276,7 @@ namespace Iron.Tests
             Assert.Equal(new[] { "Host asks for an alliance", "Host and Me are allied", "Host asks for support" }, texts(allianceFeed));
         }
 
-        // Issue 8 job 3 / issue 10 job 4: game log effects from the rules engine are routed by the chat menu:
+        // Game log effects from the rules engine are routed by the chat menu:
         // announcements to the history feed with house icons, public logs and one's own private ones to the
         // alliance feed; an AI accepting an alliance forms the pact through the rules engine.
         [Fact]
@@ -322,7 +322,7 @@ namespace Iron.Tests
             return action;
         }
 
-        // Issue 8 job 4: proposing an alliance picks an opponent on the player HUD and sends the request; a
+        // Proposing an alliance picks an opponent on the player HUD and sends the request; a
         // request that arrives is pending until answered from its context menu, whose answer forms the pact.
         [Fact]
         public void AllianceIsProposedToAPickedOpponentAndAnArrivingRequestIsAnsweredFromItsContextMenu()
@@ -352,7 +352,7 @@ namespace Iron.Tests
             Assert.Equal(new[] { "AcceptAlliance", "AllianceRequestAccepted", "AlliancePactFormed" }, written(match).Skip(2));
         }
 
-        // Issue 8 jobs 3 and 4: warning of a threat (an opponent picked) and asking support (an opponent, then a
+        // Warning of a threat (an opponent picked) and asking support (an opponent, then a
         // port) send the picks to the rules engine; a region warning that arrives names its region and its
         // entry pans the camera there.
         [Fact]
@@ -411,7 +411,7 @@ namespace Iron.Tests
             Assert.True(rig.GetCameraCenterOnPlaymat().x < -5.8f);
         }
 
-        // Issue 23: a pact formed and then broken each play their effect, in turn.
+        // A pact formed and then broken each play their effect, in turn.
         [Fact]
         public void PactFormedThenBrokenPlayTheirEffectsInTurn()
         {
@@ -424,7 +424,7 @@ namespace Iron.Tests
             Assert.True(Engine.RunUntil(() => anchors.All(anchor => anchor.GetBool("Play")), 30));
         }
 
-        // Issue 8 job 5: with the panel closed, an alliance message lights the chat button's alliance icon
+        // With the panel closed, an alliance message lights the chat button's alliance icon
         // (acknowledging it opens the alliance feed); with the panel open on another feed it lights the tab.
         [Fact]
         public void AllianceMessagesLightTheChatButtonWhenClosedAndTheAllianceTabWhenOpenElsewhere()
@@ -461,7 +461,7 @@ namespace Iron.Tests
             Assert.False(tabAnimator.GetBool("CTA"));
         }
 
-        // Issue 8 job 6: offline, the chat is hidden and the history feed shown.
+        // Offline, the chat is hidden and the history feed shown.
         [Fact]
         public void OfflineMatchHidesTheChatAndShowsTheHistoryFeed()
         {
@@ -495,7 +495,7 @@ namespace Iron.Tests
             Engine.RunUntil(() => texts(allianceFeed).Length == logs.Length, 30);
         }
 
-        // Issue 10 job 4: restoring a game replays its AI pacts into the alliance messenger: formed, then broken.
+        // Restoring a game replays its AI pacts into the alliance messenger: formed, then broken.
         [Fact]
         public void RestoreAIAlliancesSequenceFormsAndBreaksTheStoredPacts()
         {
@@ -511,7 +511,7 @@ namespace Iron.Tests
             Assert.Contains(ai, AllianceMessenger.GetPlayerPactForType(me, AllianceMessenger.PactType.Alliance).Broken);
         }
 
-        // Issue 8 job 4: a new round (the playmat's turn sent by the rules engine) ends support pacts;
+        // A new round (the playmat's turn sent by the rules engine) ends support pacts;
         // alliances stay.
         [Fact]
         public void NewRoundEndsSupportPactsButAlliancesStay()
@@ -532,7 +532,7 @@ namespace Iron.Tests
             Assert.True(AllianceMessenger.IsInPact(me, ai, AllianceMessenger.PactType.Alliance));
         }
 
-        // Issue 8 job 4: at game over, a player still allied to both opponents earns Group Therapy.
+        // At game over, a player still allied to both opponents earns Group Therapy.
         [Fact]
         public void GameOverWithTwoAlliancesHeldAwardsGroupTherapy()
         {

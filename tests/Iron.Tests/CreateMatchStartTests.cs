@@ -255,7 +255,7 @@ namespace Iron.Tests
             return match;
         }
 
-        // Issue 21 job 1: the tutorial's AI seats, given the empty account, play under an account each, so a combat
+        // The tutorial's AI seats, given the empty account, play under an account each, so a combat
         // between them fills both sides of the combat panel.
         [Fact]
         public void ThreeSeatTutorialHasAnAccountForEachSeatAndItsAICombatFillsThePanel()
@@ -282,7 +282,7 @@ namespace Iron.Tests
             Assert.All(new[] { "breakdownAttacker", "breakdownDefender" }, side => Assert.NotEqual(0, MatchAnimationTests.field<SubscriptionProvider>(panel, side).transform.childCount));
         }
 
-        // Issue 21 job 2: a campaign played on, quit and resumed comes back at the saved turn, with its regions and the
+        // A campaign played on, quit and resumed comes back at the saved turn, with its regions and the
         // actions written.
         [Fact]
         public void CampaignResumedAfterMovesHasTheSavedTurnRegionsAndActions()

@@ -83,7 +83,7 @@ namespace Iron.Tests
             });
         }
 
-        // Issue 10 job 3: the rules engine's game-over effect names the winner in the prompt line and ends the match.
+        // The rules engine's game-over effect names the winner in the prompt line and ends the match.
         [Fact]
         public void GameOverEffectShowsTheWinnerAndEndsTheMatch()
         {
@@ -98,7 +98,7 @@ namespace Iron.Tests
             Assert.True(match.MatchData.GameOver);
         }
 
-        // Issue 10 job 3: the match results of an offline match play the victory sweep over the winner's areas, open
+        // The match results of an offline match play the victory sweep over the winner's areas, open
         // the end-game prompt and, once it is continued, drop the curtain; the local player's place (second: 10
         // points) is added to the weekly leaderboard score that the server keeps.
         [Fact]
@@ -138,7 +138,7 @@ namespace Iron.Tests
         private static string name(IronBaseMatch match, AccountID account) =>
             match.MatchData.AnimationEntities.GetPlayerByAccount(account).GetAttribute(Canis.attributes.TCAttributes.Name).Value.DisplayText;
 
-        // Issue 14 job 7 / issue 15 job 3: the end-game prompt opened by the results of a match won on another
+        // The end-game prompt opened by the results of a match won on another
         // castle count (no sweep): the winner's house, a row per player in the results' order, and the panels'
         // tie-break knocking out, stat by stat, each player behind the winner until the winner stands alone.
         [Fact]
@@ -180,7 +180,7 @@ namespace Iron.Tests
         private static void set<T>(IronBaseMatch match, AccountID player, Canis.attributes.AttributeDefinition<T> definition, T value) =>
             match.Match.Send(new AttributeModified { GameID = match.Match.GameID, EntityID = match.Match.GetPlayerEntity(player).EntityID, Attribute = definition.Factory(value) });
 
-        // Issue 14 job 7 / issue 15 job 3: the standings button shows a row per player, ranked by score, then regions.
+        // The standings button shows a row per player, ranked by score, then regions.
         [Fact]
         public void StatsPromptShowsARowPerPlayerRankedByScoreThenRegions()
         {
@@ -219,7 +219,7 @@ namespace Iron.Tests
             Assert.Equal(new[] { name(match, me), "1re place", "5", "0", "0", "0" }, ShownTexts(list.GetChild(0)));
         }
     
-        // Issue 14 job 7 / issue 15 job 3: a lost campaign's results open the campaign prompt with the scenario's own
+        // A lost campaign's results open the campaign prompt with the scenario's own
         // defeat text; continuing drops the curtain and sends the menu back to the campaigns, with no progress saved.
         [Fact]
         public void LostCampaignOpensTheCampaignPromptWithItsDefeatTextAndContinuesToTheCampaignMenu()

@@ -82,7 +82,7 @@ namespace Iron.Tests
             Assert.Equal("Play now", label.text);
         }
 
-        // Issue 21 job 6: the Enter Lobby button's success fires twice; the second scene change, asked while the
+        // The Enter Lobby button's success fires twice; the second scene change, asked while the
         // first runs, is dropped: the Lobby loads once.
         [Fact]
         public void OneClickOnEnterLobbyLoadsTheLobbyOnce()

@@ -21,7 +21,7 @@ namespace Iron.Tests
     {
         private static TMP_Text text(string name) => new GameObject(name).AddComponent<TextMeshProUGUI>();
 
-        // Issue 21 job 8: the lobby opens for the account signed in at boot and shows its friend count at once.
+        // The lobby opens for the account signed in at boot and shows its friend count at once.
         [Fact]
         public void CountsAndMyLevelFollowTheServer()
         {

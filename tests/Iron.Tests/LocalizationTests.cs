@@ -88,7 +88,7 @@ namespace Iron.Tests
             Assert.Equal("", (string)Prefs.LastMenuAnimatorState.Get());
         }
    
-        // Issue 27 job 1: a restarted game has the language chosen, in its own texts and the SDK's screens.
+        // A restarted game has the language chosen, in its own texts and the SDK's screens.
         [Fact]
         public void ChoosingFrenchReloadsTheStringsAndLandingSavesItAndOffersAzertyAndARestartedGameHasIt()
         {

@@ -105,7 +105,7 @@ namespace Iron.Tests
             return areaEntities;
         }
 
-        // Issue 10 job 1: a footman added to the board stands on its area, marches to the next, the next
+        // A footman added to the board stands on its area, marches to the next, the next
         // gains power, then the footman is killed back to its pool: the animation tree follows each message
         // and the figure walks, dies and is taken off the board.
         [Fact]
@@ -156,7 +156,7 @@ namespace Iron.Tests
             Assert.True(Engine.RunUntil(() => tree[castleBlack].GetAttribute(IronAttributes.Power).Value == 3, 20));
         }
 
-        // Issue 10 job 5: in the activation step of the operations phase (as the rules engine set it), the
+        // In the activation step of the operations phase (as the rules engine set it), the
         // player clicks an own unit standing where a Rally order is: the match shows the wait prompt.
         [Fact]
         public void ClickingOwnUnitUnderARallyOrderInActivationShowsTheWaitPrompt()
@@ -228,7 +228,7 @@ namespace Iron.Tests
         internal static T field<T>(object target, string name) =>
             (T)target.GetType().GetField(name, BindingFlags.Instance | BindingFlags.NonPublic).GetValue(target);
 
-        // Issue 10 job 2: a combat the rules engine plays out step by step through the dispatcher: the panel
+        // A combat the rules engine plays out step by step through the dispatcher: the panel
         // opens on the zone, support arrives, the house cards are revealed, the attacker wins and the
         // player's click dismisses the panel.
         // Also when the defender's house card slot is still empty as the cards are shown.
@@ -408,7 +408,7 @@ namespace Iron.Tests
             });
         }
 
-        // Issue 23: a track buff, a drawn card, a wildling increase, a discard and a vassal assignment from the rules
+        // A track buff, a drawn card, a wildling increase, a discard and a vassal assignment from the rules
         // engine each play their effect at its anchor, one after the other, and the match animates what comes after them.
         [Fact]
         public void TrackDrawWildlingDiscardAndVassalEffectsPlayAndTheMatchAnimatesOn()

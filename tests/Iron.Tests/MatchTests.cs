@@ -167,7 +167,7 @@ namespace Iron.Tests
             Assert.Equal(new object[] { "response" }, match.Match.Written);
         }
 
-        // Issue 5 job 7 / issue 9 job 4: quitting an offline match from the in-match settings menu leaves at once
+        // Quitting an offline match from the in-match settings menu leaves at once
         // through LeaveGameCommand: curtain dropped, the match stopped in analytics, the match marked over.
         [Fact]
         public void QuitToMenuFromTheSettingsMenuLeavesAnOfflineMatchAtOnce()

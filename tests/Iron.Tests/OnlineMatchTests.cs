@@ -136,7 +136,7 @@ namespace Iron.Tests
             Assert.Equal(new[] { 2 }, server.Find(gameId).Forfeiters);
         }
 
-        // Issue 21 job 4: the others forfeited a live game, so quitting it warns that the last player leaves.
+        // The others forfeited a live game, so quitting it warns that the last player leaves.
         [Fact]
         public void QuittingALiveGameTheOthersForfeitedWarnsTheLastPlayer()
         {

@@ -74,7 +74,7 @@ namespace Iron.Tests
             Assert.Empty(Assert.IsType<ChainedAction>(configure(root).Scenario).Actions);
         }
 
-        // Issue 13 job 4: the rules engine's "RestoreGameToFixed" sequence leaves the second tutorial and starts it
+        // The rules engine's "RestoreGameToFixed" sequence leaves the second tutorial and starts it
         // again from the fixed state shipped as Tutorial02ReloadGame: its game id and its seats.
         [Fact]
         public void RestoreGameToFixedRestartsTheSecondTutorialFromItsShippedState()
@@ -103,7 +103,7 @@ namespace Iron.Tests
                 restarted.TurnOrderedPlayers.Select(p => p.GetAttributeValue(IronAttributes.House, FamilyHouses.None)));
         }
 
-        // Issue 13 job 5: the scenario goals the rules engine sets on the playmat show in the goal dialog, a row
+        // The scenario goals the rules engine sets on the playmat show in the goal dialog, a row
         // each: the objective with its progress, the win condition, the special rule with its tooltip;
         // a completed objective is ticked when the rows are rebuilt.
         [Fact]

@@ -81,7 +81,7 @@ namespace Iron.Tests
             Assert.Equal("1920 x 1080", shown.options[shown.value].text);
         }
 
-        // Issue 21 job 7: the engine keeps the player's screen and quality across runs, so a restarted game has them.
+        // The engine keeps the player's screen and quality across runs, so a restarted game has them.
         [Fact]
         public void ScreenAndQualityChoicesApplyAndARestartedGameHasThem()
         {
