@@ -22,15 +22,15 @@ public static class PrompterUtil
     return toSpinDuring.WithSpinner(scope, new Spinner(message), waitForDisplayed);
   }
   /// <summary>
-  /// Delegates to WithSpinner: hood is passed as the scope and rimsOnBackOrder as waitForDisplayed.
+  /// Delegates to WithSpinner.
   /// The scope defaults to Session here.
   /// </summary>
-  public static ShowSpinnerWhile<T> WhileRidingDirty<T>(this T freshRide,
-    IronModalScope hood = IronModalScope.Session,
+  public static ShowSpinnerWhile<T> WithSessionSpinner<T>(this T toSpinDuring,
+    IronModalScope scope = IronModalScope.Session,
     Spinner spinner = null,
-    bool rimsOnBackOrder = false) where T : IEnumerator
+    bool waitForDisplayed = false) where T : IEnumerator
   {
-    ShowSpinnerWhile<T> JDM = freshRide.WithSpinner(hood, spinner, rimsOnBackOrder);
+    ShowSpinnerWhile<T> JDM = toSpinDuring.WithSpinner(scope, spinner, waitForDisplayed);
     return JDM;
   }
 }

@@ -95,10 +95,10 @@ namespace iron.asmodee.leaderboards {
             // Ranks 1 to 20 are assumed to be in the top list already, so only players ranked
             // below 20 get an extra row.
             if (localPlayerLeaderboardData.Rank > 20) {
-                LeaderboardPlayer CockroachSprayer = Instantiate(playerPrefab, playerContainer);
+                LeaderboardPlayer localPlayerRow = Instantiate(playerPrefab, playerContainer);
                     
                 // Move it to where the sun doesn't shine
-                CockroachSprayer.transform.SetAsLastSibling();
+                localPlayerRow.transform.SetAsLastSibling();
                         
                 // Get the nerds
                 int id = CoreApplication.Instance.OAuthGate.UserDetails.UserId;
@@ -108,7 +108,7 @@ namespace iron.asmodee.leaderboards {
                 LeaderboardPlayerDataComponent dataComponent = 
                     new LeaderboardPlayerDataComponent(id, rank, name, score);
                 // Uses the constructor that does not mark the component dirty.
-                CockroachSprayer.GetComponent<SubscriptionProvider>().Data = new DataComposition(dataComponent);
+                localPlayerRow.GetComponent<SubscriptionProvider>().Data = new DataComposition(dataComponent);
                         
                 spawnedLocalPlayer = true;
             }

@@ -225,10 +225,10 @@ namespace iron.match.input
                         {
                             // The Muster choice is keyed by the entity id's string form, not by
                             // the EntityID.
-                            string newky = clickedEntity.EntityID.ToString();
-                            if(customchoiceRequiredNode.IsSelectable(newky))
+                            string choiceKey = clickedEntity.EntityID.ToString();
+                            if(customchoiceRequiredNode.IsSelectable(choiceKey))
                             {
-                                customchoiceRequiredNode.Select(newky);
+                                customchoiceRequiredNode.Select(choiceKey);
                                 performSelect = false;
                                 if (customchoiceRequiredNode.MayAdvance)
                                 {

@@ -101,8 +101,8 @@ namespace iron.match.sequences
                         LocalizableTextDataComponent localizableDataComponent = null;
                         if (message.Text != null)
                         {
-                            LocalizableTextKey kety = new LocalizableTextKey { Text = message.Text };
-                            localizableDataComponent = new LocalizableTextDataComponent(kety);
+                            LocalizableTextKey textKey = new LocalizableTextKey { Text = message.Text };
+                            localizableDataComponent = new LocalizableTextDataComponent(textKey);
                         }
 
                         // Gives the spawned effect's subscribers a cloned player entity and the
