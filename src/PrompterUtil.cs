@@ -30,7 +30,6 @@ public static class PrompterUtil
     Spinner spinner = null,
     bool waitForDisplayed = false) where T : IEnumerator
   {
-    ShowSpinnerWhile<T> JDM = toSpinDuring.WithSpinner(scope, spinner, waitForDisplayed);
-    return JDM;
+    return toSpinDuring.WithSpinner(scope, spinner, waitForDisplayed);
   }
 }

@@ -36,9 +36,8 @@ namespace iron.match.create
         /// </summary>
         private void Start()
         {
-            foreach (var button in GetComponentsInChildren<CreateGamePlayerHouseButton>())
+            foreach (var houseButton in GetComponentsInChildren<CreateGamePlayerHouseButton>())
             {
-                var houseButton = button as CreateGamePlayerHouseButton;
                 houseButtons[houseButton.House] = houseButton.GetComponent<Button>();
             }
             RefreshAvailableHouses();
