@@ -120,8 +120,8 @@ namespace IronCanis.match
             }
             EntityID playmat = add("Playmat", null, null, attributes =>
             {
-                attributes.Set(TCAttributes.OnTurn.Factory((int?)1));
-                attributes.Set(IronAttributes.GameOver.Factory((bool?)false));
+                attributes.Set(TCAttributes.OnTurn.Factory(1));
+                attributes.Set(IronAttributes.GameOver.Factory(false));
             });
             foreach (var (accountID, name, house, isAI) in seats())
             {
@@ -129,7 +129,7 @@ namespace IronCanis.match
                 {
                     attributes.Set(TCAttributes.Name.Factory(new LocalizableText(name)));
                     attributes.Set(IronAttributes.House.Factory((FamilyHouses?)house));
-                    attributes.Set(TCAttributes.IsAIPlayer.Factory((bool?)isAI));
+                    attributes.Set(TCAttributes.IsAIPlayer.Factory(isAI));
                 });
                 players.Add((IronPlayer)entities[new EntityID(nextEntityID - 1)]);
             }

@@ -65,11 +65,11 @@ namespace iron.match.sequences
                     AreaOrderTokenRenderer areaToken;
                     if( isPortNodeIndex )
                     {
-                        areaToken = areaEntities.GetPortTransform( prevParentIndex ).GetComponentInChildren<AreaOrderTokenRenderer>() as AreaOrderTokenRenderer;
+                        areaToken = areaEntities.GetPortTransform( prevParentIndex ).GetComponentInChildren<AreaOrderTokenRenderer>();
                     }
                     else
                     {
-                        areaToken = areaEntities.GetAreaTransform( prevParentIndex ).GetComponentInChildren<AreaOrderTokenRenderer>() as AreaOrderTokenRenderer;
+                        areaToken = areaEntities.GetAreaTransform( prevParentIndex ).GetComponentInChildren<AreaOrderTokenRenderer>();
                     }
 
                     // Renderer lookup may find nothing; the move still applies without the

@@ -58,7 +58,7 @@ namespace AsmodeeNet.Network.ScalableServer
         public void GameForfeit(Action<ErrorCode?, bool?> onForfeited, long gameId)
         {
             bool forfeited = server.Forfeit(authentication.AuthenticatedPlayer, gameId);
-            connection.Deliver(() => onForfeited(forfeited ? (ErrorCode?)null : ErrorCode.ErrorGameNotFound, forfeited));
+            connection.Deliver(() => onForfeited(forfeited ? null : ErrorCode.ErrorGameNotFound, forfeited));
         }
     }
 }

@@ -53,7 +53,7 @@ namespace AsmodeeNet.Network.ScalableServer
         public void GetGameInformation(Action<ErrorCode?, StatusReport> onReceived, long gameId, bool full = true)
         {
             StatusReport report = server.CurrentGames(authentication.AuthenticatedPlayer).Find(r => r.GameId == gameId);
-            connection.Deliver(() => onReceived(report == null ? ErrorCode.ErrorGameNotFound : (ErrorCode?)null, report));
+            connection.Deliver(() => onReceived(report == null ? ErrorCode.ErrorGameNotFound : null, report));
         }
 
         public void AddIgnore(Action<ErrorCode?> onAdded, int wwwId)

@@ -83,13 +83,13 @@ namespace AsmodeeNet.Network.ScalableServer
         public void LeaveGame(Action<ErrorCode?, GameDetails> onLeft, long gameId)
         {
             GameDetails details = server.LeaveGame(authentication.AuthenticatedPlayer, gameId);
-            connection.Deliver(() => onLeft(details == null ? ErrorCode.ErrorGameNotFound : (ErrorCode?)null, details));
+            connection.Deliver(() => onLeft(details == null ? ErrorCode.ErrorGameNotFound : null, details));
         }
 
         public void StartGame(Action<ErrorCode?, StartError?, GameDetails> onStarted, long gameId, bool allowTimeOut, byte[] data)
         {
             GameDetails details = server.StartGame(gameId);
-            connection.Deliver(() => onStarted(null, details == null ? StartError.GameIdNonexistent : (StartError?)null, details));
+            connection.Deliver(() => onStarted(null, details == null ? StartError.GameIdNonexistent : null, details));
         }
 
         private void sendLobby()
