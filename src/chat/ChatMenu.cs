@@ -74,7 +74,7 @@ namespace iron.chat
 
         protected bool isGameLogMessage(int code)
         {
-            return code == 303;
+            return code == ChatCodes.GameLogCode;
         }
 
         // Performed after a message is received

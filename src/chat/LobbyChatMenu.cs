@@ -14,7 +14,7 @@ namespace iron.chat
         /// </summary>
         protected override bool isValidMessage(int code)
         {
-            return base.isValidMessage(code) && code != 304;
+            return base.isValidMessage(code) && code != ChatCodes.PlaymatChatCode;
         }
     }
 }

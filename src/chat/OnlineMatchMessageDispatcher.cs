@@ -37,7 +37,7 @@ namespace iron.chat
             // Logs reported back to the rules engine during reconnect are not re-broadcast to
             // chat, which avoids duplicating history the server already holds.
             if (logType != LogTypes.PublicAnnouncement && !reportingToRulesEngine) //public announcements are for watchers
-                chatWorkflow?.SendMessage(json, ironMatch.GameID._ID, codeSystem: 303);
+                chatWorkflow?.SendMessage(json, ironMatch.GameID._ID, codeSystem: ChatCodes.GameLogCode);
 
             var receiver = message.GetReceiver();
             var receivingPlayer = ironMatch.MatchData.AnimationEntities.GetPlayerByAccount(receiver);

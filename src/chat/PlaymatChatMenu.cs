@@ -443,7 +443,7 @@ namespace iron.chat
         protected override int getMessageCode()
         {
             // Code 304 marks playmat chat, and the lobby filters it out.
-            return 304;
+            return ChatCodes.PlaymatChatCode;
         }
 
         private void tryShowAllianceSystemCutscene()
