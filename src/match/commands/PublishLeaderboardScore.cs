@@ -9,6 +9,7 @@ using solnerex.core;
 using solnerex.core.commands;
 using IronCanis.match;
 using IronCanis.networking.messages;
+using iron.asmodee.leaderboards;
 
 namespace iron.match.commands
 {
@@ -62,7 +63,7 @@ namespace iron.match.commands
                 }
             }
 
-            var getScoreEndpoint = new UserLeaderboardGetRankScoreEndpoint(userId, "gotdbg", "gotdbg-live", Period.WEEKLY);
+            var getScoreEndpoint = new UserLeaderboardGetRankScoreEndpoint(userId, LeaderboardInfo.Game, LeaderboardInfo.Name, Period.WEEKLY);
             var scorePublished = false;
             getScoreEndpoint.Execute((data, error) =>
             {
@@ -89,7 +90,7 @@ namespace iron.match.commands
                 }
 
                 Either<UserLeaderboardData, Builder<UserLeaderboardData>.BuilderErrors[]> parameters = new UserLeaderboardData.Builder().Score(score).Build();
-                var publicScoreEndpoint = new UserLeaderboardPublicScoreForOnePeriodEndpoint("gotdbg", "gotdbg-live", Period.WEEKLY, parameters.Value);
+                var publicScoreEndpoint = new UserLeaderboardPublicScoreForOnePeriodEndpoint(LeaderboardInfo.Game, LeaderboardInfo.Name, Period.WEEKLY, parameters.Value);
                 publicScoreEndpoint.Execute();
                 scorePublished = true;
 
