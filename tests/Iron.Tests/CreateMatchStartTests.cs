@@ -416,7 +416,7 @@ namespace Iron.Tests
             Assert.Equal(1, Assert.Single(iron.AiPlayers).Difficulty);
             Assert.Equal(2, iron.HumanPlayers.Count);
 
-            // Issue 30: the list holds the game as pending, so once the friend accepts the match starts.
+            // The list holds the game as pending, so once the friend accepts the match starts.
             Finder.FindOrThrow<LobbyGameList>().Refresh();
             server.AnswerInvitation(cell.Player, game.Details.GameId, true, null);
             Assert.True(Engine.RunUntil(() => UnityEngine.SceneManagement.SceneManager.GetActiveScene().name == global::iron.scenes.SceneNames.Playmat, 300));

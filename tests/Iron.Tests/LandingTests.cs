@@ -82,8 +82,7 @@ namespace Iron.Tests
             Assert.Equal("Play now", label.text);
         }
 
-        // The Enter Lobby button's success fires twice; the second scene change, asked while the
-        // first runs, is dropped: the Lobby loads once.
+        // The Enter Lobby button asks twice, but its success fires once: the Lobby loads once.
         [Fact]
         public void OneClickOnEnterLobbyLoadsTheLobbyOnce()
         {
