@@ -42,11 +42,7 @@
                 }
 
                 // When the current size is not in the filtered list, the selection is left as it is.
-                int currentIndex = resolutions.IndexOf(new ScreenResolution(Screen.width, Screen.height));
-                if (currentIndex >= 0)
-                {
-                    resolutionDropdown.value = currentIndex;
-                }
+                PostScreenResize();
             }
 
             public void Event_ValueChanged(int value)
