@@ -90,10 +90,12 @@ namespace Iron.Tests
             holder.AddComponent<CutScene>().key = "BiddingIntro";
             step<CutsceneShowGesturesOn>(holder, ("key", GestureKey.BidSubmit), ("signal", "submitted"));
             step<CutsceneClearGestures>(holder);
+            step<CutsceneWaitForPlayerDetailsInput>(holder, ("onInputSignal", "details"));
             step<CutSceneEmitSignal>(holder).signal = "done";
             Engine.Step();
-            bool done = false;
+            bool done = false, details = false;
             CommandUtil.Execute(manager.WaitForSignal("done", () => done = true));
+            CommandUtil.Execute(manager.WaitForSignal("details", () => details = true));
 
             // The rules engine's scenario asks for the cutscene.
             MatchTests.matchStream()(new ShowCutScene { CutSceneKey = "BiddingIntro" });
@@ -105,6 +107,8 @@ namespace Iron.Tests
             Assert.True(Engine.RunUntil(() => done, 20));
             Engine.Step();
             Assert.Equal(0, submit.transform.childCount);
+            // With no player-details hint shown, the step waiting for its click signals at once.
+            Assert.True(details);
         }
     
         [Fact]

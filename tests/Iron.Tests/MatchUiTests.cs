@@ -142,6 +142,10 @@ namespace Iron.Tests
             var cancel = Add<CancelSelectionWhenClicked>("Cancel");
             new GameObject("CutScenes").AddComponent<cutscenes.CutSceneManager>();
             var provider = solnerex.core.Finder.FindOrThrow<SelectionProvider>();
+            var click = new PointerEventData(null);
+            // A click while no choice is open does nothing.
+            Engine.Step();
+            cancel.OnPointerClick(click);
             match.Match.Send(new SelectionWithTargetsRequired
             {
                 GameID = match.Match.GameID, Counter = 3, TargetType = "Test",
@@ -152,7 +156,6 @@ namespace Iron.Tests
             });
             Assert.True(Engine.RunUntil(() => provider.CurrentChoice != null, 20));
             Engine.Step();
-            var click = new PointerEventData(null);
 
             source.OnPointerClick(click);
             Assert.NotSame(provider.CurrentOffer, provider.CurrentChoice);

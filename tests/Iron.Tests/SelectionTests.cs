@@ -232,6 +232,45 @@ namespace Iron.Tests
             Assert.Equal(new[] { footman, knight }, answer.MoveChoice.unitsToMove);
         }
 
+        // The mobile unit picker fills a slot for each unit offered; the move's cancel entity takes none.
+        [Fact]
+        public void MobileUnitPickerFillsASlotPerUnitAndSkipsTheCancelEntity()
+        {
+            EntityID to = null, footman = null, cancel = new EntityID(54);
+            var match = startMatch(board =>
+            {
+                EntityID from = piece(board, 50, board.Playmat.EntityID, IronCanis.data.IronTypes.Land);
+                to = piece(board, 51, board.Playmat.EntityID, IronCanis.data.IronTypes.Land);
+                footman = piece(board, 52, from, IronCanis.data.IronTypes.Footman, new AccountID(1));
+                board.Add(cancel, null, board.Playmat.EntityID);
+                board.Introduce(cancel, "CancelEntity", MatchAnimationTests.attributes());
+            }, new IronPlayerMatchInitData("Stark", new AccountID(1)) { StartingHouse = IronCanis.data.FamilyHouses.Stark });
+            var slot = new GameObject("Slot").AddComponent<SubscriptionProvider>();
+            var picker = new GameObject("UnitPicker").AddComponent<iron.match.selection.mobile.MobileUnitSelectionInitializer>();
+            PromptTests.Set(picker, "animator", picker.gameObject.AddComponent<Animator>());
+            PromptTests.Set(picker, "unitSelectionProviders", new List<SubscriptionProvider> { slot });
+            var errors = new List<string>();
+            Application.logMessageReceived += (message, trace, type) => { if (type == LogType.Exception) errors.Add(message); };
+            IronCanis.networking.messages.MoveKey key(EntityID unit) => new IronCanis.networking.messages.MoveKey
+            {
+                entityIds = { unit },
+                targetInfo = new IronCanis.match.targetInformation.IronCombatTargetInformation { ValidTargets = new[] { to }, MinimumToSelect = 1, NumberToSelect = 1 },
+            };
+
+            match.Match.Send(new IronCanis.networking.messages.MoveSelectionRequired
+            {
+                GameID = match.Match.GameID, Counter = 6, TargetType = "MarchResolution", TargetMap = { key(footman), key(cancel) },
+            });
+            var provider = solnerex.core.Finder.FindOrThrow<SelectionProvider>();
+            Engine.RunUntil(() => provider.CurrentChoice != null, 20);
+            Engine.Step();
+
+            Assert.True(picker.GetComponent<Animator>().GetBool("On"));
+            Assert.True(slot.gameObject.activeSelf);
+            Assert.Equal(IronCanis.data.IronTypes.Footman, slot.Data.GetOne<iron.match.selection.mobile.MobileUnitSelectionDataComponent>().UnitType);
+            Assert.Empty(errors);
+        }
+
         // The unit the player clicked to pick its area is picked again when the march is resolved; a
         // click on the last picked unit steps back; confirming the refused move shows its reason and
         // sends nothing, and dismissing it sends the cancel.

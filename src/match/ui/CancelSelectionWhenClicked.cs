@@ -7,8 +7,7 @@ using iron.match.selection;
 namespace iron.match.ui
 {
     /// <summary>
-    /// A click cancels the current offer only when the current choice allows it. There must always
-    /// be a current choice.
+    /// A click cancels the current offer only when there is a current choice and it allows it.
     /// </summary>
     public class CancelSelectionWhenClicked : MonoBehaviour, IPointerClickHandler
     {
@@ -21,7 +20,7 @@ namespace iron.match.ui
 
         public void OnPointerClick(PointerEventData eventData)
         {
-            if (selectionProvider.CurrentChoice.MayCancel)
+            if (selectionProvider.CurrentChoice?.MayCancel == true)
             {
                 selectionProvider.CurrentOffer.Cancel();
             }

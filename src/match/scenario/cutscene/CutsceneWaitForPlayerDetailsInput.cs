@@ -30,8 +30,7 @@ namespace iron.match.scenario.cutscene {
         private IEnumerator play() {
             var playerDetailsGesture = Finder.FindOrThrow<GestureHintManager>().GetActiveGestureForKey(GestureKey.PlayerDetails);
 
-            // With no active gesture the step ends at once and never fires the signal, so anything
-            // waiting on it stays blocked.
+            // With no active gesture there is nothing to wait for, and the signal fires at once.
             if (playerDetailsGesture != null) {
                 var clicked = false;
                 Button button = playerDetailsGesture.GetComponent<Button>();
@@ -53,10 +52,10 @@ namespace iron.match.scenario.cutscene {
                 // The listener is removed so later clicks do not touch a captured variable from a
                 // finished step.
                 button.onClick.RemoveListener(onClicked);
-
-                var scenarioManager = Finder.FindOrThrow<cutscenes.CutSceneManager>();
-                scenarioManager.FireSignal(onInputSignal);
             }
+
+            var scenarioManager = Finder.FindOrThrow<cutscenes.CutSceneManager>();
+            scenarioManager.FireSignal(onInputSignal);
             yield break;
         }
 

@@ -45,6 +45,10 @@ namespace iron.match.selection.hinting {
 		}
 
 		public void DisplayGesture(Vector2 offset = default) {
+			// The same fallback as in Start, for a hint shown from OnEnable, which runs before Start.
+			if (gestureRoot == null && anim == null) {
+				gestureRoot = transform;
+			}
 			if (gestureRoot != null && gesturePrefab != null) {
 				// Each call replaces any earlier instance, so only one is tracked for
 				// ClearGesture. The manager's Contains checks prevent repeat calls.

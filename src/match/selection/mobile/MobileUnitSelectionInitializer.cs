@@ -58,11 +58,10 @@ namespace iron.match.selection.mobile {
 			// Only unit types 7 to 10 fill slots, so non-units take none. There must be at least
 			// as many providers as unit targets, or indexing throws.
 			foreach (EntityID entity in moveSelectionRequiredNode.ValidTargets()) {
-				unitSelectionProviders[fillIndex].gameObject.SetActive(true);
-
 				EntityComponent comp = ironEntities[entity];
 				var ironType = comp.GetAttribute<IronTypes?>(IronAttributes.IronType).Value ?? IronTypes.INVALID;
 				if(isUnitType(ironType)) {
+					unitSelectionProviders[fillIndex].gameObject.SetActive(true);
 					var unitSelectionData = new MobileUnitSelectionDataComponent(entity, moveSelectionRequiredNode, ironType);
 
 					unitSelectionProviders[fillIndex].Data = new DataComposition(unitSelectionData , comp.Clone());

@@ -144,9 +144,9 @@ namespace solnerex.core.match.selection.filtering
 			if (FilterDone)
 				return false;
 
-			// The counts must match exactly. A null selection against a null FilterMany gives null
-			// == null and passes.
-			if (selected?.Count() != FilterMany?.Length)
+			// With a many-entity filter loaded, the counts must match exactly; without one, any
+			// collection passes.
+			if (FilterMany != null && selected?.Count() != FilterMany.Length)
 				return false;
 
 			var curStep = current ?? this.selectionRoot?.Current as ISelectEntities;
@@ -155,7 +155,7 @@ namespace solnerex.core.match.selection.filtering
 			// later steps only the count is checked.
 			if(curStep != null && curStep == this.selectionRoot)
 			{
-				for(int i = 0; i < FilterMany.Length ; i++)
+				for(int i = 0; i < FilterMany?.Length ; i++)
 				{
 					if(!selected.Contains(FilterMany[i]))
 					{
